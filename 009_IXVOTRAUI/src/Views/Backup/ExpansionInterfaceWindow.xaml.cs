@@ -1,0 +1,17 @@
+using Framework;
+using IXVOTRA.UI.ViewModels.Backup;
+
+namespace IXVOTRA.UI.Views.Backup;
+
+public partial class ExpansionInterfaceWindow : ToolWindow
+{
+    /// <summary>
+    /// The view model is assigned after the XAML has been loaded.
+    /// </summary>
+    public ExpansionInterfaceWindow()
+        : base()
+    {
+        this.InitializeComponent();
+        base._ViewModel = new ExpansionInterfaceViewModel();
+    }
+}

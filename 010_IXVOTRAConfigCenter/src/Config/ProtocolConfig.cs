@@ -1,0 +1,6 @@
+namespace IXVOTRA.ConfigCenter.Config;
+
+public class ProtocolConfig
+{
+    public string Selected { get; set; } = "SCPI";
+}

@@ -1,0 +1,7 @@
+namespace IXVOTRA.ConfigCenter;
+
+public class Setting
+{
+    public string Name { get; set; }
+    public string Value { get; set; }
+}
