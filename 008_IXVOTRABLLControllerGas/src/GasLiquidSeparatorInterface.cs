@@ -9,7 +9,7 @@ namespace IXVOTRA.BLL.Controller.Gas
 	{
 		public GasController Controller { get; private set; }
 
-		public GasLiquidSeparatorInterface( GasController controller) : base(-1, "CPS", new ManualRunningMode(Obdalio.Core.Switch.SwitchStatus.Close))
+		public GasLiquidSeparatorInterface( GasController controller) : base(-1, "CPS", new ManualRunningMode(Xmas12.Core.Switch.SwitchStatus.Close))
 		{
 			Controller = controller;
 		}

@@ -1,7 +1,7 @@
 using IXVOTRA.UI.ViewModels;
 
 using Framework;
-using Obdalio.Core;
+using Xmas12.Core;
 using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;

@@ -5,9 +5,9 @@ using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.UI.Command;
 using Configuration;
-using Obdalio.Log;
-using Obdalio.OS;
-using Obdalio.OS.Communication;
+using Xmas12.Log;
+using Xmas12.OS;
+using Xmas12.OS.Communication;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -24,7 +24,7 @@ using System.Windows.Threading;
 
 using static PInvoke.User32;
 using PInvoke;
-using Obdalio.Business;
+using Xmas12.Business;
 
 namespace IXVOTRA.UI
 {

@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 
-using Obdalio.OS.Native;
+using Xmas12.OS.Native;
 
 namespace IXVOTRA.UI
 {

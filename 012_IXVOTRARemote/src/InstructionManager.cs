@@ -5,8 +5,8 @@ using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.Remote.Comm;
 using IXVOTRA.Remote.Instruction;
 using System.IO.Ports;
-using Obdalio.Comm.Server;
-using Obdalio.Log;
+using Xmas12.Comm.Server;
+using Xmas12.Log;
 
 namespace IXVOTRA.Remote
 {

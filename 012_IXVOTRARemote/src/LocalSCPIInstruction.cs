@@ -2,8 +2,8 @@ using IXVOTRA.NngClient.API;
 using IXVOTRA.Remote.Commands;
 using IXVOTRA.Remote.Instruction;
 using System.Text.RegularExpressions;
-using Obdalio.Comm.Server;
-using Obdalio.Protocols.Scpi;
+using Xmas12.Comm.Server;
+using Xmas12.Protocols.Scpi;
 
 namespace IXVOTRA.Remote
 {

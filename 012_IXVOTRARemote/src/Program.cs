@@ -2,9 +2,9 @@ using System;
 using System.IO.Ports;
 using System.Threading;
 using System.Windows.Forms;
-using Obdalio.Log;
-using Obdalio.OS;
-using Obdalio.Utility;
+using Xmas12.Log;
+using Xmas12.OS;
+using Xmas12.Utility;
 
 namespace IXVOTRA.Remote
 {

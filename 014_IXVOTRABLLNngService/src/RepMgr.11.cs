@@ -8,10 +8,10 @@ using MsgPack.Serialization;
 
 using System;
 using IXVOTRA.BLL.Controller;
-using Obdalio.Core;
-using Obdalio.Message.MQ;
-using Obdalio.Message.MQ.MpcUploadMsg;
-using Obdalio.Message.NNG.CommMsg;
+using Xmas12.Core;
+using Xmas12.Message.MQ;
+using Xmas12.Message.MQ.MpcUploadMsg;
+using Xmas12.Message.NNG.CommMsg;
 using IXVOTRA.BLL.Controller.Gas.Board;
 using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.BLL.Controller.Liquid.Board.Entities;
@@ -23,7 +23,7 @@ using IXVOTRA.BLL.Controller.CasSI.Board;
 using IXVOTRA.NngComm.BusinessModel.CommSection;
 using IXVOTRA.BLL.Controller.CasMV.Board;
 #else
-using Obdalio.Platform.Aaeon;
+using Xmas12.Platform.Aaeon;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 #endif
 
@@ -192,7 +192,7 @@ namespace IXVOTRA.BLL.NngService
 
         private static NngStringModel GetBaseBoardVersion(NngCommMsg msg)
         {
-            string version = Obdalio.OS.SystemManagement.GetBaseBoardVersion();
+            string version = Xmas12.OS.SystemManagement.GetBaseBoardVersion();
             return new NngStringModel(version);
         }
 

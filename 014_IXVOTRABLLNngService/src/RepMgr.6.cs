@@ -6,14 +6,14 @@ namespace IXVOTRA.BLL.NngService
 {
     internal partial class RepMgr
     {
-        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetSelfCalibration(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetSelfCalibration(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             var model = msg.GetNngModel<IXVOTRA.NngComm.BusinessModel.Controller.NngSelfCalibration>();
             var result = IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Commands.SelfCalibration(model.SelfCalibrationType, model.IsStart, GetCalibrationRole(model.Role));
             return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(result);
         }
 
-        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel RestoreSelfCalibration(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel RestoreSelfCalibration(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             var model = msg.GetNngModel<IXVOTRA.NngComm.BusinessModel.NngIntgerModel>();
             // The integer is cast to byte. In the default unchecked context only the low 8 bits
@@ -22,7 +22,7 @@ namespace IXVOTRA.BLL.NngService
             return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(result);
         }
 
-        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetSelfCalibrationDate(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetSelfCalibrationDate(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             var model = msg.GetNngModel<IXVOTRA.NngComm.BusinessModel.Controller.NngSelfCalibrationDate>();
             // Date.Value throws InvalidOperationException when the request carries no date.
@@ -30,7 +30,7 @@ namespace IXVOTRA.BLL.NngService
             return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(result);
         }
 
-        private static IXVOTRA.NngComm.BusinessModel.Controller.NngSelfCalibrationDate GetSelfCalibrationDate(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.Controller.NngSelfCalibrationDate GetSelfCalibrationDate(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             var model = msg.GetNngModel<IXVOTRA.NngComm.BusinessModel.Controller.NngSelfCalibrationDate>();
             // The same model type serves as both request and reply. The request supplies the type
@@ -42,10 +42,10 @@ namespace IXVOTRA.BLL.NngService
             return new IXVOTRA.NngComm.BusinessModel.Controller.NngSelfCalibrationDate(date);
         }
 
-        private static Obdalio.Core.CalibrationRole GetCalibrationRole(IXVOTRA.Common.Enum.NngCalibrationRole nngRole)
+        private static Xmas12.Core.CalibrationRole GetCalibrationRole(IXVOTRA.Common.Enum.NngCalibrationRole nngRole)
         {
             // Every role other than OWNER maps to FACTORY.
-            return nngRole == IXVOTRA.Common.Enum.NngCalibrationRole.OWNER ? Obdalio.Core.CalibrationRole.OWNER : Obdalio.Core.CalibrationRole.FACTORY;
+            return nngRole == IXVOTRA.Common.Enum.NngCalibrationRole.OWNER ? Xmas12.Core.CalibrationRole.OWNER : Xmas12.Core.CalibrationRole.FACTORY;
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace IXVOTRA.BLL.NngService
         /// and its first external module, and a gas board reports IPM_H and IPM_L. Any other board
         /// type returns only the mode and the selected index, with no modules.
         /// </summary>
-        private static IXVOTRA.NngComm.BusinessModel.NngControlRangeInfo GetRangeInfo(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.NngControlRangeInfo GetRangeInfo(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             IXVOTRA.NngComm.BusinessModel.NngControlRangeInfo result = new IXVOTRA.NngComm.BusinessModel.NngControlRangeInfo();
             // A clone is read so the reported mode comes from one snapshot of the option.
@@ -154,7 +154,7 @@ namespace IXVOTRA.BLL.NngService
             return result;
         }
 
-        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetRangeSelectedIndex(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetRangeSelectedIndex(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             bool result = false;
             var model = msg.GetNngModel<IXVOTRA.NngComm.BusinessModel.NngIntgerModel>();
@@ -225,7 +225,7 @@ namespace IXVOTRA.BLL.NngService
             return result;
         }
 
-        private static IXVOTRA.NngComm.BusinessModel.Controller.NngControlSetupInfo GetControlSetupInfo(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.Controller.NngControlSetupInfo GetControlSetupInfo(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             return GetNngControlSetupInfo();
         }
@@ -266,13 +266,13 @@ namespace IXVOTRA.BLL.NngService
             var scRateInkPA = opt.ControlSlewRateOption.MaxRateEnable ? scRateConfig.SlewRatekPaPerSeconds : opt.ControlSlewRateOption.SlewRate_kPa_sec_ForInternalCalc;
             // The kPa-per-second rate is converted to the display pressure unit, then from
             // per-second into the configured rate unit.
-            result.ControlSlewRate.SlewRateValuePerTime = Obdalio.Core.Units.Convert(Obdalio.Core.PressureUnit.ConvertFromKPa(scRateInkPA, pUnit), Obdalio.Core.RateUnit._1_s, config.RUnit);
-            result.ControlSlewRate.SlewRateValuePerTimeText = Obdalio.DotNetEx.XConvert.ToString(result.ControlSlewRate.SlewRateValuePerTime, result.Decimals, true);
+            result.ControlSlewRate.SlewRateValuePerTime = Xmas12.Core.Units.Convert(Xmas12.Core.PressureUnit.ConvertFromKPa(scRateInkPA, pUnit), Xmas12.Core.RateUnit._1_s, config.RUnit);
+            result.ControlSlewRate.SlewRateValuePerTimeText = Xmas12.DotNetEx.XConvert.ToString(result.ControlSlewRate.SlewRateValuePerTime, result.Decimals, true);
             // SlewRateValuePerSecond keeps the per-second value, while SlewRateValuePerTime is
             // expressed in the rate unit.
-            result.ControlSlewRate.SlewRateValuePerSecond = Obdalio.Core.PressureUnit.ConvertFromKPa(scRateInkPA, pUnit);
-            result.ControlSlewRate.ControlPressureRateLowerPerTime = Obdalio.Core.Units.Convert(Obdalio.Core.PressureUnit.ConvertFromKPa(specConfig.ControlRateLower_kPaPreSecond, pUnit), Obdalio.Core.RateUnit._1_s, config.RUnit);
-            result.ControlSlewRate.ControlPressureRateUpperPerTime = Obdalio.Core.Units.Convert(Obdalio.Core.PressureUnit.ConvertFromKPa(specConfig.ControlRateUpper_kPaPreSecond, pUnit), Obdalio.Core.RateUnit._1_s, config.RUnit);
+            result.ControlSlewRate.SlewRateValuePerSecond = Xmas12.Core.PressureUnit.ConvertFromKPa(scRateInkPA, pUnit);
+            result.ControlSlewRate.ControlPressureRateLowerPerTime = Xmas12.Core.Units.Convert(Xmas12.Core.PressureUnit.ConvertFromKPa(specConfig.ControlRateLower_kPaPreSecond, pUnit), Xmas12.Core.RateUnit._1_s, config.RUnit);
+            result.ControlSlewRate.ControlPressureRateUpperPerTime = Xmas12.Core.Units.Convert(Xmas12.Core.PressureUnit.ConvertFromKPa(specConfig.ControlRateUpper_kPaPreSecond, pUnit), Xmas12.Core.RateUnit._1_s, config.RUnit);
 
             result.ControlSlewRate.PressureUnitId = pUnit.Id;
             result.ControlSlewRate.PressureUnitText = pUnit.Name;
@@ -290,13 +290,13 @@ namespace IXVOTRA.BLL.NngService
                 result.VentSlewRate.SlewRateType = (byte)(opt.VentSlewRateOption.MaxRateEnable ? 0 : 1);
                 var rateConfig = ConfigCenter.UserConfigManager.GetVentSlewRateConfig();
                 var rateInkPA = opt.VentSlewRateOption.MaxRateEnable ? rateConfig.SlewRatekPaPerSeconds : opt.VentSlewRateOption.SlewRate_kPa_sec_ForInternalCalc;
-                result.VentSlewRate.SlewRateValuePerTime = Obdalio.Core.Units.Convert(Obdalio.Core.PressureUnit.ConvertFromKPa(rateInkPA, pUnit), Obdalio.Core.RateUnit._1_s, config.RUnit);
-                result.VentSlewRate.SlewRateValuePerTimeText = Obdalio.DotNetEx.XConvert.ToString(result.VentSlewRate.SlewRateValuePerTime, result.Decimals, true);
-                result.VentSlewRate.SlewRateValuePerSecond = Obdalio.Core.PressureUnit.ConvertFromKPa(rateInkPA, pUnit);
+                result.VentSlewRate.SlewRateValuePerTime = Xmas12.Core.Units.Convert(Xmas12.Core.PressureUnit.ConvertFromKPa(rateInkPA, pUnit), Xmas12.Core.RateUnit._1_s, config.RUnit);
+                result.VentSlewRate.SlewRateValuePerTimeText = Xmas12.DotNetEx.XConvert.ToString(result.VentSlewRate.SlewRateValuePerTime, result.Decimals, true);
+                result.VentSlewRate.SlewRateValuePerSecond = Xmas12.Core.PressureUnit.ConvertFromKPa(rateInkPA, pUnit);
                 // The vent slew rate bounds reuse the control rate bounds from the special board
                 // config.
-                result.VentSlewRate.ControlPressureRateLowerPerTime = Obdalio.Core.Units.Convert(Obdalio.Core.PressureUnit.ConvertFromKPa(specConfig.ControlRateLower_kPaPreSecond, pUnit), Obdalio.Core.RateUnit._1_s, config.RUnit);
-                result.VentSlewRate.ControlPressureRateUpperPerTime = Obdalio.Core.Units.Convert(Obdalio.Core.PressureUnit.ConvertFromKPa(specConfig.ControlRateUpper_kPaPreSecond, pUnit), Obdalio.Core.RateUnit._1_s, config.RUnit);
+                result.VentSlewRate.ControlPressureRateLowerPerTime = Xmas12.Core.Units.Convert(Xmas12.Core.PressureUnit.ConvertFromKPa(specConfig.ControlRateLower_kPaPreSecond, pUnit), Xmas12.Core.RateUnit._1_s, config.RUnit);
+                result.VentSlewRate.ControlPressureRateUpperPerTime = Xmas12.Core.Units.Convert(Xmas12.Core.PressureUnit.ConvertFromKPa(specConfig.ControlRateUpper_kPaPreSecond, pUnit), Xmas12.Core.RateUnit._1_s, config.RUnit);
                 result.VentSlewRate.PressureUnitId = pUnit.Id;
                 result.VentSlewRate.PressureUnitText = pUnit.Name;
                 result.VentSlewRate.RateUnitId = config.RUnit.Id;
@@ -309,10 +309,10 @@ namespace IXVOTRA.BLL.NngService
             var ventPkPV = opt.AutoVentPressurekPa;
             // For gauge type the stored vent pressure is shifted by 100 kPa before unit
             // conversion: a stored 5 kPa is reported as 105 kPa.
-            if (pType == Obdalio.Core.PressureType.Gauge)
+            if (pType == Xmas12.Core.PressureType.Gauge)
                 ventPkPV += 100;
-            result.VentPressure.VentPressureValue = Obdalio.Core.PressureUnit.ConvertFromKPa(ventPkPV, pUnit);
-            result.VentPressure.VentPressureValueText = Obdalio.DotNetEx.XConvert.ToString(result.VentPressure.VentPressureValue, result.Decimals, true);
+            result.VentPressure.VentPressureValue = Xmas12.Core.PressureUnit.ConvertFromKPa(ventPkPV, pUnit);
+            result.VentPressure.VentPressureValueText = Xmas12.DotNetEx.XConvert.ToString(result.VentPressure.VentPressureValue, result.Decimals, true);
             result.VentPressure.UnitId = pUnit.Id;
             result.VentPressure.UnitText = unitName;
 
@@ -322,7 +322,7 @@ namespace IXVOTRA.BLL.NngService
             var ventPkPVLower = specConfig.VentPressureUpper_KPa;
             // The bounds get the same 100 kPa gauge shift as the value, so the value and its
             // limits stay on one scale.
-            if (pType == Obdalio.Core.PressureType.Gauge)
+            if (pType == Xmas12.Core.PressureType.Gauge)
             {
                 ventPkPVUpper += 100;
                 ventPkPVLower += 100;
@@ -330,17 +330,17 @@ namespace IXVOTRA.BLL.NngService
 
             // Only the bounds are rounded to Decimals. VentPressureValue stays unrounded, and only
             // its text is formatted.
-            result.VentPressure.VentPressureLower = Math.Round(Obdalio.Core.PressureUnit.ConvertFromKPa(ventPkPVUpper, pUnit), result.Decimals);
-            result.VentPressure.VentPressureUpper = Math.Round(Obdalio.Core.PressureUnit.ConvertFromKPa(ventPkPVLower, pUnit), result.Decimals);
+            result.VentPressure.VentPressureLower = Math.Round(Xmas12.Core.PressureUnit.ConvertFromKPa(ventPkPVUpper, pUnit), result.Decimals);
+            result.VentPressure.VentPressureUpper = Math.Round(Xmas12.Core.PressureUnit.ConvertFromKPa(ventPkPVLower, pUnit), result.Decimals);
 
             result.Stability = new IXVOTRA.NngComm.BusinessModel.Controller.NngStability();
             result.Stability.IsStabilityValueInPercent = opt.StabilityOption.IsStabilityValueInPercent;
             result.Stability.StabilityValueInPercent = opt.StabilityOption.StablilityToleranceByFSPercent;
             result.Stability.StabilityValueInPercentLower = specConfig.StabilityInPercentLower;
             result.Stability.StabilityValueInPercentUpper = specConfig.StabilityInPercentUpper;
-            result.Stability.StabilityValue = Math.Round(Obdalio.Core.PressureUnit.ConvertFromKPa(opt.StabilityOption.StablilityValuekPaInSingleSide, pUnit), result.Decimals);
-            result.Stability.StabilityValueLower = Math.Round(Obdalio.Core.PressureUnit.ConvertFromKPa(specConfig.StabilityValueInSingleSideLower_kPa, pUnit), result.Decimals);
-            result.Stability.StabilityValueUpper = Math.Round(Obdalio.Core.PressureUnit.ConvertFromKPa(specConfig.StabilityValueInSingleSideUpper_kPa, pUnit), result.Decimals);
+            result.Stability.StabilityValue = Math.Round(Xmas12.Core.PressureUnit.ConvertFromKPa(opt.StabilityOption.StablilityValuekPaInSingleSide, pUnit), result.Decimals);
+            result.Stability.StabilityValueLower = Math.Round(Xmas12.Core.PressureUnit.ConvertFromKPa(specConfig.StabilityValueInSingleSideLower_kPa, pUnit), result.Decimals);
+            result.Stability.StabilityValueUpper = Math.Round(Xmas12.Core.PressureUnit.ConvertFromKPa(specConfig.StabilityValueInSingleSideUpper_kPa, pUnit), result.Decimals);
             result.Stability.StabilityUnitId = pUnit.Id;
             result.Stability.StabilityUnitText = pUnit.Name;
             result.Stability.StabilityTime = opt.StabilityOption.StabilityTimeSeconds;
@@ -350,23 +350,23 @@ namespace IXVOTRA.BLL.NngService
             result.TargetLimit.Enabled = opt.SetpointLimits.Enabled;
             // GetLowerValue and GetUpperValue take pType themselves, so no manual gauge offset is
             // added here.
-            result.TargetLimit.Lrv = Obdalio.Core.PressureUnit.ConvertFromKPa(opt.SetpointLimits.GetLowerValue(pType), pUnit);
-            result.TargetLimit.LrvText = Obdalio.DotNetEx.XConvert.ToString(result.TargetLimit.Lrv, ServiceManager.Controller.Digits, ServiceManager.Controller.Decimals, 7);
-            result.TargetLimit.Urv = Obdalio.Core.PressureUnit.ConvertFromKPa(opt.SetpointLimits.GetUpperValue(pType), pUnit);
-            result.TargetLimit.UrvText = Obdalio.DotNetEx.XConvert.ToString(result.TargetLimit.Urv, ServiceManager.Controller.Digits, ServiceManager.Controller.Decimals, 7);
+            result.TargetLimit.Lrv = Xmas12.Core.PressureUnit.ConvertFromKPa(opt.SetpointLimits.GetLowerValue(pType), pUnit);
+            result.TargetLimit.LrvText = Xmas12.DotNetEx.XConvert.ToString(result.TargetLimit.Lrv, ServiceManager.Controller.Digits, ServiceManager.Controller.Decimals, 7);
+            result.TargetLimit.Urv = Xmas12.Core.PressureUnit.ConvertFromKPa(opt.SetpointLimits.GetUpperValue(pType), pUnit);
+            result.TargetLimit.UrvText = Xmas12.DotNetEx.XConvert.ToString(result.TargetLimit.Urv, ServiceManager.Controller.Digits, ServiceManager.Controller.Decimals, 7);
             result.TargetLimit.UnitId = pUnit.Id;
             result.TargetLimit.UnitText = unitName;
             result.TargetLimit.PType = pType;
 
-            result.TargetLimit.LowerLimit = Obdalio.Core.PressureUnit.ConvertFromKPa(opt.SetpointLimits.Option.GetLowerLimitValue(pType), pUnit);
-            result.TargetLimit.LowerLimitText = Obdalio.DotNetEx.XConvert.ToString(result.TargetLimit.LowerLimit, ServiceManager.Controller.Digits, ServiceManager.Controller.Decimals, 7);
-            result.TargetLimit.UpperLimit = Obdalio.Core.PressureUnit.ConvertFromKPa(opt.SetpointLimits.Option.GetUpperLimitValue(pType), pUnit);
-            result.TargetLimit.UpperLimitText = Obdalio.DotNetEx.XConvert.ToString(result.TargetLimit.UpperLimit, ServiceManager.Controller.Digits, ServiceManager.Controller.Decimals, 7);
+            result.TargetLimit.LowerLimit = Xmas12.Core.PressureUnit.ConvertFromKPa(opt.SetpointLimits.Option.GetLowerLimitValue(pType), pUnit);
+            result.TargetLimit.LowerLimitText = Xmas12.DotNetEx.XConvert.ToString(result.TargetLimit.LowerLimit, ServiceManager.Controller.Digits, ServiceManager.Controller.Decimals, 7);
+            result.TargetLimit.UpperLimit = Xmas12.Core.PressureUnit.ConvertFromKPa(opt.SetpointLimits.Option.GetUpperLimitValue(pType), pUnit);
+            result.TargetLimit.UpperLimitText = Xmas12.DotNetEx.XConvert.ToString(result.TargetLimit.UpperLimit, ServiceManager.Controller.Digits, ServiceManager.Controller.Decimals, 7);
             result.IsAutoZero = opt.IsAutoZero;
             var config1 = ConfigCenter.UserConfigManager.GetHeightCorrectionConfig();
             IXVOTRA.NngComm.BusinessModel.Controller.NngHeightCorrection hc = new IXVOTRA.NngComm.BusinessModel.Controller.NngHeightCorrection();
             hc.Enabled = config1.Enable;
-            hc.IsMetric = config1.UnitsType == Obdalio.Business.Config.UnitsType.METRIC;
+            hc.IsMetric = config1.UnitsType == Xmas12.Business.Config.UnitsType.METRIC;
             hc.Height = config1.Height;
             hc.Density = config1.Density;
             hc.Gravity = config1.Gravity;
@@ -374,11 +374,11 @@ namespace IXVOTRA.BLL.NngService
             // Temperature_Celsius keeps the stored value unconverted, and Temperature holds it in
             // the display unit.
             hc.Temperature_Celsius = config1.TemperatureValue;
-            hc.Temperature = Obdalio.Core.TemperatureUnit.ConvertFromCelsius(config1.TemperatureValue, config2.TUnit);
+            hc.Temperature = Xmas12.Core.TemperatureUnit.ConvertFromCelsius(config1.TemperatureValue, config2.TUnit);
             // The 0 to 50 °C temperature bounds are converted into the display unit and rounded to
             // 2 decimals. In Fahrenheit that gives 32 to 122.
-            hc.TemperatureLowerLimit = Math.Round(Obdalio.Core.TemperatureUnit.ConvertFromCelsius(0, config2.TUnit), 2);
-            hc.TemperatureUpperLimit = Math.Round(Obdalio.Core.TemperatureUnit.ConvertFromCelsius(50, config2.TUnit), 2);
+            hc.TemperatureLowerLimit = Math.Round(Xmas12.Core.TemperatureUnit.ConvertFromCelsius(0, config2.TUnit), 2);
+            hc.TemperatureUpperLimit = Math.Round(Xmas12.Core.TemperatureUnit.ConvertFromCelsius(50, config2.TUnit), 2);
             hc.TemperatureUnitId = config2.TUnit.Id;
             hc.TemperatureUnitText = config2.TUnit.Name;
             result.HeightCorrection = hc;
@@ -386,8 +386,8 @@ namespace IXVOTRA.BLL.NngService
             var tare = new IXVOTRA.NngComm.BusinessModel.Controller.NngTare();
             var tareConfig = ConfigCenter.UserConfigManager.GetTareConfig();
             tare.Enabled = tareConfig.Enable;
-            tare.TareValue = Obdalio.Core.PressureUnit.ConvertFromKPa(tareConfig.TareValue, pUnit);
-            tare.TareValueText = Obdalio.DotNetEx.XConvert.ToString(tare.TareValue, result.Decimals, true);
+            tare.TareValue = Xmas12.Core.PressureUnit.ConvertFromKPa(tareConfig.TareValue, pUnit);
+            tare.TareValueText = Xmas12.DotNetEx.XConvert.ToString(tare.TareValue, result.Decimals, true);
             tare.TareUnitId = pUnit.Id;
             tare.TareUnitText = unitName;
             result.Tare = tare;
@@ -400,7 +400,7 @@ namespace IXVOTRA.BLL.NngService
             result.VolumeOption = volumeConfig;
             return result;
         }
-        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel GetEnableSetPType(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel GetEnableSetPType(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             bool result = false;
             var productConfig = ConfigCenter.MfrConfigManager.GetProductFeatureConfig();
@@ -411,7 +411,7 @@ namespace IXVOTRA.BLL.NngService
             return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(result);
         }
 
-        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetVolumeOption(Obdalio.Message.NNG.CommMsg.NngCommMsg msg)
+        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel SetVolumeOption(Xmas12.Message.NNG.CommMsg.NngCommMsg msg)
         {
             var model = msg.GetNngModel<IXVOTRA.NngComm.BusinessModel.Controller.NngVolumeOption>();
             // The change is made on a clone, so the live option is altered only through

@@ -1,6 +1,6 @@
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.APP;
-using Obdalio.Core;
+using Xmas12.Core;
 using System;
 using System.Text;
 

@@ -1,9 +1,9 @@
 namespace IXVOTRA.BLL.Controller.Liquid.Board
 {
     using IXVOTRA.BLL.Controller.Board;
-    using Obdalio.Core;
-    using Obdalio.Protocols;
-    using XS = Obdalio.Protocols.Cppi;
+    using Xmas12.Core;
+    using Xmas12.Protocols;
+    using XS = Xmas12.Protocols.Cppi;
 
     /// <summary>
     /// Adds the accumulator self-check interval and pressure windows to the shared board feature.

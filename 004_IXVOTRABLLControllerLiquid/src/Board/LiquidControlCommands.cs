@@ -3,11 +3,11 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
     using System.Text;
     using IXVOTRA.BLL.Controller.Board;
     using IXVOTRA.Common.Enum;
-    using Obdalio.Business;
-    using Obdalio.Comm.Client;
-    using Obdalio.Core;
-    using Obdalio.Protocols;
-    using XS = Obdalio.Protocols.Cppi;
+    using Xmas12.Business;
+    using Xmas12.Comm.Client;
+    using Xmas12.Core;
+    using Xmas12.Protocols;
+    using XS = Xmas12.Protocols.Cppi;
 
     public partial class LiquidControlCommands : CppiCommands, IControlCommands
     {

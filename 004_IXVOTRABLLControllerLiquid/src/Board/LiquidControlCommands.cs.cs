@@ -6,11 +6,11 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
     using IXVOTRA.BLL.Controller;
     using IXVOTRA.BLL.Controller.Board;
     using IXVOTRA.Common.Enum;
-    using Obdalio.Comm.Dispatcher;
-    using Obdalio.Core;
-    using Obdalio.DotNetEx;
-    using Obdalio.Protocols;
-    using XS = Obdalio.Protocols.Cppi;
+    using Xmas12.Comm.Dispatcher;
+    using Xmas12.Core;
+    using Xmas12.DotNetEx;
+    using Xmas12.Protocols;
+    using XS = Xmas12.Protocols.Cppi;
 
     public partial class LiquidControlCommands
     {

@@ -2,9 +2,9 @@ using System;
 
 using IXVOTRA.Common.Enum;
 using IXVOTRA.BLL.Controller.Board;
-using Obdalio.Core;
-using Obdalio.Core.Switch;
-using Obdalio.DotNetEx;
+using Xmas12.Core;
+using Xmas12.Core.Switch;
+using Xmas12.DotNetEx;
 
 namespace IXVOTRA.BLL.Controller.Gas.Board
 {

@@ -4,8 +4,8 @@ using IXVOTRA.NngClient.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Obdalio.OS;
-using Obdalio.Log;
+using Xmas12.OS;
+using Xmas12.Log;
 
 namespace IXVOTRA.UI.Helper
 {

@@ -1,7 +1,7 @@
 using System.Net.NetworkInformation;
 using System.Threading;
 using Microsoft.VisualBasic.Devices;
-using Obdalio.Log;
+using Xmas12.Log;
 
 namespace IXVOTRA.UI.Helper
 {

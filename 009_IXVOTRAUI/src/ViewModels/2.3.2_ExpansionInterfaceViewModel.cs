@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.Input;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.UI.MasterStyle;
-using Obdalio.Core.Switch;
+using Xmas12.Core.Switch;
 using System.Windows.Input;
 using IXVOTRA.UI.Views;
 

@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using Obdalio.Log;
+using Xmas12.Log;
 using IXVOTRA.UI.Common.Logic;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm;

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Obdalio.Log;
+using Xmas12.Log;
 using static Common.PathHelper;
 
 namespace IXVOTRA.UI.ViewModels

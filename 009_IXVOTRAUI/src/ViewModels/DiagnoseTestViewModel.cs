@@ -367,7 +367,7 @@ namespace IXVOTRA.UI.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        Obdalio.Log.LogHelper.Error(ex);
+                        Xmas12.Log.LogHelper.Error(ex);
                     }
                 }
             }

@@ -15,7 +15,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Obdalio.Log;
+using Xmas12.Log;
 
 namespace IXVOTRA.UI.ViewModels
 {

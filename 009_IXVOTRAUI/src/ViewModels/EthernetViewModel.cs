@@ -70,7 +70,7 @@ namespace IXVOTRA.UI.ViewModels
             // Without adapter data the page keeps empty fields and never subscribes to IP changes.
             if (CommunicationAPI.NngEthernets == null)
             {
-                Obdalio.Log.LogHelper.Warn(string.Format("CommunicationAPI.NngEthernets Error"));
+                Xmas12.Log.LogHelper.Warn(string.Format("CommunicationAPI.NngEthernets Error"));
                 return;
             }
             LoadEthernet();

@@ -8,7 +8,7 @@ using IXVOTRA.NngClient.API;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using System.Windows.Input;
-using Obdalio.Core;
+using Xmas12.Core;
 
 namespace IXVOTRA.UI.ViewModels;
 

@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using Obdalio.Core.Switch;
+using Xmas12.Core.Switch;
 
 namespace IXVOTRA.UI.ViewModels;
 

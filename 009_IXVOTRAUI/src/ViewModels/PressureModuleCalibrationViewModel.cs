@@ -81,7 +81,7 @@ namespace IXVOTRA.UI.ViewModels
                 bool IsSupportSinglePointCalibration = false;
                 foreach (var item in moduleCalibrationVM.Modules)
                 {
-                    if (((item.InnerPType == Obdalio.Core.PressureType.Gauge) || item.PMType == BoardPMType.PM1500KPA) || item.PMType == BoardPMType.PMinMPA)
+                    if (((item.InnerPType == Xmas12.Core.PressureType.Gauge) || item.PMType == BoardPMType.PM1500KPA) || item.PMType == BoardPMType.PMinMPA)
                     {
                         IsSupportSinglePointCalibration = true;
                     }

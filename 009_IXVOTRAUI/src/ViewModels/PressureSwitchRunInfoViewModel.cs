@@ -8,8 +8,8 @@ using IXVOTRA.UI.Views;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using Obdalio.Core;
-using Obdalio.Core.Switch;
+using Xmas12.Core;
+using Xmas12.Core.Switch;
 using MaterialDesignThemesBase;
 
 namespace IXVOTRA.UI.ViewModels

@@ -20,11 +20,11 @@ using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.UI.MasterStyle;
 using SkiaSharp;
 using System.Collections.ObjectModel;
-using Obdalio.Business;
-using Obdalio.Core;
-using Obdalio.Core.Switch;
-using Obdalio.DotNetEx;
-using Unit = Obdalio.Core.Unit;
+using Xmas12.Business;
+using Xmas12.Core;
+using Xmas12.Core.Switch;
+using Xmas12.DotNetEx;
+using Unit = Xmas12.Core.Unit;
 using Application = System.Windows.Application;
 
 namespace IXVOTRA.UI.ViewModels;
@@ -239,8 +239,8 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 
             // The test range is narrowed to the controller's input range only when the two ranges
             // overlap. Otherwise the test range is kept as it is.
-            if (Obdalio.DotNetEx.XMath.IsLess(minInputPoint, _ControlUpper) &&
-                Obdalio.DotNetEx.XMath.IsGreater(maxInputPoint, _ControlLower))
+            if (Xmas12.DotNetEx.XMath.IsLess(minInputPoint, _ControlUpper) &&
+                Xmas12.DotNetEx.XMath.IsGreater(maxInputPoint, _ControlLower))
             {
                 // Example: a test range of -10..200 and an input range of 0..150 give control
                 // limits of 0..150.
@@ -910,13 +910,13 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
             // Both gaps between the last three values must be within _CondicationValue. Example:
             // 100.02, 100.05, 100.03 with a limit of 0.1 pass.
             var diff1 = Math.Abs(values[startIndex + 0] - values[startIndex + 1]);
-            if (Obdalio.DotNetEx.XMath.IsGreater(diff1, _CondicationValue))
+            if (Xmas12.DotNetEx.XMath.IsGreater(diff1, _CondicationValue))
             {
                 return false;
             }
 
             var diff2 = Math.Abs(values[startIndex + 1] - values[startIndex + 2]);
-            if (Obdalio.DotNetEx.XMath.IsGreater(diff2, _CondicationValue))
+            if (Xmas12.DotNetEx.XMath.IsGreater(diff2, _CondicationValue))
             {
                 return false;
             }

@@ -7,7 +7,7 @@ using IXVOTRA.DataCenter.Data.DB;
 using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.UI.MasterStyle;
 using System.Windows.Input;
-using Obdalio.Core;
+using Xmas12.Core;
 namespace IXVOTRA.UI.ViewModels
 {
     /// <summary>

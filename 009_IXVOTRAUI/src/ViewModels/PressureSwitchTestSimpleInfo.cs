@@ -58,7 +58,7 @@ namespace IXVOTRA.UI.ViewModels
                 info.Name = dbTestSimpleInfo.Name;
                 info.Operator = dbTestSimpleInfo.Operator;
                 info.ExecuteDateTimeTicks = dbTestSimpleInfo.ExecuteDateTimeTicks;
-                info.ExecuteDateTime = Obdalio.OS.DateTimeHelper.Format_Local_WithoutSecond(dbTestSimpleInfo.ExecuteDateTimeTicks);
+                info.ExecuteDateTime = Xmas12.OS.DateTimeHelper.Format_Local_WithoutSecond(dbTestSimpleInfo.ExecuteDateTimeTicks);
                 return info;
             }
             catch

@@ -3,13 +3,13 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Configuration.GeneralSetting;
 using Framework;
-using Obdalio.Business;
+using Xmas12.Business;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.Enums;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.UI.MasterStyle;
 using MaterialDesignThemes.Wpf;
-using Obdalio.Log;
+using Xmas12.Log;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -4,14 +4,14 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Configuration.GeneralSetting;
 using Framework;
-using Obdalio.Business;
+using Xmas12.Business;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.Enums;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using MaterialDesignThemes.Wpf;
-using Obdalio.Log;
+using Xmas12.Log;
 using System.IO.Ports;
 
 namespace IXVOTRA.UI.ViewModels

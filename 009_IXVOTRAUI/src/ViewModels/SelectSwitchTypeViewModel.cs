@@ -7,7 +7,7 @@ using IXVOTRA.UI.Helper;
 using IXVOTRA.UI.MasterStyle;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Obdalio.Core.Switch;
+using Xmas12.Core.Switch;
 
 namespace IXVOTRA.UI.ViewModels;
 

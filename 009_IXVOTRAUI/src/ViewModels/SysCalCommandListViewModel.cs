@@ -8,8 +8,8 @@ using IXVOTRA.UI.Views;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using PressureType = Obdalio.Core.PressureType;
-using CalibrationRole = Obdalio.Core.CalibrationRole;
+using PressureType = Xmas12.Core.PressureType;
+using CalibrationRole = Xmas12.Core.CalibrationRole;
 
 namespace IXVOTRA.UI.ViewModels
 {

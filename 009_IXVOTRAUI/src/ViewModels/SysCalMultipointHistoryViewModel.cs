@@ -5,7 +5,7 @@ using IXVOTRA.UI.MasterStyle;
 using System.Collections.ObjectModel;
 using System;
 using System.Windows.Input;
-using Obdalio.Core;
+using Xmas12.Core;
 
 namespace IXVOTRA.UI.ViewModels
 {

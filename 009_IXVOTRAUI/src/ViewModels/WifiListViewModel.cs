@@ -4,7 +4,7 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Configuration.GeneralSetting;
 using Framework;
-using Obdalio.Business;
+using Xmas12.Business;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.Enums;
 using IXVOTRA.NngComm.BusinessModel.SysData;
@@ -13,7 +13,7 @@ using IXVOTRA.Common.OSHelper;
 using IXVOTRA.UI.Views.Diglog;
 using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;
-using Obdalio.Log;
+using Xmas12.Log;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -49,7 +49,7 @@ namespace IXVOTRA.UI.Views
 
             if (!ControllerAPI.EntryLiquidCircuitInfo())
             {
-                Obdalio.Log.LogHelper.Warn("ControllerAPI.EntryLiquidCircuitInfo Error");
+                Xmas12.Log.LogHelper.Warn("ControllerAPI.EntryLiquidCircuitInfo Error");
             }
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
 
@@ -328,7 +328,7 @@ namespace IXVOTRA.UI.Views
         {
             if (!ControllerAPI.ExitLiquidCircuitInfo())
             {
-                Obdalio.Log.LogHelper.Warn("ControllerAPI.ExitLiquidCircuitInfo Error");
+                Xmas12.Log.LogHelper.Warn("ControllerAPI.ExitLiquidCircuitInfo Error");
             }
             // Without this, the event source keeps a reference to this window and keeps calling
             // ReceiveLiveData.

@@ -1,6 +1,6 @@
 using System.IO.Ports;
 using System.Text;
-using Obdalio.Comm.Server;
+using Xmas12.Comm.Server;
 
 namespace IXVOTRA.Remote.Comm
 {

@@ -3,9 +3,9 @@ using IXVOTRA.Communication.Bluetooth;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel;
 using System.IO.Ports;
-using Obdalio.Comm.Server;
-using Obdalio.Log;
-using Obdalio.Utility;
+using Xmas12.Comm.Server;
+using Xmas12.Log;
+using Xmas12.Utility;
 
 namespace IXVOTRA.Remote.Comm
 {

@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using System;
 using System.Collections.Generic;
-using Obdalio.Core.Switch;
+using Xmas12.Core.Switch;
 using Framework;
 using MaterialDesignThemesBase;
 using IXVOTRA.Common.Enum;

@@ -13,7 +13,7 @@ using System.Linq;
 using NngLiveData = IXVOTRA.NngClient.Model.LiveData;
 using System.Collections.ObjectModel;
 using System.Threading;
-using Obdalio.Core;
+using Xmas12.Core;
 using System.Windows;
 
 namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
