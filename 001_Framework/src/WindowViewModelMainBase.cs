@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Configuration;
-using IXVOTRA.Common.Models;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel;

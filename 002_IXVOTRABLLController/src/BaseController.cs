@@ -9,7 +9,7 @@ using Xmas12.Business.Pressure;
 using Xmas12.Business;
 using Xmas12.Business.PressureModule;
 using Xmas12.Core;
-using static IXVOTRA.Common.Enum;
+using IXVOTRA.Common.Enum;
 using IXVOTRA.BLL.Controller.Board;
 using Xmas12.Log;
 using Xmas12.Business.ProcessFunctions;

@@ -7,7 +7,6 @@ using Xmas12.Message.NNG.Serialization;
 
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.NngComm.Extension.NngModel;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.SysData;

@@ -3,7 +3,7 @@ using IXVOTRA.BLL.Controller.ControlTask;
 using IXVOTRA.BLL.Controller.Enums;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
-using MPC.Platform;
+using Xmas12.Platform.Aaeon;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using Xmas12.Business;

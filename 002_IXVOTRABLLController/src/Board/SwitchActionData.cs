@@ -1,5 +1,5 @@
 using Xmas12.Core;
-using static Xmas12.Core.Switch;
+using Xmas12.Core.Switch;
 
 namespace IXVOTRA.BLL.Controller.Board
 {

@@ -9,7 +9,6 @@ using Xmas12.Message.NNG.CommMsg;
 using IXVOTRA.NngComm.BusinessModel;
 using Xmas12.Core;
 using IXVOTRA.NngComm.BusinessModel.Module;
-using IXVOTRA.NngComm.BusinessModel.Module.Diagnosis;
 
 
 namespace IXVOTRA.NngClient.API;

@@ -1,5 +1,4 @@
 using Xmas12.Message.NNG.CommMsg;
-using static IXVOTRA.Common.Tool.NngEnumHelper;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;

@@ -9,7 +9,7 @@ using IXVOTRA.BLL.Controller.Enums;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.DataCenter;
-using MPC.Platform;
+using Xmas12.Platform.Aaeon;
 using Xmas12.Business;
 using Xmas12.Business.Pressure;
 using Xmas12.Business.PressureModule;

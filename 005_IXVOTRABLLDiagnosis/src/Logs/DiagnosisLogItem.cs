@@ -32,6 +32,7 @@ namespace IXVOTRA.BLL.Diagnosis.Logs
         public DiagnosisLogItem(int code):this(DateTime.Now,(ushort)code,TriggerType.Rending, "", "", "", null)
         {
         }
+        public DiagnosisLogItem(Xmas12.Diagnosis.XException e) : this(e.ExceptionDateTime, (ushort)e.ErrorCode, TriggerType.Trigger, e.Message, "", "", e.Params) { }
         #endregion
 
         #region Property

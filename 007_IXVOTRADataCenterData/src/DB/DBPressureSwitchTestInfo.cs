@@ -1,5 +1,4 @@
 using Dapper;
-using IXVOTRA.DataCenter.Data.DataBase;
 using System;
 using System.Collections.Generic;
 using Microsoft.Data.Sqlite;

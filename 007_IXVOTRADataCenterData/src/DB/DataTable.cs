@@ -99,7 +99,7 @@ namespace IXVOTRA.DataCenter.Data.DB
                 var sql = GetSql();
                 Console.WriteLine(sql);
                 // Buffered so that all rows are read before the connection is disposed.
-                var res = cnn.Query(sql, buffered: true);
+                var res = cnn.Query(sql, sqlBuilder.AddTemplate(sql).Parameters, buffered: true);
 
                 // A fresh builder drops this query's clauses so they do not carry into the next
                 // query.
@@ -116,7 +116,7 @@ namespace IXVOTRA.DataCenter.Data.DB
 
                 var sql = GetSql();
                 Console.WriteLine(sql);
-                var res = cnn.Query(sql, buffered: true).FirstOrDefault();
+                var res = cnn.Query(sql, sqlBuilder.AddTemplate(sql).Parameters, buffered: true).FirstOrDefault();
 
                 sqlBuilder = new SqlBuilder();
                 return res;

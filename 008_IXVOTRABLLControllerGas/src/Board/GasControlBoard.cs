@@ -21,7 +21,7 @@ using IXVOTRA.BLL.Controller.ControlTask;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.Common.Dictionary;
-using MPC.Platform;
+using Xmas12.Platform.Aaeon;
 
 namespace IXVOTRA.BLL.Controller.Gas.Board
 {

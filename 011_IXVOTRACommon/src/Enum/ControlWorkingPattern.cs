@@ -7,6 +7,8 @@ namespace IXVOTRA.Common.Enum
     {
         Fast = 0,
         Standard = 1,
-        Custom = 2
+        Custom = 2,
+        Normal = Standard,
+        AlwaysOnWithExHaust
     }
 }

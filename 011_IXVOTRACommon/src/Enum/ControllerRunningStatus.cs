@@ -22,6 +22,9 @@ namespace IXVOTRA.Common.Enum
 		/// <summary>
 		/// Jumps from 9 to 256 instead of taking the next number, 10.
 		/// </summary>
-		VirtualProcessTest = 256
+		VirtualProcessTest = 256,
+		控制阀自校准中 = CtrlValveCalibration,
+		液源模块自校准中 = SupplyPressureModuleCalibration,
+		Hold = Vent, RunAsController = Control, Normal = Measure, Controlling = Control, Measuring = Measure, Venting = Vent
 	}
 }

@@ -24,6 +24,13 @@ namespace IXVOTRA.Common.Enum
 		S1,
 		S2,
 		Accumulator,
-		Switch
+		Switch,
+		Art,
+		ExtPM,
+		Max,
+		Min,
+		PMH,
+		PP,
+		PistonPct
 	}
 }

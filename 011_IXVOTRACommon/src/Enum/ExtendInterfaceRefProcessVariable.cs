@@ -11,6 +11,7 @@ namespace IXVOTRA.Common.Enum
 		Pressure,
 		VSupply,
 		Supply,
-		Target
+		Target,
+		TargetPressure = Target
 	}
 }

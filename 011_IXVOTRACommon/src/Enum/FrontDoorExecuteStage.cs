@@ -14,6 +14,8 @@ namespace IXVOTRA.Common.Enum
 		OpenAccumulatorChecking,
 		OpenFinished,
 		CloseAccumulatorChecking,
-		CloseFinished
+		CloseFinished,
+		VentReady, VentFinish, VacReady, VacFinish, Finished, VentDisconnect, VacDisconnect,
+		NotExecuted = None, OpenedWaiting = OpenWaiting, Running, Completed, Executed
 	}
 }

@@ -9,6 +9,8 @@ namespace IXVOTRA.Common.Enum
 	public enum GPIBChangedType
 	{
 		NewGPIB,
-		Address
+		Address,
+		AddressChanged,
+		PortChanged
 	}
 }

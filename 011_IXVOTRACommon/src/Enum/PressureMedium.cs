@@ -10,6 +10,8 @@ namespace IXVOTRA.Common.Enum
 	{
 		Gas,
 		Water,
-		Oil
+		Oil,
+		None = -1,
+		Liquid = Water
 	}
 }

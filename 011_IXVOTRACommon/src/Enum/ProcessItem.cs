@@ -10,6 +10,7 @@ namespace IXVOTRA.Common.Enum
 	{
 		CalibrationAuto,
 		CalibrationSourceModule,
-		Exhaust
+		Exhaust,
+		CalibrationSensor
 	}
 }

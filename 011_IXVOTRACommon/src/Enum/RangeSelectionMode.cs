@@ -9,6 +9,7 @@ namespace IXVOTRA.Common.Enum
 	public enum RangeSelectionMode
 	{
 		Manual,
-		Auto
+		Auto,
+		Automatic = Auto
 	}
 }

@@ -9,6 +9,7 @@ namespace IXVOTRA.Common.Enum
 	public enum RemindType
 	{
 		FixedDateTime,
-		Period
+		Period,
+		RemindDate = FixedDateTime, RemindDays = Period
 	}
 }

@@ -16,6 +16,7 @@ namespace IXVOTRA.Common.Enum
 		SwitchAutoTest,
 		AutoStep,
 		LeakTest,
-		ProgramTest
+		ProgramTest,
+		FrontDoorOpening = FrontDoorOpen
 	}
 }

@@ -41,6 +41,19 @@ namespace IXVOTRA.Common.Enum
 		UpdateHomeScreen,
 		UpdateLockScreen,
 		SystemInfo,
-		GPIB
+		GPIB,
+		DiagnosticStart,
+		DiagnosticUIClose,
+		DiagnosticUIOpen,
+		Language,
+		NetChanged,
+		ScreenCheckAudioTest,
+		ScreenCheckDeadPixelTest,
+		ScreenCheckLightTest,
+		ScreenCheckMenuPage,
+		ScreenCheckTouchTest,
+		UDiskInsert,
+		UDiskRemove,
+		WifiChanged
 	}
 }

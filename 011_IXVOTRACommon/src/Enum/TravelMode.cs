@@ -9,6 +9,7 @@ namespace IXVOTRA.Common.Enum
 	public enum TravelMode
 	{
 		RoundTrip,
-		OneWay
+		OneWay,
+		Linear = OneWay
 	}
 }

@@ -9,6 +9,7 @@ namespace IXVOTRA.Common.Enum
 	public enum TriggerType
 	{
 		Increased,
-		Disappeared
+		Disappeared,
+		Trigger = Increased, StartTrigger = Increased, Rending = Disappeared, EndTrigger = Disappeared, None = -1
 	}
 }

@@ -10,6 +10,8 @@ namespace IXVOTRA.Common.Enum
 	{
 		Adaption,
 		Manual,
-		Normal
+		Normal,
+		Switching,
+		LessThan100mL, Custom, AutoDetection
 	}
 }

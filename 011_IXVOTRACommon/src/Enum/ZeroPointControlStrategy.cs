@@ -9,6 +9,8 @@ namespace IXVOTRA.Common.Enum
 	public enum ZeroPointControlStrategy
 	{
 		VentToZero,
-		ControlToZero
+		ControlToZero,
+		RelateOutput,
+		NothingDo, RunOnceFirst, Auto
 	}
 }

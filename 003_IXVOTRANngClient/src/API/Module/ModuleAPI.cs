@@ -1,17 +1,13 @@
-using IXVOTRA.Common.Class;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.Module;
-using IXVOTRA.NngComm.Channel;
-using IXVOTRA.NngComm.ChannelSetting;
 using Xmas12.Core;
 using Xmas12.Message.NNG.CommMsg;
 using Xmas12.Message.NNG.Serialization;
 using Xmas12.Log;
 using Xmas12;
 using System.Reflection;
-using IXVOTRA.NngComm.Channel.TcpChannel;
 using Xmas12.DotNetEx;
 
 namespace IXVOTRA.NngClient.API.Module

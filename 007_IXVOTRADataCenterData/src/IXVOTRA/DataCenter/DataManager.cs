@@ -143,7 +143,7 @@ namespace IXVOTRA.DataCenter
                 case CalibrationRecordType.PressureSource:
                     deviceDirPath = ConfigDefine.DataDirectory_CalibrationRecordPressureSource;
                     break;
-                case CalibrationRecordType.Self:
+                case CalibrationRecordType.SelfCalibration:
                     deviceDirPath = ConfigDefine.DataDirectory_CalibrationRecordSelf;
                     break;
             }

@@ -1,0 +1,6 @@
+namespace IXVOTRA.Common
+{
+    public static class CommonHelper
+    {
+    }
+}

@@ -1,0 +1,75 @@
+using Xmas12.Core;
+
+namespace Xmas12.Business
+{
+    public enum ModuleStatus
+    {
+        NONE = 0,
+        OffCommunication = 0,
+        ONLINE = 1,
+        OnCommunication = 1,
+    }
+
+    public enum AutoRangeType
+    {
+        Manual,
+        Auto,
+    }
+
+    /// <summary>Prompts a module plays: over-range alarm start/stop, online, offline (and two spare ones).</summary>
+    public class BusinessSounds
+    {
+        public BusinessSounds(Action startOverRangeAlarm, Action stopOverRangeAlarm, Action onlinePrompt, Action offlinePrompt,
+            Action startAlarm = null, Action stopAlarm = null)
+        {
+            StartOverRangeAlarm = startOverRangeAlarm;
+            StopOverRangeAlarm = stopOverRangeAlarm;
+            OnlinePrompt = onlinePrompt;
+            OfflinePrompt = offlinePrompt;
+            StartAlarm = startAlarm;
+            StopAlarm = stopAlarm;
+        }
+
+        public Action StartOverRangeAlarm { get; }
+        public Action StopOverRangeAlarm { get; }
+        public Action OnlinePrompt { get; }
+        public Action OfflinePrompt { get; }
+        public Action StartAlarm { get; }
+        public Action StopAlarm { get; }
+    }
+
+    /// <summary>A device module: identity, versions and communication status.</summary>
+    public abstract class BaseModule
+    {
+        private static int s_NextId;
+
+        protected BaseModule(string name)
+        {
+            Id = Interlocked.Increment(ref s_NextId);
+            Name = name;
+        }
+
+        public int Id { get; }
+        public string Name { get; }
+        /// <summary>Kind of module (its position name: IPMH, IPML, EPM, ATM ...); with SN it keys the module's stored settings.</summary>
+        public string ModuleCategory => Name;
+        public string SN { get; protected set; } = string.Empty;
+        public XVersion SWVersion { get; protected set; } = XVersion.Default;
+        public ModuleStatus Status { get; private set; } = ModuleStatus.NONE;
+        public bool IsOnline => Status == ModuleStatus.ONLINE;
+        public BusinessSounds Sounds { get; set; }
+
+        public void SetModuleStatus(ModuleStatus status)
+        {
+            Status = status;
+        }
+
+        /// <summary>Reads the module's identity and configuration; true when it answered.</summary>
+        public abstract bool Initialize();
+
+        public virtual void UnInitialize()
+        {
+            SetModuleStatus(ModuleStatus.NONE);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace IXVOTRA.NngComm.BusinessModel.APP
+{
+    public class NngAutoStepPointCollections
+    {
+        public List<NngAutoStepPoint> Points { get; set; } = new List<NngAutoStepPoint>();
+    }
+}

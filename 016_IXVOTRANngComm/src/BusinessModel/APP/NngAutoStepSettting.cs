@@ -1,0 +1,8 @@
+namespace IXVOTRA.NngComm.BusinessModel.APP
+{
+    public class NngAutoStepSettting
+    {
+        public NngAutoStepOption AutoStepOption { get; set; } = new NngAutoStepOption();
+        public NngAutoStepPointCollections AutoStepPoints { get; set; } = new NngAutoStepPointCollections();
+    }
+}

@@ -1,0 +1,17 @@
+namespace IXVOTRA.NngComm.BusinessModel.Controller
+{
+    public class NngControllerValveStatus
+    {
+        public byte SwitchingValve { get; set; }
+        public float ControllerValveVinL { get; set; }
+        public float ControllerValveVoutL { get; set; }
+        public float ControllerValveVinH { get; set; }
+        public float ControllerValveVoutH { get; set; }
+        public float ControllerPumpSourceOutput { get; set; }
+        public float ControllerPistonOutput { get; set; }
+        public float ControllerPressurePMH { get; set; }
+        public float ControllerPressurePML { get; set; }
+        public float ControllerPumpSpeed { get; set; }
+        public float ControllerPistonSpeed { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace IXVOTRA.NngComm.BusinessModel.Controller
+{
+    public class NngValueModeStepValue
+    {
+        public double StepValue { get; set; }
+        public int PressureUnitId { get; set; }
+    }
+}

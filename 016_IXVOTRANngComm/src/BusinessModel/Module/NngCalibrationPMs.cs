@@ -1,0 +1,7 @@
+namespace IXVOTRA.NngComm.BusinessModel.Module
+{
+    public class NngCalibrationPMs
+    {
+        public List<NngCalibrationPM> Modules { get; set; } = new List<NngCalibrationPM>();
+    }
+}

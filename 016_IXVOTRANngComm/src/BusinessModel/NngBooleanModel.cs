@@ -1,0 +1,14 @@
+namespace IXVOTRA.NngComm.BusinessModel
+{
+    public class NngBooleanModel
+    {
+        public bool BooleanValue { get; set; }
+
+        public NngBooleanModel() { }
+
+        public NngBooleanModel(bool booleanValue)
+        {
+            BooleanValue = booleanValue;
+        }
+    }
+}

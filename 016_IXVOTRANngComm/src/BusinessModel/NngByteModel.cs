@@ -1,0 +1,14 @@
+namespace IXVOTRA.NngComm.BusinessModel
+{
+    public class NngByteModel
+    {
+        public byte ByteValue { get; set; }
+
+        public NngByteModel() { }
+
+        public NngByteModel(byte byteValue)
+        {
+            ByteValue = byteValue;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace IXVOTRA.NngComm.BusinessModel
+{
+    public class NngFanInfo
+    {
+        public NngFanRunningMode FanRunningMode { get; set; }
+        public float FanRatio { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace IXVOTRA.NngComm.BusinessModel
+{
+    public enum NngFanRunningMode
+    {
+        Normal,
+        Fixed
+    }
+}

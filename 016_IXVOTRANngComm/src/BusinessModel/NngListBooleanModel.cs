@@ -1,0 +1,14 @@
+namespace IXVOTRA.NngComm.BusinessModel
+{
+    public class NngListBooleanModel
+    {
+        public List<bool> ListValue { get; set; }
+
+        public NngListBooleanModel() { }
+
+        public NngListBooleanModel(List<bool> listValue)
+        {
+            ListValue = listValue;
+        }
+    }
+}

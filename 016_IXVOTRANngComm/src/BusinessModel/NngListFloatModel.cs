@@ -1,0 +1,14 @@
+namespace IXVOTRA.NngComm.BusinessModel
+{
+    public class NngListFloatModel
+    {
+        public List<float> ListValue { get; set; }
+
+        public NngListFloatModel() { }
+
+        public NngListFloatModel(List<float> listValue)
+        {
+            ListValue = listValue;
+        }
+    }
+}

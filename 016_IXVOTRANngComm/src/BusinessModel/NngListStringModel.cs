@@ -1,0 +1,14 @@
+namespace IXVOTRA.NngComm.BusinessModel
+{
+    public class NngListStringModel
+    {
+        public List<string> ListStringValue { get; set; }
+
+        public NngListStringModel() { }
+
+        public NngListStringModel(List<string> listStringValue)
+        {
+            ListStringValue = listStringValue;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace IXVOTRA.NngComm.BusinessModel.SysData
+{
+    public class NngProductAuthorizationInfo
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace IXVOTRA.NngComm.BusinessModel.SysData
+{
+    public class NngUDisks
+    {
+        public List<string> UDisks { get; set; }
+    }
+}

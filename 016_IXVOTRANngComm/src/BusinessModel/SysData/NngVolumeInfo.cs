@@ -1,0 +1,11 @@
+namespace IXVOTRA.NngComm.BusinessModel.SysData
+{
+    public class NngVolumeInfo
+    {
+        public int Volume { get; set; }
+        public bool TouchToneEnable { get; set; }
+        public bool PromptToneEnable { get; set; }
+        public bool OverrangeToneEnable { get; set; }
+        public bool PressureSwitchToneEnable { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace IXVOTRA.NngComm.BusinessModel.SysData
+{
+    public class NngWlanPoints
+    {
+        public List<NngWlanPoint> WlanPoints { get; set; } = new List<NngWlanPoint>();
+    }
+}
