@@ -6,6 +6,7 @@ using Xmas12.Core;
 
 namespace IXVOTRA.Tests;
 
+[Collection("MfrConfigPath")]
 public class ConfigCenterTests : IDisposable
 {
     private readonly string _Dir = Path.Combine(Path.GetTempPath(), "cfgtest_" + Guid.NewGuid().ToString("N"));

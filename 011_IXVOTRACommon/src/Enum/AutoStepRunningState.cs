@@ -21,6 +21,8 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 正在暂停
         /// </summary>
-        Pausing = 2
+        Pausing = 2,
+        Finished = 3,
+        Paused = Pausing, Pause = Pausing, Stepping = Running, STOPED = Stopped, NONE = Unkown, UNKNOWN = Unkown
     }
 }

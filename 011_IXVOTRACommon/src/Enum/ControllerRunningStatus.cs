@@ -25,6 +25,9 @@ namespace IXVOTRA.Common.Enum
 		VirtualProcessTest = 256,
 		控制阀自校准中 = CtrlValveCalibration,
 		液源模块自校准中 = SupplyPressureModuleCalibration,
-		Hold = Vent, RunAsController = Control, Normal = Measure, Controlling = Control, Measuring = Measure, Venting = Vent
+		Hold = Vent, RunAsController = Control, Normal = Measure, Controlling = Control, Measuring = Measure, Venting = Vent,
+		Idle = Measure, Ventting = Vent, Exhausting = Exhaust, ToControl = Control, Positive = Control, KEEPING = Control,
+		Executing = CtrlModuleChanging, ModuleChanging = CtrlModuleChanging, MODULECHANGING = CtrlModuleChanging, GASPROCESSING = ProcessTest,
+		Vacuum = 10, Checking = 11, ZeroCalibrating = 12, None = 13
 	}
 }

@@ -17,6 +17,7 @@ namespace IXVOTRA.Common.Enum
 		SwitchWithouDeadband,
 		RemoteControl,
 		PositiveSupply,
-		ReciprocationControl
+		ReciprocationControl,
+		EiManual = Manual, EiAuto = GasLiquidSeparator, Simulation
 	}
 }

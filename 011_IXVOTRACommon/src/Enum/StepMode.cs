@@ -11,6 +11,8 @@ namespace IXVOTRA.Common.Enum
 		Point,
 		Percent,
 		Value,
-		Custom
+		Custom,
+		Equal = Point, PointCount = Point, Step = Value, StepValue = Value, ValueMode = Value, Free = Custom, PercentMode = Percent,
+		FormalAtmRef, PostAtmRef, Datum, CombineSmallMode, CombineMediumMode, CombineLargeMode
 	}
 }

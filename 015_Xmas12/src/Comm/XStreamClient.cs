@@ -10,8 +10,9 @@ namespace Xmas12.Comm
         private Stream _In;
         private Stream _Out;
         private readonly object _ReadLock = new object();
-        private Task<int> _Pending;
-        private byte[] _PendingBuffer = new byte[4096];
+        // A reader thread of its own fills the chunks, so a read never waits on the thread pool.
+        private System.Collections.Concurrent.BlockingCollection<byte[]> _Chunks;
+        private byte[] _PendingBuffer = new byte[0];
         private int _Start, _Left;
 
         public XStreamClient(Stream input, Stream output)
@@ -28,7 +29,7 @@ namespace Xmas12.Comm
         {
             _In = input;
             _Out = output;
-            _Pending = null;
+            _Chunks = null;
             _Left = 0;
         }
 
@@ -41,7 +42,7 @@ namespace Xmas12.Comm
             _In?.Dispose();
             if (!ReferenceEquals(_In, _Out)) _Out?.Dispose();
             _In = _Out = null;
-            _Pending = null;
+            _Chunks = null;
             _Left = 0;
         }
 
@@ -59,16 +60,13 @@ namespace Xmas12.Comm
             {
                 if (_Left == 0)
                 {
-                    // A read that timed out stays pending and its bytes are handed out by the next call.
-                    if (_Pending == null)
-                        _Pending = _In.ReadAsync(_PendingBuffer, 0, _PendingBuffer.Length);
-                    if (!_Pending.Wait(timeoutMs < 0 ? 0 : timeoutMs))
+                    if (_Chunks == null) StartReader();
+                    if (!_Chunks.TryTake(out var chunk, timeoutMs < 0 ? 0 : timeoutMs))
                         return 0;
-                    int n = _Pending.Result;
-                    _Pending = null;
-                    if (n <= 0) throw new IOException("Stream closed");
+                    if (chunk.Length == 0) throw new IOException("Stream closed");
+                    _PendingBuffer = chunk;
                     _Start = 0;
-                    _Left = n;
+                    _Left = chunk.Length;
                 }
                 int c = Math.Min(count, _Left);
                 Array.Copy(_PendingBuffer, _Start, buffer, offset, c);
@@ -76,6 +74,24 @@ namespace Xmas12.Comm
                 _Left -= c;
                 return c;
             }
+        }
+
+        private void StartReader()
+        {
+            var chunks = _Chunks = new System.Collections.Concurrent.BlockingCollection<byte[]>();
+            var input = _In;
+            new Thread(() =>
+            {
+                var buf = new byte[4096];
+                try
+                {
+                    int n;
+                    while ((n = input.Read(buf, 0, buf.Length)) > 0)
+                        chunks.Add(buf.Take(n).ToArray());
+                }
+                catch (Exception) { }
+                chunks.Add(new byte[0]);
+            }) { IsBackground = true, Name = "XStreamClient reader" }.Start();
         }
 
         public virtual void DiscardInBuffer()

@@ -6,7 +6,7 @@ namespace IXVOTRA.NngComm.BusinessModel
     {
         public bool Enable { get; set; }
         public RemindType Type { get; set; }
-        public int RemindDays { get; set; }
+        public ushort RemindDays { get; set; }
         public DateTime RemindDate { get; set; }
     }
 }
