@@ -55,6 +55,14 @@ namespace IXVOTRA
             IntPtr hwnd = new WindowInteropHelper(this).Handle;
             HwndSource.FromHwnd(hwnd).AddHook(WndProc);
         }
+
+        /// <summary>
+        /// The hook the window adds: no message is handled here, each goes on to WPF.
+        /// </summary>
+        private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            return IntPtr.Zero;
+        }
     
         /// <summary>
         /// The event is raised on a thread-pool thread, so the visibility change is marshalled to
