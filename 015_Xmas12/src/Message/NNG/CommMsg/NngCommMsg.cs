@@ -20,6 +20,10 @@ namespace Xmas12.Message.NNG.CommMsg
         public MsgStatus Status { get; set; }
         public string ErrorMessage { get; set; }
 
+        /// <summary>The other side answered without an error.</summary>
+        [IgnoreMember]
+        public bool IsOK => Status == MsgStatus.Success;
+
         public NngCommMsg() { }
 
         public NngCommMsg(string methodName, byte[] data, SerializeType serializeType)
