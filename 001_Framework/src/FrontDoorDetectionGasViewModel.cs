@@ -99,7 +99,7 @@ namespace Framework
                 RealTimePressure = liveData.ValueText + " " + liveData.UnitText;
                 // If there is no AccPressValue entry in the packet, the previous accumulator
                 // value, unit and colour stay on screen.
-                var accumulatoValue = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.AccPressValue);
+                var accumulatoValue = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == ExtendInfoType.Accumulator);
                 if (accumulatoValue != null)
                 {
                     AccumulatorPressure = accumulatoValue.ValueText;
@@ -115,7 +115,7 @@ namespace Framework
                 }
 
                 //IPMH摸块状态
-                var IPMHData = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.H);
+                var IPMHData = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.PMH);
                 //存在在线状态的重新加载
                 if (IPMHData != null && IPMHData.IsOnline != liveData.IPMHIsOnline)
                 {
@@ -131,7 +131,7 @@ namespace Framework
                     IPMHData.PressureUnit = liveData.IPMH_UnitText;
                 }
                 //IPML摸块状态
-                var IPMLData = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.L);
+                var IPMLData = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.PML);
                 //存在在线状态的重新加载
                 if (IPMLData != null && IPMLData.IsOnline != liveData.IPMLIsOnline)
                 {
@@ -144,9 +144,9 @@ namespace Framework
                     IPMLData.PressureUnit = liveData.IPML_UnitText;
                 }
                 //ATM摸块状态
-                var ATMData = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.A);
+                var ATMData = ModuleInfoList.FirstOrDefault(o => o.ModuleType == BoardPMType.ATM);
                 //存在在线状态的重新加载
-                if (ATMData != null && liveData.ATMType == BoardPMType.A && ATMData.IsOnline != liveData.ATMIsOnline)
+                if (ATMData != null && liveData.ATMType == BoardPMType.ATM && ATMData.IsOnline != liveData.ATMIsOnline)
                 {
                     // For the A module, a rebuild is considered only when live data also reports
                     // ATMType A. Otherwise the pressure is copied even if the online state

@@ -28,7 +28,7 @@ namespace Framework
 
             // A removed fault shows only its title and time. Status and remedy steps are hidden,
             // and the method returns before any code-specific handling.
-            if (nngDiagnosis.ExceptionTriggerType== IXVOTRA.Common.Enum.TriggerType.Remove)
+            if (nngDiagnosis.ExceptionTriggerType== IXVOTRA.Common.Enum.TriggerType.Disappeared)
             {
                 systemWarningInfo.TitleText = langResource["Remove"];
                 systemWarningInfo.IsShowStatus = false;

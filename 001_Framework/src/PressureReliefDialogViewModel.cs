@@ -112,12 +112,12 @@ namespace Framework
 
             // Progress is taken only while the status is Ventilate. In any other status the last
             // shown value stays.
-            if (LiveData.ControlStatus == ControllerRunningStatus.Ventilate)
+            if (LiveData.ControlStatus == ControllerRunningStatus.Exhaust)
                 LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // Exactly 100 counts as success and closes with true. Any value above 100 shows the
             // error text and leaves the dialog open. Both cases stop the run first.
-            if (LiveData.ControlStatus == ControllerRunningStatus.Ventilate && liveData.ControlExecutinngProgress >= 100)
+            if (LiveData.ControlStatus == ControllerRunningStatus.Exhaust && liveData.ControlExecutinngProgress >= 100)
             {
                 // The finishing step runs through Dispatcher.Invoke, which blocks this handler
                 // until the UI thread has run it.

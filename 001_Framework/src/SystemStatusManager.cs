@@ -1,9 +1,8 @@
 using IXVOTRA.Common.Enum;
-using IXVOTRA.NngComm.BusinessModel.PracticalData;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
-using MPC.Platform;
+using Xmas12.Platform.Aaeon;
 using Xmas12.Log;
 using System;
 using System.Collections.Generic;
@@ -125,7 +124,7 @@ namespace Framework
             #region CPS
             // When CPS is not the vent mode, the icon keeps its last value and only visibility
             // changes.
-            IsShowCPS = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSControl;
+            IsShowCPS = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.CPSOutput;
             if (IsShowCPS)
             {
                 if (liveData.ExtendInterfaceStatus.Vent)
@@ -136,8 +135,8 @@ namespace Framework
             #endregion
 
             #region 真空泵
-            if (liveData.ExtendInterfaceStatus.DRV1Mode == ExtendInterfaceOutputMode.VACControl ||
-                liveData.ExtendInterfaceStatus.DRV2Mode == ExtendInterfaceOutputMode.VACControl)
+            if (liveData.ExtendInterfaceStatus.DRV1Mode == ExtendInterfaceOutputMode.VacuumPump ||
+                liveData.ExtendInterfaceStatus.DRV2Mode == ExtendInterfaceOutputMode.VacuumPump)
                 IsShowVacuumPump = true;
             else
                 IsShowVacuumPump = false;

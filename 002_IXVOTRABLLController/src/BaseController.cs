@@ -13,7 +13,6 @@ using IXVOTRA.Common.Enum;
 using IXVOTRA.BLL.Controller.Board;
 using Xmas12.Log;
 using Xmas12.Business.ProcessFunctions;
-using static IXVOTRA.Common.CommonHelper;
 using IXVOTRA.Common;
 using static IXVOTRA.BLL.Controller.Calculator.SetpointRangeCalculator;
 

@@ -11,6 +11,7 @@ using Xmas12.Business;
 using Xmas12.Business.Config;
 using Xmas12.Business.ProcessFunctions;
 using Xmas12.Log;
+using Xmas12.DotNetEx;
 using IXVOTRA.BLL.ExtInterface;
 
 namespace IXVOTRA.BLL.Controller.Gas

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using IXVOTRA.BLL.Diagnosis.LiveDiagnosis;
+using static IXVOTRA.BLL.Diagnosis.LiveDiagnosis;
 using Xmas12.Diagnosis;
 using IXVOTRA.BLL.Controller.Gas.Board;
 using IXVOTRA.Common.Dictionary;

@@ -14,7 +14,8 @@ namespace MaterialDesignThemesBase
     /// </summary>
     public class XKeyboardMemoryDataVM
     {
-        public int ID { get; set; }
+        public string ID { get; set; }
         public string MemoryValue { get; set; }
+        public DateTime CreateDate { get; set; }
     }
 }

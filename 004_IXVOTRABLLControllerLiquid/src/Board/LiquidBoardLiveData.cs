@@ -13,7 +13,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
     /// in static shared objects. CalibrationData and the other sub-block properties therefore
     /// return the latest frame of that type, not this frame's.
     /// </summary>
-    public struct LiquidBoardLiveData : ILiveData
+    public partial struct LiquidBoardLiveData : ILiveData
     {
         public LiquidBoardLiveDataType LiveDataType
         {

@@ -1,4 +1,5 @@
 using IXVOTRA.BLL.Controller.Calculator;
+using IXVOTRA.Common.Enum;
 using System;
 using System.Collections.Generic;
 using Xmas12.Core;
@@ -7,6 +8,40 @@ using Xmas12.Log;
 
 namespace IXVOTRA.BLL.Controller.Liquid.Board
 {
+    public partial struct LiquidBoardLiveData
+    {
+        private LiquidBoardLiveDataType _liveDataType;
+        private ControllerRunningStatus _ctrlStatus;
+        private byte _ctrlExecutingProgress;
+        private bool _isCtrlModuleAuto;
+        private byte _currentCtrlModuleIndex;
+        private byte _modulesStatus;
+        private float _currentCtrlModulePressureRaw;
+        private PressureType _pType;
+        private float _pressure;
+        private float _target;
+        private float _pumpSourcePressure;
+        private float _superchargeFrontPressure;
+        private float _pistonPosition;
+        private float _IPMH_kPa_OrgPType;
+        private float _extAPressure;
+        private float _extBPressure;
+        private float _atmosphere;
+        private byte _atmosphereRef;
+        private byte _switchByte;
+        private float _SwitchActionValue;
+        private float _ExtVentValveOpenedRatio;
+        private LiquidBoardLivedataException _exception;
+    }
+
+    /// <summary>The board's pressure unit codes: 0 kPa, 1 Pa, 2 MPa, 3 bar, 4 mbar, 5 psi (others read as kPa).</summary>
+    internal static class PressureUnitMap
+    {
+        private static readonly PressureUnit[] _Units = { PressureUnit.kPa, PressureUnit.Pa, PressureUnit.MPa, PressureUnit.bar, PressureUnit.mbar, PressureUnit.psi };
+
+        public static short GetSystemUnitId(byte boardUnitCode) => (short)(boardUnitCode < _Units.Length ? _Units[boardUnitCode] : PressureUnit.kPa).Id;
+    }
+
     public enum ZeroPointState
     {
         Unknown,
@@ -49,7 +84,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
         public void Execute(LiquidControlBoard board)
         {
-            var exception = board.Livedata?.Exception;
+            var exception = board.Livedata.Exception;
             if (exception == null) return;
             string text = exception.ToString();
             if (text == _LastException) return;

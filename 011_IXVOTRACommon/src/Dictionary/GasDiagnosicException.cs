@@ -55,7 +55,7 @@ namespace IXVOTRA.Common.Dictionary
         /// <summary>
         /// The text is never null, because the fallback is the code's own digits.
         /// </summary>
-        public static (int errCode, string errMsg) GetPair(int errCode)
+        public static (int code, string message) GetPair(int errCode)
         {
             var errMsg = GetMessage(errCode);
             return (errCode, errMsg);

@@ -30,6 +30,7 @@ namespace IXVOTRA.Common.Enum
 		ComponentInitialTest_120 = 120,
 		LiquidSelfDiagnosis_121,
 		PumpTest_200 = 200,
-		Unknow
+		Unknow,
+		Voltage_Current = 1, PressureSensor, PistonNoadTesting, IpmTesting, IplTesting, ExternalTesting, SolenoidValve, Accumulator_Two
 	}
 }

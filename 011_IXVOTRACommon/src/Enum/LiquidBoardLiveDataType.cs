@@ -13,6 +13,8 @@ namespace IXVOTRA.Common.Enum
 		Voltage,
 		Temperature,
 		Current,
-		ControlInformation
+		ControlInformation,
+		CtrlInformation = ControlInformation, All = Normal, CalibrationAndModuleOnlineStatus = Calibration, Pressre_IPM_EPM = Voltage,
+		Process = Temperature, Current_Pressure = Current, StatusAndControl_Project = ControlInformation
 	}
 }

@@ -10,6 +10,7 @@ namespace IXVOTRA.Common.Enum
 	{
 		Manual,
 		Auto,
-		Automatic = Auto
+		Automatic = Auto,
+		AUTOMATIC = Auto
 	}
 }

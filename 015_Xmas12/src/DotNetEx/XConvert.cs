@@ -58,6 +58,8 @@ namespace Xmas12.DotNetEx
 
         public static bool IsEqual(this double a, double b) => Math.Abs(a - b) <= Epsilon * Math.Max(1, Math.Max(Math.Abs(a), Math.Abs(b)));
 
+        public static bool IsEqual(this float a, double b) => IsEqual((double)a, b);
+
         public static bool IsGreater(this double a, double b) => a > b && !IsEqual(a, b);
 
         public static bool IsLess(this double a, double b) => a < b && !IsEqual(a, b);

@@ -1,6 +1,0 @@
-namespace IXVOTRA.Common
-{
-    public static class CommonHelper
-    {
-    }
-}
