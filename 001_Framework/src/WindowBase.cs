@@ -22,6 +22,7 @@ namespace Framework
         /// <summary>
         /// 初始化 <see cref="WindowBase"/> 的新实例类
         /// </summary>        
+        public WindowBase() : this(false) { }
         public WindowBase(bool isSourceInitialize = false)
         {
             MouseDown += WindowBase_MouseDown;

@@ -9,7 +9,9 @@ namespace IXVOTRA.Remote
             Application.EnableVisualStyles();
             // Must run before the first window is created, otherwise it throws.
             Application.SetCompatibleTextRenderingDefault(false);
+#if NET5_0_OR_GREATER
             Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
         }
     }
 }

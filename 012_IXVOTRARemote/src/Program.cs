@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Xmas12.Log;
 using Xmas12.OS;
-using Xmas12.Utility;
 
 namespace IXVOTRA.Remote
 {

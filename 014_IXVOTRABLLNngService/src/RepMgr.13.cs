@@ -24,7 +24,7 @@ using IXVOTRA.NngComm.BusinessModel.SensorSample;
 using IXVOTRA.NngComm.BusinessModel.SysConfig;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using MPC.Platform;
-using static IXVOTRA.Common.Enum;
+using IXVOTRA.Common.Enum;
 using System.Collections.Concurrent;
 using System.Net.NetworkInformation;
 using IXVOTRA.BLL.App.Steps;

@@ -5,7 +5,7 @@ using Xmas12.Log;
 using Xmas12.Message.NNG.CommMsg;
 using Xmas12.Message.NNG.Protocols;
 
-using static IXVOTRA.Common.Enum;
+using IXVOTRA.Common.Enum;
 
 namespace IXVOTRA.BLL.NngService
 {

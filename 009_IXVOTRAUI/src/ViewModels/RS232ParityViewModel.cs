@@ -1,7 +1,6 @@
 using System.Windows;
 using CommunityToolkit.Mvvm.Input;
 using Configuration;
-using Configuration.GeneralSetting;
 using Framework;
 using Xmas12.Business;
 using IXVOTRA.NngClient.API;

@@ -2,7 +2,6 @@ using System.Reflection;
 using System.Windows;
 using CommunityToolkit.Mvvm.Input;
 using Configuration;
-using Configuration.GeneralSetting;
 using Framework;
 using Xmas12.Business;
 using IXVOTRA.NngClient.API;

@@ -5,7 +5,6 @@ using IXVOTRA.NngComm.BusinessModel;
 using System.IO.Ports;
 using Xmas12.Comm.Server;
 using Xmas12.Log;
-using Xmas12.Utility;
 
 namespace IXVOTRA.Remote.Comm
 {

@@ -35,11 +35,9 @@ using System.Diagnostics;
 using IXVOTRA.NngComm.BusinessModel.Notify;
 using IXVOTRA.NngComm.BusinessModel.SysData.NngExceptions;
 using Xmas12.DotNetEx.Compression.Files;
-using Configuration.ServiceHelper;
 using IXVOTRA.Common.Mesage;
 
 
-using static Configuration.ServiceHelper.ServiceOperations;
 using IXVOTRA.NngClient.DataCenter.Entities;
 using Xmas12.Core.Extend;
 using IXVOTRA.DataCenter.DTO;
@@ -49,7 +47,6 @@ using System.Windows.Threading;
 using IXVOTRA.NngClient.Model;
 using System.Globalization;
 using IXVOTRA.UI.ViewModels.Backup;
-using Configuration.Security;
 
 namespace IXVOTRA.UI.ViewModels.Backup
 {

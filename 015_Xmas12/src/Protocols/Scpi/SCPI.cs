@@ -23,6 +23,10 @@ namespace Xmas12.Protocols.Scpi
         private ProcessCommandHandle _ProcessCommandHandle;
         private CancellationTokenSource _Cts;
 
+        /// <summary>IEEE 488.2 Standard Event Status Register; an undefined header sets its command error bit.</summary>
+        public int EventStatus { get; set; }
+        public const int CommandErrorBit = 0x20;
+
         /// <summary>handler gets the parameters after the header and returns the answer (null: none).</summary>
         public void AddCommand(string header, Func<string, IRequest, string> handler)
         {
@@ -76,7 +80,14 @@ namespace Xmas12.Protocols.Scpi
             int sp = message.IndexOf(' ');
             var header = sp < 0 ? message : message.Substring(0, sp);
             var args = sp < 0 ? string.Empty : message.Substring(sp + 1).Trim();
-            string answer = _Commands.TryGetValue(header, out var cmd) ? cmd(args, request) : UndefinedHeaderError;
+            string answer;
+            if (_Commands.TryGetValue(header, out var cmd))
+                answer = cmd(args, request);
+            else
+            {
+                EventStatus |= CommandErrorBit;
+                answer = UndefinedHeaderError;
+            }
             if (!string.IsNullOrEmpty(answer))
                 request.Client?.Send(answer + Terminator);
             return answer;

@@ -1,0 +1,1 @@
+global using Xmas12.Message.NNG.CommMsg;
