@@ -3,7 +3,6 @@ using Framework;
 using Localizations;
 using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;
-using IXVOTRA.UI.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -417,13 +417,13 @@ namespace IXVOTRA.UI
                 // Type 2 picks its icon by board type; a board that is neither Pressure nor Volume
                 // keeps the previous icon.
                 case 2:
-                    if (liveData.BoardType == IXVOTRA.Common.Enum.ControllerBoardType.Pressure)
+                    if (liveData.BoardType == IXVOTRA.Common.Enum.ControllerBoardType.Liquid)
                     {
                         LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark
                         ? "pmhModule_Black_Range_DrawingImage"
                         : "pmhModule_White_Range_DrawingImage";
                     }
-                    else if (liveData.BoardType == IXVOTRA.Common.Enum.ControllerBoardType.Volume)
+                    else if (liveData.BoardType == IXVOTRA.Common.Enum.ControllerBoardType.Gas)
                         LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark
                         ? "intModule_Black_Range_DrawingImage"
                         : "intModule_White_Range_DrawingImage";

@@ -105,21 +105,21 @@ public partial class MainWindow : ToolWindow
                 switch (rangeInfo.Modules[i].BoardPMType)
                 {
                     // NONE gets no icon.
-                    case BoardPMType.NONE:
+                    case BoardPMType.Unknown:
                         break;
-                    case BoardPMType.INT:
+                    case BoardPMType.Controlling:
                         rangeMenuItem.IconSource = "intModule_Range_DrawingImage";
                         rangeMenuItem.SelectedIconSource = "intModule_White_Range_DrawingImage";
                         break;
                     case BoardPMType.PMH:
                         // A PMH module shows its own icon on a field controller and the built-in
                         // icon on a power meter. On any other board it gets no icon.
-                        if (boardType == ControllerBoardType.FIELD_CTR)
+                        if (boardType == ControllerBoardType.Liquid)
                         {
                             rangeMenuItem.IconSource = "pmhModule_Range_DrawingImage";
                             rangeMenuItem.SelectedIconSource = "pmhModule_White_Range_DrawingImage";
                         }
-                        else if(boardType == ControllerBoardType.POWER_METER)
+                        else if(boardType == ControllerBoardType.Gas)
                         {
                             rangeMenuItem.IconSource = "intModule_Range_DrawingImage";
                             rangeMenuItem.SelectedIconSource = "intModule_White_Range_DrawingImage";
@@ -129,12 +129,12 @@ public partial class MainWindow : ToolWindow
                         rangeMenuItem.IconSource = "pmlModule_Range_DrawingImage";
                         rangeMenuItem.SelectedIconSource = "pmlModule_White_Range_DrawingImage";
                         break;
-                    case BoardPMType.INT_EXT:
-                    case BoardPMType.EXT:
+                    case BoardPMType.ExtB:
+                    case BoardPMType.ExtA:
                         rangeMenuItem.IconSource = "extModule_Range_DrawingImage";
                         rangeMenuItem.SelectedIconSource = "extModule_White_Range_DrawingImage";
                         break;
-                    case BoardPMType.INT_ATM:
+                    case BoardPMType.BPM:
                     case BoardPMType.ATM:
                         rangeMenuItem.IconSource = "atmModule_Range_DrawingImage";
                         rangeMenuItem.SelectedIconSource = "atmModule_White_Range_DrawingImage";
@@ -225,11 +225,11 @@ public partial class MainWindow : ToolWindow
                 case BoardPMType.PMH:
                 case BoardPMType.PML:
                     return "intModule_Range_DrawingImage";
-                case BoardPMType.EXT:
-                case BoardPMType.INT_EXT:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     return "extModule_Range_DrawingImage";
                 case BoardPMType.ATM:
-                case BoardPMType.INT_ATM:
+                case BoardPMType.BPM:
                     return "atmModule_Range_DrawingImage";
                 default: return "";
             }
@@ -252,12 +252,12 @@ public partial class MainWindow : ToolWindow
 
                     // EXT never reminds, while INT_EXT uses the external-module config. INT and
                     // NONE fall through to false.
-                    case BoardPMType.EXT:
+                    case BoardPMType.ExtA:
                         return false;
-                    case BoardPMType.INT_EXT:
+                    case BoardPMType.ExtB:
                         return checkCaliDateSxpire(x.Item2, remindConfig.ExterModuleRemindTime);
 
-                    case BoardPMType.INT_ATM:
+                    case BoardPMType.BPM:
                     case BoardPMType.ATM:
                         return checkCaliDateSxpire(x.Item2, remindConfig.ATMModuleRemindTime);
 

@@ -1,13 +1,10 @@
 using CommunityToolkit.Mvvm.Messaging;
 using IXVOTRA.DataCenter.Data.DB;
-using IXVOTRA.DataCenter.Message;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.UI.Command;
 using Configuration;
 using Xmas12.Log;
 using Xmas12.OS;
-using Xmas12.OS.Communication;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

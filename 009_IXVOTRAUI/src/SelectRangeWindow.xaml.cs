@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using Framework;
 
-using STD = IXVOTRA.NngComm.BusinessModel.Protocol.SystemProtocolData;
 
 namespace IXVOTRA.UI
 {

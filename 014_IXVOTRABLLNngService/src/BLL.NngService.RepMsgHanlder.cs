@@ -26,9 +26,8 @@ using IXVOTRA.DataCenter;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.ConfigCenter.Config;
 using IXVOTRA.BLL.NngService.ConfigHelper;
-using IXVOTRA.NngComm.BnModel;
 using IXVOTRA.BLL.AuthoriaztionManager;
-using MPC.Platform;
+using Xmas12.Platform.Aaeon;
 
 namespace IXVOTRA.BLL.NngService
 {

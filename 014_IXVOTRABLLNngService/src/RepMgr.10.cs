@@ -1,5 +1,4 @@
 #region using
-using IXVOTRA.BLL.NngService.NngServiceModel;
 using IXVOTRA.BLL.NngService.ConfigHelper;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.ConfigCenter;
@@ -9,17 +8,10 @@ using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.NngComm.BusinessModel.Remote;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using SysInfo = IXVOTRA.NngComm.BusinessModel.SysInfo;
-using IXVOTRA.NngComm.BusinessModel.Task;
-using IXVOTRA.NngComm.BusinessModel.UpdateFirmware;
-using IXVOTRA.NngComm.BusinessModel.UpdateResource;
-using IXVOTRA.NngComm.BusinessModel.UpdateSoftware;
-using MPC.Platform;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xmas12.Core;
-using Xmas12.Core.Misc;
 using Xmas12.Message.NNG.CommMsg;
 using Xmas12.OS.Linux;
 using Xmas12.OS.Native;
@@ -28,10 +20,8 @@ using Xmas12.Diagnosis;
 using Xmas12.Log;
 using IXVOTRA.DataCenter;
 using System.Security;
-using MPC.Platform.Aaeon;
 using Xmas12.Business.PressureModule;
 using IXVOTRA.BLL.Controller.Liquid.Board;
-using IXVOTRA.BLL.Diagnosis.Base;
 using Xmas12.Business;
 #endregion
 

@@ -1,22 +1,16 @@
 using IXVOTRA.Common.Enum;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.ConfigCenter.Config;
-using MPC.HCI.Common.Entity;
 using IXVOTRA.NngComm.BusinessModel;
 
-using MsgPack.Serialization;
 
 using System;
 using IXVOTRA.BLL.Controller;
 using Xmas12.Core;
-using Xmas12.Message.MQ;
-using Xmas12.Message.MQ.MpcUploadMsg;
 using Xmas12.Message.NNG.CommMsg;
 using IXVOTRA.BLL.Controller.Gas.Board;
 using IXVOTRA.BLL.Controller.Liquid.Board;
-using IXVOTRA.BLL.Controller.Liquid.Board.Entities;
 using IXVOTRA.NngComm.BusinessModel.Controller;
-using IXVOTRA.BLL.Controller.CasSI.Board;
 
 
 #if WIN64||WINCE ||ANDROID

@@ -21,12 +21,9 @@ using IXVOTRA.ConfigCenter.Config;
 using Xmas12.Platform.Aaeon.ColorLed;
 using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.BLL.Controller.Gas.Board;
-using IXVOTRA.BLL.NngService.Extensions;
 using IXVOTRA.BLL.Controller;
 using IXVOTRA.BLL.NngService.ConfigHelper;
-using IXVOTRA.BLL.NngService.ExceptionManage;
 using Xmas12.Business.Pressure;
-using IXVOTRA.BLL.NngService.ZCheck;
 using IXVOTRA.BLL.Diagnosis;
 using Xmas12.Business.DigitalInputOutput;
 

@@ -15,15 +15,9 @@ using IXVOTRA.BLL.ExtInterface;
 using IXVOTRA.Common;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.DataCenter;
-using IXVOTRA.DataCenter.DeviceService.EnumItem;
-using IXVOTRA.DataCenter.DeviceService.Exchange.EnumItem;
 using IXVOTRA.NngComm;
 using IXVOTRA.NngComm.BusinessModel;
-using IXVOTRA.NngComm.BusinessModel.Enums;
-using IXVOTRA.NngComm.BusinessModel.SensorSample;
-using IXVOTRA.NngComm.BusinessModel.SysConfig;
 using IXVOTRA.NngComm.BusinessModel.SysData;
-using MPC.Platform;
 using IXVOTRA.Common.Enum;
 using System.Collections.Concurrent;
 using System.Net.NetworkInformation;
@@ -31,12 +25,9 @@ using IXVOTRA.BLL.App.Steps;
 using Xmas12.Business.PressureModule;
 using Xmas12.Log;
 using System.IO;
-using Xmas12.DotNetEx.SimpleFactory;
 using System.Linq.Expressions;
 using Xmas12.Diagnosis;
 using Xmas12.Platform.Aaeon;
-using IXVOTRA.NngComm.BusinessModel.SysInfo;
-using static Xmas12.OS.LinuxInfo;
 using IXVOTRA.BLL.AuthoriaztionManager;
 
 namespace IXVOTRA.BLL.NngService

@@ -9,7 +9,6 @@ using Xmas12.Business.PressureModule;
 using Xmas12.Core;
 using Xmas12.DotNetEx;
 using Xmas12.Message.NNG.CommMsg;
-using Xmas12.Core.Role;
 using IXVOTRA.BLL.Controller;
 using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.BLL.Controller.Gas.Board;

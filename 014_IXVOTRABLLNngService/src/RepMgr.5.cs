@@ -1,9 +1,6 @@
 using IXVOTRA.BLL.Controller.Gas.Board;
-using IXVOTRA.BLL.Controller.Gas.Board.Config;
 using IXVOTRA.BLL.Controller.Liquid.Board;
-using IXVOTRA.BLL.Controller.Liquid.Board.Config;
 using IXVOTRA.BLL.NngService.ConfigHelper;
-using IXVOTRA.BLL.NngService.DataCenterMgr;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel;

@@ -1,6 +1,5 @@
 using System;
 
-using Xmas12.DotNetEx.SimpleFactory;
 using Xmas12.Log;
 using Xmas12.Message.NNG.CommMsg;
 using Xmas12.Message.NNG.Protocols;

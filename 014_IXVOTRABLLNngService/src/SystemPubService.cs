@@ -3,7 +3,6 @@ using IXVOTRA.BLL.Controller.Calculator;
 using IXVOTRA.BLL.Diagnosis;
 using IXVOTRA.ConfigCenter;
 using IXVOTRA.ConfigCenter.Config;
-using MPC.Messager;
 using IXVOTRA.NngComm;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;

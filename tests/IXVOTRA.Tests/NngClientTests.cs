@@ -14,6 +14,7 @@ namespace IXVOTRA.Tests
     /// The NngClient code path (ClientManager, RemoteAPI, the RS232 topic) against a test Rep and Pub
     /// listening on ConfigDefine's loopback URIs, as the back end does.
     /// </summary>
+    [Collection("NngPorts")]
     public class NngClientTests
     {
         [Fact]

@@ -1,6 +1,7 @@
 using Configuration;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.Model;
+using Model = IXVOTRA.UI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

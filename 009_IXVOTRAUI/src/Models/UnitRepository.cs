@@ -1,4 +1,4 @@
-using BCLConverter.MPC.ULib.Enum;
+using IXVOTRA.UI.Models.LegacyUnits;
 using System.Collections.Generic;
 
 namespace IXVOTRA.UI.Models

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using MaterialDesignThemesBase;
@@ -253,29 +254,29 @@ namespace IXVOTRA.UI.ViewModels
             // leaves the icon as it was. The black theme uses the white icon variants.
             switch (live.ControllerPMType)
             {
-                case ControllerPMType.Invalid:
-                case ControllerPMType.Internal:
+                case BoardPMType.Unknown:
+                case BoardPMType.Controlling:
                     RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.Black ? "intModule_White_Range_DrawingImage" : "intModule_Range_DrawingImage";
                     break;
-                case ControllerPMType.PMHExternal:
-                    if (live.BoardType == ControllerBoardType.HighPressure)
+                case BoardPMType.PMH:
+                    if (live.BoardType == ControllerBoardType.Liquid)
                     {
                         RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.Black ? "pmhModule_White_Range_DrawingImage" : "pmhModule_Range_DrawingImage";
                     }
-                    else if (live.BoardType == ControllerBoardType.Internal)
+                    else if (live.BoardType == ControllerBoardType.Gas)
                     {
                         RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.Black ? "intModule_White_Range_DrawingImage" : "intModule_Range_DrawingImage";
                     }
                     break;
-                case ControllerPMType.PMLExternal:
+                case BoardPMType.PML:
                     RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.Black ? "pmlModule_White_Range_DrawingImage" : "pmlModule_Range_DrawingImage";
                     break;
-                case ControllerPMType.IPMExternal:
-                case ControllerPMType.LPMExternal:
+                case BoardPMType.ExtA:
+                case BoardPMType.ExtB:
                     RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.Black ? "extModule_White_Range_DrawingImage" : "extModule_Range_DrawingImage";
                     break;
-                case ControllerPMType.ATM:
-                case ControllerPMType.ATM2:
+                case BoardPMType.ATM:
+                case BoardPMType.BPM:
                     RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.Black ? "atmModule_White_Range_DrawingImage" : "atmModule_Range_DrawingImage";
                     break;
                 default:
@@ -746,35 +747,35 @@ namespace IXVOTRA.UI.ViewModels
 
                     switch (controlRange.Modules[i].BoardPMType)
                     {
-                        case ControllerPMType.Invalid:
+                        case BoardPMType.Unknown:
                             break;
-                        case ControllerPMType.Internal:
+                        case BoardPMType.Controlling:
                             range.IconSource = "intModule_Range_DrawingImage";
                             range.SelectedIconSource = "intModule_White_Range_DrawingImage";
                             break;
-                        case ControllerPMType.PMHExternal:
-                            if (boardType == ControllerBoardType.HighPressure)
+                        case BoardPMType.PMH:
+                            if (boardType == ControllerBoardType.Liquid)
                             {
                                 range.IconSource = "pmhModule_Range_DrawingImage";
                                 range.SelectedIconSource = "pmhModule_White_Range_DrawingImage";
                             }
-                            else if (boardType == ControllerBoardType.Internal)
+                            else if (boardType == ControllerBoardType.Gas)
                             {
                                 range.IconSource = "intModule_Range_DrawingImage";
                                 range.SelectedIconSource = "intModule_White_Range_DrawingImage";
                             }
                             break;
-                        case ControllerPMType.PMLExternal:
+                        case BoardPMType.PML:
                             range.IconSource = "pmlModule_Range_DrawingImage";
                             range.SelectedIconSource = "pmlModule_White_Range_DrawingImage";
                             break;
-                        case ControllerPMType.IPMExternal:
-                        case ControllerPMType.LPMExternal:
+                        case BoardPMType.ExtA:
+                        case BoardPMType.ExtB:
                             range.IconSource = "extModule_Range_DrawingImage";
                             range.SelectedIconSource = "extModule_White_Range_DrawingImage";
                             break;
-                        case ControllerPMType.ATM:
-                        case ControllerPMType.ATM2:
+                        case BoardPMType.ATM:
+                        case BoardPMType.BPM:
                             range.IconSource = "atmModule_Range_DrawingImage";
                             range.SelectedIconSource = "atmModule_White_Range_DrawingImage";
                             break;

@@ -413,11 +413,11 @@ namespace IXVOTRA.UI.ViewModels
                     LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.BlackTheme ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     break;
                 case 2:
-                    if (liveData.BoardType == Common.Enum.ControllerBoardType.PM)
+                    if (liveData.BoardType == Common.Enum.ControllerBoardType.Liquid)
                     {
                         LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.BlackTheme ? "pmhModule_White_Range_DrawingImage" : "pmhModule_Black_Range_DrawingImage";
                     }
-                    else if (liveData.BoardType == Common.Enum.ControllerBoardType.INT)
+                    else if (liveData.BoardType == Common.Enum.ControllerBoardType.Gas)
                         LiveData.RangeSelectIconSource = UserConfig.Instance.Theme == ThemeType.BlackTheme ? "intModule_White_Range_DrawingImage" : "intModule_Black_Range_DrawingImage";
                     break;
                 case 3:

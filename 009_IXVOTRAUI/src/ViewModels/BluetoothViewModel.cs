@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using System.Windows;
-using static Common.PathHelper;
 namespace IXVOTRA.UI.ViewModels
 {
     /// <summary>

@@ -2,7 +2,6 @@ using Configuration;
 using Framework;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API.Module;
-using IXVOTRA.NngClient.API.System;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using Configuration;
-using CoreData;
 using Framework;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.SysData;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using Xmas12.Log;
-using static Common.PathHelper;
 
 namespace IXVOTRA.UI.ViewModels
 {

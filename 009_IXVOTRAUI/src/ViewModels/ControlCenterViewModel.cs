@@ -420,7 +420,7 @@ namespace IXVOTRA.UI.ViewModels
         /// 主动请求数据后就会推送此通知数据.
         /// </summary>
         /// <param name="liveData"></param>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             CPSIsOn = liveData.ExtendInterfaceStatus.Vent;
             DRV1IsOn = liveData.ExtendInterfaceStatus.DRV1;

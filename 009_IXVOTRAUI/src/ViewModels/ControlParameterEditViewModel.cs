@@ -5,7 +5,6 @@ using Framework;
 using Microsoft.Win32;
 using IXVOTRA.Common;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.Common.Helper;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.UI.Views;

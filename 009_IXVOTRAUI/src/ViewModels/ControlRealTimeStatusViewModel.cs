@@ -57,7 +57,7 @@ namespace IXVOTRA.UI.ViewModels
             ControllerAPI.LiveDataReceived += ControllerAPI_LiveDataReceived;
         }
 
-        private void ControllerAPI_LiveDataReceived(LiveData liveData)
+        private void ControllerAPI_LiveDataReceived(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             RefreshControlInfos(liveData.BoardLiveData);
         }

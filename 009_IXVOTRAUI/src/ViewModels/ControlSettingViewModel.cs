@@ -4,7 +4,6 @@ using Framework;
 using MaterialDesignThemes.Wpf;
 using MaterialDesignThemesBase;
 using IXVOTRA.Common.Enum;
-using MPC.Models;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;

@@ -187,7 +187,7 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     Thread.Sleep(1000);
 
-                    LiveData liveData = ControllerAPI.GetLiveData();
+                    IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
                     if (liveData.ControlStatus == ControllerRunningStatus.RunWorkProcessFinished && liveData.ControlExecutinngProgress == 100)
                     {
                         return;
@@ -372,7 +372,7 @@ namespace IXVOTRA.UI.ViewModels
             DataList.Add(new ExtendInfo() { Name = tag, Value = value, IsChecked = isChecked, Tag = tag });
         }
 
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // The updates run on the UI thread through the dispatcher. Only the payload matching
             // the mode chosen at construction is used, and a null payload is ignored.

@@ -8,7 +8,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using static Common.PathHelper;
 
 namespace IXVOTRA.UI.ViewModels
 {

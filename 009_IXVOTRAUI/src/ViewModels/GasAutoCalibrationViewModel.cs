@@ -120,7 +120,7 @@ namespace IXVOTRA.UI.ViewModels
         /// new run.
         /// </summary>
         bool isFirstFihish = true;
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // Values are copied into the existing LiveData instance rather than replacing it, so
             // the object the view is bound to stays the same.

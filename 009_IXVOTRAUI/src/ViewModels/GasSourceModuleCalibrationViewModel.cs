@@ -234,7 +234,7 @@ namespace IXVOTRA.UI.ViewModels
             }
         }
 
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // The null-conditional chain tolerates missing live data or RealTimeInfo. A sensor
             // without an entry or unit keeps its last shown value and unit.

@@ -83,7 +83,7 @@ namespace IXVOTRA.UI.ViewModels
         /// This shows the correction computed by the device, with the device's own unit text,
         /// independent of CurrentSystemOfUnit.
         /// </summary>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             CorrectedValueText = liveData.HeightCorrectionValue.ToString() + " " + liveData.HeightCorrectionUnitText;
         }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm;
 using IXVOTRA.NngComm.BusinessModel;
-using static Common.PathHelper;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -1,3 +1,4 @@
+using API = IXVOTRA.NngClient.API;
 using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
@@ -6,8 +7,6 @@ using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngComm.BusinessModel.ExtensionInterface;
 using IXVOTRA.UI.MasterStyle;
-using IXVOTRA.UI.ModelControl.ModelView;
-using MPC.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -6,7 +6,6 @@ namespace IXVOTRA.UI.ViewModels
     using Framework;
     using Microsoft.VisualBasic.Devices;
     using IXVOTRA.Common.Enum;
-    using IXVOTRA.Common.Resx;
     using IXVOTRA.NngClient.API;
     using IXVOTRA.NngClient.API.Module;
     using IXVOTRA.NngComm.BusinessModel.Controller;
@@ -313,11 +312,11 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         // NA and NONE keep the intModule icons set by RangeInfo's field
                         // initializers.
-                        case BoardPMType.NA:
+                        case (BoardPMType)0:
                             break;
-                        case BoardPMType.NONE:
+                        case BoardPMType.Unknown:
                             break;
-                        case BoardPMType.PIN:
+                        case BoardPMType.Controlling:
                             rangeItem.IconSource = "intModule_Range_DrawingImage";
                             rangeItem.SelectedIconSource = "intModule_White_Range_DrawingImage";
                             break;
@@ -325,12 +324,12 @@ namespace IXVOTRA.UI.ViewModels
                             // PMH icons depend on the controller board. PT120 gets the pmh icons,
                             // PT20N the int ones, and any other board keeps the initializer
                             // defaults.
-                            if (boardType == ControllerBoardType.PT120)
+                            if (boardType == ControllerBoardType.Liquid)
                             {
                                 rangeItem.IconSource = $"pmhModule_Range_DrawingImage";
                                 rangeItem.SelectedIconSource = $"pmhModule_White_Range_DrawingImage";
                             }
-                            else if (boardType == ControllerBoardType.PT20N)
+                            else if (boardType == ControllerBoardType.Gas)
                             {
                                 rangeItem.IconSource = $"intModule_Range_DrawingImage";
                                 rangeItem.SelectedIconSource = $"intModule_White_Range_DrawingImage";
@@ -340,13 +339,13 @@ namespace IXVOTRA.UI.ViewModels
                             rangeItem.IconSource = $"pmlModule_Range_DrawingImage";
                             rangeItem.SelectedIconSource = $"pmlModule_White_Range_DrawingImage";
                             break;
-                        case BoardPMType.XP:
-                        case BoardPMType.XY:
+                        case BoardPMType.ExtA:
+                        case BoardPMType.ExtB:
                             rangeItem.IconSource = $"extModule_Range_DrawingImage";
                             rangeItem.SelectedIconSource = $"extModule_White_Range_DrawingImage";
                             break;
                         case BoardPMType.ATM:
-                        case BoardPMType.Vacuum:
+                        case BoardPMType.BPM:
                             rangeItem.IconSource = $"atmModule_Range_DrawingImage";
                             rangeItem.SelectedIconSource = $"atmModule_White_Range_DrawingImage";
                             break;

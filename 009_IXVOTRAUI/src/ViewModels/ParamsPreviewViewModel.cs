@@ -108,7 +108,7 @@ namespace IXVOTRA.UI.ViewModels
         /// 接收数据
         /// </summary>
         /// <param name="liveData"></param>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             //高度修正
             CorrectedValueText = liveData.HeightCorrectionEnable ? liveData.HeightCorrectionValue.ToString() + " " + liveData.HeightCorrectionUnitText : string.Empty;

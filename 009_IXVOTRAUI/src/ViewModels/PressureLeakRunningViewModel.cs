@@ -16,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
@@ -763,7 +764,7 @@ namespace IXVOTRA.UI.ViewModels
         /// 接收下位机传递的参数
         /// </summary>
         /// <param name="liveData"></param>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
@@ -785,37 +786,37 @@ namespace IXVOTRA.UI.ViewModels
 
                 switch (liveData.ControllerPMType)
                 {
-                    case ControllerPMType.None:
-                    case ControllerPMType.Internal:
+                    case BoardPMType.Unknown:
+                    case BoardPMType.Controlling:
                         {
                             LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Configuration.ThemeType.Dark ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                             break;
                         }
-                    case ControllerPMType.PMH:
+                    case BoardPMType.PMH:
                         {
-                            if (liveData.BoardType == ControllerBoardType.PM)
+                            if (liveData.BoardType == ControllerBoardType.Liquid)
                             {
                                 LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Configuration.ThemeType.Dark ? "pmhModule_Black_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage";
                             }
-                            else if (liveData.BoardType == ControllerBoardType.Standard)
+                            else if (liveData.BoardType == ControllerBoardType.Gas)
                             {
                                 LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Configuration.ThemeType.Dark ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                             }
                             break;
                         }
-                    case ControllerPMType.PML:
+                    case BoardPMType.PML:
                         {
                             LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Configuration.ThemeType.Dark ? "pmlModule_Black_Range_DrawingImage" : "pmlModule_White_Range_DrawingImage";
                             break;
                         }
-                    case ControllerPMType.Ext5:
-                    case ControllerPMType.Ext10:
+                    case BoardPMType.ExtA:
+                    case BoardPMType.ExtB:
                         {
                             LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Configuration.ThemeType.Dark ? "extModule_Black_Range_DrawingImage" : "extModule_White_Range_DrawingImage";
                             break;
                         }
-                    case ControllerPMType.AltPM6:
-                    case ControllerPMType.AltPM10:
+                    case BoardPMType.ATM:
+                    case BoardPMType.BPM:
                         {
                             LiveData.RangeSelectIconSource = Configuration.UserConfig.Instance.Theme != Configuration.ThemeType.Dark ? "atmModule_Black_Range_DrawingImage" : "atmModule_White_Range_DrawingImage";
                             break;

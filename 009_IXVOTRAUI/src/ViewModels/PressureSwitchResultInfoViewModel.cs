@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
-using IXVOTRA.NngComm.Data.EventArg;
 using IXVOTRA.UI.MasterStyle;
 using System.Windows;
 using System.Windows.Input;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using MaterialDesignThemes.Wpf;
-using IXVOTRA.Common.DBAccess;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using System.Collections.Generic;

@@ -642,29 +642,29 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
 
                 switch (liveData.ControllerPMType)
                 {
-                    case ControllerPMType.Invalidity:
-                    case ControllerPMType.INT:
+                    case BoardPMType.Unknown:
+                    case BoardPMType.Controlling:
                         LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                         break;
-                    case ControllerPMType.PMH:
-                        if (liveData.BoardType == ControllerBoardType.AdvancedPlatform)
+                    case BoardPMType.PMH:
+                        if (liveData.BoardType == ControllerBoardType.Liquid)
                         {
                             LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "pmhModule_Black_Range_DrawingImage" : "pmhModule_White_Range_DrawingImage";
                         }
-                        else if (liveData.BoardType == ControllerBoardType.EntryLevelPlatform)
+                        else if (liveData.BoardType == ControllerBoardType.Gas)
                         {
                             LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "intModule_Black_Range_DrawingImage" : "intModule_White_Range_DrawingImage";
                         }
                         break;
-                    case ControllerPMType.PML:
+                    case BoardPMType.PML:
                         LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "pmlModule_Black_Range_DrawingImage" : "pmlModule_White_Range_DrawingImage";
                         break;
-                    case ControllerPMType.EXT:
-                    case ControllerPMType.VACNEG:
+                    case BoardPMType.ExtA:
+                    case BoardPMType.ExtB:
                         LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "extModule_Black_Range_DrawingImage" : "extModule_White_Range_DrawingImage";
                         break;
-                    case ControllerPMType.ATMABS:
-                    case ControllerPMType.ATMGAUGE:
+                    case BoardPMType.ATM:
+                    case BoardPMType.BPM:
                         LiveData.RangeSelectIconSource = UserConfig.Instance.Theme != ThemeType.Dark ? "atmModule_Black_Range_DrawingImage" : "atmModule_White_Range_DrawingImage";
                         break;
                 }

@@ -118,39 +118,39 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     ProductItem moduleItem = new ProductItem();
                     string title = string.Empty;
-                    // PressureModuleType.None leaves the title empty and sets no icon. So does
+                    // BoardPMType.Unknown leaves the title empty and sets no icon. So does
                     // PMHigh on a board that is neither Double nor Single.
                     switch (productInfo.Modules[i].PMType)
                     {
-                        case PressureModuleType.None:
+                        case BoardPMType.Unknown:
                             break;
-                        case PressureModuleType.Integrated:
+                        case BoardPMType.Controlling:
                             title = lang["Pressure"];
                             moduleItem.IconSource = "intModule_Range_DrawingImage";
                             break;
-                        case PressureModuleType.PMHigh:
-                            if (boardType == ControllerBoardType.Double)
+                        case BoardPMType.PMH:
+                            if (boardType == ControllerBoardType.Liquid)
                             {
                                 title = lang["ProductInfo_HighPressure"];
                                 moduleItem.IconSource = "pmhModule_Range_DrawingImage";
                             }
-                            else if (boardType == ControllerBoardType.Single)
+                            else if (boardType == ControllerBoardType.Gas)
                             {
                                 title = lang["Internal"];
                                 moduleItem.IconSource = "intModule_Range_DrawingImage";
                             }
                             break;
-                        case PressureModuleType.PMLow:
+                        case BoardPMType.PML:
                             title = lang["ProductInfo_LowPressure"];
                             moduleItem.IconSource = "pmlModule_Range_DrawingImage";
                             break;
-                        case PressureModuleType.Expand1:
-                        case PressureModuleType.Expand2:
+                        case BoardPMType.ExtA:
+                        case BoardPMType.ExtB:
                             title = lang["Extend"];
                             moduleItem.IconSource = "extModule_Range_DrawingImage";
                             break;
-                        case PressureModuleType.ATMInstalled:
-                        case PressureModuleType.ATM:
+                        case BoardPMType.ATM:
+                        case BoardPMType.BPM:
                             title = lang["AtmosphericPressure"];
                             moduleItem.IconSource = "atmModule_Range_DrawingImage";
                             break;

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using IXVOTRA.UI.MasterStyle;
 using System;
-using static Common.PathHelper;
 
 namespace IXVOTRA.UI.ViewModels
 {

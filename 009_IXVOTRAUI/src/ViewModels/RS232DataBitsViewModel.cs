@@ -4,7 +4,6 @@ using Configuration;
 using Framework;
 using Xmas12.Business;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.NngComm.BusinessModel.Enums;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.UI.MasterStyle;
 using MaterialDesignThemes.Wpf;

@@ -14,7 +14,6 @@ using Framework;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
-using IXVOTRA.UI.Views.Maintenances;
 
 using Xmas12.Business.BaseDevice;
 using Xmas12.Core;
@@ -154,7 +153,7 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// 接收设备发送的数据
         /// </summary>
-        private void ReceiveLiveData(LiveData liveData)
+        private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             // The live-data event is handled on the UI thread so the bound collections are changed
             // there. Invoke blocks the sender until the update is done.

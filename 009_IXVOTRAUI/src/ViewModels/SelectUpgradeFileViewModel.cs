@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using IXVOTRA.DataCenter;
-using IXVOTRA.DataCenter.Util;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;

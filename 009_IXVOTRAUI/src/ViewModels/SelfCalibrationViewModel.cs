@@ -7,7 +7,6 @@ using IXVOTRA.NngClient.Model;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.UI.Models;
 using IXVOTRA.UI.MasterStyle;
-using IXVOTRA.UI.ViewModels.UserControlParameter;
 using IXVOTRA.UI.Views;
 using System;
 using System.Collections.Generic;
@@ -15,12 +14,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using IXVOTRA.NngClient.API.Module;
-using IXVOTRA.NngClient.Lib;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.NngComm.BusinessModel.Module;
-using IXVOTRA.NngClient.API.Moudle;
-using IXVOTRA.NngClient.API.System;
-using IXVOTRA.UI.Resources;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using IXVOTRA.Common;
-using IXVOTRA.Common.Helper;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
 using System;

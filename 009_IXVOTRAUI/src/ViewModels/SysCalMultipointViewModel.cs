@@ -9,21 +9,15 @@ using IXVOTRA.NngClient.API.Module;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.Module;
-using IXVOTRA.UI.Validation.ValidationRule;
 using Xmas12.Business;
 using Xmas12.Core;
 using Xmas12.Log;
-using Xmas12.OS.ZipHelper;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using IXVOTRA.NngClient.Model;
-using IXVOTRA.DataCenter.DataCenterAPI.Model;
-using IXVOTRA.DataCenter.DataCenterAPI;
-using IXVOTRA.UI.Validation.ValidationRule_new;
-using ICSharpCode.SharpZipLib.Zip;
 using IXVOTRA.UI.Views;
 
 namespace IXVOTRA.UI.ViewModels

@@ -137,7 +137,7 @@ namespace IXVOTRA.UI.ViewModels
                 this.CurrentPressureSource = resource["InternalPressure"];             
             }
             // PCUv1_0 boards have no height field, so the source selector takes the full width.
-            if (boardType == ControllerBoardType.PCUv1_0)
+            if (boardType == ControllerBoardType.Gas)
             {
                 this.IsShowHeight = false;
                 this.PressureSourceWidth = 1066;

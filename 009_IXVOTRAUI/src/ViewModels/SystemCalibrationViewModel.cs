@@ -3,14 +3,11 @@ using Configuration;
 using Framework;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
-using IXVOTRA.NngClient.API.System;
-using IXVOTRA.NngComm.BusinessModel.Admin;
 using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using IXVOTRA.UI.Models;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
-using NngComm.BusinessModel.SysData;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -256,7 +253,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             var liveData = ControllerAPI.GetLiveData();
             var boardType = liveData.BoardType;
-            if (boardType == ControllerBoardType.NPCUv1_03)
+            if (boardType == ControllerBoardType.Liquid)
             {
                 SelfCalibrationWindow self = new SelfCalibrationWindow(false, _Role);
                 self.ShowDialog();
@@ -276,12 +273,12 @@ namespace IXVOTRA.UI.ViewModels
 
             var liveData = ControllerAPI.GetLiveData();
             var boardType = liveData.BoardType;
-            if (boardType == ControllerBoardType.NPCUv1_03)
+            if (boardType == ControllerBoardType.Liquid)
             {
                 SelfCalibrationWindow self = new SelfCalibrationWindow(true, _Role);
                 self.ShowDialog();
             }
-            else if (boardType == ControllerBoardType.PCUv1_0)
+            else if (boardType == ControllerBoardType.Gas)
             {
                 GasAutoCalibrationWindow g = new GasAutoCalibrationWindow(_Role);
                 g.ShowDialog();

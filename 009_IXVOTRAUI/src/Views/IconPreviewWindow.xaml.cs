@@ -1,5 +1,4 @@
 using Framework;
-using IXVOTRA.UI.IoC;
 using IXVOTRA.UI.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

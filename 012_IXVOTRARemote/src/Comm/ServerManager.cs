@@ -53,10 +53,11 @@ namespace IXVOTRA.Remote.Comm
         {
             switch (type)
             {
-                case GPIBChangedType.Add:
+                // NngClient raises AddressChanged when the port or device differs, PortChanged when only the address does.
+                case GPIBChangedType.AddressChanged:
                     InitializeGPIBServer(obj.PortName, obj.Address);
                     break;
-                case GPIBChangedType.SetAddress:
+                case GPIBChangedType.PortChanged:
                     s_GPIBDeviceServer?.SetAddress(obj.Address);
                     break;
                 default:

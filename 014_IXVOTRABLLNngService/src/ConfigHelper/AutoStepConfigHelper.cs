@@ -2,7 +2,6 @@ using IXVOTRA.BLL.App.Steps;
 using IXVOTRA.BLL.App.Steps.Auto;
 using IXVOTRA.BLL.Controller;
 using IXVOTRA.ConfigCenter.Config;
-using MPC.Messager;
 using IXVOTRA.NngComm.BusinessModel.Controller;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using System.Linq;

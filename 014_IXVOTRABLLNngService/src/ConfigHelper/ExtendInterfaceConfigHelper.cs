@@ -5,7 +5,6 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
     using IXVOTRA.BLL.ExtInterface.Modes;
     using IXVOTRA.Common.Enum;
     using IXVOTRA.ConfigCenter;
-    using MPC.Platform;
     using System;
     using Xmas12.Core;
     using Xmas12.Core.Switch;

@@ -1,7 +1,6 @@
 namespace IXVOTRA.BLL.NngService.ConfigHelper
 {
     using IXVOTRA.ConfigCenter;
-    using MPC.Platform;
     using Xmas12.OS.Audio;
     using Xmas12.Platform.Aaeon;
 

@@ -83,7 +83,7 @@ namespace Xmas12.DotNetEx
 
     /// <summary>
     /// BitConverter with a chosen byte order: isLittleEndian false gives big-endian (network)
-    /// order, as the board's telegrams carry their numbers.
+    /// order, as the board's telegrams carry their numbers, and is the default.
     /// </summary>
     public static class XBitConverter
     {
@@ -101,22 +101,22 @@ namespace Xmas12.DotNetEx
             return Order(b, isLittleEndian);
         }
 
-        public static byte[] GetBytes(float value, bool isLittleEndian = true) => Order(BitConverter.GetBytes(value), isLittleEndian);
+        public static byte[] GetBytes(float value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
-        public static byte[] GetBytes(double value, bool isLittleEndian = true) => Order(BitConverter.GetBytes(value), isLittleEndian);
+        public static byte[] GetBytes(double value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
-        public static byte[] GetBytes(short value, bool isLittleEndian = true) => Order(BitConverter.GetBytes(value), isLittleEndian);
+        public static byte[] GetBytes(short value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
-        public static byte[] GetBytes(ushort value, bool isLittleEndian = true) => Order(BitConverter.GetBytes(value), isLittleEndian);
+        public static byte[] GetBytes(ushort value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
-        public static byte[] GetBytes(int value, bool isLittleEndian = true) => Order(BitConverter.GetBytes(value), isLittleEndian);
+        public static byte[] GetBytes(int value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
-        public static byte[] GetBytes(uint value, bool isLittleEndian = true) => Order(BitConverter.GetBytes(value), isLittleEndian);
+        public static byte[] GetBytes(uint value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
-        public static float ToSingle(byte[] value, int startIndex, bool isLittleEndian = true) => BitConverter.ToSingle(Slice(value, startIndex, 4, isLittleEndian), 0);
+        public static float ToSingle(byte[] value, int startIndex, bool isLittleEndian = false) => BitConverter.ToSingle(Slice(value, startIndex, 4, isLittleEndian), 0);
 
-        public static ushort ToUInt16(byte[] value, int startIndex, bool isLittleEndian = true) => BitConverter.ToUInt16(Slice(value, startIndex, 2, isLittleEndian), 0);
+        public static ushort ToUInt16(byte[] value, int startIndex, bool isLittleEndian = false) => BitConverter.ToUInt16(Slice(value, startIndex, 2, isLittleEndian), 0);
 
-        public static int ToInt32(byte[] value, int startIndex, bool isLittleEndian = true) => BitConverter.ToInt32(Slice(value, startIndex, 4, isLittleEndian), 0);
+        public static int ToInt32(byte[] value, int startIndex, bool isLittleEndian = false) => BitConverter.ToInt32(Slice(value, startIndex, 4, isLittleEndian), 0);
     }
 }

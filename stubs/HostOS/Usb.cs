@@ -1,0 +1,85 @@
+// Stand-in for the host's USB bus: nothing is plugged in until a test or tool calls Insert*/Remove*,
+// which raise the same events a real watcher would.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Xmas12.OS.USB
+{
+    public class UsbDeviceWatcher
+    {
+        public class UsbDeviceStatusChangedEventArgs : EventArgs
+        {
+            public string DeviceID { get; set; }
+            public string Product { get; set; }
+        }
+
+        public class UsbStorageCreatEventArgs : EventArgs
+        {
+            public List<string> DiskRoot { get; set; } = new List<string>();
+            public string DriveType { get; set; }
+            public string PNPDeviceID { get; set; }
+        }
+
+        public class UsbStorageDeleteEventArgs : EventArgs
+        {
+            public string PNPDeviceID { get; set; }
+        }
+
+        public static UsbDeviceWatcher Instance { get; } = new UsbDeviceWatcher();
+
+        internal readonly List<UsbDeviceStatusChangedEventArgs> Devices = new List<UsbDeviceStatusChangedEventArgs>();
+
+        public event EventHandler<UsbStorageCreatEventArgs> OnUsbStorageInserted;
+        public event EventHandler<UsbStorageDeleteEventArgs> OnUsbStorageRemoved;
+        public event EventHandler<UsbDeviceStatusChangedEventArgs> OnUsbDeviceInserted;
+        public event EventHandler<UsbDeviceStatusChangedEventArgs> OnUsbDeviceRemoved;
+
+        public void InsertDevice(string deviceId, string product)
+        {
+            var e = new UsbDeviceStatusChangedEventArgs { DeviceID = deviceId, Product = product };
+            lock (Devices) Devices.Add(e);
+            OnUsbDeviceInserted?.Invoke(this, e);
+        }
+
+        public void RemoveDevice(string deviceId)
+        {
+            UsbDeviceStatusChangedEventArgs e;
+            lock (Devices)
+            {
+                e = Devices.FirstOrDefault(d => d.DeviceID == deviceId);
+                if (e == null) return;
+                Devices.Remove(e);
+            }
+            OnUsbDeviceRemoved?.Invoke(this, e);
+        }
+
+        public void InsertStorage(string diskRoot, string pnpDeviceId) =>
+            OnUsbStorageInserted?.Invoke(this, new UsbStorageCreatEventArgs { DiskRoot = { diskRoot }, DriveType = "Removable Disk", PNPDeviceID = pnpDeviceId });
+
+        public void RemoveStorage(string pnpDeviceId) =>
+            OnUsbStorageRemoved?.Invoke(this, new UsbStorageDeleteEventArgs { PNPDeviceID = pnpDeviceId });
+    }
+
+    /// <summary>A USB-GPIB adapter among the plugged-in devices, reached through a serial port.</summary>
+    public class UsbGPIBDevice
+    {
+        public string PortName { get; set; }
+        public string DeviceID { get; set; }
+        public string Product { get; set; }
+
+        public static UsbGPIBDevice GetAttachedGPIBDevice(string product) => Find(d => true, product);
+
+        public static UsbGPIBDevice GetAttachedGPIBDevice(string deviceId, string product) => Find(d => d.DeviceID == deviceId, product);
+
+        private static UsbGPIBDevice Find(Func<UsbDeviceWatcher.UsbDeviceStatusChangedEventArgs, bool> match, string product)
+        {
+            var devices = UsbDeviceWatcher.Instance.Devices;
+            lock (devices)
+            {
+                var d = devices.FirstOrDefault(o => match(o) && o.Product != null && o.Product.Contains(product));
+                return d == null ? null : new UsbGPIBDevice { PortName = "GPIB0", DeviceID = d.DeviceID, Product = d.Product };
+            }
+        }
+    }
+}

@@ -1,0 +1,124 @@
+using System.Diagnostics;
+using System.IO.Ports;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using IXVOTRA.Common;
+using IXVOTRA.Common.Enum;
+using IXVOTRA.NngComm.BusinessModel.Remote;
+using IXVOTRA.NngComm.BusinessModel.SysData;
+using Xmas12.Message.NNG.Protocols;
+
+namespace IXVOTRA.Tests
+{
+    /// <summary>
+    /// MPC.Remote started under Mono and Xvfb as the README starts it, with COM1 on a pseudo-terminal,
+    /// against a test Rep on the back end's URI: SCPI over TCP, UDP and serial 8000/COM1.
+    /// </summary>
+    [Collection("NngPorts")]
+    public class RemoteTests
+    {
+        const string Idn = "Acme,PC-7,SN0042,1.2.3";
+
+        [Fact]
+        public void ScpiIsAnsweredFromTheBackEndOverTcpUdpAndSerial()
+        {
+            var dir = RemoteDir();
+            var rep = new Rep();
+            Assert.Equal(0, rep.RepListen(ConfigDefine.RepTcpURI));
+            var product = new NngProductInfo();
+            product.Host = new NngProductHostInfo { FactoryName = "Acme", Model = "PC-7", SN = "SN0042", FirmwareVersion = "1.2.3", ProductID = "P7" };
+            product.Controller.FirmwareVersion = "4.5";
+            rep.RegisterMessageHandler(MethodName.GetProductInfo.ToString(), _ => product);
+            rep.RegisterMessageHandler(MethodName.GetRS232.ToString(), _ => new NngRS232 { BaudRate = 115200, DataBits = 8, COMStopBits = StopBits.One, COMParity = Parity.None });
+            rep.RegisterMessageHandler(MethodName.GetCommunicationProtocolSelectedInfo.ToString(), _ => new NngCommunicationProtocolInfo { Name = "SCPI", dllPath = "" });
+            rep.RegisterMessageHandler(MethodName.RemoteForward.ToString(), m =>
+            {
+                var req = m.GetNngModel<NngRemoteForwardRequest>();
+                return new NngRemoteForwardResponse { IsSuccess = req.Address == 1, ResponseData = $"module {req.Address} got {req.Cmd}" };
+            });
+            rep.StartReceive();
+
+            var link = Path.Combine(Path.GetTempPath(), "remote-com1-" + Guid.NewGuid().ToString("N"));
+            var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/COM1 pty,raw,echo=0,link={link}");
+            var remote = StartRemote(dir);
+            try
+            {
+                var deadline = DateTime.Now.AddSeconds(40);
+                Assert.Equal(Idn, TcpAsk("*IDN?", deadline));
+                Assert.Equal("module 1 got *TST?", TcpAsk("1:*TST?", deadline));
+                Assert.Equal("", TcpAsk("2:*TST?", deadline));
+                Assert.Equal("1.2.3,4.5,P7", TcpAsk("255:", deadline));
+                Assert.Equal("-113,\"Undefined header\"", TcpAsk("*FOO?", deadline));
+                Assert.Equal("32", TcpAsk("*ESR?", deadline));
+                Assert.Equal(Idn, UdpAsk("*IDN?"));
+
+                using var com = new SerialPort(link, 115200) { ReadTimeout = 10000, NewLine = "\n" };
+                com.Open();
+                com.Write("*IDN?\n");
+                Assert.Equal(Idn, com.ReadLine());
+            }
+            finally
+            {
+                remote.Kill(true);
+                socat.Kill(true);
+                rep.Close();
+                File.Delete(link);
+                File.Delete(Path.Combine(dir, "COM1"));
+            }
+        }
+
+        static string RemoteDir()
+        {
+            var d = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(d.FullName, "IXVOTRA.sln"))) d = d.Parent;
+            var config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
+            var dir = Path.Combine(d.FullName, "012_IXVOTRARemote", "bin", config, "net48");
+            Assert.True(File.Exists(Path.Combine(dir, "MPC.Remote.exe")), dir);
+            return dir;
+        }
+
+        // The README's command: LD_PRELOAD=$PWD/libptymodem.so MONO_IOMAP=all xvfb-run -a mono MPC.Remote.exe
+        static Process StartRemote(string dir)
+        {
+            var psi = new ProcessStartInfo("xvfb-run", "-a mono MPC.Remote.exe") { WorkingDirectory = dir };
+            psi.Environment["LD_PRELOAD"] = Path.Combine(dir, "libptymodem.so");
+            psi.Environment["MONO_IOMAP"] = "all";
+            return Process.Start(psi);
+        }
+
+        // Data that arrives before Remote has set its protocol is dropped, so a request is sent again
+        // until it is answered.
+        static string TcpAsk(string line, DateTime deadline)
+        {
+            while (true)
+            {
+                try
+                {
+                    using var tcp = new TcpClient();
+                    tcp.Connect(IPAddress.Loopback, 8000);
+                    tcp.ReceiveTimeout = 5000;
+                    var stream = tcp.GetStream();
+                    stream.Write(Encoding.ASCII.GetBytes(line + "\n"));
+                    var sb = new StringBuilder();
+                    var b = new byte[1];
+                    while (stream.Read(b, 0, 1) == 1 && b[0] != '\n') sb.Append((char)b[0]);
+                    return sb.ToString();
+                }
+                catch (Exception ex) when (ex is IOException or SocketException && DateTime.Now < deadline)
+                {
+                    Thread.Sleep(300);
+                }
+            }
+        }
+
+        static string UdpAsk(string line)
+        {
+            using var udp = new UdpClient();
+            udp.Client.ReceiveTimeout = 10000;
+            udp.Send(Encoding.ASCII.GetBytes(line + "\n"), new IPEndPoint(IPAddress.Loopback, 8000));
+            IPEndPoint from = null;
+            return Encoding.ASCII.GetString(udp.Receive(ref from)).TrimEnd('\n');
+        }
+    }
+}
