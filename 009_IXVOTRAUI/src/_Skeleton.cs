@@ -1,11 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 namespace IXVOTRA.UI
 {
-    public class LiveData : ObservableObject { }
-    public class MeasureSetupInfo : ObservableObject { }
-    public class HeightCorrection : ObservableObject { }
-    public class Tare : ObservableObject { }
-    public class StabilitySetting : ObservableObject { }
     public class CalibrationRemindConfigModel : ObservableObject { }
 }
 namespace IXVOTRA.UI.ViewModels
@@ -14,9 +9,6 @@ namespace IXVOTRA.UI.ViewModels
     public class PressureSwitchRunInfo : ObservableObject { }
     public class PressureSwitchAccuracyModel : ObservableObject { }
     public class PressureSwitchCustomAccuracy : ObservableObject { }
-    public class PressureLeakPointData : ObservableObject { }
-    public class PressureLeakRunInfo : ObservableObject { }
-    public class PressureLeakResultData : ObservableObject { }
     public class BackupConfigInfo : ObservableObject { }
     public class ConfigFileInfo : ObservableObject { }
     public class ConfigFileDetailInfo : ObservableObject { }

@@ -58,6 +58,8 @@ namespace IXVOTRA.Tests
             Assert.Equal(7, received.DataBits);
             Assert.Equal(StopBits.Two, received.COMStopBits);
             Assert.Equal(Parity.Even, received.COMParity);
+            rep.Close();
+            pub.Close();
         }
     }
 }

@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Text;
 using Xmas12.DotNetEx;
+using Xmas12.OS;
 
 namespace IXVOTRA.UI.ViewModels
 {
