@@ -288,11 +288,11 @@ namespace IXVOTRA.NngClient
         private static void RegisterMessageHandler()
         {
             // Each topic maps to one ScreenCheckAPI event.
-            RegisterMessageHandler(Topic.ScreenCheckMenuPage, MenuPage);
-            RegisterMessageHandler(Topic.ScreenCheckDeadPixelTest, DeadPixelsTest);
-            RegisterMessageHandler(Topic.ScreenCheckAudioTest, AudioTest);
-            RegisterMessageHandler(Topic.ScreenCheckLightTest, LightTest);
-            RegisterMessageHandler(Topic.ScreenCheckTouchTest, TouchTest);
+            RegisterMessageHandler(Topic.MenuPage, MenuPage);
+            RegisterMessageHandler(Topic.DeadPixelsTest, DeadPixelsTest);
+            RegisterMessageHandler(Topic.AudioTest, AudioTest);
+            RegisterMessageHandler(Topic.LightTest, LightTest);
+            RegisterMessageHandler(Topic.TouchTest, TouchTest);
         }
 
         private static void MenuPage(NngPubSubCommMsg obj)
@@ -366,18 +366,18 @@ namespace IXVOTRA.NngClient
         private static void RegisterMessageHandler()
         {
             RegisterMessageHandler(Topic.Ethernet, EthernetReceived);
-            RegisterMessageHandler(Topic.NetChanged, EthernetIPAddressChangedReceived);
+            RegisterMessageHandler(Topic.EthernetIPAddressChanged, EthernetIPAddressChangedReceived);
             RegisterMessageHandler(Topic.WifiPowerStateChange, WifiPowerStateChangeReceived);
-            RegisterMessageHandler(Topic.WifiChanged, WifiReceived);
-            RegisterMessageHandler(Topic.UDiskInsert, UsbStorageInsertedReceived);
-            RegisterMessageHandler(Topic.UDiskRemove, UsbStorageRemovedReceived);
+            RegisterMessageHandler(Topic.Wifi, WifiReceived);
+            RegisterMessageHandler(Topic.UsbStorageInserted, UsbStorageInsertedReceived);
+            RegisterMessageHandler(Topic.UsbStorageRemoved, UsbStorageRemovedReceived);
             RegisterMessageHandler(Topic.RS232, UpdateRS232);
             RegisterMessageHandler(Topic.SystemInfo, SystemInfoReceived);
             RegisterMessageHandler(Topic.LiveDiagnosis, LiveDiagnosisReceived);
-            RegisterMessageHandler(Topic.Language, UpdateLanguage);
-            RegisterMessageHandler(Topic.DiagnosticUIOpen, ProcessDiagnosticUIOpen);
-            RegisterMessageHandler(Topic.DiagnosticUIClose, ProcessDiagnosticUIClose);
-            RegisterMessageHandler(Topic.DiagnosticStart, ProcessDiagnosticUIStartOrStop);
+            RegisterMessageHandler(Topic.UpdateLanguage, UpdateLanguage);
+            RegisterMessageHandler(Topic.ProcessDiagnosticUIOpen, ProcessDiagnosticUIOpen);
+            RegisterMessageHandler(Topic.ProcessDiagnosticUIClose, ProcessDiagnosticUIClose);
+            RegisterMessageHandler(Topic.ProcessDiagnosticUIStartOrStop, ProcessDiagnosticUIStartOrStop);
             RegisterMessageHandler(Topic.SCPIProcessUIStart, SCPIProcessUIStart);
             RegisterMessageHandler(Topic.SCPIProcessUIStop, SCPIProcessUIStop);
             RegisterMessageHandler(Topic.UpdateProtocol, UpdateProtocol);

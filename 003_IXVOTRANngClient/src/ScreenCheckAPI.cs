@@ -33,37 +33,37 @@ namespace IXVOTRA.NngClient
 
         public static bool ShutDownScreenCheck()
         {
-            var response = ReqClient.SendAndReceive(MethodName.ShutDownScreenCheck);
+            var response = ReqClient.SendAndReceive(MethodName.ShutdownScreenCheck);
             return response.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckMenuPage()
         {
-            var response = ReqClient.SendAndReceive(MethodName.ScreenCheckMenuPage);
+            var response = ReqClient.SendAndReceive(MethodName.MenuPage);
             return response.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckAudioTest()
         {
-            var response = ReqClient.SendAndReceive(MethodName.ScreenCheckAudioTest);
+            var response = ReqClient.SendAndReceive(MethodName.AudioTest);
             return response.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckDeadPixelTest()
         {
-            var response = ReqClient.SendAndReceive(MethodName.ScreenCheckDeadPixelTest);
+            var response = ReqClient.SendAndReceive(MethodName.DeadPixelsTest);
             return response.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckLightTest()
         {
-            var response = ReqClient.SendAndReceive(MethodName.ScreenCheckLightTest);
+            var response = ReqClient.SendAndReceive(MethodName.LightTest);
             return response.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
         public static bool ScreenCheckTouchTest()
         {
-            var response = ReqClient.SendAndReceive(MethodName.ScreenCheckTouchTest);
+            var response = ReqClient.SendAndReceive(MethodName.TouchTest);
             return response.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 
@@ -72,13 +72,13 @@ namespace IXVOTRA.NngClient
         /// </summary>
         public static NngIntgerArrayModel ScreenCheckReadTestResult()
         {
-            var response = ReqClient.SendAndReceive(MethodName.ScreenCheckReadTestResult);
+            var response = ReqClient.SendAndReceive(MethodName.ReadTestResult);
             return response.GetNngModel<NngIntgerArrayModel>();
         }
 
         public static bool ScreenCheckWriteTestResult(NngIntgerArrayModel data)
         {
-            var response = ReqClient.SendAndReceive(MethodName.ScreenCheckWriteTestResult, data);
+            var response = ReqClient.SendAndReceive(MethodName.WriteTestResult, data);
             return response.GetNngModel<NngBooleanModel>().BooleanValue;
         }
 

@@ -40,7 +40,7 @@ namespace IXVOTRA.Remote
             InstructionManager.Initialize();
 
             // 檢查是否有要關閉的傳訊
-            var aeWatcher = new ApplicationExitWatcher("IXVOTRA.Remote");
+            var aeWatcher = new ApplicationExitWatcher("MPC.Remote");
             // An exit request ends the whole process through Environment.Exit.
             aeWatcher.Start(ExitApplication);
 

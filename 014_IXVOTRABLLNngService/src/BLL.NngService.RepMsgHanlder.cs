@@ -46,28 +46,28 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller is LiquidController)
             {
                 if (LiquidControlBoard.Instance.IPMH.IsOnline)
-                    list.Add(CreateMeasureSetupInfoModule(LiquidControlBoard.Instance.IPMH, BoardPMType.IPM_H, LiquidControlBoard.Instance.IPMH.Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
+                    list.Add(CreateMeasureSetupInfoModule(LiquidControlBoard.Instance.IPMH, BoardPMType.PMH, LiquidControlBoard.Instance.IPMH.Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
                 // Only the first external module is ever reported.
                 if (LiquidControlBoard.Instance.IsExternalModuleOnline)
-                    list.Add(CreateMeasureSetupInfoModule(LiquidControlBoard.Instance.ExternalModules[0], BoardPMType.POST_EXTERNAL, (LiquidControlBoard.Instance.ExternalModules[0] as TelveriaPressureModule).Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
+                    list.Add(CreateMeasureSetupInfoModule(LiquidControlBoard.Instance.ExternalModules[0], BoardPMType.ExtA, (LiquidControlBoard.Instance.ExternalModules[0] as TelveriaPressureModule).Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
                 // Only an IsInnerModule of exactly true reports ATM_INNER. Any other value reports
                 // ATM.
                 if (LiquidControlBoard.Instance.ATMRefModule.IsOnline)
-                    list.Add(CreateMeasureSetupInfoModule(LiquidControlBoard.Instance.ATMRefModule, LiquidControlBoard.Instance.ATMRefModule.IsInnerModule == true ? BoardPMType.ATM_INNER : BoardPMType.ATM, (LiquidControlBoard.Instance.ATMRefModule as TelveriaPressureModule).Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
+                    list.Add(CreateMeasureSetupInfoModule(LiquidControlBoard.Instance.ATMRefModule, LiquidControlBoard.Instance.ATMRefModule.IsInnerModule == true ? BoardPMType.BPM : BoardPMType.ATM, (LiquidControlBoard.Instance.ATMRefModule as TelveriaPressureModule).Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
             }
             else if (ServiceManager.Controller is GasController)
             {
                 // Only the gas controller reports a low-pressure module (IPM_L).
                 if (GasControlBoard.Instance.IPMH.IsOnline)
-                    list.Add(CreateMeasureSetupInfoModule(GasControlBoard.Instance.IPMH, BoardPMType.IPM_H, GasControlBoard.Instance.IPMH.Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
+                    list.Add(CreateMeasureSetupInfoModule(GasControlBoard.Instance.IPMH, BoardPMType.PMH, GasControlBoard.Instance.IPMH.Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
                 if (GasControlBoard.Instance.IPML.IsOnline)
-                    list.Add(CreateMeasureSetupInfoModule(GasControlBoard.Instance.IPML, BoardPMType.IPM_L, GasControlBoard.Instance.IPML.Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
+                    list.Add(CreateMeasureSetupInfoModule(GasControlBoard.Instance.IPML, BoardPMType.PML, GasControlBoard.Instance.IPML.Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
                 if (GasControlBoard.Instance.IsExternalModuleOnline)
-                    list.Add(CreateMeasureSetupInfoModule(GasControlBoard.Instance.ExternalModules[0], BoardPMType.POST_EXTERNAL, (GasControlBoard.Instance.ExternalModules[0] as TelveriaPressureModule).Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
+                    list.Add(CreateMeasureSetupInfoModule(GasControlBoard.Instance.ExternalModules[0], BoardPMType.ExtA, (GasControlBoard.Instance.ExternalModules[0] as TelveriaPressureModule).Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
                 if (GasControlBoard.Instance.ATMRefModule.IsOnline)
                 {
                     list.Add(CreateMeasureSetupInfoModule(GasControlBoard.Instance.ATMRefModule, GasControlBoard.Instance.ATMRefModule.IsInnerModule == true ? 
-                        BoardPMType.ATM_INNER : BoardPMType.ATM, (GasControlBoard.Instance.ATMRefModule as TelveriaPressureModule).Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
+                        BoardPMType.BPM : BoardPMType.ATM, (GasControlBoard.Instance.ATMRefModule as TelveriaPressureModule).Channel.PressureFunctionalItems.FirstOrDefault(o => o.Id == pfunctionalItem.Id) != null));
             }
             }
             return list;
@@ -159,7 +159,7 @@ namespace IXVOTRA.BLL.NngService
                     if (data.Enabled)
                     {
                         // Any filter type other than Analog maps to digital.
-                        filterConfig.FilterType = data.FilterType == NngFilterType.Analog ? Xmas12.Business.ProcessFunctions.FilterType.Analog : Xmas12.Business.ProcessFunctions.FilterType.Digial;
+                        filterConfig.FilterType = data.FilterType == NngFilterType.Average ? Xmas12.Business.ProcessFunctions.FilterType.Analog : Xmas12.Business.ProcessFunctions.FilterType.Digial;
                         // The largest step the filter accepts is taken from the controller's
                         // current stability value. It is tied to kPa on the next line, so changing
                         // the stability unit changes what this threshold means.
@@ -246,14 +246,14 @@ namespace IXVOTRA.BLL.NngService
             RepService.RegisterMessageHandler(MethodName.SetSystemTime, SetSystemTime);
             RepService.RegisterMessageHandler(MethodName.GetSystemTime, GetSystemTime);
             RepService.RegisterMessageHandler(MethodName.SetTimeZone, SetTimeZone);
-            RepService.RegisterMessageHandler(MethodName.SetSystemBright, SetSystemBright);
-            RepService.RegisterMessageHandler(MethodName.GetSystemBright, GetSystemBright);
+            RepService.RegisterMessageHandler(MethodName.SetBright, SetSystemBright);
+            RepService.RegisterMessageHandler(MethodName.GetBright, GetSystemBright);
             RepService.RegisterMessageHandler(MethodName.GetLanguage, GetLanguage);
             RepService.RegisterMessageHandler(MethodName.SetLanguage, SetLanguage);
             RepService.RegisterMessageHandler(MethodName.GetAllPressureUnits, GetAllPressureUnits);
             RepService.RegisterMessageHandler(MethodName.GetPressureUnitsConfig, GetPressureUnitsConfig);
             RepService.RegisterMessageHandler(MethodName.SetPressureUnitsConfig, SetPressureUnitsConfig);
-            RepService.RegisterMessageHandler(MethodName.RestPressureUnitsConfig, RestPressureUnitsConfig);
+            RepService.RegisterMessageHandler(MethodName.ResetPressureUnitsConfig, RestPressureUnitsConfig);
         }
 
         private static NngVolumeInfo GetVolumeInfo(NngCommMsg msg)

@@ -181,7 +181,7 @@ namespace IXVOTRA.BLL.NngService
                             }
 
                         }
-                        ControllerPubService.Send(Topic.LIVEDATA, model);
+                        ControllerPubService.Send(Topic.LiveData, model);
                         // This sets the publish rate at about ten snapshots a second, plus the
                         // time taken to build and send each one.
                         System.Threading.Thread.Sleep(100);
@@ -250,7 +250,7 @@ namespace IXVOTRA.BLL.NngService
             model.Decimals = ctrlr.Decimals;
             // A controller with no running status never reports stable, whatever IsControlStable
             // says.
-            if (ctrlr.Status == ControllerRunningStatus.NONE)
+            if (ctrlr.Status == ControllerRunningStatus.None)
                 model.IsStabled = false;
             else
                 model.IsStabled = ctrlr.IsControlStable;
@@ -265,7 +265,7 @@ namespace IXVOTRA.BLL.NngService
             #region ====== 错误和诊断相关 ======
             // An inner reference module reports as InnerBPM. Every other module reports as
             // OuterBPM.
-            model.ATMType = ServiceManager.Controller.Board.ATMRefModule.IsInnerModule ? BoardPMType.InnerBPM : BoardPMType.OuterBPM;
+            model.ATMType = ServiceManager.Controller.Board.ATMRefModule.IsInnerModule ? BoardPMType.BPM : BoardPMType.ATM;
             // This is true when any live diagnosis entry has alarm log level, whatever its
             // exception level.
             model.LiveDiagnosisAlarm = IXVOTRA.BLL.Diagnosis.LiveDiagnosis.ExceptionMgr.ExceptionDictionary.Where(o => o.Value.Loglevel == Xmas12.Diagnosis.ExceptionLogLevel.Alarm).Count() > 0;
@@ -334,7 +334,7 @@ namespace IXVOTRA.BLL.NngService
                 if (ServiceManager.Controller.Board.IsLiquidControl)
                 {
                     var livedata = LiquidControlBoard.Instance.Livedata;
-                    if (ServiceManager.CalibrationPMType == BoardPMType.OuterBPM)
+                    if (ServiceManager.CalibrationPMType == BoardPMType.ATM)
                     {
                         // The outer reference on a liquid board supplies atmospheric pressure, so
                         // it is always fed as absolute.
@@ -351,7 +351,7 @@ namespace IXVOTRA.BLL.NngService
                     // On a gas board both reference modules are read from the absolute BPM
                     // channel. Any other module uses the controlling pressure with the board's
                     // current pressure type.
-                    if (ServiceManager.CalibrationPMType == BoardPMType.OuterBPM || ServiceManager.CalibrationPMType == BoardPMType.InnerBPM)
+                    if (ServiceManager.CalibrationPMType == BoardPMType.ATM || ServiceManager.CalibrationPMType == BoardPMType.BPM)
                     {
                         ServiceManager.CalibrationPFItem.SetProcessValues(Xmas12.Core.PressureType.Absolute, Xmas12.Core.PressureUnit.kPa, new double[] { livedata.BPMPressure_kPa_Abs });
                     }
@@ -385,7 +385,7 @@ namespace IXVOTRA.BLL.NngService
             int decimals = ServiceManager.Controller.Decimals;
             // Previous and next points are filled only when step points exist and the run state is
             // neither NONE nor UNKNOWN. Otherwise they keep their defaults.
-            if (AutoStepManager.Instance.RunningInfo.StepPoints.Count > 0 && AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.NONE && AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.UNKNOWN)
+            if (AutoStepManager.Instance.RunningInfo.StepPoints.Count > 0 && AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Unkown && AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Unkown)
             {
                 // This uses the zero-based index, so it must run before PointIndex is incremented
                 // at the end.
@@ -507,21 +507,21 @@ namespace IXVOTRA.BLL.NngService
         /// <returns></returns>
         private static ExtendInterfaceOutputMode ConvertExtendInterfaceOutputMode(ExtendInterfaceRunningMode runingmode)
         {
-            // IDLE and any running mode not listed below both become NONE. Both analog inputs
-            // collapse into one ANALOG value.
-            ExtendInterfaceOutputMode model = ExtendInterfaceOutputMode.NONE;
+            // Each running mode maps to its output mode by meaning (both CPS modes to CPSOutput);
+            // an unknown mode reads as Manual.
+            ExtendInterfaceOutputMode model = ExtendInterfaceOutputMode.Manual;
             switch (runingmode)
             {
-                case ExtendInterfaceRunningMode.CPS: model = ExtendInterfaceOutputMode.CPS; break;
-                case ExtendInterfaceRunningMode.DRV1: model = ExtendInterfaceOutputMode.DRV1; break;
-                case ExtendInterfaceRunningMode.DRV2: model = ExtendInterfaceOutputMode.DRV2; break;
-                case ExtendInterfaceRunningMode.IDLE: model = ExtendInterfaceOutputMode.NONE; break;
-                case ExtendInterfaceRunningMode.AnalogInput1: model = ExtendInterfaceOutputMode.ANALOG; break;
-                case ExtendInterfaceRunningMode.AnalogInput2: model = ExtendInterfaceOutputMode.ANALOG; break;
-                case ExtendInterfaceRunningMode.ALARM: model = ExtendInterfaceOutputMode.ALARM; break;
-                case ExtendInterfaceRunningMode.SLOW: model = ExtendInterfaceOutputMode.SLOW; break;
-                case ExtendInterfaceRunningMode.FAST: model = ExtendInterfaceOutputMode.FAST; break;
-                case ExtendInterfaceRunningMode.PPT: model = ExtendInterfaceOutputMode.PPT; break;
+                case ExtendInterfaceRunningMode.ZeroReturner: model = ExtendInterfaceOutputMode.CPSOutput; break;
+                case ExtendInterfaceRunningMode.GasLiquidSeparator: model = ExtendInterfaceOutputMode.CPSOutput; break;
+                case ExtendInterfaceRunningMode.SwitchWithouDeadband: model = ExtendInterfaceOutputMode.VacuumPump; break;
+                case ExtendInterfaceRunningMode.Manual: model = ExtendInterfaceOutputMode.Manual; break;
+                case ExtendInterfaceRunningMode.PositiveSupply: model = ExtendInterfaceOutputMode.PositiveSupply; break;
+                case ExtendInterfaceRunningMode.RemoteControl: model = ExtendInterfaceOutputMode.RemoteControl; break;
+                case ExtendInterfaceRunningMode.Status: model = ExtendInterfaceOutputMode.Status; break;
+                case ExtendInterfaceRunningMode.Switch: model = ExtendInterfaceOutputMode.Switch; break;
+                case ExtendInterfaceRunningMode.Window: model = ExtendInterfaceOutputMode.Window; break;
+                case ExtendInterfaceRunningMode.ReciprocationControl: model = ExtendInterfaceOutputMode.ReciprocationControl; break;
             }
             return model;
         }
@@ -909,34 +909,34 @@ namespace IXVOTRA.BLL.NngService
         {
             // A function item with no channel or module maps to NONE.
             if (item.Channel == null || item.Channel.Module == null)
-                return BoardPMType.NONE;
+                return BoardPMType.Unknown;
             else if (ServiceManager.Controller.Board.IsLiquidControl)
             {
                 // On a liquid board the reference module reports as OuterBPM. Only gas boards tell
                 // the inner and outer BPM apart.
                 if (item.Channel.Module == LiquidControlBoard.Instance.IPMH)
-                    return BoardPMType.InnerPMH;
+                    return BoardPMType.PMH;
                 else if (item.Channel.Module == LiquidControlBoard.Instance.ATMRefModule)
-                    return BoardPMType.OuterBPM;
+                    return BoardPMType.ATM;
                 else if (LiquidControlBoard.Instance.IsExternalModuleOnline && item.Channel.Module == LiquidControlBoard.Instance.ExternalModules[0])
-                    return BoardPMType.ExternalPM;
+                    return BoardPMType.ExtA;
                 else
-                    return BoardPMType.NONE;
+                    return BoardPMType.Unknown;
             }
             else
             {
                 if (item.Channel.Module == GasControlBoard.Instance.IPMH)
-                    return BoardPMType.InnerPMH;
+                    return BoardPMType.PMH;
                 else if (item.Channel.Module == GasControlBoard.Instance.IPML)
-                    return BoardPMType.InnerPML;
+                    return BoardPMType.PML;
                 else if (item.Channel.Module == GasControlBoard.Instance.OuterBPM)
-                    return BoardPMType.OuterBPM;
+                    return BoardPMType.ATM;
                 else if (item.Channel.Module == GasControlBoard.Instance.InnerBPM)
-                    return BoardPMType.InnerBPM;
+                    return BoardPMType.BPM;
                 else if (GasControlBoard.Instance.IsExternalModuleOnline && item.Channel.Module == GasControlBoard.Instance.ExternalModules[0])
-                    return BoardPMType.ExternalPM;
+                    return BoardPMType.ExtA;
                 else
-                    return BoardPMType.NONE;
+                    return BoardPMType.Unknown;
             }
         }
 
@@ -999,7 +999,7 @@ namespace IXVOTRA.BLL.NngService
                         model.DiagnosisList.Add(new NngDiagnosis
                         {
                             ExceptionCode = di.Value.ErrorCode,
-                            ExceptionTriggerType = TriggerType.Controller,
+                            ExceptionTriggerType = TriggerType.Increased,
                             Level = di.Value.ExceptionLevel,
                             ExceptionParams = di.Value.Params?.ToList() ?? new List<string>(),
                             ExceptionDateTime = di.Value.ExceptionDateTime
@@ -1066,7 +1066,7 @@ namespace IXVOTRA.BLL.NngService
                     model.DiagnosisList.Add(new NngDiagnosis
                     {
                         ExceptionCode = di.Value.ErrorCode,
-                        ExceptionTriggerType = TriggerType.Controller,
+                        ExceptionTriggerType = TriggerType.Increased,
                         Level = di.Value.ExceptionLevel,
                         ExceptionParams = di.Value.Params?.ToList() ?? new List<string>(),
                         ExceptionDateTime = di.Value.ExceptionDateTime

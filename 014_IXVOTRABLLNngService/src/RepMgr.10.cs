@@ -359,7 +359,7 @@ namespace IXVOTRA.BLL.NngService
                 var processItem = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)pIndex.IntgerValue,
-                    Item = ProcessItem.AutomaticCalibration
+                    Item = ProcessItem.CalibrationAuto
                 };
 
                 SystemPubService.SCPIProcessUIStart(processItem);
@@ -385,7 +385,7 @@ namespace IXVOTRA.BLL.NngService
                 var processItem = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)pIndex.IntgerValue,
-                    Item = ProcessItem.AutomaticCalibration
+                    Item = ProcessItem.CalibrationAuto
                 };
                 SystemPubService.SCPIProcessUIStop(processItem);
             }
@@ -405,7 +405,7 @@ namespace IXVOTRA.BLL.NngService
                 var nngSCPIProcessItem = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)pIndex.IntgerValue,
-                    Item = ProcessItem.SensorTuning
+                    Item = ProcessItem.CalibrationSensor
                 };
 
                 SystemPubService.SCPIProcessUIStart(nngSCPIProcessItem);
@@ -423,7 +423,7 @@ namespace IXVOTRA.BLL.NngService
             // A run that still reports SelfCalibrationRunning with progress at or above 100 is
             // finished by switching to measure. Any other state is cancelled with the same
             // SelfCalibration call the start handler uses, but with the flag set to false.
-            if (controller.Status == ControllerRunningStatus.SelfCalibrationRunning
+            if (controller.Status == ControllerRunningStatus.SupplyPressureModuleCalibration
                     && controller.Board.BoardLiveData.ControlExecutinngProgress >= 100)
             {
                 // 结束自校准时尝试使“常规→反馈控制”(et3)  
@@ -441,7 +441,7 @@ namespace IXVOTRA.BLL.NngService
                 var processItem = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)pIndex.IntgerValue,
-                    Item = ProcessItem.SensorTuning
+                    Item = ProcessItem.CalibrationSensor
                 };
 
                 SystemPubService.SCPIProcessUIStop(processItem);

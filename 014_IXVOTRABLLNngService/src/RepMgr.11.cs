@@ -28,109 +28,109 @@ namespace IXVOTRA.BLL.NngService
 		private static void InitHandler_System()
 		{
 			//获取MPC.Platform上 U盘
-			RepService.RegisterMessageHandler(MethodName.GET_UDISKS, GetUDisks);
+			RepService.RegisterMessageHandler(MethodName.GetUDisks, GetUDisks);
 			//获取产品信息
-			RepService.RegisterMessageHandler(MethodName.GET_PRODUCTINFO, GetProductInfo);
+			RepService.RegisterMessageHandler(MethodName.GetProductInfo, GetProductInfo);
 			//设置产品型号
-			RepService.RegisterMessageHandler(MethodName.SET_PRODUCTMODEL, SetProductModel);
+			RepService.RegisterMessageHandler(MethodName.SetProductModel, SetProductModel);
 			//设置产品序列号
-			RepService.RegisterMessageHandler(MethodName.SET_PRODUCTSN, SetProductSN);
+			RepService.RegisterMessageHandler(MethodName.SetProductSN, SetProductSN);
 			//设置产品标记
-			RepService.RegisterMessageHandler(MethodName.SET_PRODUCTTAG, SetProductTag);
+			RepService.RegisterMessageHandler(MethodName.SetProductTag, SetProductTag);
 			//设置产品名称
-			RepService.RegisterMessageHandler(MethodName.SET_PRODUCTNAME, SetProductName);
+			RepService.RegisterMessageHandler(MethodName.SetProductName, SetProductName);
 			//设置板卡ID
-			RepService.RegisterMessageHandler(MethodName.SET_BOARDID, SetBoardID);
+			RepService.RegisterMessageHandler(MethodName.SetBoardID, SetBoardID);
 			//设置产品厂家名称
-			RepService.RegisterMessageHandler(MethodName.SET_PRODUCTFACTORYNAME, SetProductFactoryName);
+			RepService.RegisterMessageHandler(MethodName.SetProductFactoryName, SetProductFactoryName);
 			//获取气柜生产日期
-			RepService.RegisterMessageHandler(MethodName.GET_PMCAIBIN_INFO, GetPMCabinInfo);
+			RepService.RegisterMessageHandler(MethodName.GetPMCabinInfo, GetPMCabinInfo);
             //获取是否进行前仓门打开检测
-            RepService.RegisterMessageHandler(MethodName.GET_ISCHECKFRONTDOOR, GetIsCheckFrontDoor);
+            RepService.RegisterMessageHandler(MethodName.GetIsCheckFrontDoor, GetIsCheckFrontDoor);
             //设置是否进行前仓门打开检测
-            RepService.RegisterMessageHandler(MethodName.SET_ISCHECKFRONTDOOR, SetIsCheckFrontDoor);
+            RepService.RegisterMessageHandler(MethodName.SetIsCheckFrontDoor, SetIsCheckFrontDoor);
             // 前开门已打开 进行的 仅涉及后台的 操作
-            RepService.RegisterMessageHandler(MethodName.OPENED_FRONTDOOR, BreakOpenedWaiting);
+            RepService.RegisterMessageHandler(MethodName.BreakOpenedWaiting, BreakOpenedWaiting);
             //检查储液瞳启动
-            RepService.RegisterMessageHandler(MethodName.CHECK_ACCUMULATOR, CheckAccumulato);
+            RepService.RegisterMessageHandler(MethodName.CheckAccumulato, CheckAccumulato);
             //获取储液瞳检测结果
-            RepService.RegisterMessageHandler(MethodName.GET_CHECKACCUMULATOR_RESULT, GetCheckAccumulatoResult);
+            RepService.RegisterMessageHandler(MethodName.GetCheckAccumulatoResult, GetCheckAccumulatoResult);
             //储液瞳信息
-            RepService.RegisterMessageHandler(MethodName.GET_ACCUMULATOR_INFO, GetAccumulatoInfo);
+            RepService.RegisterMessageHandler(MethodName.GetAccumulatoInfo, GetAccumulatoInfo);
             //辅助补液执行结果
-            RepService.RegisterMessageHandler(MethodName.GET_AUXILIARY_LIQUID_SUCTION_RESUT, GetAuxiliaryLiquidSuctionResut);
+            RepService.RegisterMessageHandler(MethodName.GetAuxiliaryLiquidSuctionResut, GetAuxiliaryLiquidSuctionResut);
             //辅助补液
-            RepService.RegisterMessageHandler(MethodName.AUXILIARY_LIQUID_SUCTION, AuxiliaryLiquidSuction);
+            RepService.RegisterMessageHandler(MethodName.AuxiliaryLiquidSuction, AuxiliaryLiquidSuction);
             //恢复出厂设置
-            RepService.RegisterMessageHandler(MethodName.SYS_SET_RESET, SetFactoryDataReset);
+            RepService.RegisterMessageHandler(MethodName.SetFactoryDataReset, SetFactoryDataReset);
             //获取用户自检数据
-            RepService.RegisterMessageHandler(MethodName.GET_USER_DIAGNOSIS, GetUsersDiagnosis);
+            RepService.RegisterMessageHandler(MethodName.GetUsersDiagnosis, GetUsersDiagnosis);
             //获取工程自检数据
-            RepService.RegisterMessageHandler(MethodName.GET_FACTORY_DIAGNOSIS, GetFactorysDiagnosis);
+            RepService.RegisterMessageHandler(MethodName.GetFactorysDiagnosis, GetFactorysDiagnosis);
             //设置自检数据
-            RepService.RegisterMessageHandler(MethodName.SET_DIAGNOSIS_TEST, SetDiagnosisTest);
+            RepService.RegisterMessageHandler(MethodName.SetDiagnosisTest, SetDiagnosisTest);
             //获取用户自定义自检信息（蓝牙传输需要的数据）
-            RepService.RegisterMessageHandler(MethodName.GET_USER_DIAGNOSIS_PATH, GetUsersDiagnosticPath);
+            RepService.RegisterMessageHandler(MethodName.GetUsersDiagnosticPath, GetUsersDiagnosticPath);
             //获取工程模式自检信息
-            RepService.RegisterMessageHandler(MethodName.GET_FACTORY_DIAGNOSIS_PATH, GetFactoryDiagnosticPath);
+            RepService.RegisterMessageHandler(MethodName.GetFactoryDiagnosticPath, GetFactoryDiagnosticPath);
             //获取工程传感器信息
-            RepService.RegisterMessageHandler(MethodName.GET_FACTORY_DIAGNOSIS_LIVEDATA, GetFactoryDiagnosticLiveData);
+            RepService.RegisterMessageHandler(MethodName.GetFactoryDiagnosticLiveData, GetFactoryDiagnosticLiveData);
             //设置压力调节介质
-            RepService.RegisterMessageHandler(MethodName.SET_PRESSUREMEDIUM, SetPressureMedium);
+            RepService.RegisterMessageHandler(MethodName.SetPressureMedium, SetPressureMedium);
             //获取压力调节介质
-            RepService.RegisterMessageHandler(MethodName.GET_PRESSUREMEDIUM, GetPressureMedium);
+            RepService.RegisterMessageHandler(MethodName.GetPressureMedium, GetPressureMedium);
             // 进入压力调节（专业模式）
-            RepService.RegisterMessageHandler(MethodName.PROCESSDIAGNOSTICUIOPEN, ProcessDiagnosticUIOpen);
+            RepService.RegisterMessageHandler(MethodName.ProcessDiagnosticUIOpen, ProcessDiagnosticUIOpen);
             // 退出压力调节（专业模式）
-            RepService.RegisterMessageHandler(MethodName.PROCESSDIAGNOSTICUICLOSE, ProcessDiagnosticUIClose);
-            RepService.RegisterMessageHandler(MethodName.PROCESSDIAGNOSTICUISTARTORSTOP, ProcessDiagnosticUIStartOrStop);
+            RepService.RegisterMessageHandler(MethodName.ProcessDiagnosticUIClose, ProcessDiagnosticUIClose);
+            RepService.RegisterMessageHandler(MethodName.ProcessDiagnosticUIStartOrStop, ProcessDiagnosticUIStartOrStop);
             //设置氧气开关阀
-            RepService.RegisterMessageHandler(MethodName.SET_PRESSURESWITCH, SetPressureSwitchCategory);
+            RepService.RegisterMessageHandler(MethodName.SetPressureSwitchCategory, SetPressureSwitchCategory);
             //复位氧气开关阀
-            RepService.RegisterMessageHandler(MethodName.SET_SWITCHVELVE_RESET, SetSwitchValueRest);
+            RepService.RegisterMessageHandler(MethodName.SetSwitchValueRest, SetSwitchValueRest);
 
             #region 自检
             //获取自检进度
-            RepService.RegisterMessageHandler(MethodName.GET_POWERONSELFTEST_PROGRESS, GetPowerOnSeflTestProgress);
+            RepService.RegisterMessageHandler(MethodName.GetPowerOnSeflTestProgress, GetPowerOnSeflTestProgress);
             #endregion
 
             #region 授权管理
             //获取授权唯一码
-            RepService.RegisterMessageHandler(MethodName.READ_AUTHORIZATIONIDCODE, GetAuthorizationIDCode);
+            RepService.RegisterMessageHandler(MethodName.GetAuthorizationIDCode, GetAuthorizationIDCode);
             //获取授权唯一ID
-            RepService.RegisterMessageHandler(MethodName.READ_AUTHORIZATIONID, GetAuthorizationID);
+            RepService.RegisterMessageHandler(MethodName.GetAuthorizationID, GetAuthorizationID);
             //是否需要授权密码
-            RepService.RegisterMessageHandler(MethodName.ISNEED_AUTHORIZATIONPASSWORD, IsNeedAuthorizationPassword);
+            RepService.RegisterMessageHandler(MethodName.IsNeedAuthorizationPassword, IsNeedAuthorizationPassword);
 
             //是否需要授权提示
-            RepService.RegisterMessageHandler(MethodName.ISNEED_AUTHORIZATION_PROMPT, IsNeedAuthorizationPrompt);
+            RepService.RegisterMessageHandler(MethodName.IsNeedAuthorizationPrompt, IsNeedAuthorizationPrompt);
             //重置授权日期
-            RepService.RegisterMessageHandler(MethodName.RESET_AUTHORIZATIONDATE, ResetAuthorizationDate);
+            RepService.RegisterMessageHandler(MethodName.ResetAuthorizationDate, ResetAuthorizationDate);
             //读取授权信息
-            RepService.RegisterMessageHandler(MethodName.READ_AUTHORIZATION_INFO, ReadAuthorizationInfo);
+            RepService.RegisterMessageHandler(MethodName.ReadAuthorizationInfo, ReadAuthorizationInfo);
             //设置授权信息
-            RepService.RegisterMessageHandler(MethodName.SET_AUTHORIZATION_INFO, SetAuthorizationInfo);
+            RepService.RegisterMessageHandler(MethodName.SetAuthorizationInfo, SetAuthorizationInfo);
             //设置授剩余天数
-            RepService.RegisterMessageHandler(MethodName.REMIND_AUTHORIZATION_DATE, AuthorizeRemindDate);
+            RepService.RegisterMessageHandler(MethodName.AuthorizeRemindDate, AuthorizeRemindDate);
             #endregion
 
             #region 锁屏管理
-            RepService.RegisterMessageHandler(MethodName.SET_LOCKSCREEN, SetLockScreenState);
-            RepService.RegisterMessageHandler(MethodName.GET_LOCKSCREEN, GetLockScreenState);
+            RepService.RegisterMessageHandler(MethodName.SetLockScreenState, SetLockScreenState);
+            RepService.RegisterMessageHandler(MethodName.GetLockScreenState, GetLockScreenState);
             //设置首页锁定状态
-            RepService.RegisterMessageHandler(MethodName.SET_HOMESCREEN, SetHomeScreenState);
+            RepService.RegisterMessageHandler(MethodName.SetHomeScreenState, SetHomeScreenState);
             //获取首页锁定状态
-            RepService.RegisterMessageHandler(MethodName.GET_HOMESCREEN, GetHomeScreenState);
+            RepService.RegisterMessageHandler(MethodName.GetHomeScreenState, GetHomeScreenState);
             #endregion
-            RepService.RegisterMessageHandler(MethodName.DIAGNOSIS_IGNORE, SetIgnoreDiagnosisCode);
+            RepService.RegisterMessageHandler(MethodName.SetIgnoreDiagnosisCode, SetIgnoreDiagnosisCode);
 
 
-            RepService.RegisterMessageHandler(MethodName.GET_BASEBOARDVERSION, GetBaseBoardVersion);
-            RepService.RegisterMessageHandler(MethodName.SET_NGT_BOARD_SUPPLY, SetComponentPowerStatus);
+            RepService.RegisterMessageHandler(MethodName.GetBaseBoardVersion, GetBaseBoardVersion);
+            RepService.RegisterMessageHandler(MethodName.SetComponentPowerStatus, SetComponentPowerStatus);
 
-            RepService.RegisterMessageHandler(MethodName.SYSTEM_GET_FIRMWAREBUILDINFO, GetFirmwareBuildInfo);
-            RepService.RegisterMessageHandler(MethodName.SET_BOARD_FAN, SetBoardFan);
-            RepService.RegisterMessageHandler(MethodName.SET_BG_LOGO, SetBgLogo);
+            RepService.RegisterMessageHandler(MethodName.GetFirmwareBuildInfo, GetFirmwareBuildInfo);
+            RepService.RegisterMessageHandler(MethodName.SetBoardFan, SetBoardFan);
+            RepService.RegisterMessageHandler(MethodName.SetBgLogo, SetBgLogo);
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {
                 int progress = ServiceManager.Controller.Board.ControlExecutingProgress;
-                if (ServiceManager.Controller.Status == ControllerRunningStatus.辅助补液中)
+                if (ServiceManager.Controller.Status == ControllerRunningStatus.None)
                 {
                     result.IsFinish = progress >= 100;
                     result.IsSuccess = progress == 100;
@@ -252,7 +252,7 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {
                 int progress = ServiceManager.Controller.Board.ControlExecutingProgress;
-                if (ServiceManager.Controller.Status == ControllerRunningStatus.检测储液瞳中 || ServiceManager.Controller.Status == ControllerRunningStatus.辅助补液中)
+                if (ServiceManager.Controller.Status == ControllerRunningStatus.None || ServiceManager.Controller.Status == ControllerRunningStatus.None)
                 {
                     result.IsFinish = progress >= 100;
                     result.IsSuccess = progress == 100;

@@ -75,7 +75,7 @@ namespace IXVOTRA.BLL.NngService
                     var module = LiquidControlBoard.Instance.IPMH;
                     var item = new SysData.NngProductPM
 	                	{
-		                    PMType = BoardPMType.InnerHigh,
+		                    PMType = BoardPMType.PMH,
 		                    SN = module.SN,
 		                    Version = module.SWVersion.Text,
 	                	};            
@@ -110,7 +110,7 @@ namespace IXVOTRA.BLL.NngService
                     var extermal = ServiceManager.Controller.Board.ExternalModules[0];
                     var extermalPm = new SysData.NngProductPM
                     {
-                        PMType = BoardPMType.External,
+                        PMType = BoardPMType.ExtA,
                         SN = extermal.SN,
                         Version = extermal.SWVersion.Text,
                     };
@@ -129,7 +129,7 @@ namespace IXVOTRA.BLL.NngService
                     var module = gasBoard.IPMH;
                     var item = new SysData.NngProductPM
 	                	{
-		                    PMType = BoardPMType.InnerHigh,
+		                    PMType = BoardPMType.PMH,
 		                    SN = module.SN,
 		                    Version = module.SWVersion.Text,
 	                	};            
@@ -145,7 +145,7 @@ namespace IXVOTRA.BLL.NngService
 	                var module = gasBoard.IPML;
                     var item = new SysData.NngProductPM
 	                	{
-		                    PMType = BoardPMType.InnerLow,
+		                    PMType = BoardPMType.PML,
 		                    SN = module.SN,
 		                    Version = module.SWVersion.Text,
 	                	};            
@@ -162,7 +162,7 @@ namespace IXVOTRA.BLL.NngService
             	    var atm = gasBoard.ATMRefModule;
                     var atmitem = new SysData.NngProductPM
                     {
-                        PMType = atm.IsInnerModule?BoardPMType.InnerAtm:BoardPMType.ATM,
+                        PMType = atm.IsInnerModule?BoardPMType.BPM:BoardPMType.ATM,
                         SN = atm.SN,
                         Version = atm.SWVersion.Text,
                     };
@@ -179,7 +179,7 @@ namespace IXVOTRA.BLL.NngService
                     var extermal = ServiceManager.Controller.Board.ExternalModules[0];
                     var extermalPm = new SysData.NngProductPM
                     {
-                        PMType = BoardPMType.External,
+                        PMType = BoardPMType.ExtA,
                         SN = extermal.SN,
                         Version = extermal.SWVersion.Text,
                     };
@@ -222,7 +222,7 @@ namespace IXVOTRA.BLL.NngService
                 var moduleH = LiquidControlBoard.Instance.IPMH;
                 var itemH = new SysData.NngPMInfo();
                 itemH.IsOnline = moduleH.IsOnline;
-                itemH.PMType = BoardPMType.InnerHigh;
+                itemH.PMType = BoardPMType.PMH;
                 if (moduleH.IsOnline)
                 {
                     itemH.Version = moduleH.SWVersion.Text;
@@ -264,7 +264,7 @@ namespace IXVOTRA.BLL.NngService
                 var moduleH = gas.IPMH;
                 var itemH = new SysData.NngPMInfo();
                 itemH.IsOnline = moduleH.IsOnline;
-                itemH.PMType = BoardPMType.InnerHigh;
+                itemH.PMType = BoardPMType.PMH;
                 if (moduleH.IsOnline)
                 {
                     itemH.Version = moduleH.SWVersion.Text;
@@ -282,7 +282,7 @@ namespace IXVOTRA.BLL.NngService
                 var moduleL = gas.IPML;
                 var itemL = new SysData.NngPMInfo();
                 itemL.IsOnline = moduleL.IsOnline;
-                itemL.PMType = BoardPMType.InnerLow;
+                itemL.PMType = BoardPMType.PML;
                 if (moduleL.IsOnline)
                 {
                     itemL.Version = moduleL.SWVersion.Text;
@@ -445,7 +445,7 @@ namespace IXVOTRA.BLL.NngService
                     {
                         case "+":
                         {
-                            exceptionTriggerType = TriggerType.StartTrigger;
+                            exceptionTriggerType = TriggerType.Increased;
                             // Params are read only for start ("+") records and are split on '^'
                             // with empty entries dropped. End records and records without a Params
                             // line get an empty list.
@@ -454,7 +454,7 @@ namespace IXVOTRA.BLL.NngService
                         }
                         case "-":
                         {
-                            exceptionTriggerType = TriggerType.EndTrigger;
+                            exceptionTriggerType = TriggerType.Disappeared;
                             break;
                         }
                         default:
@@ -550,7 +550,7 @@ namespace IXVOTRA.BLL.NngService
                     ExceptionCode = item.Value.ErrorCode,
                     ExceptionParams = item.Value.Params?.ToList() ?? new List<string>(),
                     ExceptionDateTime = item.Value.ExceptionDateTime,
-                    ExceptionTriggerType = TriggerType.StartTrigger,
+                    ExceptionTriggerType = TriggerType.Increased,
                 });
             }
             return result;

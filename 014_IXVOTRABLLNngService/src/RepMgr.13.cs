@@ -223,7 +223,7 @@ namespace IXVOTRA.BLL.NngService
         {
             RepService.RegisterMessageHandler(MethodName.StartUpScreenCheck, StartUpScreenCheck);
             RepService.RegisterMessageHandler(MethodName.ShutdownScreenCheck, ShutdownScreenCheck);
-            RepService.RegisterMessageHandler(MethodName.GoBack, GoBack);
+            RepService.RegisterMessageHandler(MethodName.MenuPage, GoBack);
             RepService.RegisterMessageHandler(MethodName.LightTest, LightTest);
             RepService.RegisterMessageHandler(MethodName.AudioTest, AudioTest);
             RepService.RegisterMessageHandler(MethodName.DeadPixelsTest, DeadPixelsTest);

@@ -427,7 +427,7 @@ namespace IXVOTRA.BLL.NngService
                             // Because of short-circuit evaluation, the selection mode is not set
                             // when setting the range index fails.
                             if (SetRangeSelectedIndex(pressureModule.Channel.SelectedPressureFunctionalItem.LogicalId) == false
-                                || SetRangeSelectionMode(RangeSelectionMode.Hardware) == false)
+                                || SetRangeSelectionMode(RangeSelectionMode.Manual) == false)
                             {
                                 return new NngBooleanModel(false);
                             }
@@ -439,14 +439,14 @@ namespace IXVOTRA.BLL.NngService
                         // mode. IPMH and IPML also need their range index set.
                         if (pressureModule == GasControlBoard.Instance.ExternalModules[0])
                         {
-                            if (SetRangeSelectionMode(RangeSelectionMode.Hardware) == false)
+                            if (SetRangeSelectionMode(RangeSelectionMode.Manual) == false)
                                 return new NngBooleanModel(false);
                         }
                         else if (pressureModule == GasControlBoard.Instance.IPMH
                             || pressureModule == GasControlBoard.Instance.IPML)
                         {
                             if (SetRangeSelectedIndex(pressureModule.Channel.SelectedPressureFunctionalItem.LogicalId) == false
-                                 || SetRangeSelectionMode(RangeSelectionMode.Hardware) == false)
+                                 || SetRangeSelectionMode(RangeSelectionMode.Manual) == false)
                             {
                                 return new NngBooleanModel(false);
                             }
@@ -627,7 +627,7 @@ namespace IXVOTRA.BLL.NngService
                     // CalibrationBeforePType is then Unknown.
                     ServiceManager.CalibrationPFItem = null;
                     ServiceManager.CalibrationBeforePType = PressureType.Unknown;
-                    ServiceManager.CalibrationPMType = BoardPMType.None;
+                    ServiceManager.CalibrationPMType = BoardPMType.Unknown;
                 }
                 else
                 {

@@ -142,19 +142,19 @@ namespace IXVOTRA.BLL.NngService
 
         private static void InitHandler_Communication()
         {
-            RepService.RegisterMessageHandler(MethodName.Communication_GetRS232, GetRS232);
-            RepService.RegisterMessageHandler(MethodName.Communication_SetRS232, SetRS232);
-            RepService.RegisterMessageHandler(MethodName.Communication_SetEthernet, SetEthernet);
-            RepService.RegisterMessageHandler(MethodName.Communication_SetWLANEthernet, SetWLANEthernet);
-            RepService.RegisterMessageHandler(MethodName.Communication_SetWLANTurnOnOff, SetWLANTurnOnOff);
-            RepService.RegisterMessageHandler(MethodName.Communication_GetWlanPoints, GetWlanPoints);
-            RepService.RegisterMessageHandler(MethodName.Communication_DisconnectWlanPoint, DisConnectPoint);
-            RepService.RegisterMessageHandler(MethodName.Communication_DeleteProfilePoint, DeleteProfilePoint);
-            RepService.RegisterMessageHandler(MethodName.Communication_ConnectPoint, ConnectPoint);
-            RepService.RegisterMessageHandler(MethodName.Communication_GetCommunicationProtocolList, GetCommunicationProtocolList);
-            RepService.RegisterMessageHandler(MethodName.Communication_SetCommunicationProtocol, SetCommunicationProtocol);
-            RepService.RegisterMessageHandler(MethodName.Communication_GetCommunicationProtocolInfo, GetCommunicationProtocolInfo);
-            RepService.RegisterMessageHandler(MethodName.Communication_SetGPIBInfo, SetGPIBInfo);
+            RepService.RegisterMessageHandler(MethodName.GetRS232, GetRS232);
+            RepService.RegisterMessageHandler(MethodName.SetRS232, SetRS232);
+            RepService.RegisterMessageHandler(MethodName.SetEthernet, SetEthernet);
+            RepService.RegisterMessageHandler(MethodName.SetWLANEthernet, SetWLANEthernet);
+            RepService.RegisterMessageHandler(MethodName.SetWLANTurnOnOff, SetWLANTurnOnOff);
+            RepService.RegisterMessageHandler(MethodName.GetWlanPoints, GetWlanPoints);
+            RepService.RegisterMessageHandler(MethodName.DisConnectPoint, DisConnectPoint);
+            RepService.RegisterMessageHandler(MethodName.DeleteProfilePoint, DeleteProfilePoint);
+            RepService.RegisterMessageHandler(MethodName.ConnectPoint, ConnectPoint);
+            RepService.RegisterMessageHandler(MethodName.GetCommunicationProtocolList, GetCommunicationProtocolList);
+            RepService.RegisterMessageHandler(MethodName.SetCommunicationProtocol, SetCommunicationProtocol);
+            RepService.RegisterMessageHandler(MethodName.GetCommunicationProtocolInfo, GetCommunicationProtocolInfo);
+            RepService.RegisterMessageHandler(MethodName.SetGPIBInfo, SetGPIBInfo);
         }
 
         public static NngBooleanModel SetGPIBInfo(NngCommMsg msg)
@@ -566,30 +566,30 @@ namespace IXVOTRA.BLL.NngService
 
         private static void InitHandler_ConfigurationManagement()
         {
-            RepService.RegisterMessageHandler(MethodName.ConfigurationManagment_BackupConfiguration, ConfigBackup);
-            RepService.RegisterMessageHandler(MethodName.ConfigurationManagment_RestoreConfiguration, ConfigRestore);
-            RepService.RegisterMessageHandler(MethodName.ConfigurationManagment_RestoreFromLast, ConfigRestoreFromLast);
-            RepService.RegisterMessageHandler(MethodName.ConfigurationManagment_UnZip, ConfigUnZip);
+            RepService.RegisterMessageHandler(MethodName.ConfigBackup, ConfigBackup);
+            RepService.RegisterMessageHandler(MethodName.ConfigRestore, ConfigRestore);
+            RepService.RegisterMessageHandler(MethodName.ConfigRestoreFromLast, ConfigRestoreFromLast);
+            RepService.RegisterMessageHandler(MethodName.ConfigUnZip, ConfigUnZip);
         }
 
         private static NngBooleanModel ConfigBackup(NngCommMsg msg)
         {
             var para = msg.GetNngModel<NngConfigBackup>();
-            var result = IXVOTRA.ConfigCenter.ConfigBackupHelper.Backup(para.Name, para.Role == PasswordRole.Facotry, true, true);
+            var result = IXVOTRA.ConfigCenter.ConfigBackupHelper.Backup(para.Name, para.Role == PasswordRole.Manufacturer, true, true);
             return new NngBooleanModel(result);
         }
 
         private static NngBooleanModel ConfigRestore(NngCommMsg msg)
         {
             var para = msg.GetNngModel<NngConfigBackup>();
-            var result = IXVOTRA.ConfigCenter.ConfigBackupHelper.Restore(para.Name, para.Role == PasswordRole.Facotry, true, true);
+            var result = IXVOTRA.ConfigCenter.ConfigBackupHelper.Restore(para.Name, para.Role == PasswordRole.Manufacturer, true, true);
             return new NngBooleanModel(result);
         }
 
         private static NngBooleanModel ConfigRestoreFromLast(NngCommMsg msg)
         {
             var para = msg.GetNngModel<NngConfigBackup>();
-            var result = IXVOTRA.ConfigCenter.ConfigBackupHelper.RestoreFormLast(para.Role == PasswordRole.Facotry, true, true);
+            var result = IXVOTRA.ConfigCenter.ConfigBackupHelper.RestoreFormLast(para.Role == PasswordRole.Manufacturer, true, true);
             return new NngBooleanModel(result);
         }
 

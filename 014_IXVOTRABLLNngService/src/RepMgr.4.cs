@@ -26,103 +26,103 @@ namespace IXVOTRA.BLL.NngService
         private static void InitHandler_Controller()
         {
             // 控制器
-            RepService.RegisterMessageHandler(MethodName.Controller_SetVent, SetVent);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetMeasure, SetMeasure);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetControl, SetControl);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetExhaust, SetExhaust);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetTargetInfo, GetTargetInfo);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetTarget, SetTarget);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetTargetLimit, SetTargetLimit);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetTargetLimit, GetTargetLimit);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetIsManaualZeroConditionMatched, GetIsManaualZeroConditionMatched);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetZero, SetZero);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasExtPMZero, SetGasExtPMZero);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiveDataRunningMode, SetLiveDataRunningMode);
+            RepService.RegisterMessageHandler(MethodName.SetVent, SetVent);
+            RepService.RegisterMessageHandler(MethodName.SetMeasure, SetMeasure);
+            RepService.RegisterMessageHandler(MethodName.SetControl, SetControl);
+            RepService.RegisterMessageHandler(MethodName.SetExhaust, SetExhaust);
+            RepService.RegisterMessageHandler(MethodName.GetTargetInfo, GetTargetInfo);
+            RepService.RegisterMessageHandler(MethodName.SetTarget, SetTarget);
+            RepService.RegisterMessageHandler(MethodName.SetTargetLimit, SetTargetLimit);
+            RepService.RegisterMessageHandler(MethodName.GetTargetLimit, GetTargetLimit);
+            RepService.RegisterMessageHandler(MethodName.GetIsManaualZeroConditionMatched, GetIsManaualZeroConditionMatched);
+            RepService.RegisterMessageHandler(MethodName.SetZero, SetZero);
+            RepService.RegisterMessageHandler(MethodName.SetGasExtPMZero, SetGasExtPMZero);
+            RepService.RegisterMessageHandler(MethodName.SetLiveDataRunningMode, SetLiveDataRunningMode);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiquidCircuitViso, SetLiquidCircuitViso);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiquidCircuitVInL, SetLiquidCircuitVInL);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiquidCircuitVOutL, SetLiquidCircuitVOutL);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiquidCircuitVInH, SetLiquidCircuitVInH);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiquidCircuitVOutH, SetLiquidCircuitVOutH);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiquidCircuitPumpOut, SetLiquidCircuitPumpOut);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiquidCircuitPistonOut, SetLiquidCircuitPistonOut);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetLiquidCircuitVinLAndVoutL, SetLiquidCircuitVinLAndVoutL);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_All, SetGasControlOutput_All);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_VIn, SetGasControlOutput_VIn);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_VOut, SetGasControlOutput_VOut);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_Pump, SetGasControlOutput_Pump);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_Vent, SetGasControlOutput_Vent);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_V1, SetGasControlOutput_V1);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_V2, SetGasControlOutput_V2);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_V3, SetGasControlOutput_V3);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_V4, SetGasControlOutput_V4);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_V5, SetGasControlOutput_V5);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetSafetyGasControlOutPut_V5, SetSafetyGasControlOutPut_V5);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_V6, SetGasControlOutput_V6);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasControlOutput_IV, SetGasControlOutput_IV);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetSelfCalibration, SetSelfCalibration);
-            RepService.RegisterMessageHandler(MethodName.Controller_RestoreSelfCalibration, RestoreSelfCalibration);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetSelfCalibrationDate, SetSelfCalibrationDate);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetSelfCalibrationDate, GetSelfCalibrationDate);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetRangeInfo, GetRangeInfo);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetRangeSelectedIndex, SetRangeSelectedIndex);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetControlSetupInfo, GetControlSetupInfo);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetRangeSelectionMode, SetRangeSelectionMode);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetControllerMode, SetControllerMode);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetPressureType, SetPressureType);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetSlewRate, SetSlewRate);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetVentSlewRate, SetVentSlewRate);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetVentPressure, SetVentPressure);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetStability, SetStability);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetHeightCorrection, SetHeightCorrection);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetTare, SetTare);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetAutoZero, SetAutoZero);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetVolumeOption, SetVolumeOption);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetZeroPointControlStrategy, SetZeroPointControlStrategy);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetEnableSetPType, GetEnableSetPType);
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitViso, SetLiquidCircuitViso);
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitVInL, SetLiquidCircuitVInL);
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitVOutL, SetLiquidCircuitVOutL);
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitVInH, SetLiquidCircuitVInH);
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitVOutH, SetLiquidCircuitVOutH);
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitPumpOut, SetLiquidCircuitPumpOut);
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitPistonOut, SetLiquidCircuitPistonOut);
+            RepService.RegisterMessageHandler(MethodName.SetLiquidCircuitVinLAndVoutL, SetLiquidCircuitVinLAndVoutL);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_All, SetGasControlOutput_All);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_VIn, SetGasControlOutput_VIn);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_VOut, SetGasControlOutput_VOut);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_Pump, SetGasControlOutput_Pump);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_Vent, SetGasControlOutput_Vent);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_V1, SetGasControlOutput_V1);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_V2, SetGasControlOutput_V2);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_V3, SetGasControlOutput_V3);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_V4, SetGasControlOutput_V4);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_V5, SetGasControlOutput_V5);
+            RepService.RegisterMessageHandler(MethodName.SetSafetyGasControlOutPut_V5, SetSafetyGasControlOutPut_V5);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_V6, SetGasControlOutput_V6);
+            RepService.RegisterMessageHandler(MethodName.SetGasControlOutput_IV, SetGasControlOutput_IV);
+            RepService.RegisterMessageHandler(MethodName.SetSelfCalibration, SetSelfCalibration);
+            RepService.RegisterMessageHandler(MethodName.RestoreSelfCalibration, RestoreSelfCalibration);
+            RepService.RegisterMessageHandler(MethodName.SetSelfCalibrationDate, SetSelfCalibrationDate);
+            RepService.RegisterMessageHandler(MethodName.GetSelfCalibrationDate, GetSelfCalibrationDate);
+            RepService.RegisterMessageHandler(MethodName.GetRangeInfo, GetRangeInfo);
+            RepService.RegisterMessageHandler(MethodName.SetRangeSelectedIndex, SetRangeSelectedIndex);
+            RepService.RegisterMessageHandler(MethodName.GetControlSetupInfo, GetControlSetupInfo);
+            RepService.RegisterMessageHandler(MethodName.SetRangeSelectionMode, SetRangeSelectionMode);
+            RepService.RegisterMessageHandler(MethodName.SetControllerMode, SetControllerMode);
+            RepService.RegisterMessageHandler(MethodName.SetPressureType, SetPressureType);
+            RepService.RegisterMessageHandler(MethodName.SetSlewRate, SetSlewRate);
+            RepService.RegisterMessageHandler(MethodName.SetVentSlewRate, SetVentSlewRate);
+            RepService.RegisterMessageHandler(MethodName.SetVentPressure, SetVentPressure);
+            RepService.RegisterMessageHandler(MethodName.SetStability, SetStability);
+            RepService.RegisterMessageHandler(MethodName.SetHeightCorrection, SetHeightCorrection);
+            RepService.RegisterMessageHandler(MethodName.SetTare, SetTare);
+            RepService.RegisterMessageHandler(MethodName.SetAutoZero, SetAutoZero);
+            RepService.RegisterMessageHandler(MethodName.SetVolumeOption, SetVolumeOption);
+            RepService.RegisterMessageHandler(MethodName.SetZeroPointControlStrategy, SetZeroPointControlStrategy);
+            RepService.RegisterMessageHandler(MethodName.GetEnableSetPType, GetEnableSetPType);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_SetOperationInfo, SetOperationInfo);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetOperationInfoReset, SetOperationInfoReset);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetManualStepRange, GetManualStepRange);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetValueModeStepValue, SetValueModeStepValue);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetMoveToThePrevious, SetMoveToThePrevious);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetMoveToTheNext, SetMoveToTheNext);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetManualStepMode, SetManualStepMode);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetProcessDiagnosticItem, SetProcessDiagnosticItem);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetProcessDiagnosticMessages, GetProcessDiagnosticMessages);
+            RepService.RegisterMessageHandler(MethodName.SetOperationInfo, SetOperationInfo);
+            RepService.RegisterMessageHandler(MethodName.SetOperationInfoReset, SetOperationInfoReset);
+            RepService.RegisterMessageHandler(MethodName.GetManualStepRange, GetManualStepRange);
+            RepService.RegisterMessageHandler(MethodName.SetValueModeStepValue, SetValueModeStepValue);
+            RepService.RegisterMessageHandler(MethodName.SetMoveToThePrevious, SetMoveToThePrevious);
+            RepService.RegisterMessageHandler(MethodName.SetMoveToTheNext, SetMoveToTheNext);
+            RepService.RegisterMessageHandler(MethodName.SetManualStepMode, SetManualStepMode);
+            RepService.RegisterMessageHandler(MethodName.SetProcessDiagnosticItem, SetProcessDiagnosticItem);
+            RepService.RegisterMessageHandler(MethodName.GetProcessDiagnosticMessages, GetProcessDiagnosticMessages);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_SetBoosterReturn, SetBoosterReturn);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetForwardPush, SetForwardPush);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetReversePush, SetReversePush);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetForwardStart, SetForwardStart);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetForwardStop, SetForwardStop);
-            RepService.RegisterMessageHandler(MethodName.Controller_GetNngIPMLIPMH, GetNngIPMLIPMH);
+            RepService.RegisterMessageHandler(MethodName.SetBoosterReturn, SetBoosterReturn);
+            RepService.RegisterMessageHandler(MethodName.SetForwardPush, SetForwardPush);
+            RepService.RegisterMessageHandler(MethodName.SetReversePush, SetReversePush);
+            RepService.RegisterMessageHandler(MethodName.SetForwardStart, SetForwardStart);
+            RepService.RegisterMessageHandler(MethodName.SetForwardStop, SetForwardStop);
+            RepService.RegisterMessageHandler(MethodName.GetNngIPMLIPMH, GetNngIPMLIPMH);
 
 
-            RepService.RegisterMessageHandler(MethodName.Controller_GetFanInfo, GetFanInfo);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetFanInfo, SetFanInfo);
+            RepService.RegisterMessageHandler(MethodName.GetFanInfo, GetFanInfo);
+            RepService.RegisterMessageHandler(MethodName.SetFanInfo, SetFanInfo);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_SetSwitchTest, SetSwitchTest);
+            RepService.RegisterMessageHandler(MethodName.SwitchTest, SetSwitchTest);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_GetParametersPreview, GetParametersPreview);
+            RepService.RegisterMessageHandler(MethodName.GetParametersPreview, GetParametersPreview);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_StartBoardLiveData, StartBoardLiveData);
-            RepService.RegisterMessageHandler(MethodName.Controller_StopBoardLiveData, StopBoardLiveData);
+            RepService.RegisterMessageHandler(MethodName.StartBoardLiveData, StartBoardLiveData);
+            RepService.RegisterMessageHandler(MethodName.StopBoardLiveData, StopBoardLiveData);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_GetControllerValveStatus, GetControllerValveStatus);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetControllerValveStatus, SetControllerValveStatus);
+            RepService.RegisterMessageHandler(MethodName.GetControllerValveStatus, GetControllerValveStatus);
+            RepService.RegisterMessageHandler(MethodName.SetControllerValveStatus, SetControllerValveStatus);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_GetControlParameters, GetControlParameters);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetControlParameters, SetControlParameters);
+            RepService.RegisterMessageHandler(MethodName.GetControlParameters, GetControlParameters);
+            RepService.RegisterMessageHandler(MethodName.SetControlParameters, SetControlParameters);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_SetSystemControlPressureRange, SetSystemControlPressureRange);
+            RepService.RegisterMessageHandler(MethodName.SetSystemControlPressureRange, SetSystemControlPressureRange);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_GetControlSerialNumber, GetControlSerialNumber);
-            RepService.RegisterMessageHandler(MethodName.Controller_SetControlSerialNumber, SetControlSerialNumber);
+            RepService.RegisterMessageHandler(MethodName.GetControlBoardSerialNumber, GetControlSerialNumber);
+            RepService.RegisterMessageHandler(MethodName.SetControlBoardSerialNumber, SetControlSerialNumber);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasSourcePMZero, SetGasSourcePMZero);
+            RepService.RegisterMessageHandler(MethodName.SetGasSourcePMZero, SetGasSourcePMZero);
 
-            RepService.RegisterMessageHandler(MethodName.Controller_SetGasPumpExhaustProcess, SetGasPumpExhaustProcess);
+            RepService.RegisterMessageHandler(MethodName.SetGasPumpExhaustProcess, SetGasPumpExhaustProcess);
         }
 
         private static BooleanModel SetGasPumpExhaustProcess(NngCommMsg msg)
@@ -203,7 +203,7 @@ namespace IXVOTRA.BLL.NngService
             // Any volume type other than ConstantVolume is reported as fixed. When the setting is
             // written back, true always maps to FixedVolume, so another type does not survive a
             // read and write.
-            model.VolumeTypeIsFixed = option.VolumeType != VesselVolumeType.ConstantVolume;
+            model.VolumeTypeIsFixed = option.VolumeType != VesselVolumeType.AutoDetection;
             // The cast drops any fractional part, so 12.7 mL is reported as 12.
             model.VolumeML = (int)option.VolumeML_Fixed;
 
@@ -281,7 +281,7 @@ namespace IXVOTRA.BLL.NngService
             // The volume option is applied through SetControlOption on a clone, then saved
             // separately from the board feature config.
             var option = ServiceManager.Controller.ControlOption.Clone();
-            option.VolumeType = model.VolumeTypeIsFixed ? VesselVolumeType.FixedVolume : VesselVolumeType.ConstantVolume;
+            option.VolumeType = model.VolumeTypeIsFixed ? VesselVolumeType.Custom : VesselVolumeType.AutoDetection;
             option.VolumeML_Fixed = model.VolumeML;
             ServiceManager.Controller.SetControlOption(option);
             // 保存
@@ -368,13 +368,13 @@ namespace IXVOTRA.BLL.NngService
             // This starts from the current status, so any fields of the returned status other than
             // the seven set here pass to SetValvesStatus unchanged.
             var currentStatus = GetValvesStatus();
-            currentStatus.switching = model.SwitchingValve;
-            currentStatus.vinl = model.ControllerValveVinL;
-            currentStatus.voutl = model.ControllerValveVoutL;
-            currentStatus.vinh = model.ControllerValveVinH;
-            currentStatus.voutH = model.ControllerValveVoutH;
-            currentStatus.pumpSrcOutput = model.ControllerPumpSourceOutput;
-            currentStatus.pistonOutput = model.ControllerPistonOutput;
+            currentStatus.valvesStatus = model.SwitchingValve;
+            currentStatus.ControlValveVinLDutyCycle = model.ControllerValveVinL;
+            currentStatus.ControlValveVoutLDutyCycle = model.ControllerValveVoutL;
+            currentStatus.ControlValveVinHDutyCycle = model.ControllerValveVinH;
+            currentStatus.ControlValveVoutHDutyCycle = model.ControllerValveVoutH;
+            currentStatus.PumpSourceOutput = model.ControllerPumpSourceOutput;
+            currentStatus.PistonOutput = model.ControllerPistonOutput;
             var result = SetValvesStatus(currentStatus);
 
             return new BooleanModel(result);
@@ -420,11 +420,11 @@ namespace IXVOTRA.BLL.NngService
                 // 液体
                 if (!IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Instance.IPMH.IsOnline)
                 {
-                    return new ResultModel(false, APIResultCode.LiquidControlBoardUnconnected_IPMH);
+                    return new ResultModel(false, APIResultCode.HPM_IsOffLine);
                 }
                 if (!IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Instance.IPML.IsOnline)
                 {
-                    return new ResultModel(false, APIResultCode.LiquidControlBoardUnconnected_IPML);
+                    return new ResultModel(false, APIResultCode.LPM_IsOffLine);
                 }
             }
             else
@@ -432,7 +432,7 @@ namespace IXVOTRA.BLL.NngService
                 // 气体
                 if (!IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.IPMH.IsOnline)
                 {
-                    return new ResultModel(false, APIResultCode.LiquidControlBoardUnconnected_IPMH);
+                    return new ResultModel(false, APIResultCode.HPM_IsOffLine);
                 }
             }
             var result = ServiceManager.Controller.SetControl();

@@ -35,18 +35,18 @@ namespace IXVOTRA.BLL.NngService
             {
                 if (!LiquidControlBoard.Instance.IPMH.IsOnline)
                 {
-                    return new NngResultModel(false, APIResultCode.IPMH_IS_NOT_ONLINE);
+                    return new NngResultModel(false, APIResultCode.HPM_IsOffLine);
                 }
                 if (!LiquidControlBoard.Instance.IPML.IsOnline)
                 {
-                    return new NngResultModel(false, APIResultCode.IPML_IS_NOT_ONLINE);
+                    return new NngResultModel(false, APIResultCode.LPM_IsOffLine);
                 }
             }
             else //气控制
             {
                 if (!GasControlBoard.Instance.IPMH.IsOnline)
                 {
-                    return new NngResultModel(false, APIResultCode.IPMH_IS_NOT_ONLINE);
+                    return new NngResultModel(false, APIResultCode.HPM_IsOffLine);
                 }
             }
 

@@ -45,7 +45,7 @@ namespace IXVOTRA.BLL.NngService
         private static Xmas12.Core.CalibrationRole GetCalibrationRole(IXVOTRA.Common.Enum.NngCalibrationRole nngRole)
         {
             // Every role other than OWNER maps to FACTORY.
-            return nngRole == IXVOTRA.Common.Enum.NngCalibrationRole.OWNER ? Xmas12.Core.CalibrationRole.OWNER : Xmas12.Core.CalibrationRole.FACTORY;
+            return nngRole == IXVOTRA.Common.Enum.NngCalibrationRole.User ? Xmas12.Core.CalibrationRole.OWNER : Xmas12.Core.CalibrationRole.FACTORY;
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace IXVOTRA.BLL.NngService
                 if (liquidBoard.IPMH.IsOnline)
                 {
                     var ipm = new IXVOTRA.NngComm.BusinessModel.NngControlPM();
-                    ipm.BoardPMType = Common.Enum.BoardPMType.IPM_H;
+                    ipm.BoardPMType = Common.Enum.BoardPMType.PMH;
                     var items = ServiceManager.Controller.ControlableFuncItems.Where(o => o.Channel.Module.Id == liquidBoard.IPMH.Id);
                     foreach (var item in items)
                     {
@@ -89,7 +89,7 @@ namespace IXVOTRA.BLL.NngService
                 if (liquidBoard.IsExternalModuleOnline)
                 {
                     var epm = new IXVOTRA.NngComm.BusinessModel.NngControlPM();
-                    epm.BoardPMType = IXVOTRA.Common.Enum.BoardPMType.EPM;
+                    epm.BoardPMType = IXVOTRA.Common.Enum.BoardPMType.ExtA;
                     // Only the first entry of ExternalModules is listed.
                     var items = ServiceManager.Controller.ControlableFuncItems.Where(o => o.Channel.Module.Id == liquidBoard.ExternalModules[0].Id);
                     foreach (var item in items)
@@ -113,7 +113,7 @@ namespace IXVOTRA.BLL.NngService
                 if (gasBoard.IPMH.IsOnline)
                 {
                     var ipm = new IXVOTRA.NngComm.BusinessModel.NngControlPM();
-                    ipm.BoardPMType = IXVOTRA.Common.Enum.BoardPMType.IPM_H;
+                    ipm.BoardPMType = IXVOTRA.Common.Enum.BoardPMType.PMH;
                     var items = ServiceManager.Controller.ControlableFuncItems.Where(o => o.Channel.Module.Id == gasBoard.IPMH.Id);
                     foreach (var item in items)
                     {
@@ -133,7 +133,7 @@ namespace IXVOTRA.BLL.NngService
                 if (gasBoard.IPML.IsOnline)
                 {
                     var ipm = new IXVOTRA.NngComm.BusinessModel.NngControlPM();
-                    ipm.BoardPMType = IXVOTRA.Common.Enum.BoardPMType.IPM_L;
+                    ipm.BoardPMType = IXVOTRA.Common.Enum.BoardPMType.PML;
                     var items = ServiceManager.Controller.ControlableFuncItems.Where(o => o.Channel.Module.Id == gasBoard.IPML.Id);
                     foreach (var item in items)
                     {
@@ -177,7 +177,7 @@ namespace IXVOTRA.BLL.NngService
                 {
                     return true;
                 }
-                if (ServiceManager.Controller.ControlOption.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.Separate)
+                if (ServiceManager.Controller.ControlOption.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.Auto)
                 {
                     if (ServiceManager.Controller.Board.IsLiquidControl)
                     {
@@ -196,7 +196,7 @@ namespace IXVOTRA.BLL.NngService
                 }
 
                 // Any running auto-step sequence is stopped before the range changes.
-                if (AutoStepManager.Instance.RunningState != Common.Enum.AutoStepRunningState.STOPED || AutoStepManager.Instance.RunningState != Common.Enum.AutoStepRunningState.NONE)
+                if (AutoStepManager.Instance.RunningState != Common.Enum.AutoStepRunningState.Stopped || AutoStepManager.Instance.RunningState != Common.Enum.AutoStepRunningState.Unkown)
                 {
                     AutoStepManager.Instance.Stop();
                 }
@@ -394,7 +394,7 @@ namespace IXVOTRA.BLL.NngService
 
             var volumeConfig = new IXVOTRA.NngComm.BusinessModel.Controller.NngVolumeOption();
 
-            volumeConfig.VolumeTypeIsFixed = opt.VolumeType == IXVOTRA.Common.Enum.VesselVolumeType.Fixed;
+            volumeConfig.VolumeTypeIsFixed = opt.VolumeType == IXVOTRA.Common.Enum.VesselVolumeType.Custom;
             // The explicit int cast truncates any fractional part toward zero.
             volumeConfig.VolumeML = (int)opt.VolumeML_Fixed;
             result.VolumeOption = volumeConfig;
@@ -418,7 +418,7 @@ namespace IXVOTRA.BLL.NngService
             // SetControlOption.
             var opt = ServiceManager.Controller.ControlOption.Clone();
             // Any value other than fixed selects auto-detect.
-            opt.VolumeType = model.VolumeTypeIsFixed ? IXVOTRA.Common.Enum.VesselVolumeType.Fixed : IXVOTRA.Common.Enum.VesselVolumeType.AutoDetect;
+            opt.VolumeType = model.VolumeTypeIsFixed ? IXVOTRA.Common.Enum.VesselVolumeType.Custom : IXVOTRA.Common.Enum.VesselVolumeType.AutoDetection;
             opt.VolumeML_Fixed = model.VolumeML;
             var result = false;
             result = ServiceManager.Controller.SetControlOption(opt);

@@ -67,7 +67,7 @@ namespace IXVOTRA.BLL.NngService
             ControllerConfigHelper.SaveHeightCorrectionConfig(param);
             // The correction is applied and saved whatever the state. Control is re-sent only
             // while the controller is stabilized, and the handler always reports success.
-            if (ServiceManager.Controller.Status == ControllerRunningStatus.Stabilized)
+            if (ServiceManager.Controller.Status == ControllerRunningStatus.Control)
             {
                 ServiceManager.Controller.SetControl();
             }
@@ -84,7 +84,7 @@ namespace IXVOTRA.BLL.NngService
             ControllerConfigHelper.SaveTareConfig(param);
             // The tare is applied and saved whatever the state. Control is re-sent only while the
             // controller is stabilized, and the handler always reports success.
-            if (ServiceManager.Controller.Status == ControllerRunningStatus.Stabilized)
+            if (ServiceManager.Controller.Status == ControllerRunningStatus.Control)
             {
                 ServiceManager.Controller.SetControl();
             }
@@ -148,33 +148,33 @@ namespace IXVOTRA.BLL.NngService
             var cloned = ServiceManager.Controller.ControlOption.Clone();
             cloned.ControllerMode = workingMode;
 
-            if (workingMode == ControlWorkingPattern.FastMode)
+            if (workingMode == ControlWorkingPattern.Fast)
             {
                 cloned.ControlSlewRateOption.Set(true, specialBoardFeature.ControlRateUpper_kPaPreSecond);
             }
-            else if (workingMode == ControlWorkingPattern.StandardMode)
+            else if (workingMode == ControlWorkingPattern.Standard)
             {
                 cloned.ControlSlewRateOption.Set(true, specialBoardFeature.ControlRateUpper_kPaPreSecond);
             }
-            else if (workingMode == ControlWorkingPattern.Advanced)
+            else if (workingMode == ControlWorkingPattern.Custom)
             {
                 var slewRateConfig = UserConfigManager.GetControllerSlewRateConfig();
                 cloned.ControlSlewRateOption.Set(slewRateConfig.SlewRateType == XBusiness.Config.SlewRateType.Fast_Type, slewRateConfig.SlewRatekPaPerSeconds);
             }
 
-            if (workingMode == ControlWorkingPattern.FastMode)
+            if (workingMode == ControlWorkingPattern.Fast)
             {
                 cloned.StabilityOption.IsStabilityValueInPercent = true;
                 cloned.StabilityOption.StablilityToleranceByFSPercent = specialBoardFeature.FastModeStabilityInPercent;
                 cloned.StabilityOption.StabilityTimeSeconds = specialBoardFeature.FastModeStabilitySeconds;
             }
-            else if (workingMode == ControlWorkingPattern.StandardMode)
+            else if (workingMode == ControlWorkingPattern.Standard)
             {
                 cloned.StabilityOption.IsStabilityValueInPercent = true;
                 cloned.StabilityOption.StablilityToleranceByFSPercent = specialBoardFeature.StandardModeStabilityInPercent;
                 cloned.StabilityOption.StabilityTimeSeconds = specialBoardFeature.StandardModeStablilitySeconds;
             }
-            else if (workingMode == ControlWorkingPattern.Advanced)
+            else if (workingMode == ControlWorkingPattern.Custom)
             {
                 var stabilityConfig = UserConfigManager.GetControllerStabilityConfig();
                 cloned.StabilityOption.IsStabilityValueInPercent = stabilityConfig.IsStabilityValueInPercent;
@@ -212,7 +212,7 @@ namespace IXVOTRA.BLL.NngService
                     // A running or paused auto step is stopped before the pressure type changes,
                     // even if SetControlOption later rejects the change.
                     if (AutoStepManager.Instance.RunningState == AutoStepRunningState.Running ||
-                        AutoStepManager.Instance.RunningState == AutoStepRunningState.Pause)
+                        AutoStepManager.Instance.RunningState == AutoStepRunningState.Pausing)
                     {
                         AutoStepManager.Instance.Stop();
                     }
@@ -242,7 +242,7 @@ namespace IXVOTRA.BLL.NngService
             var cloned = ServiceManager.Controller.ControlOption.Clone();
             // The slew rate can be set only in advanced mode. In other modes the rate is fixed by
             // SetControllerMode.
-            if (cloned.ControllerMode != ControlWorkingPattern.Advanced)
+            if (cloned.ControllerMode != ControlWorkingPattern.Custom)
             {
                 return new NngBooleanModel(false);
             }
@@ -321,7 +321,7 @@ namespace IXVOTRA.BLL.NngService
             var cloned = ServiceManager.Controller.ControlOption.Clone();
             // Stability can be set only in advanced mode. The fast and standard values come from
             // board features.
-            if (cloned.ControllerMode != ControlWorkingPattern.Advanced)
+            if (cloned.ControllerMode != ControlWorkingPattern.Custom)
             {
                 return new NngBooleanModel(false);
             }
@@ -453,7 +453,7 @@ namespace IXVOTRA.BLL.NngService
                         if ((control.TargetPressure - step) < setpointRangeInfo.Lrv)
                         {
                             nngResult.IsSuccess = false;
-                            nngResult.CodeInfo = APIResultCode.BelowTheInstrumentRangeLowerLimit;
+                            nngResult.CodeInfo = APIResultCode.ManualStep_ReachedLower;
                         }
                         else
                         {
@@ -496,7 +496,7 @@ namespace IXVOTRA.BLL.NngService
                         // is refused before the step object is touched.
                         if ((control.TargetPressure + stepValue) > setpointRangeInfo.Urv)
                         {
-                            return new NngResultModel(false, APIResultCode.AboveTheInstrumentRangeUpperLimit);
+                            return new NngResultModel(false, APIResultCode.ManualStep_ReachedUpper);
                         }
                         ret = ((ValueStep)ServiceManager.ManualStep.ManualStep)
                             .SetCurrent(control.PressureUnit, control.TargetPressure)
@@ -587,8 +587,8 @@ namespace IXVOTRA.BLL.NngService
             ControlOption control = ServiceManager.Controller.ControlOption.Clone();
             if (control != null)
             {
-                pressL = XConvert.ToFloat(param.PressureLower);
-                pressU = XConvert.ToFloat(param.PressureUpper);
+                pressL = param.PressureLower;
+                pressU = param.PressureUpper;
                 // The switch-test step is a tenth of the span. For example, a lower limit of 0 and
                 // an upper limit of 500 give a step of 50, in the same unit as the limits.
                 step = (pressU - pressL) * 0.1f;

@@ -130,7 +130,7 @@ namespace IXVOTRA.BLL.NngService
                 {
                     // Remote requests succeed only when the output is in Remote running mode.
                     // Otherwise false is returned and the output is untouched.
-                    if (extDo.RunningMode.Mode == ExtendInterfaceRunningMode.Remote)
+                    if (extDo.RunningMode.Mode == ExtendInterfaceRunningMode.RemoteControl)
                         result = extDo.SetStatus(ext.IsOn);
                     else
                         result = false;
@@ -163,7 +163,7 @@ namespace IXVOTRA.BLL.NngService
             nngCps.Type = ExtendInterfaceType.CPS;
             nngCps.OutputMode = config.OutputMode;
             nngCps.OutputModeList.Add(ExtendInterfaceOutputMode.Manual);
-            nngCps.OutputModeList.Add(ExtendInterfaceOutputMode.CPS);
+            nngCps.OutputModeList.Add(ExtendInterfaceOutputMode.CPSOutput);
             nngCps.ManualActiveState = ExtendInterfaceService.Instance.DOs["CPS"].IsOn ? Switch.SwitchStatus.SwitchOn : Switch.SwitchStatus.SwitchOff;
             nngCps.ManualActiveStateEnable = false;
             nngCps.CPSActiveState = Switch.SwitchStatus.SwitchOn;
@@ -179,7 +179,7 @@ namespace IXVOTRA.BLL.NngService
             // Only the two modes offered by GetNngExtendInterfaceCPSOption are accepted. Any other
             // mode returns false before anything is applied or saved.
             if (nngcps.OutputMode != ExtendInterfaceOutputMode.Manual &&
-                nngcps.OutputMode != ExtendInterfaceOutputMode.CPS)
+                nngcps.OutputMode != ExtendInterfaceOutputMode.CPSOutput)
             {
                 return new NngBooleanModel(false);
             }
@@ -209,12 +209,12 @@ namespace IXVOTRA.BLL.NngService
             string doName = string.Empty;
             if (type == ExtendInterfaceType.DRV1)
             {
-                drv = UserConfigManager.GetDRVConfig(ConfigFileName.DRV1Config);
+                drv = UserConfigManager.GetDRVConfig(ConfigFileName.DRV1);
                 doName = "DRV1";
             }
             else if (type == ExtendInterfaceType.DRV2)
             {
-                drv = UserConfigManager.GetDRVConfig(ConfigFileName.DRV2Config);
+                drv = UserConfigManager.GetDRVConfig(ConfigFileName.DRV2);
                 doName = "DRV2";
             }
             else
@@ -280,10 +280,10 @@ namespace IXVOTRA.BLL.NngService
             ExtendInterfaceService.Instance.SetDORunningMode(doName, ExtendInterfaceConfigHelper.GetDRVByConfig(drv));
 
             if (nngdrv.Type == ExtendInterfaceType.DRV1)
-                UserConfigManager.SetDRVConfig(ConfigFileName.DRV1Config, drv);
+                UserConfigManager.SetDRVConfig(ConfigFileName.DRV1, drv);
             else if (nngdrv.Type == ExtendInterfaceType.DRV2)
             {
-                UserConfigManager.SetDRVConfig(ConfigFileName.DRV2Config, drv);
+                UserConfigManager.SetDRVConfig(ConfigFileName.DRV2, drv);
             }
             result = true;
             return new NngBooleanModel(result);
@@ -305,18 +305,18 @@ namespace IXVOTRA.BLL.NngService
             string doName = string.Empty;
             if (type == ExtendInterfaceType.DO1)
             {
-                drv = UserConfigManager.GetDOConfig(ConfigFileName.DO1Config);
+                drv = UserConfigManager.GetDOConfig(ConfigFileName.DO1);
                 doName = "DO1";
             }
             else if (type == ExtendInterfaceType.DO2)
             {
-                drv = UserConfigManager.GetDOConfig(ConfigFileName.DO2Config);
+                drv = UserConfigManager.GetDOConfig(ConfigFileName.DO2);
                 doName = "DO2";
             }
 
             else if (type == ExtendInterfaceType.DO3)
             {
-                drv = UserConfigManager.GetDOConfig(ConfigFileName.DO3Config);
+                drv = UserConfigManager.GetDOConfig(ConfigFileName.DO3);
                 doName = "DO3";
             }
 
@@ -340,7 +340,7 @@ namespace IXVOTRA.BLL.NngService
 
             foreach (ExtendInterfaceSystemStatus systemStatus in Enum.GetValues(typeof(ExtendInterfaceSystemStatus)))
             {
-                if (ServiceManager.Controller.Board.IsLiquidControl != false && (systemStatus == ExtendInterfaceSystemStatus.VacuumPump || systemStatus == ExtendInterfaceSystemStatus.PositiveSupply))
+                if (ServiceManager.Controller.Board.IsLiquidControl != false && (systemStatus == ExtendInterfaceSystemStatus.VaccumSupplyPressureOverrange || systemStatus == ExtendInterfaceSystemStatus.PositiveSupplyPressureOverrange))
                 {
                     continue;
                 }
@@ -389,11 +389,11 @@ namespace IXVOTRA.BLL.NngService
             ExtendInterfaceService.Instance.SetDORunningMode(doName, ExtendInterfaceConfigHelper.GetDOByConfig(drv));
 
             if (nngdrv.Type == ExtendInterfaceType.DO1)
-                UserConfigManager.SetDOConfig(ConfigFileName.DO1Config, drv);
+                UserConfigManager.SetDOConfig(ConfigFileName.DO1, drv);
             else if (nngdrv.Type == ExtendInterfaceType.DO2)
-                UserConfigManager.SetDOConfig(ConfigFileName.DO2Config, drv);
+                UserConfigManager.SetDOConfig(ConfigFileName.DO2, drv);
             else if (nngdrv.Type == ExtendInterfaceType.DO3)
-                UserConfigManager.SetDOConfig(ConfigFileName.DO3Config, drv);
+                UserConfigManager.SetDOConfig(ConfigFileName.DO3, drv);
             result = true;
             return new NngBooleanModel(result);
         }
@@ -414,18 +414,18 @@ namespace IXVOTRA.BLL.NngService
             RepService.RegisterMessageHandler(MethodName.SetRangeResolution, SetRangeResolution);
             RepService.RegisterMessageHandler(MethodName.SetRangeFilter, SetRangeFilter);
 
-            RepService.RegisterMessageHandler(MethodName.SetCustomPressureUnit, SetCustomPressureUnit);
-            RepService.RegisterMessageHandler(MethodName.GetCustomPressureUnitList, GetCustomPressureUnitList);
-            RepService.RegisterMessageHandler(MethodName.GetRateUnits, GetRateUnits);
-            RepService.RegisterMessageHandler(MethodName.SetRateUnit, SetRateUnit);
+            RepService.RegisterMessageHandler(MethodName.SetCustomPressurUnit, SetCustomPressureUnit);
+            RepService.RegisterMessageHandler(MethodName.GetCustomPressurUnitList, GetCustomPressureUnitList);
+            RepService.RegisterMessageHandler(MethodName.GetRateUnit, GetRateUnits);
+            RepService.RegisterMessageHandler(MethodName.SetSystemRateUnit, SetRateUnit);
             RepService.RegisterMessageHandler(MethodName.GetTUnits, GetTUnits);
             RepService.RegisterMessageHandler(MethodName.SetSystemTemperatureUnit, SetSystemTemperatureUnit);
 
             RepService.RegisterMessageHandler(MethodName.GetCurrentModuleIndex, GetCurrentModuleIndex);
             RepService.RegisterMessageHandler(MethodName.SetCurrentModuleIndex, SetCurrentModuleIndex);
 
-            RepService.RegisterMessageHandler(MethodName.GetModuleHeightCorrection, GetModuleHeightCorrection);
-            RepService.RegisterMessageHandler(MethodName.SetModuleHeightCorrection, SetModuleHeightCorrection);
+            RepService.RegisterMessageHandler(MethodName.GetModuleAltitudeCorrection, GetModuleHeightCorrection);
+            RepService.RegisterMessageHandler(MethodName.SetModuleAltitudeCorrection, SetModuleHeightCorrection);
         }
         static NngBooleanModel SetModuleHeightCorrection(NngCommMsg arg)
         {

@@ -170,7 +170,7 @@ namespace IXVOTRA.BLL.NngService
                 //validate whether the string changing unit is reduplicate with exist units or not
                 if (ServiceManager.GetAllPUnitCollection().FirstOrDefault(o => o.Id != para.Id && o.Name == para.Name) != null)
                 {
-                    return new NngResultModel(false, Common.Enum.APIResultCode.ZenvilorUnitMeasureNew);
+                    return new NngResultModel(false, Common.Enum.APIResultCode.CustomPUnit_SameNameExist);
                 }
 
                 // The edited unit replaces the entry in place and keeps its position and Id.
@@ -377,7 +377,7 @@ namespace IXVOTRA.BLL.NngService
                 var filter = pfunctionalItem.FuncMgr.configHelper.GetFilterConfig();
                 filter.Enable = info.MeasureSetupInfo.Filter.Enabled;
                 // Any filter type other than First is stored as RC.
-                filter.FilterType = info.MeasureSetupInfo.Filter.FilterType == NngFilterType.First ? FilterType.First : FilterType.RC;
+                filter.FilterType = info.MeasureSetupInfo.Filter.FilterType == NngFilterType.FirstOrder ? FilterType.First : FilterType.RC;
                 filter.FirstOrderFilterFactor = info.MeasureSetupInfo.Filter.FirstOrderFilterFactor;
                 filter.FilterTimeSeconds = info.MeasureSetupInfo.Filter.FilterTime;
                 pfunctionalItem.FuncMgr.configHelper.SetFilterConfig(filter);
@@ -413,9 +413,9 @@ namespace IXVOTRA.BLL.NngService
                 var fil = pfunctionalItem.FuncMgr.configHelper.GetFilterConfig();
                 filter.RangeId = pfunctionalItem.Id.ToString();
                 filter.Enabled = fil.Enable;
-                filter.FilterType = fil.FilterType == Xmas12.Business.ProcessFunctions.FilterType.First ? NngFilterType.First : NngFilterType.Rc;
+                filter.FilterType = fil.FilterType == Xmas12.Business.ProcessFunctions.FilterType.First ? NngFilterType.FirstOrder : NngFilterType.Average;
                 filter.FirstOrderFilterFactor = fil.FirstOrderFilterFactor;
-                filter.FilterTime = fil.FilterTimeSeconds;
+                filter.FilterTime = (int)fil.FilterTimeSeconds;
                 info.Filter = filter;
             }
             return info;

@@ -26,7 +26,7 @@ internal partial class RepMgr
         RepService.RegisterMessageHandler(MethodName.EnterAutoStep, EnterAutoStep);
         RepService.RegisterMessageHandler(MethodName.ExitAutoStep, ExitAutoStep);
         RepService.RegisterMessageHandler(MethodName.GetAutoStepSettting, GetAutoStepSettting);
-        RepService.RegisterMessageHandler(MethodName.SetAutoStepSettting, SetAutoStepOption);
+        RepService.RegisterMessageHandler(MethodName.SetAutoStepOption, SetAutoStepOption);
         RepService.RegisterMessageHandler(MethodName.AutoStepStart, AutoStepStart);
         RepService.RegisterMessageHandler(MethodName.AutoStepPause, AutoStepPause);
         RepService.RegisterMessageHandler(MethodName.AutoStepContinue, AutoStepContinue);
@@ -205,7 +205,7 @@ internal partial class RepMgr
         // Start is refused with ParameterError when there are no step points to visit.
         if (AutoStepManager.Instance.RunningInfo.StepPoints.Count < 1)
         {
-            return new NngResultModel(false, APIResultCode.ParameterError);
+            return new NngResultModel(false, APIResultCode.AutoStep_NoAvailablePoint);
         }
         AutoStepManager.Instance.Start();
         return new NngResultModel(true);
@@ -217,7 +217,7 @@ internal partial class RepMgr
     private static NngBooleanModel AutoStepNext(NngCommMsg msg)
     {
         if (AutoStepManager.Instance.RunningState != AutoStepRunningState.Paused
-             && AutoStepManager.Instance.RunningState != AutoStepRunningState.Stepping)
+             && AutoStepManager.Instance.RunningState != AutoStepRunningState.Running)
         {
             return new NngBooleanModel(false);
         }
@@ -252,7 +252,7 @@ internal partial class RepMgr
     private static NngBooleanModel AutoStepPrevious(NngCommMsg msg)
     {
         if (AutoStepManager.Instance.RunningState != AutoStepRunningState.Paused
-            && AutoStepManager.Instance.RunningState != AutoStepRunningState.Stepping)
+            && AutoStepManager.Instance.RunningState != AutoStepRunningState.Running)
         {
             return new NngBooleanModel(false);
         }
@@ -329,7 +329,7 @@ internal partial class RepMgr
             var targetUnit = (PressureUnit)Units.GetUnitById(para.PUnitId);
             // The controller limits come from the requested range selection mode. They are
             // converted into the requested unit before the requested range is clamped to them.
-            var rangeinfo = ServiceManager.Controller.CalculateSetpointRangeForFunctionItem(item, para.RangeSelectionMode == RangeSelectionMode.Enter);
+            var rangeinfo = ServiceManager.Controller.CalculateSetpointRangeForFunctionItem(item, para.RangeSelectionMode == RangeSelectionMode.Auto);
             double rangeLower = para.RangeLower;
             double rangeUpper = para.RangeUpper;
             var lrvWithoutSetpointLimitConvert = Unit.Convert(rangeinfo.LrvWithoutSetpointLimit, rangeinfo.PUnit, targetUnit);
@@ -369,9 +369,9 @@ internal partial class RepMgr
 
         switch (stepMode)
         {
-            case StepMode.Equal:
+            case StepMode.Point:
             case StepMode.Percent:
-            case StepMode.Step:
+            case StepMode.Value:
                 var points = AutoStepOption.GetStepPoints(stepMode, rangeLower, rangeUpper, stepValue);
                 foreach (var point in points)
                 {
@@ -380,7 +380,7 @@ internal partial class RepMgr
                     nngAutoStepPointCollections.Points.Add(new NngAutoStepPoint() { PointValue = Math.Round(point, decimals), IsEnable = (point >= rangeLower && point <= rangeUpper) });
                 }
                 break;
-            case StepMode.Free:
+            case StepMode.Custom:
                 var cfg = UserConfigManager.GetAutoStepConfig();
                 // Custom points are stored in kPa. If the unit id does not resolve to a pressure
                 // unit, the list stays empty.

@@ -1,4 +1,5 @@
 using IXVOTRA.NngComm.BusinessModel;
+using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel.APP;
 using IXVOTRA.BLL.Controller.Gas.Board;
 using IXVOTRA.BLL.Controller.Liquid.Board;

@@ -1,4 +1,5 @@
 using IXVOTRA.NngComm.BusinessModel;
+using IXVOTRA.Common.Enum;
 using IXVOTRA.NngComm.BusinessModel.APP;
 using Xmas12.Core;
 using System;
@@ -10,7 +11,7 @@ internal partial class RepMgr
 {
     private static void InitHandler_APP_PressureUnitConverter()
     {
-        RepService.RegisterMessageHandler(MethodName.Get_PressureUnitsConvert, GetPressureUnitsConvert);
+        RepService.RegisterMessageHandler(MethodName.GetPressureUnitsConvert, GetPressureUnitsConvert);
     }
 
     /// <summary>

@@ -13,35 +13,35 @@ namespace IXVOTRA.BLL.NngService
         /// </summary>
         private static void InitHandler_Calibration()
         {
-            RepService.RegisterMessageHandler(MethodName._151_GetCalibrationPMs, GetCalibrationPMs);
-            RepService.RegisterMessageHandler(MethodName._20_ResetZero, ResetZero);
-            RepService.RegisterMessageHandler(MethodName._21_SetZero, SetZeroByModule);
-            RepService.RegisterMessageHandler(MethodName._22_RestoreZero, Restore);
-            RepService.RegisterMessageHandler(MethodName._23_GetCalibrationState, GetCalState);
-            RepService.RegisterMessageHandler(MethodName._78_ReadCalPointList, ReadCalPointList);
-            RepService.RegisterMessageHandler(MethodName._79_ReadModuleCalPointList, ReadModuleCalPointList);
-            RepService.RegisterMessageHandler(MethodName._24_CalStart, CalStart);
-            RepService.RegisterMessageHandler(MethodName._80_WriteCalPoint, WriteCalPoint);
-            RepService.RegisterMessageHandler(MethodName._28_CalAbort, CalAbort);
-            RepService.RegisterMessageHandler(MethodName._31_CalSubmit, CalSubmitWithDate);
-            RepService.RegisterMessageHandler(MethodName._32_AbsZeroCal, AbsZero);
-            RepService.RegisterMessageHandler(MethodName._33_GetCalDate, GetCalDate);
-            RepService.RegisterMessageHandler(MethodName._294_GetCalDateWithoutRole, GetCalDateWithoutRole);
-            RepService.RegisterMessageHandler(MethodName._256_SaveCalibrationRecord, SaveCalibrationRecord);
-            RepService.RegisterMessageHandler(MethodName._257_ReadCalibrationRecords, ReadCalibrationRecords);
-            RepService.RegisterMessageHandler(MethodName._260_DeleteCalibrationRecords, DeleteCalibrationRecords);
-            RepService.RegisterMessageHandler(MethodName._274_GetModuleCalibrationRemindConfig, GetModuleCalibrationRemindConfig);
-            RepService.RegisterMessageHandler(MethodName._275_SetModuleCalibrationRemindConfig, SetModuleCalibrationRemindConfig);
-            RepService.RegisterMessageHandler(MethodName._261_StartAutoTune, StartAutoTune);
-            RepService.RegisterMessageHandler(MethodName._262_StopAutoTune, StopAutoTune);
-            RepService.RegisterMessageHandler(MethodName._265_SetAutoTuningTime, SetAutoTuningTime);
-            RepService.RegisterMessageHandler(MethodName._266_GetAutoTuningTime, GetAutoTuningTime);
-            RepService.RegisterMessageHandler(MethodName._308_RestoreAutoTuneToFactory, RestoreAutoTune);
-            RepService.RegisterMessageHandler(MethodName._314_GetAutoTuneSupplyRange, GetAutoTuneSupplyRange);
-            RepService.RegisterMessageHandler(MethodName._297_ReadCalPointCount_MultiRange, ReadCalPointCount_MultiRange);
-            RepService.RegisterMessageHandler(MethodName._296_WriteCalPointCount_MultiRange, WriteCalPointCount_MultiRange);
-            RepService.RegisterMessageHandler(MethodName._152_GetCurrentPM, GetCurrentPM);
-            RepService.RegisterMessageHandler(MethodName._304_GetGasSourcePMs, GetGasSourceModule);
+            RepService.RegisterMessageHandler(MethodName.GetCalibrationPMs, GetCalibrationPMs);
+            RepService.RegisterMessageHandler(MethodName.ResetZero, ResetZero);
+            RepService.RegisterMessageHandler(MethodName.SetMoudleZero, SetZeroByModule);
+            RepService.RegisterMessageHandler(MethodName.Restore, Restore);
+            RepService.RegisterMessageHandler(MethodName.GetCalState, GetCalState);
+            RepService.RegisterMessageHandler(MethodName.ReadCalPointList, ReadCalPointList);
+            RepService.RegisterMessageHandler(MethodName.ReadModuleCalPointList, ReadModuleCalPointList);
+            RepService.RegisterMessageHandler(MethodName.CalStart, CalStart);
+            RepService.RegisterMessageHandler(MethodName.WriteCalPoint, WriteCalPoint);
+            RepService.RegisterMessageHandler(MethodName.CalAbort, CalAbort);
+            RepService.RegisterMessageHandler(MethodName.CalSubmitWithDate, CalSubmitWithDate);
+            RepService.RegisterMessageHandler(MethodName.AbsZero, AbsZero);
+            RepService.RegisterMessageHandler(MethodName.GetCalDate, GetCalDate);
+            RepService.RegisterMessageHandler(MethodName.GetCalDateWithoutRole, GetCalDateWithoutRole);
+            RepService.RegisterMessageHandler(MethodName.SaveCalibrationRecord, SaveCalibrationRecord);
+            RepService.RegisterMessageHandler(MethodName.ReadCalibrationRecords, ReadCalibrationRecords);
+            RepService.RegisterMessageHandler(MethodName.DeleteCalibrationRecords, DeleteCalibrationRecords);
+            RepService.RegisterMessageHandler(MethodName.GetModuleCalibrationRemindConfig, GetModuleCalibrationRemindConfig);
+            RepService.RegisterMessageHandler(MethodName.SetModuleCalibrationRemindConfig, SetModuleCalibrationRemindConfig);
+            RepService.RegisterMessageHandler(MethodName.StartAutoTune, StartAutoTune);
+            RepService.RegisterMessageHandler(MethodName.StopAutoTune, StopAutoTune);
+            RepService.RegisterMessageHandler(MethodName.SetAutoTuningTime, SetAutoTuningTime);
+            RepService.RegisterMessageHandler(MethodName.GetAutoTuningTime, GetAutoTuningTime);
+            RepService.RegisterMessageHandler(MethodName.RestoreAutoTune, RestoreAutoTune);
+            RepService.RegisterMessageHandler(MethodName.GetAutoTuneSupplyRange, GetAutoTuneSupplyRange);
+            RepService.RegisterMessageHandler(MethodName.ReadCalPointCount_MultiRange, ReadCalPointCount_MultiRange);
+            RepService.RegisterMessageHandler(MethodName.WriteCalPointCount_MultiRange, WriteCalPointCount_MultiRange);
+            RepService.RegisterMessageHandler(MethodName.GetCurrentPM, GetCurrentPM);
+            RepService.RegisterMessageHandler(MethodName.GetGasSourceModule, GetGasSourceModule);
 
         }
 
@@ -147,7 +147,7 @@ namespace IXVOTRA.BLL.NngService
                 if (IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Instance.IPMH.IsOnline)
                 {
                     Xmas12.Business.PressureModule.TelveriaPressureModule selectpm = IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Instance.IPMH;
-                    nngModules.Modules.Add(GetCalibrationPM(selectpm, BoardPMType.PM_IM));
+                    nngModules.Modules.Add(GetCalibrationPM(selectpm, BoardPMType.PMH));
                 }
             }
             else
@@ -156,13 +156,13 @@ namespace IXVOTRA.BLL.NngService
                 if (IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.IPMH.IsOnline)
                 {
                     Xmas12.Business.PressureModule.TelveriaPressureModule selectpm = IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.IPMH;
-                    nngModules.Modules.Add(GetCalibrationPM(selectpm, BoardPMType.PM_IM));
+                    nngModules.Modules.Add(GetCalibrationPM(selectpm, BoardPMType.PMH));
                 }
 
                 if (IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.IPML.IsOnline)
                 {
                     Xmas12.Business.PressureModule.TelveriaPressureModule selectpm = IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.IPML;
-                    nngModules.Modules.Add(GetCalibrationPM(selectpm, BoardPMType.PM_IL));
+                    nngModules.Modules.Add(GetCalibrationPM(selectpm, BoardPMType.PML));
                 }
             }
 
@@ -171,7 +171,7 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller.Board.ExternalModules != null && ServiceManager.Controller.Board.ExternalModules.Count > 0 && ServiceManager.Controller.Board.ExternalModules[0].IsOnline)
             {
                 Xmas12.Business.PressureModule.TelveriaPressureModule selectpm = ServiceManager.Controller.Board.ExternalModules[0];
-                nngModules.Modules.Add(GetCalibrationPM(selectpm, BoardPMType.PM_E1));
+                nngModules.Modules.Add(GetCalibrationPM(selectpm, BoardPMType.ExtA));
             }
 
             IXVOTRA.ConfigCenter.Config.ProductFeatureConfig productFeatureConfig = IXVOTRA.ConfigCenter.MfrConfigManager.GetProductFeatureConfig();
@@ -182,11 +182,11 @@ namespace IXVOTRA.BLL.NngService
             if (productFeatureConfig.IsSupportPressureTypeChange && ServiceManager.Controller.Board.ATMRefModule.IsOnline)
             {
                 var atmpm = ServiceManager.Controller.Board.ATMRefModule;
-                nngModules.Modules.Add(GetCalibrationPM(atmpm, BoardPMType.PM_ATM_REFERENCE));
+                nngModules.Modules.Add(GetCalibrationPM(atmpm, BoardPMType.ATM));
                 if (!atmpm.IsInnerModule && ServiceManager.Controller.Board.Feature.BoardCategory == IXVOTRA.BLL.Controller.Enums.ControlBoardCategory.GPC2)
                 {
                     var bpm = IXVOTRA.BLL.Controller.Gas.Board.GasControlBoard.Instance.InnerBPM;
-                    nngModules.Modules.Add(GetCalibrationPM(bpm, BoardPMType.PM_BAROMETRIC));
+                    nngModules.Modules.Add(GetCalibrationPM(bpm, BoardPMType.BPM));
                 }
             }
 
@@ -318,7 +318,7 @@ namespace IXVOTRA.BLL.NngService
                 // On a liquid board, the self-calibration stop command is sent only while the
                 // board reports Calibrating with progress at 100 or more. Every other state, and
                 // every gas board, returns to measure mode instead.
-                if (ServiceManager.Controller.Board.BoardLiveData.ControlStatus == ControllerRunningStatus.Calibrating && ServiceManager.Controller.Board.BoardLiveData.ControlExecutinngProgress >= 100)
+                if (ServiceManager.Controller.Board.BoardLiveData.ControlStatus == ControllerRunningStatus.CtrlValveCalibration && ServiceManager.Controller.Board.BoardLiveData.ControlExecutinngProgress >= 100)
                 {
                     result = IXVOTRA.BLL.Controller.Liquid.Board.LiquidControlBoard.Commands.SelfCalibration(0x00, false, role);
                 }

@@ -70,24 +70,24 @@ namespace IXVOTRA.BLL.NngService
         #region  发布界面消息
         internal static void ScreenCheckTouchTest()
         {
-            Send(Topic.ScreenCheckTouchTest, 0);
+            Send(Topic.TouchTest, 0);
         }
         internal static void ScreenCheckDeadPixelsTest()
         {
-            Send(Topic.ScreenCheckDeadPixelsTest, 0);
+            Send(Topic.DeadPixelsTest, 0);
         }
         internal static void ScreenCheckAudioTest()
         {
-            Send(Topic.ScreenCheckAudioTest, 0);
+            Send(Topic.AudioTest, 0);
         }
         internal static void ScreenCheckLightTest()
         {
-            Send(Topic.ScreenCheckLightTest, 0);
+            Send(Topic.LightTest, 0);
         }
 
         internal static void ScreenCheckGoHomepage()
         {
-            Send(Topic.ScreenCheckGoHomepage, 0);
+            Send(Topic.MenuPage, 0);
         }
 
 

@@ -126,8 +126,8 @@ namespace IXVOTRA.BLL.NngService
                         // Ethernet, Wi-Fi and RS232 for that round and triggers the 2 s pause.
                         SystemPubLiveDiagnosis();
                         SystemPubGPIB();
-                        SystemPubEthernet(Common.Enum.Topic.LiveDataEthernet);
-                        SystemPubWifi(Common.Enum.Topic.LiveDataWifi);
+                        SystemPubEthernet(Common.Enum.Topic.Ethernet);
+                        SystemPubWifi(Common.Enum.Topic.Wifi);
                         SystemPubRS232();
                         Thread.Sleep(1000);
                     }
@@ -158,7 +158,7 @@ namespace IXVOTRA.BLL.NngService
                     info.Product = ServiceManager.GPIBDeviceList[0].Product;
                     info.Address = gpibcfg.Address;
                 }
-                Send(Common.Enum.Topic.GPIBInfo, info);
+                Send(Common.Enum.Topic.GPIB, info);
 
             }
         }
@@ -169,7 +169,7 @@ namespace IXVOTRA.BLL.NngService
             {
                 // Failures are logged and not rethrown, so the live-data loop keeps running.
                 var rs = RepMgr.GetRS232();
-                Send(Common.Enum.Topic.LiveDataRS232, rs);
+                Send(Common.Enum.Topic.RS232, rs);
             }
             catch (Exception ex)
             {
@@ -197,7 +197,7 @@ namespace IXVOTRA.BLL.NngService
                         ExceptionDateTime = kv.Value.ExceptionDateTime
                     });
                 }
-                Send(Common.Enum.Topic.LiveDataDiagnosis, resp);
+                Send(Common.Enum.Topic.LiveDiagnosis, resp);
             }
             catch (Exception ex)
             {
@@ -366,7 +366,7 @@ namespace IXVOTRA.BLL.NngService
             try
             {
                 NngByteModel resp = new NngByteModel();
-                Send(Common.Enum.Topic.ProcessDiagnosticStartOrStop, resp);
+                Send(Common.Enum.Topic.ProcessDiagnosticUIStartOrStop, resp);
             }
             catch (Exception ex)
             {
@@ -540,7 +540,7 @@ namespace IXVOTRA.BLL.NngService
         /// </summary>
         private static void Ethernet_OnIPAddressChanged()
         {
-            SystemPubEthernet(Common.Enum.Topic.IPAddressChanged);
+            SystemPubEthernet(Common.Enum.Topic.EthernetIPAddressChanged);
         }
 
         private static void UsbStorageInsertedHandler(object sender, UsbStorageCreatEventArgs e)
@@ -551,7 +551,7 @@ namespace IXVOTRA.BLL.NngService
                 resp.DiskRoot = e.DiskRoot;
                 resp.DriveType = e.DriveType;
                 resp.PNPDeviceID = e.PNPDeviceID;
-                Send(Common.Enum.Topic.UDiskInserted, resp);
+                Send(Common.Enum.Topic.UsbStorageInserted, resp);
             }
             catch (Exception ex)
             {
@@ -568,7 +568,7 @@ namespace IXVOTRA.BLL.NngService
                 // The removal message carries only PNPDeviceID. Subscribers must match it against
                 // the PNPDeviceID from the insert message.
                 resp.PNPDeviceID = e.PNPDeviceID;
-                Send(Common.Enum.Topic.UDiskDelete, resp);
+                Send(Common.Enum.Topic.UsbStorageRemoved, resp);
             }
             catch (Exception ex)
             {
@@ -581,7 +581,7 @@ namespace IXVOTRA.BLL.NngService
         {
             try
             {
-                Send(Common.Enum.Topic.SetLanguage, language);
+                Send(Common.Enum.Topic.UpdateLanguage, language);
             }
             catch (Exception ex)
             {

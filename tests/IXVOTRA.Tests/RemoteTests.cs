@@ -31,7 +31,7 @@ namespace IXVOTRA.Tests
             product.Controller.FirmwareVersion = "4.5";
             rep.RegisterMessageHandler(MethodName.GetProductInfo.ToString(), _ => product);
             rep.RegisterMessageHandler(MethodName.GetRS232.ToString(), _ => new NngRS232 { BaudRate = 115200, DataBits = 8, COMStopBits = StopBits.One, COMParity = Parity.None });
-            rep.RegisterMessageHandler(MethodName.GetCommunicationProtocolSelectedInfo.ToString(), _ => new NngCommunicationProtocolInfo { Name = "SCPI", dllPath = "" });
+            rep.RegisterMessageHandler(MethodName.GetCommunicationProtocolInfo.ToString(), _ => new NngCommunicationProtocolInfo { Name = "SCPI", dllPath = "" });
             rep.RegisterMessageHandler(MethodName.RemoteForward.ToString(), m =>
             {
                 var req = m.GetNngModel<NngRemoteForwardRequest>();
@@ -57,10 +57,14 @@ namespace IXVOTRA.Tests
                 com.Open();
                 com.Write("*IDN?\n");
                 Assert.Equal(Idn, com.ReadLine());
+
+                // The launcher stops the programs by their names through the exit watcher they share.
+                Xmas12.OS.ApplicationExitWatcher.NotifyAppExit("MPC.Remote");
+                Assert.True(remote.WaitForExit(15000));
             }
             finally
             {
-                remote.Kill(true);
+                if (!remote.HasExited) remote.Kill(true);
                 socat.Kill(true);
                 rep.Close();
                 File.Delete(link);

@@ -15,6 +15,8 @@ namespace IXVOTRA.BLL.Controller.Enums
 
         MPC_LP = 4,
 
-        MPC_HPL = 5 
+        MPC_HPL = 5,
+
+        GPC2 = 6
     }
 }

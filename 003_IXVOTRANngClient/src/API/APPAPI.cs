@@ -40,7 +40,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static NngAutoStepSettting GetAutoStepOption()
         {
-            var res = ReqClient.SendAndReceive(MethodName.GetAutoStepOption);
+            var res = ReqClient.SendAndReceive(MethodName.GetAutoStepSettting);
             return res.GetNngModel<NngAutoStepSettting>();
         }
 
@@ -113,7 +113,7 @@ namespace IXVOTRA.NngClient.API
             para.RangeUpper = rangeUpper;
             para.PUnitId = pUnitId;
 
-            var res = ReqClient.SendAndReceive(MethodName.CalculateAutoStepPoints, para);
+            var res = ReqClient.SendAndReceive(MethodName.GetCalculateAutoStepPoints, para);
             return res.GetNngModel<NngCalculateAutoStepPointsResult>();
         }
 
@@ -146,7 +146,7 @@ namespace IXVOTRA.NngClient.API
                 return false;
             }
 
-            var res = ReqClient.SendAndReceive(MethodName.SaveCustomAutoStepPoints, para);
+            var res = ReqClient.SendAndReceive(MethodName.SetCustomAutoStepPoints, para);
             return ReqClient.AnalyzeBooleanMsg(res);
         }
 
@@ -184,7 +184,7 @@ namespace IXVOTRA.NngClient.API
             info.mode = 0x01; // 扩展接口-开关量检测模式： 1、压力上（1号开关量），2、压力下（2号开关量）
             info.pressureLower = lower_kPa;
             info.PressureUpper = upper_kPa;
-            var res = ReqClient.SendAndReceive(MethodName.SetPressureSwitchTestInfo, info);
+            var res = ReqClient.SendAndReceive(MethodName.SetPressureSwichTestParameters, info);
             return ReqClient.AnalyzeBooleanMsg(res);
         }
         /// <summary>
@@ -200,14 +200,14 @@ namespace IXVOTRA.NngClient.API
             info.mode = 0x01; // 扩展接口-开关量检测模式： 1、压力上（1号开关量），2、压力下（2号开关量）
             info.pressureLower = lower_kPa;
             info.PressureUpper = upper_kPa;
-            var res = ReqClient.SendAndReceive(MethodName.SetPressureSwitchTestInfo, info);
+            var res = ReqClient.SendAndReceive(MethodName.SetPressureSwichTestParameters, info);
             return ReqClient.AnalyzeBooleanMsg(res);
         }
 
 
         public static NngPressureUnitConvert GetNngPressureUnitConvert(NngPressureUnitConvert para)
         {
-           var res= ReqClient.SendAndReceive(MethodName.GetNngPressureUnitConvert, para);
+           var res= ReqClient.SendAndReceive(MethodName.GetPressureUnitsConvert, para);
             return res.GetNngModel<NngPressureUnitConvert>();
         }
     }

@@ -95,7 +95,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static NngCommunicationProtocolInfo GetNngCommunicationProtocolSelectedInfo()
         {
-            var res = ReqClient.SendAndReceive(MethodName.GetCommunicationProtocolSelectedInfo);
+            var res = ReqClient.SendAndReceive(MethodName.GetCommunicationProtocolInfo);
             var info = res.GetNngModel<NngCommunicationProtocolInfo>();
             return info;
         }

@@ -25,7 +25,7 @@ public static class ControllerAPI
     /// <returns></returns>
     public static NngControlSetupInfo? GetControlSetupInfo()
     {
-        var msg = ReqClient.SendAndReceive(MethodName.GetNngControlSetupInfo);
+        var msg = ReqClient.SendAndReceive(MethodName.GetControlSetupInfo);
         var o = msg.GetNngModel<NngControlSetupInfo>();
 
         return o;        
@@ -54,7 +54,7 @@ public static class ControllerAPI
         // Sent by member name, as with range selection mode. Renaming a ControlWorkingPattern
         // member changes the request.
         var model = new NngStringModel(mode.ToString());
-        var msg = ReqClient.SendAndReceive(MethodName.SetControlWorkingPattern, model);
+        var msg = ReqClient.SendAndReceive(MethodName.SetControllerMode, model);
 
         return ReqClient.AnalyzeBooleanMsg(msg);
     }
@@ -286,7 +286,7 @@ public static class ControllerAPI
         unitText = string.Empty;
         bool result = false;
 
-        var msg = ReqClient.SendAndReceive(MethodName.GetNngControlSetupInfo);
+        var msg = ReqClient.SendAndReceive(MethodName.GetControlSetupInfo);
         // The reply is used without a null check, so this expects setup info to come back. It is
         // the same request GetControlSetupInfo sends.
         var model = msg.GetNngModel<NngControlSetupInfo>();
@@ -1127,7 +1127,7 @@ public static class ControllerAPI
         model.TargetValue = value;
         model.UnitId = unitId;
         model.PType = pType ;
-        var msg = ReqClient.SendAndReceive(MethodName.SetTargetValue, model);
+        var msg = ReqClient.SendAndReceive(MethodName.SetTarget, model);
         return msg.GetNngModel<NngResultModel>();
         
     }
@@ -1332,7 +1332,7 @@ public static class ControllerAPI
     {
         // The serial number goes out as given, with no trimming or length check on this side.
         var model = new NngStringModel(sn);
-        var msg = ReqClient.SendAndReceive(MethodName.SetControlSerialNumber, model);
+        var msg = ReqClient.SendAndReceive(MethodName.SetControlBoardSerialNumber, model);
 
         return ReqClient.AnalyzeBooleanMsg(msg);
     }
@@ -1342,7 +1342,7 @@ public static class ControllerAPI
     /// <returns></returns>
     public static string? GetControlSerialNumber()
     {
-        var msg = ReqClient.SendAndReceive(MethodName.GetControlSerialNumber);
+        var msg = ReqClient.SendAndReceive(MethodName.GetControlBoardSerialNumber);
         // The reply is read as a string model and dereferenced directly. It must be present for a
         // value to come back.
         var sn = msg.GetNngModel<NngStringModel>().StringValue;
@@ -1389,7 +1389,7 @@ public static class ControllerAPI
     public static NngProcessDiagnosticMessages? GetNngProcessDiagnosticMessages(byte ProcessDiagnosticType)
     {
         var model = new NngByteModel(ProcessDiagnosticType);
-        var msg = ReqClient.SendAndReceive(MethodName.GetNngProcessDiagnosticMessages, model);
+        var msg = ReqClient.SendAndReceive(MethodName.GetProcessDiagnosticMessages, model);
 
         return msg.GetNngModel<NngProcessDiagnosticMessages>();
     }
@@ -1409,7 +1409,7 @@ public static class ControllerAPI
         model.Mode = mode;
         model.PressureLower = pressLower;
         model.PressureUpper = pressUpper;
-        var msg = ReqClient.SendAndReceive(MethodName.SetSwitchTest, model);
+        var msg = ReqClient.SendAndReceive(MethodName.SwitchTest, model);
         return ReqClient.AnalyzeBooleanMsg(msg);
     }
     #endregion
@@ -1725,7 +1725,7 @@ public static class ControllerAPI
         // Both list entries are 1, so both valves named by the method are driven together in one
         // request.
         var model = new NngListFloatModel(new List<float> { 1, 1 });
-        var msg = ReqClient.SendAndReceive(MethodName.OpenVinLAndVoutL, model);
+        var msg = ReqClient.SendAndReceive(MethodName.SetLiquidCircuitVinLAndVoutL, model);
 
         return ReqClient.AnalyzeBooleanMsg(msg);
     }
@@ -1788,7 +1788,7 @@ public static class ControllerAPI
         {
             IntgerValue = stepMode
         };
-        var msg=ReqClient.SendAndReceive(MethodName.SetStepMode, model);
+        var msg=ReqClient.SendAndReceive(MethodName.SetManualStepMode, model);
 
         return ReqClient.AnalyzeBooleanMsg(msg);
     }
@@ -1993,28 +1993,28 @@ public static class ControllerAPI
     static bool SetSelfCalibration(byte selfCalibrationType, bool isStart, NngCalibrationRole role)
     {
         var model = new NngSelfCalibration(selfCalibrationType, isStart, role);
-        var msg = ReqClient.SendAndReceive(MethodName.SetNngSelfCalibration, model);
+        var msg = ReqClient.SendAndReceive(MethodName.SetSelfCalibration, model);
 
         return ReqClient.AnalyzeBooleanMsg(msg);
     }
     static bool RestoreSelfCalibration(byte selfCalibrationType)
     {
         var model = new NngIntgerModel(selfCalibrationType);
-        var msg = ReqClient.SendAndReceive(MethodName.RestoreNngSelfCalibration, model);
+        var msg = ReqClient.SendAndReceive(MethodName.RestoreSelfCalibration, model);
 
         return ReqClient.AnalyzeBooleanMsg(msg);
     }
     static bool SetSelfCalibrationDate(byte selfCalibrationType, NngCalibrationRole role, DateTime date)
     {
         var model = new NngSelfCalibrationDate(selfCalibrationType, role, date);
-        var msg = ReqClient.SendAndReceive(MethodName.SetNngSelfCalibrationDate, model);
+        var msg = ReqClient.SendAndReceive(MethodName.SetSelfCalibrationDate, model);
 
         return ReqClient.AnalyzeBooleanMsg(msg);
     }
     static DateTime? GetSelfCalibrationDate(byte selfCalibrationType, NngCalibrationRole role)
     {
         var model = new NngSelfCalibrationDate(selfCalibrationType, role);
-        var msg = ReqClient.SendAndReceive(MethodName.GetNngSelfCalibrationDate, model);
+        var msg = ReqClient.SendAndReceive(MethodName.GetSelfCalibrationDate, model);
         var date = msg.GetNngModel<NngSelfCalibrationDate>();
 
         return date?.Date;

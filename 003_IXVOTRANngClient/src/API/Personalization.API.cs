@@ -19,7 +19,7 @@ namespace IXVOTRA.NngClient.API
         {
             // The reply is read as an NngVolumeInfo whose Min and Max give the range that
             // SetVolumeValue expects.
-            var msg = ReqClient.SendAndReceive(MethodName.GetVolume);
+            var msg = ReqClient.SendAndReceive(MethodName.GetVolumeInfo);
             var volumeData = msg.GetNngModel<NngVolumeInfo>();
             return volumeData;
         }
@@ -199,7 +199,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns>current brightness</returns>
         public static NngBrightness GetBrightness()
         {
-            var msg = ReqClient.SendAndReceive(MethodName.GetBrightness);
+            var msg = ReqClient.SendAndReceive(MethodName.GetBright);
             var bright = msg.GetNngModel<NngBrightness>();
             return bright;
         }
@@ -212,7 +212,7 @@ namespace IXVOTRA.NngClient.API
         {
             // Brightness is sent as given and is not range-checked here.
             var model = new NngBrightness {BrightValue = brightValue};
-            var msg = ReqClient.SendAndReceive(MethodName.SetBrightness, model);
+            var msg = ReqClient.SendAndReceive(MethodName.SetBright, model);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 

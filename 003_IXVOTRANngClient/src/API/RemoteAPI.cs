@@ -53,7 +53,7 @@ namespace IXVOTRA.NngClient.API
             request.Cmd = cmd; 
             request.Address = 0x00;   //0x00 is the address of Control board.
 
-            var msg = ReqClient.SendAndReceive(MethodName.RemoteForwardControlBoard, request);
+            var msg = ReqClient.SendAndReceive(MethodName.RemoteForwardController, request);
             var forwardResponse = msg.GetNngModel<NngRemoteForwardResponse>();
             if (forwardResponse == null || !forwardResponse.IsSuccess) return false;
 

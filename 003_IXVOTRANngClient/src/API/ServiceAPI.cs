@@ -58,7 +58,7 @@ namespace IXVOTRA.NngClient.API
             var model = new NngAutoTune { Role = role };
             // The role is sent in the request, and the date is read back from the model in the
             // reply, so the answer is per role and may be null.
-            var msg = ReqClient.SendAndReceive(MethodName.GetAutoTuingTime, model);
+            var msg = ReqClient.SendAndReceive(MethodName.GetAutoTuningTime, model);
             return msg.GetNngModel<NngAutoTune>().Date;
         }
 
@@ -90,7 +90,7 @@ namespace IXVOTRA.NngClient.API
         {
             // The enum goes out as its numeric value, so renumbering SwitchCategory members
             // changes what the controller receives.
-            var msg = ReqClient.SendAndReceive(MethodName.SetPressureRegulatorMode, new NngIntgerModel((int)category));
+            var msg = ReqClient.SendAndReceive(MethodName.SetPressureSwitchCategory, new NngIntgerModel((int)category));
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
@@ -101,7 +101,7 @@ namespace IXVOTRA.NngClient.API
         public static bool SetSwitchValueRest()
         {
             // No payload is sent. The controller restores its own default switch values.
-            var msg = ReqClient.SendAndReceive(MethodName.SetPressureSwitchCustomRestore);
+            var msg = ReqClient.SendAndReceive(MethodName.SetSwitchValueRest);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
@@ -109,13 +109,13 @@ namespace IXVOTRA.NngClient.API
         {
             // The altitude is sent as a float exactly as given. No unit conversion or bounds check
             // happens here.
-            var msg = ReqClient.SendAndReceive(MethodName.SetPressureAltitude, new NngFloatModel(altitude));
+            var msg = ReqClient.SendAndReceive(MethodName.SetModuleAltitudeCorrection, new NngFloatModel(altitude));
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
         public static float GetPressureAltitude()
         {
-            var model= ReqClient.SendAndReceive(MethodName.GetPressureAltitude).GetNngModel<NngFloatModel>();
+            var model= ReqClient.SendAndReceive(MethodName.GetModuleAltitudeCorrection).GetNngModel<NngFloatModel>();
             return model.FloatModel;
         }
     }

@@ -11,13 +11,13 @@ namespace IXVOTRA.NngClient.API
     { 
         public static NngStabilitySetting GetFastStabilitySetting()
         {
-            var msg = ReqClient.SendAndReceive(MethodName.GetPressureFastStabilitySetting);
+            var msg = ReqClient.SendAndReceive(MethodName.GetFastStabilitySetting);
             return msg.GetNngModel<NngStabilitySetting>();
         }
 
         public static NngStabilitySetting GetStandardStabilitySetting()
         {
-            var msg = ReqClient.SendAndReceive(MethodName.GetPressureStandardStabilitySetting);
+            var msg = ReqClient.SendAndReceive(MethodName.GetStandardStabilitySetting);
             return msg.GetNngModel<NngStabilitySetting>();
         }
 
@@ -28,7 +28,7 @@ namespace IXVOTRA.NngClient.API
             var model = new NngStabilitySetting();
             model.StabilityValueInPercent = stabilityValueInPercent;
             model.StabilitySecond = stabilitySecond;
-            var msg = ReqClient.SendAndReceive(MethodName.SetPressureFastStabilitySetting, model);
+            var msg = ReqClient.SendAndReceive(MethodName.SetFastStabilitySetting, model);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
@@ -37,13 +37,13 @@ namespace IXVOTRA.NngClient.API
             var model = new NngStabilitySetting();
             model.StabilityValueInPercent = stabilityValueInPercent;
             model.StabilitySecond = stabilitySecond;
-            var msg = ReqClient.SendAndReceive(MethodName.SetPressureStandardStabilitySetting, model);
+            var msg = ReqClient.SendAndReceive(MethodName.SetStandardStabilitySetting, model);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 
         public static NngCustomStabilityThreshold GetCustomStabilityThreshold()
         {
-            var msg = ReqClient.SendAndReceive(MethodName.GetPressureCustomStabilitySetting);
+            var msg = ReqClient.SendAndReceive(MethodName.GetCustomStabilityThreshold);
             var model = msg.GetNngModel<NngCustomStabilityThreshold>();
             return model;
         }
@@ -69,7 +69,7 @@ namespace IXVOTRA.NngClient.API
             thresholdModel.StabilityValueUnitId = ControllerAPI.GetNngLiveData().UnitID;
             thresholdModel.StabilitySecondLower = secondLower;
             thresholdModel.StabilitySeccondUpper = secondUpper;
-            var msg = ReqClient.SendAndReceive(MethodName.SetPressureCustomStabilitySetting, thresholdModel);
+            var msg = ReqClient.SendAndReceive(MethodName.SetCustomStabilityThreshold, thresholdModel);
             return ReqClient.AnalyzeBooleanMsg(msg);
         }
 

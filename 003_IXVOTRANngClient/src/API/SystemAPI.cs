@@ -160,7 +160,7 @@ namespace IXVOTRA.NngClient.API
         public static bool GetHomeScreenState()
         {
             // The home-screen state is read through the NeedShowHomeScreen request.
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.NeedShowHomeScreen);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetHomeScreenState);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 
@@ -171,7 +171,7 @@ namespace IXVOTRA.NngClient.API
         public static bool GetLockScreenState()
         {
             // The lock-screen state is read through the NeedLockScreen request.
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.NeedLockScreen);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetLockScreenState);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 
@@ -218,7 +218,7 @@ namespace IXVOTRA.NngClient.API
         /// </summary>
         public static string GetCurrentLanguage()
         {
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetCurrentLanguage);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetLanguage);
             return response.GetNngModel<NngLanguage>().CurrentLanguage;
         }
         /// <summary>
@@ -262,7 +262,7 @@ namespace IXVOTRA.NngClient.API
         public static bool SetProductMode(string productModel)
         {
             NngStringModel instance = new NngStringModel(productModel);
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.SetProductMode, instance);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.SetProductModel, instance);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 
@@ -286,7 +286,7 @@ namespace IXVOTRA.NngClient.API
         public static bool SetProductFactory(string Factory)
         {
             NngStringModel instance = new NngStringModel(Factory);
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.SetProductFactory, instance);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.SetProductFactoryName, instance);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 
@@ -479,7 +479,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static string GetUsersDiagnosisPath()
         {
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetUsersDiagnosisPath);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetUsersDiagnosticPath);
             return response.GetNngModel<NngStringModel>().StringValue;
         }
 
@@ -489,7 +489,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static string GetFactoryDiagnosisPath()
         {
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetFactoryDiagnosisPath);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetFactoryDiagnosticPath);
             return response.GetNngModel<NngStringModel>().StringValue;
         }
 
@@ -501,7 +501,7 @@ namespace IXVOTRA.NngClient.API
         {
             // The request name here is NngResetPressureUnitsConfig, which differs from the Get and
             // Set pressure-unit request names.
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.NngResetPressureUnitsConfig);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.ResetPressureUnitsConfig);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 
@@ -719,7 +719,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static NngProductAuthorizationInfo GetProductAuthorizationInfo()
         {
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetProductAuthorizationMessage);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetProductAuthorizationInfo);
             return response.GetNngModel<NngProductAuthorizationInfo>();
         }
 
@@ -737,7 +737,7 @@ namespace IXVOTRA.NngClient.API
             };
             // Despite the Get prefix, this sends a SetAuthorizationID request and returns whatever
             // string the reply carries. The isExpire argument travels in the IsAuthorized field.
-            NngStringModel response = ReqClient.SendAndReceive(MethodName.SetAuthorizationID, instance).GetNngModel<NngStringModel>();
+            NngStringModel response = ReqClient.SendAndReceive(MethodName.GetAuthorizationIDCode, instance).GetNngModel<NngStringModel>();
             return response.StringValue;
         }
 
@@ -750,7 +750,7 @@ namespace IXVOTRA.NngClient.API
         {
             // As above, this issues a Set request, here SetAuthorizationCode, and hands back the
             // string from the reply. The id is wrapped as a plain string model.
-            NngStringModel response = ReqClient.SendAndReceive(MethodName.SetAuthorizationCode, new NngStringModel(id)).GetNngModel<NngStringModel>();
+            NngStringModel response = ReqClient.SendAndReceive(MethodName.GetAuthorizationID, new NngStringModel(id)).GetNngModel<NngStringModel>();
             return response.StringValue;
         }
 
@@ -762,7 +762,7 @@ namespace IXVOTRA.NngClient.API
         {
             // The authorization queries below read the reply as NngBooleanModel through
             // GetNngModel rather than AnalyzeBooleanMsg.
-            NngBooleanModel response = ReqClient.SendAndReceive(MethodName.NngNeedAuthorizationPassword).GetNngModel<NngBooleanModel>();
+            NngBooleanModel response = ReqClient.SendAndReceive(MethodName.IsNeedAuthorizationPassword).GetNngModel<NngBooleanModel>();
             return response.BooleanValue;
         }
 
@@ -772,7 +772,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool IsNeedAuthorizationPrompt()
         {
-            NngBooleanModel response = ReqClient.SendAndReceive(MethodName.NngNeedAuthorizationPrompt).GetNngModel<NngBooleanModel>();
+            NngBooleanModel response = ReqClient.SendAndReceive(MethodName.IsNeedAuthorizationPrompt).GetNngModel<NngBooleanModel>();
             return response.BooleanValue;
         }
 
@@ -843,7 +843,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool SetTimeZone(string name)
         {
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.NngSetTimeZone, new NngStringModel(name));
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.SetTimeZone, new NngStringModel(name));
             return ReqClient.AnalyzeBooleanMsg(response);
         }
         /// <summary>
@@ -907,7 +907,7 @@ namespace IXVOTRA.NngClient.API
             // The ratio is forwarded unchecked, as in SetFanInfo. IsControlerByHost selects who
             // controls the board fan.
             NngBoardFan fan = new NngBoardFan() { IsControlerByHost = isHost, Ratio = ratio };
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.NngSetBoardFan, fan);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.SetBoardFan, fan);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
 
@@ -1041,7 +1041,7 @@ namespace IXVOTRA.NngClient.API
         {
             // This sends ResetExtendInterfaceAll with no payload. No ExtendInterfaceType is given,
             // so it cannot target a single board.
-            NngCommMsg response = ReqClient.SendAndReceive(MethodName.ResetExtendInterfaceAll);
+            NngCommMsg response = ReqClient.SendAndReceive(MethodName.SetExtendInterfaceOptionReset);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
         #endregion

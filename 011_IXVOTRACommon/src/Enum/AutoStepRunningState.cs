@@ -23,6 +23,6 @@ namespace IXVOTRA.Common.Enum
         /// </summary>
         Pausing = 2,
         Finished = 3,
-        Paused = Pausing, Pause = Pausing, Stepping = Running, STOPED = Stopped, NONE = Unkown, UNKNOWN = Unkown
+        Paused = Pausing
     }
 }

@@ -9,6 +9,6 @@ namespace IXVOTRA.Common.Enum
         Standard = 1,
         Custom = 2,
         Normal = Standard,
-        AlwaysOnWithExHaust
+        AlwaysOnWithExHaust = Custom + 1
     }
 }

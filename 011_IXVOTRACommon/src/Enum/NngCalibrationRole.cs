@@ -11,6 +11,7 @@ namespace IXVOTRA.Common.Enum
 	{
 		Manufacturer,
 		User,
-		Engineer
+		Engineer,
+		All
 	}
 }

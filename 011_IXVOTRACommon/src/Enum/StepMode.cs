@@ -12,7 +12,6 @@ namespace IXVOTRA.Common.Enum
 		Percent,
 		Value,
 		Custom,
-		Equal = Point, PointCount = Point, Step = Value, StepValue = Value, ValueMode = Value, Free = Custom, PercentMode = Percent,
-		FormalAtmRef, PostAtmRef, Datum, CombineSmallMode, CombineMediumMode, CombineLargeMode
+		FormalAtmRef = Custom + 1, PostAtmRef, Datum, CombineSmallMode, CombineMediumMode, CombineLargeMode
 	}
 }

@@ -41,19 +41,6 @@ namespace IXVOTRA.Common.Enum
 		UpdateHomeScreen,
 		UpdateLockScreen,
 		SystemInfo,
-		GPIB,
-		DiagnosticStart,
-		DiagnosticUIClose,
-		DiagnosticUIOpen,
-		Language,
-		NetChanged,
-		ScreenCheckAudioTest,
-		ScreenCheckDeadPixelTest,
-		ScreenCheckLightTest,
-		ScreenCheckMenuPage,
-		ScreenCheckTouchTest,
-		UDiskInsert,
-		UDiskRemove,
-		WifiChanged
+		GPIB
 	}
 }

@@ -10,6 +10,6 @@ namespace IXVOTRA.Common.Enum
 	{
 		Increased,
 		Disappeared,
-		Trigger = Increased, StartTrigger = Increased, Rending = Disappeared, EndTrigger = Disappeared, None = -1
+		Trigger = Increased, Rending = Disappeared, None = -1
 	}
 }

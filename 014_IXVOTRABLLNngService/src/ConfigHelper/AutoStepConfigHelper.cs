@@ -81,7 +81,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                         Lrv, Urv, unit, pType,
                         points.Where(o => o >= Lrv && o <= Urv).ToList());
                     break;
-                case IXVOTRA.Common.Enum.StepMode.PointCount:
+                case IXVOTRA.Common.Enum.StepMode.Point:
                     option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
                         Lrv, Urv, unit, pType, config.PointCount);
                     break;
@@ -89,7 +89,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                     option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
                         Lrv, Urv, unit, pType, config.PercentValue);
                     break;
-                case IXVOTRA.Common.Enum.StepMode.StepValue:
+                case IXVOTRA.Common.Enum.StepMode.Value:
                     option = new AutoStepOption(config.StepMode, config.TravelMode, config.DwellTimeSeconds, config.Cycles, config.CyclesIntervalTimeSeconds,
                         Lrv, Urv, unit, pType, System.Math.Round(PressureUnit.ConvertFromKPa(config.StepValue_kPa, unit), decimals));
                     break;

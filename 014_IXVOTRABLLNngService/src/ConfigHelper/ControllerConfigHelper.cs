@@ -144,19 +144,19 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             // to the file it came from.
             switch (Controller.Board.Feature.BoardCategory)
             {
-                case ControlBoardCategory.HP:
+                case ControlBoardCategory.MPC_HP:
                     config = MfrConfigManager.GetHP_BoardFeatureConfig();
                     break;
-                case ControlBoardCategory.MP:
+                case ControlBoardCategory.MPC_MP:
                     config = MfrConfigManager.GetMP_BoardFeatureConfig();
                     break;
-                case ControlBoardCategory.DP:
+                case ControlBoardCategory.MPC_DP:
                     config = MfrConfigManager.GetDP_BoardFeatureConfig();
                     break;
-                case ControlBoardCategory.LP:
+                case ControlBoardCategory.MPC_LP:
                     config = MfrConfigManager.GetLP_BoardFeatureConfig();
                     break;
-                case ControlBoardCategory.HPL:
+                case ControlBoardCategory.MPC_HPL:
                     config = MfrConfigManager.GetHPL_BoardFeatureConfig();
                     break;
                 default:
@@ -171,20 +171,20 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
         {
             switch (Controller.Board.Feature.BoardCategory)
             {
-                case ControlBoardCategory.HP:
-                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.HP_BoardFealtConfig, config);
+                case ControlBoardCategory.MPC_HP:
+                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.HP_BoardFeatureConfig, config);
                     break;
-                case ControlBoardCategory.MP:
-                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.MP_BoardFealtConfig, config);
+                case ControlBoardCategory.MPC_MP:
+                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.MP_BoardFeatureConfig, config);
                     break;
-                case ControlBoardCategory.DP:
-                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.DP_BoardFealtConfig, config);
+                case ControlBoardCategory.MPC_DP:
+                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.DP_BoardFeatureConfig, config);
                     break;
-                case ControlBoardCategory.LP:
-                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.LP_BoardFealtConfig, config);
+                case ControlBoardCategory.MPC_LP:
+                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.LP_BoardFeatureConfig, config);
                     break;
-                case ControlBoardCategory.HPL:
-                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.HPL_BoardFealtConfig, config);
+                case ControlBoardCategory.MPC_HPL:
+                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.HPL_BoardFeatureConfig, config);
                     break;
                 default:
                     MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Default_BoardFealtConfig, config);
@@ -211,7 +211,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             option.ControllerMode = controllerConfig.ControllerMode;
 
             // 将控制选项Normal/Direct自动调到另一个，方便ACS内部使用，不必频繁关注这两个菜单选项
-            Controller.Board.RangeSelectionMode = controllerConfig.RangeSelectionMode == RangeSelectionMode.NORMAL ? RangeSelectionMode.DIRECT : RangeSelectionMode.NORMAL;
+            Controller.Board.RangeSelectionMode = controllerConfig.RangeSelectionMode == RangeSelectionMode.Manual ? RangeSelectionMode.Auto : RangeSelectionMode.Manual;
 
             // The option keeps the mode the user stored. Only the board was given the opposite
             // mode above.
@@ -245,7 +245,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             option.StabilityOption.StabilityTimeSeconds = baseStabilityConfig.StabilityTimeSeconds;
 
             // 快速工作模式下重载的稳定性参数
-            if (option.ControllerMode == Common.Enum.ControlWorkingPattern.FastMode)
+            if (option.ControllerMode == Common.Enum.ControlWorkingPattern.Fast)
             {
                 // Fast and Standard modes replace the user's slew rate and stability with board
                 // values. The save methods read from ControlOption, so a save in these modes
@@ -256,7 +256,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 option.StabilityOption.StablilityToleranceByFSPercent = featureConfig.FastModeStabilityInPercent;
                 option.StabilityOption.StabilityTimeSeconds = featureConfig.FastModeStabilitySeconds;
             }
-            else if (option.ControllerMode == Common.Enum.ControlWorkingPattern.StandardMode)
+            else if (option.ControllerMode == Common.Enum.ControlWorkingPattern.Standard)
             {
                 option.ControlSlewRateOption.Set(true, featureConfig.ControlRateUpper_kPaPreSecond);
 
@@ -414,7 +414,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             RangeSelectionConfig rangeConfig = UserConfigManager.GetRangeSelectionConfig();
             // Ranges are restored only in NORMAL mode. In DIRECT mode the modules keep the range
             // they powered up with.
-            if (ServiceManager.Controller.ControlOption.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.NORMAL)
+            if (ServiceManager.Controller.ControlOption.RangeSelectionMode == IXVOTRA.Common.Enum.RangeSelectionMode.Manual)
             {
                 if (Controller.Board.IsLiquidControl)
                 {

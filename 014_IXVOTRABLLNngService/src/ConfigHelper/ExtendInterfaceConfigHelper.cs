@@ -94,7 +94,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             // get a zero returner with the default option for the controller's medium, and all
             // others get a gas-liquid separator. Any other output mode falls back to manual with
             // the stored switch state.
-            if (config.OutputMode == ExtendInterfaceOutputMode.Pressure2CurrentAndVoltage)
+            if (config.OutputMode == ExtendInterfaceOutputMode.CPSOutput)
             {
                 if (ServiceManager.Controller.Board.IsLiquidControl)
                 {
@@ -133,7 +133,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                     threshold += 100;
                 }
                 mode = new SwitchWithoutDeadbandRunningMode(config.VacuumPumpParameter.SwitchStatus,
-                    ExtendInterfaceRefProcessVariable.PCOP,
+                    ExtendInterfaceRefProcessVariable.Pressure,
                     threshold,
                     isGreaterThanThresholdMeansPressed: true,
                     isOutPuttingNormalPressureOption: false,
@@ -144,11 +144,11 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 // Positive supply takes no parameters from the config.
                 mode = new PositiveSupplyRunningMode();
             }
-            else if (config.OutputMode == ExtendInterfaceOutputMode.Remote)
+            else if (config.OutputMode == ExtendInterfaceOutputMode.RemoteControl)
             {
                 mode = new RemoteControlRunningMode(config.RemoteParameter.SwitchStatus);
             }
-            else if (config.OutputMode == ExtendInterfaceOutputMode.Reciprocation)
+            else if (config.OutputMode == ExtendInterfaceOutputMode.ReciprocationControl)
             {
                 mode = new ReciprocationControlMode(config.ReciprocationControlModeParameter.SwitchStatus);
             }
@@ -168,7 +168,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
         internal static BaseRunningMode GetDOByConfig(ConfigCenter.Config.DOConfig config)
         {
             BaseRunningMode mode = null;
-            if (config.OutputMode == ExtendInterfaceOutputMode.DigitalOutput)
+            if (config.OutputMode == ExtendInterfaceOutputMode.Status)
             {
                 // Each status flag is true only when its status is listed in SystemStatusOption.
                 // Unlisted statuses stay false, and repeated entries change nothing.
@@ -176,13 +176,13 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 {
                     IsControllingStatusSelected =
                     config.StatusModeParameter.SystemStatusOption.Contains(
-                        ExtendInterfaceSystemStatus.Controlling),
+                        ExtendInterfaceSystemStatus.Control),
                     IsMeasuringStatusSelected =
                     config.StatusModeParameter.SystemStatusOption.Contains(
-                        ExtendInterfaceSystemStatus.Measuring),
+                        ExtendInterfaceSystemStatus.Measure),
                     IsVentingStatusSelected =
                     config.StatusModeParameter.SystemStatusOption.Contains(
-                        ExtendInterfaceSystemStatus.Venting),
+                        ExtendInterfaceSystemStatus.Vent),
                     IsStabledStatusSelected =
                     config.StatusModeParameter.SystemStatusOption.Contains(
                         ExtendInterfaceSystemStatus.Stabled),
@@ -191,13 +191,13 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                         ExtendInterfaceSystemStatus.UnStabled),
                     IsOverrangedStatusSelected =
                     config.StatusModeParameter.SystemStatusOption.Contains(
-                        ExtendInterfaceSystemStatus.Overrange),
+                        ExtendInterfaceSystemStatus.OverRange),
                     IsVaccumSupplyPressureOverrangeSelected =
                     config.StatusModeParameter.SystemStatusOption.Contains(
-                        ExtendInterfaceSystemStatus.SupplyVacuumPressureOverrange),
+                        ExtendInterfaceSystemStatus.VaccumSupplyPressureOverrange),
                     IsPositiveSupplyPressureOverrangeSelected =
                     config.StatusModeParameter.SystemStatusOption.Contains(
-                        ExtendInterfaceSystemStatus.SupplyPositivePressureOverrange),
+                        ExtendInterfaceSystemStatus.PositiveSupplyPressureOverrange),
                 };
             }
             else

@@ -18,7 +18,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             IManualStep step = null;
             switch (mconfig.ManualStepMode)
             {
-                case Common.Enum.StepMode.ValueMode:
+                case Common.Enum.StepMode.Value:
                     // The stored step is in kPa. It is converted to the controller's current unit
                     // and rounded to the controller's decimals, e.g. 0.1234 kPa with 2 decimals
                     // gives 0.12. The current value starts at the controller's target pressure.
@@ -26,7 +26,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                         .SetCurrent(ServiceManager.Controller.PressureUnit, ServiceManager.Controller.TargetPressure)
                         .SetStep(Math.Round(PressureUnit.ConvertFromKPa(mconfig.ValueModeStepValueKPa, ServiceManager.Controller.PressureUnit), ServiceManager.Controller.Decimals));
                     break;
-                case Common.Enum.StepMode.PercentMode:
+                case Common.Enum.StepMode.Percent:
                     break;
                 case Common.Enum.StepMode.CombineSmallMode:
                 case Common.Enum.StepMode.CombineMediumMode:

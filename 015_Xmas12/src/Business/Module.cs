@@ -38,8 +38,13 @@ namespace Xmas12.Business
         public Action StopAlarm { get; }
     }
 
+    public interface IModule
+    {
+        bool IsOnline { get; }
+    }
+
     /// <summary>A device module: identity, versions and communication status.</summary>
-    public abstract class BaseModule
+    public abstract class BaseModule : IModule
     {
         private static int s_NextId;
 

@@ -156,4 +156,21 @@ namespace Xmas12.Core
 
         public static RateUnit[] Collection => new[] { _1_s, _1_min };
     }
+
+    /// <summary>
+    /// Relative humidity, in percent.
+    /// </summary>
+    public class HumidityUnit : Unit
+    {
+        public static readonly HumidityUnit RH = Create(301, "%RH");
+
+        private HumidityUnit(int id, string name) : base(id, name, 1, 0) { }
+
+        private static HumidityUnit Create(int id, string name)
+        {
+            var unit = new HumidityUnit(id, name);
+            Units.Register(unit);
+            return unit;
+        }
+    }
 }

@@ -6,7 +6,7 @@ namespace Xmas12.Core
     /// Running maximum, minimum, average and change rate (unit per second) of the process value.
     /// A new tare starts the statistics over, since values before and after it differ by the tare.
     /// </summary>
-    public class Statistics
+    public class Statistics : ProcessFunction
     {
         private const double RateWindowSeconds = 1;
         private readonly object _Lock = new object();
@@ -15,7 +15,7 @@ namespace Xmas12.Core
         private long _Count;
         private double _TareValue_kPa;
 
-        public Statistics(PressureUnit unit)
+        public Statistics(PressureUnit unit) : base(null)
         {
             Unit = unit;
         }
@@ -62,7 +62,14 @@ namespace Xmas12.Core
             }
         }
 
-        public void Reset()
+        /// <summary>Counts the value in and passes it on unchanged.</summary>
+        public override double Process(double value_kPa)
+        {
+            Execute(value_kPa);
+            return value_kPa;
+        }
+
+        public override void Reset()
         {
             lock (_Lock)
             {

@@ -37,6 +37,13 @@ namespace Xmas12.Core
         public override string ToString() => Name;
     }
 
+    public static class UnitValueExtensions
+    {
+        public static double Convert(this double value, Unit from, Unit to) => Units.Convert(value, from, to);
+
+        public static float Convert(this float value, Unit from, Unit to) => (float)Units.Convert(value, from, to);
+    }
+
     /// <summary>
     /// All registered units, found by id or name.
     /// </summary>

@@ -28,6 +28,9 @@ namespace Xmas12.DotNetEx
             return ToString(value, d, true);
         }
 
+        /// <summary>With digits places, or decimals places when digits is negative.</summary>
+        public static string ToString(double value, int digits, int decimals) => ToString(value, digits, decimals, -1);
+
         /// <summary>"lrv~urv", both with decimals places.</summary>
         public static string ToRangeString(float lrv, float urv, int decimals)
         {

@@ -21,7 +21,7 @@ namespace IXVOTRA.NngClient.API.Module
     {
         public static NngUnits GetCurrentRangeUnits()
         {
-            var receiv = ReqClient.SendAndReceive(MethodName.GetCurrentRangeUnitsInfo);
+            var receiv = ReqClient.SendAndReceive(MethodName.GetCurrentRangeUnits);
             var data = receiv.GetNngModel<NngUnits>();
             return data;
         }
@@ -36,7 +36,7 @@ namespace IXVOTRA.NngClient.API.Module
             // The unit id is wrapped in the shared integer model. The reply is judged by
             // AnalyzeBooleanMsg.
             var para = new NngIntgerModel(unitId);
-            var receiv = ReqClient.SendAndReceive(MethodName.SetCurrentRangeUnits, para);
+            var receiv = ReqClient.SendAndReceive(MethodName.SetCurrentRangeUnit, para);
 
 
             return ReqClient.AnalyzeBooleanMsg(receiv);
@@ -52,7 +52,7 @@ namespace IXVOTRA.NngClient.API.Module
             // The range is addressed by its string id, whereas GetCurrentRangeUnits takes no
             // argument.
             var paras = new NngStringModel(rangeId);
-            var recv = ReqClient.SendAndReceive(MethodName.GetUnitsByRange, paras);
+            var recv = ReqClient.SendAndReceive(MethodName.GetRangeUnits, paras);
             var nngUnits = recv.GetNngModel<NngUnits>();
             return nngUnits;
         }
@@ -68,7 +68,7 @@ namespace IXVOTRA.NngClient.API.Module
             var para = new NngSetUnit();
             para.RangeId = rangeId;
             para.UnitId = unitId;
-            var receiv = ReqClient.SendAndReceive(MethodName.SetUnitsByRange, para);
+            var receiv = ReqClient.SendAndReceive(MethodName.SetRangeUnit, para);
             return ReqClient.AnalyzeBooleanMsg(receiv);
         }
 
@@ -87,7 +87,7 @@ namespace IXVOTRA.NngClient.API.Module
         /// </summary>
         public static NngCustomPressureUnitList GetCustomPressurUnitList()
         {
-            var receiv = ReqClient.SendAndReceive(MethodName.GetCuttomPressureUnits);
+            var receiv = ReqClient.SendAndReceive(MethodName.GetCustomPressurUnitList);
             var data = receiv.GetNngModel<NngCustomPressureUnitList>();
             return data;
         }
@@ -97,7 +97,7 @@ namespace IXVOTRA.NngClient.API.Module
             // All five fields, including the reference id and reference factor, go out in one
             // model on every call.
             var para = new NngCustomPressureUnit() { Factor = factor, Id = id, Name = name, RefId = refid, RefFactor = reffactor };
-            var receiv = ReqClient.SendAndReceive(MethodName.SetCuttomPressureUnits, para);
+            var receiv = ReqClient.SendAndReceive(MethodName.SetCustomPressurUnit, para);
             // Returns the whole result model rather than a bool, so the caller decides how to
             // interpret the outcome.
             return receiv.GetNngModel<NngResultModel>();
@@ -105,7 +105,7 @@ namespace IXVOTRA.NngClient.API.Module
 
         public static NngUnits GetRateUnits()
         {
-            var receiv = ReqClient.SendAndReceive(MethodName.GetRateUnits);
+            var receiv = ReqClient.SendAndReceive(MethodName.GetRateUnit);
             var data = receiv.GetNngModel<NngUnits>();
             return data;
         }
@@ -123,7 +123,7 @@ namespace IXVOTRA.NngClient.API.Module
             // The id travels under the key "Id" in a generic parameter map rather than in a
             // dedicated model. SetTUnits sends it the same way.
             para.Parameters["Id"] = id;
-            var receiv = ReqClient.SendAndReceive(MethodName.SetRateUnits, para);
+            var receiv = ReqClient.SendAndReceive(MethodName.SetSystemRateUnit, para);
             return ReqClient.AnalyzeBooleanMsg(receiv);
         }
 
@@ -131,7 +131,7 @@ namespace IXVOTRA.NngClient.API.Module
         {
             var para = new NngSetupParameters();
             para.Parameters["Id"] = id;
-            var receiv = ReqClient.SendAndReceive(MethodName.SetTUnits, para);
+            var receiv = ReqClient.SendAndReceive(MethodName.SetSystemTemperatureUnit, para);
             return ReqClient.AnalyzeBooleanMsg(receiv);
         }
         /// <summary>
@@ -154,7 +154,7 @@ namespace IXVOTRA.NngClient.API.Module
             var para = new NngSetResolution();
             para.RangeId = rangeId;
             para.Resolution = resolution;
-            var receiv = ReqClient.SendAndReceive(MethodName.SetResolution, para);
+            var receiv = ReqClient.SendAndReceive(MethodName.SetRangeResolution, para);
             return ReqClient.AnalyzeBooleanMsg(receiv);
         }
 
@@ -188,7 +188,7 @@ namespace IXVOTRA.NngClient.API.Module
             // chosen.
             para.FirstOrderFilterFactor = firstOrderFilterFactor;
             para.FilterTime = filterTime;
-            var receiv = ReqClient.SendAndReceive(MethodName.SetFilter, para);
+            var receiv = ReqClient.SendAndReceive(MethodName.SetRangeFilter, para);
             return ReqClient.AnalyzeBooleanMsg(receiv);
         }
 
@@ -271,7 +271,7 @@ namespace IXVOTRA.NngClient.API.Module
 
         public static bool SetZeroByModule(int moduleIndex)
         {
-            var receiv = ReqClient.SendAndReceive(MethodName.SetZeroByModule, new NngIntgerModel(moduleIndex));
+            var receiv = ReqClient.SendAndReceive(MethodName.SetMoudleZero, new NngIntgerModel(moduleIndex));
             return ReqClient.AnalyzeBooleanMsg(receiv);
         }
 
@@ -348,7 +348,7 @@ namespace IXVOTRA.NngClient.API.Module
             // Unlike the other calibration calls, this one sends only the module index and the
             // value, with no role or multi-range flag.
             var para = new NngCalibrationAbsZero() { AbsZeroValue = value, ModuleIndex = moduleIndex };
-            var rec = ReqClient.SendAndReceive(MethodName.CalAbsZero, para);
+            var rec = ReqClient.SendAndReceive(MethodName.AbsZero, para);
             return ReqClient.AnalyzeBooleanMsg(rec);
         }
 
@@ -460,7 +460,7 @@ namespace IXVOTRA.NngClient.API.Module
 
         public static NngCalibrationPM GetCurrentPM()
         {
-            var receiv = ReqClient.SendAndReceive(MethodName.GetCalibrationCurrentPM);
+            var receiv = ReqClient.SendAndReceive(MethodName.GetCurrentPM);
             return receiv.GetNngModel<NngCalibrationPM>();
         }
         /// <summary>
@@ -470,7 +470,7 @@ namespace IXVOTRA.NngClient.API.Module
         {
             // The request uses the GetGasSourceTypes method name, and the reply is parsed as a
             // gas-source module list.
-            var receiv = ReqClient.SendAndReceive(MethodName.GetGasSourceTypes);
+            var receiv = ReqClient.SendAndReceive(MethodName.GetGasSourceModule);
         
             return receiv.GetNngModel<NngGasSourcePMs>();
         }

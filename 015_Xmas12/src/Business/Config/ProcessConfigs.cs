@@ -12,6 +12,12 @@ namespace Xmas12.Business.Config
         English = 1,
     }
 
+    /// <summary>Values of a slew rate config's SlewRateType byte: Fast_Type runs at the maximum rate, any other at the set rate.</summary>
+    public static class SlewRateType
+    {
+        public const byte Fast_Type = 0;
+    }
+
     public class FilterConfig
     {
         public bool Enable { get; set; }
@@ -26,8 +32,9 @@ namespace Xmas12.Business.Config
     public class TareConfig
     {
         public bool Enable { get; set; }
-        /// <summary>Tare in kPa.</summary>
+        /// <summary>Tare in kPa; Unit names it for the callers.</summary>
         public double TareValue { get; set; }
+        public Unit Unit { get; set; } = PressureUnit.kPa;
     }
 
     public class HeightCorrectionConfig
@@ -62,6 +69,7 @@ namespace Xmas12.Business.Config
             StabilityTimeSeconds = stabilityTimeSeconds;
         }
 
+        public bool Enable { get; set; }
         public StabilityType StabilityType { get; set; } = StabilityType.Range;
         public bool IsStabilityValueInPercent { get; set; }
         public double StabilityValueInPercent { get; set; }

@@ -12,6 +12,7 @@ namespace Xmas12.Business.Pressure
     {
         private static int s_NextId;
         private double _AbsDelta_kPa;
+        private readonly Stability _Stability = new Stability(PressureUnit.kPa) { Enable = true };
 
         public PressureFunctionalItem(PressureChannel channel, string name, TPressureRange innerRange)
         {
@@ -22,10 +23,27 @@ namespace Xmas12.Business.Pressure
             PType = innerRange.PType;
             PUnit = PressureUnit.kPa;
             Digits = innerRange.Digits;
+            InitializeProcessVariableManager();
+            InitializeProcessFunctionManager();
+        }
+
+        /// <summary>An item of no channel (such as a module's union range while it is calibrated), named by uid when name is null.</summary>
+        public PressureFunctionalItem(Guid uid, string name, TPressureRange innerRange) : this(null, name ?? uid.ToString("N"), innerRange)
+        {
+        }
+
+        /// <summary>Starts the item's variables afresh; InitializeProcessFunctionManager must follow.</summary>
+        public void InitializeProcessVariableManager()
+        {
             VarMgr = new VarManager();
             VarMgr.Add("Raw");
             VarMgr.Add("Atm");
             VarMgr.Add("SensorTrimmed");
+        }
+
+        /// <summary>Starts the process functions afresh over the variables, with their default configs.</summary>
+        public void InitializeProcessFunctionManager()
+        {
             FuncMgr = new FunctionManager(VarMgr);
             VarMgr.Ref.PV = VarMgr["HeightCorrect"];
             ApplyDisplay();
@@ -40,8 +58,8 @@ namespace Xmas12.Business.Pressure
         public PressureUnit PUnit { get; private set; }
         public int Digits { get; private set; }
         public int Decimals => Digits;
-        public VarManager VarMgr { get; }
-        public FunctionManager FuncMgr { get; }
+        public VarManager VarMgr { get; private set; }
+        public FunctionManager FuncMgr { get; private set; }
 
         /// <summary>The inner range in PUnit; an absolute range shown as gauge is shifted by the atmosphere.</summary>
         public TPressureRange Range => PRange;
@@ -87,8 +105,23 @@ namespace Xmas12.Business.Pressure
             IsOverRange = !double.IsNaN(inInner) && !InnerRange.Contains_kPa(inInner);
             double shown = ToType(inInner, InnerRange.PType, PType, atm);
             VarMgr["SensorTrimmed"].Value_kPa = shown;
-            FuncMgr.Run(shown);
+            double pv = FuncMgr.Run(shown);
+            var c = FuncMgr.configHelper.GetStabilityConfig();
+            double band = c.IsStabilityValueInPercent ? InnerRange.Span_kPa * c.StabilityValueInPercent / 100
+                : Unit.Convert(c.StabilityValue, c.StabilityUnit ?? PressureUnit.kPa, PressureUnit.kPa);
+            _Stability.SetConfig(c.StabilityType, band, c.StabilityTimeSeconds);
+            _Stability.Execute(pv);
         }
+
+        /// <summary>Feeds several readings in turn.</summary>
+        public void SetProcessValues(PressureType pType, PressureUnit unit, double[] values)
+        {
+            foreach (var v in values)
+                SetProcessValues(pType, unit, v);
+        }
+
+        /// <summary>True when the value has stayed within the band of the stability config for its dwell time.</summary>
+        public bool IsStabled => _Stability.IsStabled;
 
         internal static double ToType(double v_kPa, PressureType from, PressureType to, double atm_kPa)
         {

@@ -19,6 +19,11 @@ namespace Xmas12.Business.Pressure
         {
         }
 
+        /// <summary>A copy of range, in the same unit.</summary>
+        public TPressureRange(TPressureRange range) : this(range.LRV_kPa, range.URV_kPa, range.PType, range.Decimals, range.Accuracy, range.PUnit)
+        {
+        }
+
         private TPressureRange(double lrv_kPa, double urv_kPa, PressureType pType, int decimals, double accuracy, PressureUnit unit)
         {
             LRV_kPa = lrv_kPa;

@@ -40,6 +40,11 @@ namespace Xmas12.Business.ProcessFunctions
         public TPressureVar TargetVar { get; }
 
         public abstract double Process(double value_kPa);
+
+        /// <summary>Starts the function over; a function without state has nothing to clear.</summary>
+        public virtual void Reset()
+        {
+        }
     }
 
     /// <summary>

@@ -25,6 +25,8 @@ namespace Xmas12.Comm.Server
             _Running = true;
             _Thread = new Thread(ReadLoop) { IsBackground = true, Name = "XSerialServer" };
             _Thread.Start();
+            // Mono's exit waits for a thread that reads the port: the port closes first.
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Stop();
             return true;
         }
 

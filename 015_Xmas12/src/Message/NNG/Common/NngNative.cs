@@ -18,6 +18,7 @@ namespace Xmas12.Message.NNG.Common
         [DllImport(Lib)] internal static extern int nng_pub0_open(out uint socket);
         [DllImport(Lib)] internal static extern int nng_sub0_open(out uint socket);
         [DllImport(Lib)] internal static extern int nng_close(uint socket);
+        [DllImport(Lib)] internal static extern void nng_closeall();
         [DllImport(Lib)] internal static extern int nng_listen(uint socket, string url, IntPtr listener, int flags);
         [DllImport(Lib)] internal static extern int nng_dial(uint socket, string url, IntPtr dialer, int flags);
         [DllImport(Lib)] internal static extern int nng_send(uint socket, byte[] data, UIntPtr size, int flags);

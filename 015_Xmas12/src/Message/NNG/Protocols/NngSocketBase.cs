@@ -19,6 +19,12 @@ namespace Xmas12.Message.NNG.Protocols
         private readonly int _openResult;
         private Thread _receiveThread;
 
+        static NngSocketBase()
+        {
+            // A call blocked in NNG ends only when its socket closes; Mono's exit waits for it.
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => NngNative.nng_closeall();
+        }
+
         internal NngSocketBase(OpenSocket open)
         {
             _openResult = open(out _socket);
