@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using static Xmas12.Core.UnitComponent;
 using Xmas12.Business.Output;
-using Xmas12.Protocols.Serial.Dialogs;
 using Xmas12.DotNetEx;
 using Xmas12.Comm;
 using IXVOTRA.BLL.Controller.Calculator;
