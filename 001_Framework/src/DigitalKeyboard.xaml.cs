@@ -40,7 +40,7 @@ namespace Framework
         /// </summary>
         public DigitalKeyboard(string title, string currentValue = "", int maxLength = 0, bool isSign = false, bool isPassword = false,
             bool isShowPlainText = false, bool isAllowEmpty = false, List<string> passwords = null, bool isVerifyPassword = false, string passwordErrorMessage = null)
-            : this(title, null, currentValue, -1, isSign, isAllowEmpty, AltitudeTipInfoType.None, false)
+            : this(title, null, currentValue, -1, isSign, isAllowEmpty, AltitudeTipInfoType.Unknow, false)
         {
             MaxLength = maxLength;
             _isPassword = isPassword && !isShowPlainText;
@@ -53,7 +53,7 @@ namespace Framework
         /// One number inside valueRange with at most decimalDigits decimals (-1: any, 0: whole numbers).
         /// </summary>
         public DigitalKeyboard(string title, ValueRangeType valueRange, string currentValue, int decimalDigits = -1, bool isSign = false,
-            bool isAllowEmpty = false, AltitudeTipInfoType altitudeTipInfoType = AltitudeTipInfoType.None)
+            bool isAllowEmpty = false, AltitudeTipInfoType altitudeTipInfoType = AltitudeTipInfoType.Unknow)
             : this(title, valueRange, currentValue, decimalDigits, isSign, isAllowEmpty, altitudeTipInfoType, false)
         {
         }
@@ -67,7 +67,7 @@ namespace Framework
         /// A lower and upper value, both inside valueRange, lower below upper.
         /// </summary>
         public DigitalKeyboard(string title, KeyboardUnitRange range, ValueRangeType valueRange, int decimalDigits = -1, bool isSign = false)
-            : this(title, valueRange, range?.Lower.ToString() ?? string.Empty, decimalDigits, isSign, false, AltitudeTipInfoType.None, true)
+            : this(title, valueRange, range?.Lower.ToString() ?? string.Empty, decimalDigits, isSign, false, AltitudeTipInfoType.Unknow, true)
         {
             _upperText = range?.Upper.ToString() ?? string.Empty;
             RangeUnitKeyBoardReturnValue.Symbol = range?.Symbol;
@@ -89,7 +89,7 @@ namespace Framework
             txbRange.Text = valueRange?.RangeText ?? string.Empty;
             btnMinus.IsEnabled = _isSign;
             btnPoint.IsEnabled = decimalDigits != 0;
-            btnTip.Visibility = tipType is AltitudeTipInfoType.Height or AltitudeTipInfoType.Internal or AltitudeTipInfoType.External
+            btnTip.Visibility = tipType is AltitudeTipInfoType.AltitudeDiff or AltitudeTipInfoType.InnerPressureSource or AltitudeTipInfoType.ExternPressureSource
                 ? Visibility.Visible : Visibility.Collapsed;
             txtUpper.Visibility = isRange ? Visibility.Visible : Visibility.Collapsed;
             _editing = txtInput;

@@ -112,6 +112,9 @@ namespace Framework
             get => ItemsSource;
             set => ItemsSource = value;
         }
+
+        /// <summary>The index of the first item shown.</summary>
+        public int PageIndex { get; set; }
     }
 
     public static class FileSysHelper

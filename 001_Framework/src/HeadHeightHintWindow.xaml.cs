@@ -31,7 +31,7 @@ namespace Framework
         /// dependency properties, which the ElementName bindings read once they attach. The Click
         /// handler must be added after InitializeComponent, because btnClose is null until then.
         /// </summary>
-        public HeadHeightHintWindow(AltitudeTipInfoType infoType = AltitudeTipInfoType.头部高度) : base(false)
+        public HeadHeightHintWindow(AltitudeTipInfoType infoType = AltitudeTipInfoType.AltitudeDiff) : base(false)
         {
             _TipInfoType = infoType;
             InitShowInfo();
@@ -50,20 +50,20 @@ namespace Framework
             var app = Application.Current;
             switch (_TipInfoType)
             {
-                case AltitudeTipInfoType.头部高度:
+                case AltitudeTipInfoType.AltitudeDiff:
                     IsReferenceLevelVisible = false;
                     TipText = langRes["AltitudeDiffHint"];
                     TipImage = (ImageSource)app.FindResource("module_Hint_AltitudeDiff_DrawingImage");
                     break;
 
-                case AltitudeTipInfoType.内部气压高度差:
+                case AltitudeTipInfoType.InnerPressureSource:
                     // The reference line is shown only for the two pressure-height cases.
                     IsReferenceLevelVisible = true;
                     TipText = langRes["InnerAltitudeDiffHint"];
                     TipImage = (ImageSource)app.FindResource("In_Altitude_DrawingImage");
                     break;
 
-                case AltitudeTipInfoType.外部气压高度差:
+                case AltitudeTipInfoType.ExternPressureSource:
                     IsReferenceLevelVisible = true;
                     TipText = langRes["ExtAltitudeDiffHint"];
                     TipImage = (ImageSource)app.FindResource("Ext_Altitude_DrawingImage");

@@ -112,9 +112,9 @@ namespace IXVOTRA.BLL.Controller {
         #region TransferLogic?
 
         public ControllerRunningStatus Status => Board.Status;
-        public bool IsControlling => Status == ControllerRunningStatus.Controlling;
-        public bool IsVenting => Status == ControllerRunningStatus.Venting;
-        public bool IsMeasuring => Status == ControllerRunningStatus.Measuring;
+        public bool IsControlling => Status == ControllerRunningStatus.Control;
+        public bool IsVenting => Status == ControllerRunningStatus.Vent;
+        public bool IsMeasuring => Status == ControllerRunningStatus.Measure;
 
 
         public int

@@ -33,7 +33,7 @@ namespace IXVOTRA.BLL.Controller
         /// </summary>
         private SetpointLimits _SetpointLimits = SetpointLimits.Empty;
         private ZeroPointControlStrategy _ZeroPointCtrlStrategy = ZeroPointControlStrategy.Auto;
-        private VesselVolumeType _VolumeType = VesselVolumeType.AutoDetection;
+        private VesselVolumeType _VolumeType = VesselVolumeType.Adaption;
         private ATMReferenceType _ATMRefType = ATMReferenceType.InternalBMP;
 
         public GasLiquidSeparatorOption GasLiquidSeparatorOption { get; set; } = new GasLiquidSeparatorOption();
@@ -41,7 +41,7 @@ namespace IXVOTRA.BLL.Controller
         /// <summary>
         /// The liquid preset is the default; the gas preset is not chosen here.
         /// </summary>
-        public ZeroReturnerOption ZeroReturnerOption { get; set; } = ZeroReturnerOption.GetDefaultOption(PressureMedium.Liquid);
+        public ZeroReturnerOption ZeroReturnerOption { get; set; } = ZeroReturnerOption.GetDefaultOption(PressureMedium.Water);
 
         public List<string> AuxiliaryInfo { get; set; } = new List<string>();
 

@@ -40,7 +40,7 @@ namespace IXVOTRA.BLL.Controller
             }
         }
 
-        public FrontDoorExecuteStage ExecuteStage { get; private set; } = FrontDoorExecuteStage.NotExecuted;
+        public FrontDoorExecuteStage ExecuteStage { get; private set; } = FrontDoorExecuteStage.None;
 
         private int _Progress = 0;
         public int Progress { get => _Progress; set => _Progress = value; }
@@ -139,7 +139,7 @@ namespace IXVOTRA.BLL.Controller
 
             _Initialized = false;
 
-            ExecuteStage = FrontDoorExecuteStage.NotExecuted;
+            ExecuteStage = FrontDoorExecuteStage.None;
         }
 
         private void OnRunning()
@@ -171,14 +171,14 @@ namespace IXVOTRA.BLL.Controller
                 // Clears a break request left over from before this opening; an AutoResetEvent
                 // keeps a pending Set, which would otherwise skip the countdown.
                 _OpenWaitingEvent.Reset();
-                ExecuteStage = FrontDoorExecuteStage.NotExecuted;
+                ExecuteStage = FrontDoorExecuteStage.None;
                 //等待设定的秒数，这个时间不计入流程时间
                 OpenWaitingSeconds = this.Controller.Feature.FrontDoor_OpenWaitingTimeSeconds;
-                XEnvironment.SystemStatus = Common.Enum.SystemStatus.FrontDoorOpening;
+                XEnvironment.SystemStatus = Common.Enum.SystemStatus.FrontDoorOpen;
                 bool breaked = false;
                 for (; OpenWaitingSeconds > 0; OpenWaitingSeconds--)
                 {
-                    ExecuteStage = FrontDoorExecuteStage.OpenedWaiting;
+                    ExecuteStage = FrontDoorExecuteStage.OpenWaiting;
 
                     // Index 1 means the door closed early: the status is restored and the loop
                     // waits for the next opening. Index 0 ends the countdown early, and the task
@@ -187,7 +187,7 @@ namespace IXVOTRA.BLL.Controller
                     if (index == 1)  //Closed             
                     {
                         //中断流程等待计时
-                        ExecuteStage = FrontDoorExecuteStage.NotExecuted;
+                        ExecuteStage = FrontDoorExecuteStage.None;
                         XEnvironment.SystemStatus = XEnvironment.LastSystemStatus;
                         breaked = true;
                         break;
@@ -239,7 +239,7 @@ namespace IXVOTRA.BLL.Controller
                 Progress = 100;
                 ExecuteStage = FrontDoorExecuteStage.Executed;
             }
-            ExecuteStage = FrontDoorExecuteStage.NotExecuted;
+            ExecuteStage = FrontDoorExecuteStage.None;
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace IXVOTRA.BLL.Controller
             var expected = timeoutMilliseconds / span;
             int i = 0;
             //等待到初始化完成
-            while (this.Controller.Status != ControllerRunningStatus.Normal && i++ < expected)
+            while (this.Controller.Status != ControllerRunningStatus.Exhaust && i++ < expected)
             {
                 var index = WaitHandle.WaitAny(waitEvents, span);
                 if (index != 0x102)
@@ -303,7 +303,7 @@ namespace IXVOTRA.BLL.Controller
                 }
             }
             int scale = this.Controller.ControlExecutingProgress;
-            while (this.Controller.Status == ControllerRunningStatus.Normal && scale < 100 && i++ < expected)
+            while (this.Controller.Status == ControllerRunningStatus.Exhaust && scale < 100 && i++ < expected)
             {
                 var index = WaitHandle.WaitAny(waitEvents, span);
                 if (index != 0x102)

@@ -50,7 +50,7 @@ namespace IXVOTRA.BLL.Controller
             this.Medium = medium;
             // Liquid: 500 kPa limit and 120 s hold, with both rate fields left at 0. Gas: 60 kPa,
             // 120 s, and a 1 kPa/s limit measured after 3 s.
-            if (medium == PressureMedium.Liquid)
+            if (medium == PressureMedium.Water)
             {
                 this.OpenedLimitPressurekPa = 500d;
                 this.OpenedHoldingTimeSeconds = 120;

@@ -314,7 +314,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                 if (pressureTypeChanged)
                 {
                     //根据当前转换大气模式后的量，来确定目标大气模式的速度转换量
-                    SetControl(PressureType, velocityEngineeringValue, PressureUnit, Status == ControllerRunningStatus.ToControl);
+                    SetControl(PressureType, velocityEngineeringValue, PressureUnit, Status == ControllerRunningStatus.Control);
 
                     Board.SwitchAction.Reset();
                     OnPressureTypeChanged(option.PressureType);
@@ -413,7 +413,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                     float targetPressure = LiquidBoard.Livedata.Target;
                     // Bit 0 of OpenCloseValves must be clear. Otherwise nothing runs here and the
                     // valves are only closed below.
-                    if (Status == ControllerRunningStatus.ToControl && (LiquidBoard.Livedata.CtrlInformationData.OpenCloseValves & 0x01) == 0)
+                    if (Status == ControllerRunningStatus.Control && (LiquidBoard.Livedata.CtrlInformationData.OpenCloseValves & 0x01) == 0)
                     {
                         // The upper-limit run needs pressure below the target and the piston past
                         // vacuumUsableRange. Both branches can run in one pass.
@@ -442,7 +442,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                                 {
                                     Thread.Sleep(500);
 
-                                    if (Status != ControllerRunningStatus.ToControl)
+                                    if (Status != ControllerRunningStatus.Control)
                                     {
                                         fileStream?.Write(Encoding.UTF8.GetBytes("状态变化，退出"));
                                         break;
@@ -450,7 +450,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
 
                                     // At exactly 100 the target is re-sent with a second argument
                                     // of 0 and the running control task is stopped.
-                                    if (Status == ControllerRunningStatus.ToControl && ControlExecutingProgress == 100)
+                                    if (Status == ControllerRunningStatus.Control && ControlExecutingProgress == 100)
                                     {
                                         fileStream?.Write(Encoding.UTF8.GetBytes("100%完成"));
                                         Board.ControlCommands.SetToControl(targetPressure, 0);
@@ -460,7 +460,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
 
                                     // Above 100 the run counts as failed and the controller
                                     // switches to measure.
-                                    if (Status == ControllerRunningStatus.ToControl && ControlExecutingProgress > 100)
+                                    if (Status == ControllerRunningStatus.Control && ControlExecutingProgress > 100)
                                     {
                                         fileStream?.Write(Encoding.UTF8.GetBytes("大于100%失败"));
                                         SetMeasure();
@@ -494,13 +494,13 @@ namespace IXVOTRA.BLL.Controller.Liquid
                                 {
                                     Thread.Sleep(500);
 
-                                    if (Status != ControllerRunningStatus.ToControl)
+                                    if (Status != ControllerRunningStatus.Control)
                                     {
                                         fileStream?.Write(Encoding.UTF8.GetBytes("状态变化，退出"));
                                         break;
                                     }
 
-                                    if (Status == ControllerRunningStatus.ToControl && ControlExecutingProgress == 100)
+                                    if (Status == ControllerRunningStatus.Control && ControlExecutingProgress == 100)
                                     {
                                         fileStream?.Write(Encoding.UTF8.GetBytes("100%完成"));
                                         Board.ControlCommands.SetToControl(targetPressure, 0);
@@ -508,7 +508,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
                                         break;
                                     }
 
-                                    if (Status == ControllerRunningStatus.ToControl && ControlExecutingProgress > 100)
+                                    if (Status == ControllerRunningStatus.Control && ControlExecutingProgress > 100)
                                     {
                                         fileStream?.Write(Encoding.UTF8.GetBytes("大于100%失败"));
                                         SetMeasure();

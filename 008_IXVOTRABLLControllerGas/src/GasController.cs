@@ -254,7 +254,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                 // changed. Other statuses are left as they are.
                 switch (Board.Status)
                 {
-                    case ControllerRunningStatus.Controlling:
+                    case ControllerRunningStatus.Control:
                         if (isPressureTypeChanged || isControlSlewRateChanged)
                         {
                             // Uses the shifted target from above so that the same pressure is
@@ -262,7 +262,7 @@ namespace IXVOTRA.BLL.Controller.Gas
                             SetControl(PressureType, pressure_InPercentControlling, PressureUnit);
                         }
                         break;
-                    case ControllerRunningStatus.Venting:
+                    case ControllerRunningStatus.Vent:
                         if (isPressureTypeChanged || isVentSlewRateChanged) this.SetVent();
                         break;
                     default:

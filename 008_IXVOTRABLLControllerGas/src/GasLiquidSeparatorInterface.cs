@@ -31,7 +31,7 @@ namespace IXVOTRA.BLL.Controller.Gas
 			if(Controller != null)
 			{
 				bool isAuto = false;
-				if(RunningMode != null && RunningMode.Mode == ExtendInterfaceRunningMode.EiAuto)
+				if(RunningMode != null && RunningMode.Mode == ExtendInterfaceRunningMode.GasLiquidSeparator)
 					isAuto = true;
 				// On maps to ratio 1 and off to 0. The auto flag follows the current running mode.
 				float temp = isOn ? 1f : 0f;
@@ -44,7 +44,7 @@ namespace IXVOTRA.BLL.Controller.Gas
 		{
 			// Only auto and manual modes are accepted. Any other returns false without touching
 			// the base mode or the board.
-			if(runningMode.Mode == ExtendInterfaceRunningMode.EiAuto || runningMode.Mode == ExtendInterfaceRunningMode.EiManual)
+			if(runningMode.Mode == ExtendInterfaceRunningMode.GasLiquidSeparator || runningMode.Mode == ExtendInterfaceRunningMode.Manual)
 			{
 				bool isOK = base.SetRunningMode( runningMode);
 				if(isOK && Controller != null)

@@ -29,7 +29,7 @@ namespace IXVOTRA.ConfigCenter
             CommonBoardFeatureConfig config = new CommonBoardFeatureConfig();
             Setting setting = null;
 
-            var fileType = ConfigFileName.CommonBoardFeatureConfig;
+            var fileType = ConfigFileName.CommonBoardFeature;
 
             setting = GetSetting(fileType, $"Feature_Medium");
             if (setting != null)
@@ -86,7 +86,7 @@ namespace IXVOTRA.ConfigCenter
 
         public static void SetCommonBoardFeatureConfig(CommonBoardFeatureConfig config)
         {
-            var fileType = ConfigFileName.CommonBoardFeatureConfig;
+            var fileType = ConfigFileName.CommonBoardFeature;
 
             SetSetting(fileType, $"Feature_Medium", config.Medium.ToString());
             SetSetting(fileType, $"Feature_CheckFrontDoorEnable", config.CheckFrontDoorEnable.ToString());
@@ -125,7 +125,7 @@ namespace IXVOTRA.ConfigCenter
             SpecialBoardFeatureConfig config = new SpecialBoardFeatureConfig();
             Setting setting = null;
 
-            var fileType = ConfigFileName.Default_BoardFealtConfig;
+            var fileType = ConfigFileName.Default_BoardFeatureConfig;
 
             setting = GetSetting(fileType, $"Feature_VentPressure_kPa");
             // Both checks are needed. GetSetting returns null for a key that is not loaded, and a
@@ -1093,7 +1093,7 @@ namespace IXVOTRA.ConfigCenter
         {
             // Every field is written before the single save, so the file on disk changes only once
             // per call.
-            var fileType = ConfigFileName.AD_AuthorizationExpirationConfig;
+            var fileType = ConfigFileName.AuthorizationExpirationConfig;
 
             SetSetting(fileType, $"AuthorizationExpirationConfig_Enable", config.Enable.ToString());
             SetSetting(fileType, $"AuthorizationExpirationConfig_AdvancePrompt", config.AdvancePrompt.ToString());
@@ -1131,7 +1131,7 @@ namespace IXVOTRA.ConfigCenter
 
             Setting setting = null;
 
-            var fileType = ConfigFileName.AD_AuthorizationExpirationConfig;
+            var fileType = ConfigFileName.AuthorizationExpirationConfig;
 
             setting = GetSetting(fileType, $"AuthorizationExpirationConfig_Enable");
             if (setting != null)

@@ -405,7 +405,7 @@ namespace IXVOTRA.BLL.NngService
                 var nngSCPIProcessItem = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)pIndex.IntgerValue,
-                    Item = ProcessItem.CalibrationSensor
+                    Item = ProcessItem.CalibrationSourceModule
                 };
 
                 SystemPubService.SCPIProcessUIStart(nngSCPIProcessItem);
@@ -441,7 +441,7 @@ namespace IXVOTRA.BLL.NngService
                 var processItem = new NngSCPIProcessItem()
                 {
                     Role = (NngCalibrationRole)pIndex.IntgerValue,
-                    Item = ProcessItem.CalibrationSensor
+                    Item = ProcessItem.CalibrationSourceModule
                 };
 
                 SystemPubService.SCPIProcessUIStop(processItem);

@@ -203,7 +203,7 @@ namespace IXVOTRA.BLL.NngService
             // Any volume type other than ConstantVolume is reported as fixed. When the setting is
             // written back, true always maps to FixedVolume, so another type does not survive a
             // read and write.
-            model.VolumeTypeIsFixed = option.VolumeType != VesselVolumeType.AutoDetection;
+            model.VolumeTypeIsFixed = option.VolumeType != VesselVolumeType.Adaption;
             // The cast drops any fractional part, so 12.7 mL is reported as 12.
             model.VolumeML = (int)option.VolumeML_Fixed;
 
@@ -281,7 +281,7 @@ namespace IXVOTRA.BLL.NngService
             // The volume option is applied through SetControlOption on a clone, then saved
             // separately from the board feature config.
             var option = ServiceManager.Controller.ControlOption.Clone();
-            option.VolumeType = model.VolumeTypeIsFixed ? VesselVolumeType.Custom : VesselVolumeType.AutoDetection;
+            option.VolumeType = model.VolumeTypeIsFixed ? VesselVolumeType.Manual : VesselVolumeType.Adaption;
             option.VolumeML_Fixed = model.VolumeML;
             ServiceManager.Controller.SetControlOption(option);
             // 保存

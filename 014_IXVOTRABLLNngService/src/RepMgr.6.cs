@@ -394,7 +394,7 @@ namespace IXVOTRA.BLL.NngService
 
             var volumeConfig = new IXVOTRA.NngComm.BusinessModel.Controller.NngVolumeOption();
 
-            volumeConfig.VolumeTypeIsFixed = opt.VolumeType == IXVOTRA.Common.Enum.VesselVolumeType.Custom;
+            volumeConfig.VolumeTypeIsFixed = opt.VolumeType == IXVOTRA.Common.Enum.VesselVolumeType.Manual;
             // The explicit int cast truncates any fractional part toward zero.
             volumeConfig.VolumeML = (int)opt.VolumeML_Fixed;
             result.VolumeOption = volumeConfig;
@@ -418,7 +418,7 @@ namespace IXVOTRA.BLL.NngService
             // SetControlOption.
             var opt = ServiceManager.Controller.ControlOption.Clone();
             // Any value other than fixed selects auto-detect.
-            opt.VolumeType = model.VolumeTypeIsFixed ? IXVOTRA.Common.Enum.VesselVolumeType.Custom : IXVOTRA.Common.Enum.VesselVolumeType.AutoDetection;
+            opt.VolumeType = model.VolumeTypeIsFixed ? IXVOTRA.Common.Enum.VesselVolumeType.Manual : IXVOTRA.Common.Enum.VesselVolumeType.Adaption;
             opt.VolumeML_Fixed = model.VolumeML;
             var result = false;
             result = ServiceManager.Controller.SetControlOption(opt);

@@ -216,7 +216,7 @@ internal partial class RepMgr
     /// </summary>
     private static NngBooleanModel AutoStepNext(NngCommMsg msg)
     {
-        if (AutoStepManager.Instance.RunningState != AutoStepRunningState.Paused
+        if (AutoStepManager.Instance.RunningState != AutoStepRunningState.Pausing
              && AutoStepManager.Instance.RunningState != AutoStepRunningState.Running)
         {
             return new NngBooleanModel(false);
@@ -238,7 +238,7 @@ internal partial class RepMgr
         }
 
         // A paused run is continued first, so stepping from Paused also resumes the run.
-        if (AutoStepManager.Instance.RunningState == AutoStepRunningState.Paused)
+        if (AutoStepManager.Instance.RunningState == AutoStepRunningState.Pausing)
         {
             AutoStepManager.Instance.Continue();
         }
@@ -251,7 +251,7 @@ internal partial class RepMgr
     /// </summary>
     private static NngBooleanModel AutoStepPrevious(NngCommMsg msg)
     {
-        if (AutoStepManager.Instance.RunningState != AutoStepRunningState.Paused
+        if (AutoStepManager.Instance.RunningState != AutoStepRunningState.Pausing
             && AutoStepManager.Instance.RunningState != AutoStepRunningState.Running)
         {
             return new NngBooleanModel(false);
@@ -272,7 +272,7 @@ internal partial class RepMgr
             return new NngBooleanModel(true);
         }
 
-        if (AutoStepManager.Instance.RunningState == AutoStepRunningState.Paused)
+        if (AutoStepManager.Instance.RunningState == AutoStepRunningState.Pausing)
         {
             AutoStepManager.Instance.Continue();
         }

@@ -17,7 +17,8 @@ namespace ControlBoardSim
     {
         public const byte Address = 1;
         public const ushort ErrUnknownCommand = 1, ErrBadParameter = 2, ErrNoData = 107;
-        private const byte Measure = 0, Control = 1, Vent = 2, SwitchTest = 4, Exhaust = 7, ManualControl = 8;
+        private const byte Measure = 0, Control = 1, Vent = 2, SwitchTest = 4, Exhaust = 7, ManualControl = 8, Checking = 11;
+        private const byte AccumulatorCheck = 8; // ControllerProcessTestType.Accumulator_Two
         private const double Atm = 101.325, PositiveSupply = 7500, VacuumSupply = -90;
 
         private readonly object _Lock = new object();
@@ -84,6 +85,10 @@ namespace ControlBoardSim
                         break;
                     case SwitchTest:
                         MoveTo((_SwMode == 2 ? _SwLower : _SwUpper) - (_PType == 1 ? Atm : 0), _SwRate, dt);
+                        break;
+                    case Checking:
+                        _Progress = (byte)Math.Min(100, _Progress + 100 * dt);
+                        if (_Progress == 100) SetStatus(Measure);
                         break;
                     case ManualControl:
                         _P = Math.Max(VacuumSupply, Math.Min(PositiveSupply, _P + (_VIn - _VOut) * _FastRate * dt));
@@ -177,7 +182,7 @@ namespace ControlBoardSim
                 case 430: _ExtVent = F(b, 0); return Ok;
                 case 500:
                     if (b[0] != Measure && b[0] != Control && b[0] != Vent && b[0] != Exhaust) throw new CmdError(ErrBadParameter);
-                    SetStatus(b[0]);
+                    SetStatus(b[0] == Exhaust ? Vent : b[0]); // the liquid board reports its exhaust as venting
                     return Ok;
                 case 501: return new[] { _Status };
                 case 502: _Target = F(b, 0); _StartP = _P; return Ok;
@@ -210,7 +215,7 @@ namespace ControlBoardSim
                     _LiquidValveByte = b[0];
                     for (int i = 0; i < 6; i++) _LiquidValves[i] = F(b, 1 + 4 * i);
                     return Ok;
-                case 536: Keep("process", b); return Ok;
+                case 536: Keep("process", b); if (b[0] == AccumulatorCheck) SetStatus(Checking); return Ok;
                 case 1010: Keep($"process{b[0]}", b); return Ok;
                 case 1020: return A("ERRcode=100:test=3800kPa,");
                 case 539: Keep("zeroabs", b); return Ok;

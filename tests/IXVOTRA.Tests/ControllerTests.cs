@@ -79,9 +79,9 @@ namespace IXVOTRA.Tests
         [Fact]
         public void VesselVolume_OnlyCustomPassesTheVolume()
         {
-            Assert.Equal(250, VesselVolumeConverter.GetVolumeValue(VesselVolumeType.Custom, 250));
+            Assert.Equal(250, VesselVolumeConverter.GetVolumeValue(VesselVolumeType.Manual, 250));
             Assert.Equal(0, VesselVolumeConverter.GetVolumeValue(VesselVolumeType.LessThan100mL, 250));
-            Assert.Equal(-2, VesselVolumeConverter.GetVolumeValue(VesselVolumeType.AutoDetection, 250));
+            Assert.Equal(-2, VesselVolumeConverter.GetVolumeValue(VesselVolumeType.Adaption, 250));
         }
 
         [Fact]
@@ -119,7 +119,7 @@ namespace IXVOTRA.Tests
             Assert.Equal(1, mgr.RunningInfo.StepPointsIndex);
 
             mgr.Pause();
-            Assert.Equal(AutoStepRunningState.Paused, mgr.RunningState);
+            Assert.Equal(AutoStepRunningState.Pausing, mgr.RunningState);
             mgr.Continue();
             Assert.True(mgr.MoveToThePrevPoint());
             WaitFor(() => output.Targets.LastOrDefault() == 0 && output.Targets.Count == 3);
@@ -172,7 +172,7 @@ namespace IXVOTRA.Tests
             Assert.False(cmds.GetControlModuleRange(0, out lrv, out _, out _, out _));
             Assert.True(float.IsNaN(lrv));
 
-            var option = new ControlOption { PressureType = PressureType.Absolute, AutoVentPressurekPa = 120, VolumeType = VesselVolumeType.Custom, VolumeML_Fixed = 50 };
+            var option = new ControlOption { PressureType = PressureType.Absolute, AutoVentPressurekPa = 120, VolumeType = VesselVolumeType.Manual, VolumeML_Fixed = 50 };
             option.ControlSlewRateOption.Set(false, 15);
             Assert.True(cmds.SetControlParameters(new LiquidControlSettingParameters(option)));
             var block = board.Last.Block;

@@ -968,8 +968,8 @@ namespace IXVOTRA.BLL.Controller.Board
 
             // Controlling stability is judged only in RunAsController and venting stability only
             // in Hold. In every other status both flags are cleared.
-            bool isControlling = (Status == ControllerRunningStatus.RunAsController);
-            bool isVenting = (Status == ControllerRunningStatus.Hold);
+            bool isControlling = (Status == ControllerRunningStatus.Control);
+            bool isVenting = (Status == ControllerRunningStatus.Vent);
             bool oldIsControllingStabled = IsControllingStabled;
             bool oldIsVentingStabled = IsVentingStabled;
             ILiveData data = BoardLiveData;
@@ -1209,7 +1209,7 @@ namespace IXVOTRA.BLL.Controller.Board
                         }
                         break;
                     case AutoZeroStatus.Done:
-                        if (Status != ControllerRunningStatus.Hold)//如果状态不再是Hold状态，则停止自动归零计时器
+                        if (Status != ControllerRunningStatus.Vent)//如果状态不再是Hold状态，则停止自动归零计时器
                         {
                             AutoZeroTimer.Change(-1, 0);
                             AutoZeroState = AutoZeroStatus.None;
@@ -1228,7 +1228,7 @@ namespace IXVOTRA.BLL.Controller.Board
             {
                 // Absolute pressure is never auto-zeroed. Only Hold with an online controlling
                 // module that is stable near zero qualifies.
-                return Status == ControllerRunningStatus.Hold
+                return Status == ControllerRunningStatus.Vent
                     && BoardLiveData.ControllingPressureType != Xmas12.Core.PressureType.Absolute
                     && ControllingModule.IsOnline
                     && IsAutoZeroStabled(ControllingModule);
@@ -1294,7 +1294,7 @@ namespace IXVOTRA.BLL.Controller.Board
         {
             // Needs fewer conditions than auto zero: only Hold and stability. Pressure type and
             // online state are not checked.
-            bool ret = (Status == ControllerRunningStatus.Hold && IsManualZeroStabled(ControllingModule));
+            bool ret = (Status == ControllerRunningStatus.Vent && IsManualZeroStabled(ControllingModule));
             return ret;
         }
         const string SHAREDSTABILITY_KEY_MANUALZERO = "Stability_ManualZero";

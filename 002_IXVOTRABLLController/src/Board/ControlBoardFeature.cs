@@ -21,7 +21,7 @@ namespace IXVOTRA.BLL.Controller.Board
          
         public ControlBoardCategory BoardCategory { get; protected set; }
 
-        private PressureMedium _Medium = PressureMedium.Liquid;
+        private PressureMedium _Medium = PressureMedium.Water;
         public PressureMedium Medium
         {
             get => _Medium;

@@ -12,7 +12,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
             // negative values: -0.0 for LessThan100mL, -2 for all others.
             switch (volumeType)
             {
-                case VesselVolumeType.Custom:
+                case VesselVolumeType.Manual:
                     v = volume_mL_fixed; break;
                 case VesselVolumeType.LessThan100mL:
                     v = -0.0; break;

@@ -323,7 +323,7 @@ namespace IXVOTRA.NngClient.API
                         NngSystemData.GPIBInfo.Address != para.Address)
                     {
                         NngSystemData.GPIBInfo = para;
-                        GPIBChanged?.Invoke(GPIBChangedType.PortChanged, para);
+                        GPIBChanged?.Invoke(GPIBChangedType.Address, para);
                     }
 
                     // If DeviceID, Product or PortName differ (the address may differ too), the
@@ -334,7 +334,7 @@ namespace IXVOTRA.NngClient.API
                         NngSystemData.GPIBInfo.Address != para.Address)
                     {
                         NngSystemData.GPIBInfo = para;
-                        GPIBChanged?.Invoke(GPIBChangedType.AddressChanged, para);
+                        GPIBChanged?.Invoke(GPIBChangedType.NewGPIB, para);
                     }
                 }
             }

@@ -809,10 +809,10 @@ public static class ControllerAPI
         // IsChecked is an exact, case-sensitive comparison with the ExtendInfoType member name.
         // AuxiliaryInfo must hold names exactly as ToString() returns them, so renaming a member
         // changes which entries are checked.
-        statisticsInfos.Add(new() { Type = ExtendInfoType.Min, Value = statisticsInfo.MinValue, ValueText = XConvert.ToString(statisticsInfo.MinValue, decimals, true), UnitText = nngLiveData.UnitText, IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Min.ToString()) });
-        statisticsInfos.Add(new() { Type = ExtendInfoType.Max, Value = statisticsInfo.MaxValue, ValueText = XConvert.ToString(statisticsInfo.MaxValue, decimals, true), UnitText = nngLiveData.UnitText, IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Max.ToString()) });
+        statisticsInfos.Add(new() { Type = ExtendInfoType.MinValue, Value = statisticsInfo.MinValue, ValueText = XConvert.ToString(statisticsInfo.MinValue, decimals, true), UnitText = nngLiveData.UnitText, IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.MinValue.ToString()) });
+        statisticsInfos.Add(new() { Type = ExtendInfoType.MaxValue, Value = statisticsInfo.MaxValue, ValueText = XConvert.ToString(statisticsInfo.MaxValue, decimals, true), UnitText = nngLiveData.UnitText, IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.MaxValue.ToString()) });
         statisticsInfos.Add(new() { Type = ExtendInfoType.Average, Value = statisticsInfo.AverageValue, ValueText = XConvert.ToString(statisticsInfo.AverageValue, decimals, true), UnitText = nngLiveData.UnitText, IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Average.ToString()) });
-        statisticsInfos.Add(new() { Type = ExtendInfoType.PP, Value = statisticsInfo.PeakToPeak, ValueText = XConvert.ToString(statisticsInfo.PeakToPeak, decimals, true), UnitText = nngLiveData.UnitText, IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.PP.ToString()) });
+        statisticsInfos.Add(new() { Type = ExtendInfoType.PeakToPeak, Value = statisticsInfo.PeakToPeak, ValueText = XConvert.ToString(statisticsInfo.PeakToPeak, decimals, true), UnitText = nngLiveData.UnitText, IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.PeakToPeak.ToString()) });
         // Every "1" character is removed from RateUnitText before it is appended to the pressure
         // unit, not only a leading one. Example: "kPa" plus "/1s" gives "kPa/s".
         statisticsInfos.Add(new() { Type = ExtendInfoType.ChangeRate, Value = statisticsInfo.ChangeRate, ValueText = XConvert.ToString(statisticsInfo.ChangeRate, decimals, true), UnitText = nngLiveData.UnitText + nngLiveData.RateUnitText.Replace("1", ""), IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ChangeRate.ToString()) });
@@ -837,20 +837,20 @@ public static class ControllerAPI
         {
             realTimeInfos.Add(new()
             {
-                Type = ExtendInfoType.Art,
+                Type = ExtendInfoType.Accumulator,
                 Value = realTimeInfo.Accumulator_MPa,
                 ValueText = XConvert.ToString(realTimeInfo.Accumulator_MPa, 3, true),
                 UnitText = PressureUnit.MPa.Name,
-                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Art.ToString())
+                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Accumulator.ToString())
             });
             realTimeInfos.Add(new()
             {
-                Type = ExtendInfoType.PMH,
+                Type = ExtendInfoType.IPMH,
                 Value = realTimeInfo.IPMH_PValue,
                 ValueText = realTimeInfo.IPMH_FilterPValueText,
                 UnitText = realTimeInfo.IPMH_UnitText,
                 IsAlarm = realTimeInfo.IPMH_IsOverRange,
-                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.PMH.ToString())
+                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.IPMH.ToString())
             });
             realTimeInfos.Add(new()
             {
@@ -870,11 +870,11 @@ public static class ControllerAPI
             });
             realTimeInfos.Add(new()
             {
-                Type = ExtendInfoType.PistonPct,
+                Type = ExtendInfoType.PistonPosition,
                 Value = realTimeInfo.PistonPosition,
                 ValueText = XConvert.ToString(realTimeInfo.PistonPosition * 100f / 60f, 3, true),
                 UnitText = "%",
-                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.PistonPct.ToString())
+                IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.PistonPosition.ToString())
             });
             realTimeInfos.Add(new()
             {
@@ -913,12 +913,12 @@ public static class ControllerAPI
             {
                 realTimeInfos.Add(new()
                 {
-                    Type = ExtendInfoType.ExtPM,
+                    Type = ExtendInfoType.Ext,
                     Value = realTimeInfo.ExtPM_PValue,
                     ValueText = realTimeInfo.ExtPM_FilterPValueText,
                     UnitText = realTimeInfo.ExtPM_UnitText,
                     IsAlarm = realTimeInfo.ExtPM_IsOverRange,
-                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ExtPM.ToString())
+                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Ext.ToString())
                 });
             }
         }
@@ -991,12 +991,12 @@ public static class ControllerAPI
             {
                 realTimeInfos.Add(new()
                 {
-                    Type = ExtendInfoType.ExtPM,
+                    Type = ExtendInfoType.Ext,
                     Value = realTimeInfo.ExtPM_PValue,
                     ValueText = realTimeInfo.ExtPM_FilterPValueText,
                     UnitText = realTimeInfo.ExtPM_UnitText,
                     IsAlarm = realTimeInfo.ExtPM_IsOverRange,
-                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.ExtPM.ToString())
+                    IsChecked = nngLiveData.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Ext.ToString())
                 });
             }
         }
@@ -1900,7 +1900,7 @@ public static class ControllerAPI
         // measure mode instead of sending a stop request. Below 100 %, or in any other status, the
         // stop request is sent. NngLiveData must be set, because it is dereferenced with the
         // null-forgiving operator.
-        if (NngControllerData.NngLiveData!.ControlStatus == ControllerRunningStatus.控制阀自校准中 &&
+        if (NngControllerData.NngLiveData!.ControlStatus == ControllerRunningStatus.CtrlValveCalibration &&
             NngControllerData.NngLiveData.ControlExecutinngProgress >= 100)
         {
             return SetMeasure();
@@ -1926,7 +1926,7 @@ public static class ControllerAPI
         // As with valves: a finished liquid source calibration (status matches and progress at
         // least 100) is left through SetMeasure. Otherwise a stop request for type 1 is sent.
         // NngLiveData must be set.
-        if (NngControllerData.NngLiveData!.ControlStatus == ControllerRunningStatus.液源模块自校准中 && NngControllerData.NngLiveData.ControlExecutinngProgress >= 100)
+        if (NngControllerData.NngLiveData!.ControlStatus == ControllerRunningStatus.SupplyPressureModuleCalibration && NngControllerData.NngLiveData.ControlExecutinngProgress >= 100)
         {
             return SetMeasure();
         }

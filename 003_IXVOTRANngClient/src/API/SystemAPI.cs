@@ -684,7 +684,7 @@ namespace IXVOTRA.NngClient.API
             {
                 case ProcessItem.CalibrationAuto:
                     return SCPICALibrationAutoStop(role);
-                case ProcessItem.CalibrationSensor:
+                case ProcessItem.CalibrationSourceModule:
                     return SCPICalibrationSensorStop(role);
                 case ProcessItem.Exhaust:
                     // Exhaust stop takes no role, so the role argument is not used for this item.

@@ -211,7 +211,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             {
                 // Progress is a byte, so the lower bound always holds and only the upper bound of
                 // 100 filters anything.
-                return this.CtrlStatus == ControllerRunningStatus.ModuleChanging &&
+                return this.CtrlStatus == ControllerRunningStatus.CtrlModuleChanging &&
                     this.CtrlExecutingProgress >= 0 &&
                     this.CtrlExecutingProgress <= 100;
             }
@@ -366,7 +366,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                             start += 32;
                             break;
                         }
-                    case LiquidBoardLiveDataType.CtrlInformation:
+                    case LiquidBoardLiveDataType.ControlInformation:
                         {
                             CtrlInformationLiveData.Parse(CtrlInformation, block, start);
                             // 41 bytes: two floats, one valve byte, then eight floats.
@@ -435,7 +435,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                                 CurrentLiveData.PinExcitationCurrent, CurrentLiveData.PctlExcitationCurrent);
                             break;
                         }
-                    case LiquidBoardLiveDataType.CtrlInformation:
+                    case LiquidBoardLiveDataType.ControlInformation:
                         {
                             subStr = string.Format(",{0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10}",
                                 CtrlInformation.ControlPMLPressure, CtrlInformation.ControlPMHPressure,

@@ -206,7 +206,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                 // A full read is needed first, because Livedata supplies the online flags and the
                 // controlling module index used below.
-                if (Commands.GetLiveData(LiquidBoardLiveDataType.All, out var liveData))
+                if (Commands.GetLiveData(LiquidBoardLiveDataType.Normal, out var liveData))
                 {
                     Livedata = liveData;
 
@@ -510,7 +510,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         private void OnCommunicating()
         {
             int getFlag = 0;
-            LiquidBoardLiveDataType dataType = LiquidBoardLiveDataType.All;
+            LiquidBoardLiveDataType dataType = LiquidBoardLiveDataType.Normal;
             int realTimeReadCount = 0, allReadCount = 0;
             while (!_IsExitCommunicatingThreadFlag)
             {
@@ -528,12 +528,12 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                 switch (getFlag)
                 {
-                    case 0: dataType = LiquidBoardLiveDataType.All; break;
-                    case 1: dataType = LiquidBoardLiveDataType.StatusAndControl_Project; break;
-                    case 2: dataType = LiquidBoardLiveDataType.Current_Pressure; break;
-                    case 3: dataType = LiquidBoardLiveDataType.Process; break;
-                    case 4: dataType = LiquidBoardLiveDataType.Pressre_IPM_EPM; break;
-                    case 5: dataType = LiquidBoardLiveDataType.CalibrationAndModuleOnlineStatus; break;
+                    case 0: dataType = LiquidBoardLiveDataType.Normal; break;
+                    case 1: dataType = LiquidBoardLiveDataType.ControlInformation; break;
+                    case 2: dataType = LiquidBoardLiveDataType.Current; break;
+                    case 3: dataType = LiquidBoardLiveDataType.Temperature; break;
+                    case 4: dataType = LiquidBoardLiveDataType.Voltage; break;
+                    case 5: dataType = LiquidBoardLiveDataType.Calibration; break;
                 }
 
                 if (Commands.GetLiveData(dataType, out var liveData))
@@ -1413,7 +1413,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                     // This waits up to 20 × 500 ms, or 10 s, for the board to enter Venting. Any
                     // signalled wait handle aborts the check with false.
-                    while (Livedata.CtrlStatus != ControllerRunningStatus.Venting && (stepCount++) < 20)
+                    while (Livedata.CtrlStatus != ControllerRunningStatus.Vent && (stepCount++) < 20)
                     {
                         waits = waitEvents;
                         int index = WaitHandle.WaitAny(waits, 500);
@@ -1424,7 +1424,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                     progress = Livedata.CtrlExecutingProgress;
                     // This waits until venting reports 100 percent or the board leaves the Venting
                     // state.
-                    while (Livedata.CtrlStatus == ControllerRunningStatus.Venting && progress < 100)
+                    while (Livedata.CtrlStatus == ControllerRunningStatus.Vent && progress < 100)
                     {
                         waits = waitEvents;
                         int index = WaitHandle.WaitAny(waits, 500);
@@ -1684,7 +1684,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             int stepCount = 0;
             // Up to 20 × 500 ms is allowed for Venting to begin. The method then returns true only
             // if venting reached 100 percent.
-            while (Livedata.CtrlStatus != ControllerRunningStatus.Venting && (stepCount++) < 20)
+            while (Livedata.CtrlStatus != ControllerRunningStatus.Vent && (stepCount++) < 20)
             {
                 WaitHandle[] waits = waitEvents;
                 int index = WaitHandle.WaitAny(waits, 500);
@@ -1693,7 +1693,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
             }
             int progress = Livedata.CtrlExecutingProgress;
-            while (Livedata.CtrlStatus == ControllerRunningStatus.Venting && progress < 100)
+            while (Livedata.CtrlStatus == ControllerRunningStatus.Vent && progress < 100)
             {
                 WaitHandle[] waits = waitEvents;
                 int index = WaitHandle.WaitAny(waits, 500);

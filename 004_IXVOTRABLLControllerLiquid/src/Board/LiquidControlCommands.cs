@@ -70,24 +70,24 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
         bool IControlCommands.SetToVent(float intVentPressure_kPa, float slewRate_kPa_s)
         {
-            return this.SetControlStatus(ControllerRunningStatus.Ventting);
+            return this.SetControlStatus(ControllerRunningStatus.Vent);
         }
 
         bool IControlCommands.SetToMeasure()
         {
-            return this.SetControlStatus(ControllerRunningStatus.Idle);
+            return this.SetControlStatus(ControllerRunningStatus.Measure);
         }
 
         bool IControlCommands.SetToControl(float targetPressure_kPa, float slewRate_kPa_s)
         {
             // The target is written before switching to Controlling. If that write fails the mode
             // is never changed.
-            return this.SetTargetPressure(targetPressure_kPa) && this.SetControlStatus(ControllerRunningStatus.Controlling);
+            return this.SetTargetPressure(targetPressure_kPa) && this.SetControlStatus(ControllerRunningStatus.Control);
         }
 
         bool IControlCommands.SetToExhaust()
         {
-            return this.SetControlStatus(ControllerRunningStatus.Exhausting);
+            return this.SetControlStatus(ControllerRunningStatus.Exhaust);
         }
 
         bool IControlCommands.SetZeroEnableForAbs(bool enableDelta)

@@ -48,10 +48,10 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         {
             switch (value)
             {
-                case ControllerRunningStatus.Idle:
-                case ControllerRunningStatus.Controlling:
-                case ControllerRunningStatus.Ventting:
-                case ControllerRunningStatus.Exhausting:
+                case ControllerRunningStatus.Measure:
+                case ControllerRunningStatus.Control:
+                case ControllerRunningStatus.Vent:
+                case ControllerRunningStatus.Exhaust:
                     break;
                 default:
                     return false;
@@ -70,7 +70,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         {
             // On failure status is Idle, the same as a genuine Idle reading, so only the return
             // value tells them apart.
-            status = ControllerRunningStatus.Idle;
+            status = ControllerRunningStatus.Measure;
 
             var it = this.Dispatcher.Execute(new XS.iCppiTelegram(this.Address, 501)) as XS.iCppiTelegram;
             if (XS.iCppiTelegram.IsStatusOk(it))

@@ -26,13 +26,13 @@ namespace IXVOTRA.BLL.Diagnosis.Logs
         }
 
         /// <summary>
-        /// A clear record with the current time, TriggerType.Rending, empty texts and no params.
+        /// A clear record with the current time, TriggerType.Disappeared, empty texts and no params.
         /// The code is cast unchecked, so 65536 becomes 0.
         /// </summary>
-        public DiagnosisLogItem(int code):this(DateTime.Now,(ushort)code,TriggerType.Rending, "", "", "", null)
+        public DiagnosisLogItem(int code):this(DateTime.Now,(ushort)code,TriggerType.Disappeared, "", "", "", null)
         {
         }
-        public DiagnosisLogItem(Xmas12.Diagnosis.XException e) : this(e.ExceptionDateTime, (ushort)e.ErrorCode, TriggerType.Trigger, e.Message, "", "", e.Params) { }
+        public DiagnosisLogItem(Xmas12.Diagnosis.XException e) : this(e.ExceptionDateTime, (ushort)e.ErrorCode, TriggerType.Increased, e.Message, "", "", e.Params) { }
         #endregion
 
         #region Property

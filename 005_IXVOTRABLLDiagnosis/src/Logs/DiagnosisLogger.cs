@@ -73,8 +73,8 @@ namespace IXVOTRA.BLL.Diagnosis.Logs
             sb.AppendLine();
             sb.AppendFormat("ErrorCode: {0}", diagLogItem.ErrorCode);
             sb.AppendLine();
-            sb.AppendFormat("TriggerType: {0}", diagLogItem.TriggerType == TriggerType.Trigger ? "+" : "-");
-            if (diagLogItem.TriggerType == TriggerType.Trigger)
+            sb.AppendFormat("TriggerType: {0}", diagLogItem.TriggerType == TriggerType.Increased ? "+" : "-");
+            if (diagLogItem.TriggerType == TriggerType.Increased)
             {
                 sb.AppendLine();
                 sb.AppendFormat("Message: {0}", diagLogItem.ErrorMsg);

@@ -387,7 +387,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 			{
 				// 0x64 is 100, which marks completion, so only progress 0–99 while Executing
 				// counts as changing.
-				return CtrlStatus == ControllerRunningStatus.Executing && 
+				return CtrlStatus == ControllerRunningStatus.CtrlModuleChanging && 
 					CtrlExecutingProgress >= 0x00 && CtrlExecutingProgress < 0x64;
 			}
 		}
@@ -542,7 +542,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 				index += 6;
 				switch(live.LiveDataType)
                 {
-					case GasBoardLiveDataType.AllMeasuredData:
+					case GasBoardLiveDataType.Normal:
 						// The temperature object is static and shared, so other frame types leave
 						// the last parsed values in place, and struct copies do not snapshot them.
 						GasTemperatureLiveData.Parse(TemperatureLiveData, block, index);

@@ -201,13 +201,13 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             if (wLastStatus != execParams.CtrlStatus)
             {
                 wLastStatus = execParams.CtrlStatus;
-                if (execParams.CtrlStatus == ControllerRunningStatus.Positive)
+                if (execParams.CtrlStatus == ControllerRunningStatus.Control)
                 {
                     wIsControllingStart = true;
                     _StartControlTick = Environment.TickCount64;
                 }
             }
-            else if (execParams.CtrlStatus == ControllerRunningStatus.Positive)
+            else if (execParams.CtrlStatus == ControllerRunningStatus.Control)
             {
                 if (!XMath.IsEqual(execParams.Target_kPa, wLastTarget))
                 {
@@ -222,7 +222,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 }
             }
 
-            if (execParams.CtrlStatus == ControllerRunningStatus.Positive)
+            if (execParams.CtrlStatus == ControllerRunningStatus.Control)
             {
                 // wSpan is measured only under positive control and stays 0 otherwise, which
                 // blocks the overpressure timing.
@@ -234,7 +234,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             // On the cycle where control (re)starts, because the status, target or slew rate
             // changed, this block is skipped. The else branch then stops the unstable timer and
             // clears every unreachable flag, so results never carry over from an earlier target.
-            if (execParams.CtrlStatus == ControllerRunningStatus.Positive && execParams.Stable == false && !wIsControllingStart)
+            if (execParams.CtrlStatus == ControllerRunningStatus.Control && execParams.Stable == false && !wIsControllingStart)
             {
                 // Example: a 1000 kPa span with 0.0005 gives a 0.5 kPa band, and with 0.005 on the
                 // next line gives 5 kPa.
@@ -285,7 +285,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
                         // The cast truncates a fractional window length.
                         var wPressureDelta = execParams.Calculator.CalculatePeaktoPeakPressurekPa(
-                            (int)Option.PressureChangedTimeSeconds, ControllerRunningStatus.Positive);
+                            (int)Option.PressureChangedTimeSeconds, ControllerRunningStatus.Control);
 
                         // Peak-to-peak below the bar while outside the band means pressure has
                         // stalled short of the target. The flags set below latch until the else
@@ -447,7 +447,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
             #region 检查超压
             bool wIsPressureTargetOver = false;
-            if (execParams.CtrlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.Positive && wIsControllingStart == false)
+            if (execParams.CtrlStatus == IXVOTRA.Common.Enum.ControllerRunningStatus.Control && wIsControllingStart == false)
             {
                 // Example: 0.00005 × 1000 kPa = 0.05 kPa of continuous rise.
                 var wRiseValue = Option.TargetOverPressure_PressureRisedValue_OfFS * execParams.RangeSpan_kPa;

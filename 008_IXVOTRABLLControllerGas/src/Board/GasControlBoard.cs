@@ -143,14 +143,14 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             {
                 // The serial number and this call's result are not used.
                 GetSerialNumber(out string? serialNumber);
-                if (Commands.GetLiveData(GasBoardLiveDataType.ALL, out GasBoardLiveData liveData))
+                if (Commands.GetLiveData(GasBoardLiveDataType.Normal, out GasBoardLiveData liveData))
                 {
                     Livedata = liveData;
                     var isAnyModuleOnline = InitializeInternalModules();
                     InitializeATMModule();
                     if (isAnyModuleOnline)
                     {
-                        InternalSetCurrentControllingModule(RangeSelectionMode == RangeSelectionMode.AUTOMATIC, Livedata.CurrentCtrlModuleIndex);
+                        InternalSetCurrentControllingModule(RangeSelectionMode == RangeSelectionMode.Auto, Livedata.CurrentCtrlModuleIndex);
                     }
                     ret = true;
                 }
@@ -226,13 +226,13 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     {
                         var task = StartNewControlTask((ctrlTaskData) => //排气后切换控制模块
                         {
-                            SetControlRunningStatus(ControllerRunningStatus.MODULECHANGING, 0);
+                            SetControlRunningStatus(ControllerRunningStatus.CtrlModuleChanging, 0);
                             XResult xResult = XResult.Abort;
                             double ventLimit_kPa = GetValueLimit_kPa_ForVenting(pFuncItem);
 
                             if (ControlCommands.SetToVent(ventSettings))
                             {
-                                SetControlRunningStatus(ControllerRunningStatus.MODULECHANGING, 10);
+                                SetControlRunningStatus(ControllerRunningStatus.CtrlModuleChanging, 10);
                                 var isCancelReq = false;
                                 int count = 0;
                                 var ct = ctrlTaskData.CancellationTokenSource;
@@ -255,7 +255,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                                     // only observes the pressure; it never reads the board itself.
                                     if (Livedata.Pressure <= ventLimit_kPa)
                                     {
-                                        SetControlRunningStatus(ControllerRunningStatus.MODULECHANGING, 70);
+                                        SetControlRunningStatus(ControllerRunningStatus.CtrlModuleChanging, 70);
                                         break;
                                     }
 
@@ -269,7 +269,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
                                     // Progress climbs from 10 to 70 while waiting. For example,
                                     // after 150 of 300 polls it is 10 + 150 * 60 / 300 = 40.
-                                    SetControlRunningStatus(ControllerRunningStatus.MODULECHANGING, 10 + count * 60 / maxCount);
+                                    SetControlRunningStatus(ControllerRunningStatus.CtrlModuleChanging, 10 + count * 60 / maxCount);
                                 }
 
                                 if (!isCancelReq)
@@ -279,7 +279,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                                     // is then skipped.
                                     if (!ctrlTaskData.WaitEvent.WaitOne(1000))
                                     {
-                                        SetControlRunningStatus(ControllerRunningStatus.MODULECHANGING, 90);
+                                        SetControlRunningStatus(ControllerRunningStatus.CtrlModuleChanging, 90);
                                         if (Commands.SetControlPressureModule(isAuto, (byte)(pm.PMCommParams.Address - 129)))
                                         {
                                             TargetParams.ResetToVent(IsLiquidControl, ControllingFunctionItem, GetAtmosphere_kPa_Abs());
@@ -308,9 +308,9 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                             // 100 marks a successful change and 105 marks a failed or aborted one.
                             // Listeners tell the outcome apart by these two values.
                             if (XResult.IsSuccess(xResult))
-                                SetControlRunningStatus(ControllerRunningStatus.MODULECHANGING, 100);
+                                SetControlRunningStatus(ControllerRunningStatus.CtrlModuleChanging, 100);
                             else
-                                SetControlRunningStatus(ControllerRunningStatus.MODULECHANGING, 105);
+                                SetControlRunningStatus(ControllerRunningStatus.CtrlModuleChanging, 105);
 
                             return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                         });
@@ -627,7 +627,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         private void OnCommunicating()
         {
             var liveDataRunintMode = 0;
-            GasBoardLiveDataType type = GasBoardLiveDataType.ALL;
+            GasBoardLiveDataType type = GasBoardLiveDataType.Normal;
             var errorCount = 0;
 
             while (!_IsExitCommunicatingThreadFlag)
@@ -648,22 +648,22 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 switch (liveDataRunintMode)
                 {
                     case 0:
-                        type = GasBoardLiveDataType.ALL;
+                        type = GasBoardLiveDataType.Normal;
                         break;
                     case 1:
-                        type = GasBoardLiveDataType.TYPE_1;
+                        type = GasBoardLiveDataType.Calibration;
                         break;
                     case 2:
-                        type = GasBoardLiveDataType.TYPE_2;
+                        type = GasBoardLiveDataType.Voltage;
                         break;
                     case 3:
-                        type = GasBoardLiveDataType.TYPE_3;
+                        type = GasBoardLiveDataType.Temperature;
                         break;
                     case 4:
-                        type = GasBoardLiveDataType.TYPE_4;
+                        type = GasBoardLiveDataType.Current;
                         break;
                     case 5:
-                        type = GasBoardLiveDataType.TYPE_5;
+                        type = GasBoardLiveDataType.ControlInformation;
                         break;
                 }
                 if (Commands.GetLiveData(type, out GasBoardLiveData liveData))
@@ -764,7 +764,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     }
                     else
                     {
-                        InternalSetCurrentControllingModule(RangeSelectionMode == RangeSelectionMode.AUTOMATIC, Livedata.CurrentCtrlModuleIndex);
+                        InternalSetCurrentControllingModule(RangeSelectionMode == RangeSelectionMode.Auto, Livedata.CurrentCtrlModuleIndex);
                         TriggerOnControlModuleChangingEvent(true);
                     }
                 }
@@ -1122,7 +1122,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             {
                 // If the module going offline is controlling and holding pressure, control is
                 // ended before the module is marked offline.
-                if (ReferenceEquals(ControllingModule, pm) && Status == ControllerRunningStatus.KEEPING)
+                if (ReferenceEquals(ControllingModule, pm) && Status == ControllerRunningStatus.Control)
                     SetMeasure();
 
                 pm.SetModuleStatus(Xmas12.Business.ModuleStatus.NONE);
@@ -1153,7 +1153,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             else
             {
                 // Losing either barometric module while holding an absolute pressure ends control.
-                if (PressureType == PressureType.Absolute_Pressure && Status == ControllerRunningStatus.KEEPING)
+                if (PressureType == PressureType.Absolute_Pressure && Status == ControllerRunningStatus.Control)
                     SetMeasure();
 
                 pm.SetModuleStatus(Xmas12.Business.ModuleStatus.NONE);
@@ -1231,7 +1231,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             var ret = false;
             int process = 0;
             // Progress 0 is reported before the task starts, even if starting fails.
-            SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, process);
+            SetControlRunningStatus(ControllerRunningStatus.ProcessTest, process);
 
             var task = StartNewControlTask((ctrlTaskData) => //排气处理
             {
@@ -1241,7 +1241,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 if (!Commands.SetToManualControlMode(0, 0, 0, ConvetValveStates(true, false, false, false, false, false, false, false)))
                 {
                     xResult = XResult.Failed_By_Execute;
-                    SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                    SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                     return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                 }
 
@@ -1249,7 +1249,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 if (isCancelReq)
                 {
                     xResult = XResult.Abort;
-                    SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                    SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                     return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                 }
 
@@ -1257,7 +1257,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
                 //准备建压
                 process = 10;
-                SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, process);
+                SetControlRunningStatus(ControllerRunningStatus.ProcessTest, process);
 
                 float pwm = 0;
                 double lastSupPressureValue = Livedata.PSupply_kPa;
@@ -1280,7 +1280,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     if (cnt > 20)
                     {
                         xResult = XResult.Abort;
-                        SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                        SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                         return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                     }
 
@@ -1295,7 +1295,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     if (!(Commands.SetToManualControlMode(pwm, 0, 0, ConvetValveStates(true, false, false, false, false, false, false, false))))
                     {
                         xResult = XResult.Abort;
-                        SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                        SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                         return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                     }
 
@@ -1303,7 +1303,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     if (isCancelReq)
                     {
                         xResult = XResult.Abort;
-                        SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                        SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                         return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                     }
 
@@ -1324,13 +1324,13 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     process += 5;
                     if (process > 50)
                         process = 50;
-                    SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, process);
+                    SetControlRunningStatus(ControllerRunningStatus.ProcessTest, process);
                 }
                 // Hold full first drive for 1 s before the second phase.
                 if (!Commands.SetToManualControlMode(1, 0, 0, ConvetValveStates(true, false, false, false, false, false, false, false)))
                 {
                     xResult = XResult.Abort;
-                    SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                    SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                     return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                 }
 
@@ -1338,12 +1338,12 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 if (isCancelReq)
                 {
                     xResult = XResult.Abort;
-                    SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                    SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                     return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                 }
 
                 process = 50;
-                SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, process);
+                SetControlRunningStatus(ControllerRunningStatus.ProcessTest, process);
 
                 //打开负压阀，准备建压
                 cnt = 0;
@@ -1354,7 +1354,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     if (cnt > 20)
                     {
                         xResult = XResult.Abort;
-                        SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                        SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                         return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                     }
 
@@ -1371,7 +1371,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     if (!(Commands.SetToManualControlMode(1, m, 0, ConvetValveStates(true, false, false, true, false, false, false, false))))
                     {
                         xResult = XResult.Abort;
-                        SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                        SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                         return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                     }
 
@@ -1379,7 +1379,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     if (isCancelReq)
                     {
                         xResult = XResult.Abort;
-                        SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                        SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                         return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                     }
 
@@ -1397,12 +1397,12 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     process += 5;
                     if (process > 90)
                         process = 90;
-                    SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, process);
+                    SetControlRunningStatus(ControllerRunningStatus.ProcessTest, process);
                 }
                 if (!Commands.SetToManualControlMode(1, 1, 0, ConvetValveStates(true, false, false, true, false, false, false, false)))
                 {
                     xResult = XResult.Abort;
-                    SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                    SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                     return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                 }
 
@@ -1410,12 +1410,12 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                 if (isCancelReq)
                 {
                     xResult = XResult.Abort;
-                    SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, 105);
+                    SetControlRunningStatus(ControllerRunningStatus.ProcessTest, 105);
                     return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                 }
 
                 process = 100;
-                SetControlRunningStatus(ControllerRunningStatus.GASPROCESSING, process);
+                SetControlRunningStatus(ControllerRunningStatus.ProcessTest, process);
 
                 xResult = XResult.Success;
                 return new ControlTaskResult(ctrlTaskData.TaskId, xResult);

@@ -295,7 +295,7 @@ namespace IXVOTRA.ConfigCenter.Config
     public class RemindTime
     {
         public bool Enable { get; set; } = false;
-        public IXVOTRA.Common.Enum.RemindType Type { get; set; } = RemindType.RemindDate; // 提醒类型
+        public IXVOTRA.Common.Enum.RemindType Type { get; set; } = RemindType.FixedDateTime; // 提醒类型
 
         /// <summary>
         /// DateTime.Now is taken when the object is built, so a default instance's date is already
@@ -308,12 +308,12 @@ namespace IXVOTRA.ConfigCenter.Config
         /// The getter depends on Type but the setter always stores. In days mode the stored date is
         /// hidden and DateTime.Now is returned instead; switching back to date mode shows it again.
         /// </summary>
-        public DateTime RemindDate { get => Type == RemindType.RemindDate ? remindDate : DateTime.Now; set => remindDate = value; }
+        public DateTime RemindDate { get => Type == RemindType.FixedDateTime ? remindDate : DateTime.Now; set => remindDate = value; }
         /// <summary>
         /// In date mode this always reads 180, whatever was stored. The stored day count is kept
         /// and returned again once Type is RemindDays.
         /// </summary>
-        public ushort RemindDays { get => Type == RemindType.RemindDate ? (ushort)180 : remindDays; set => remindDays = value; }
+        public ushort RemindDays { get => Type == RemindType.FixedDateTime ? (ushort)180 : remindDays; set => remindDays = value; }
 
 
         public RemindTime()
@@ -326,7 +326,7 @@ namespace IXVOTRA.ConfigCenter.Config
         /// <param name="remindDate"></param>
         public RemindTime(DateTime remindDate)
         {
-            Type = RemindType.RemindDate;
+            Type = RemindType.FixedDateTime;
             // The setters ignore Type, so this order does not change what is stored. Setting Type
             // first makes the getter return the value just set.
             this.RemindDate = remindDate;
@@ -340,7 +340,7 @@ namespace IXVOTRA.ConfigCenter.Config
         {
             // Setting Type first makes RemindDays read back the given count instead of the fixed
             // 180.
-            Type = RemindType.RemindDays;
+            Type = RemindType.Period;
             this.RemindDays = remindDays;
         }
     }

@@ -16,7 +16,7 @@ public class AutoStepConfig
     /// <summary>
     /// 运行模式
     /// </summary>
-    public TravelMode TravelMode { get; set; } = TravelMode.Linear;
+    public TravelMode TravelMode { get; set; } = TravelMode.OneWay;
 
     /// <summary>
     /// 循环次数

@@ -119,7 +119,7 @@ public class SwitchModeParameter
 {
     public Xmas12.Core.Switch.SwitchStatus SwitchStatus { get; set; } = Xmas12.Core.Switch.SwitchStatus.On;
 
-    public ExtendInterfaceRefProcessVariable RefProcessVariable { get; set; } = ExtendInterfaceRefProcessVariable.TargetPressure;
+    public ExtendInterfaceRefProcessVariable RefProcessVariable { get; set; } = ExtendInterfaceRefProcessVariable.Target;
 
     public double Setpoint_kPa { get; set; } = 0;
 
@@ -138,7 +138,7 @@ public class WindowModeParameter
 {
     public Xmas12.Core.Switch.SwitchStatus SwitchStatus { get; set; } = Xmas12.Core.Switch.SwitchStatus.On;
 
-    public ExtendInterfaceRefProcessVariable RefProcessVariable { get; set; } = ExtendInterfaceRefProcessVariable.TargetPressure;
+    public ExtendInterfaceRefProcessVariable RefProcessVariable { get; set; } = ExtendInterfaceRefProcessVariable.Target;
 
     public double Lower_kPa = 0;
 

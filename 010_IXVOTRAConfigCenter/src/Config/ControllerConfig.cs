@@ -18,12 +18,12 @@ public class ControllerConfig
     /// <summary>
     /// 量程选择方式
     /// </summary>
-    public RangeSelectionMode RangeSelectionMode { get; set; } = RangeSelectionMode.Automatic;
+    public RangeSelectionMode RangeSelectionMode { get; set; } = RangeSelectionMode.Auto;
 
     /// <summary>
     /// 控制器工作模式
     /// </summary>
-    public ControlWorkingPattern ControllerMode { get; set; } = ControlWorkingPattern.Normal;
+    public ControlWorkingPattern ControllerMode { get; set; } = ControlWorkingPattern.Standard;
 
     /// <summary>
     /// 付加信息 附加模式

@@ -54,10 +54,10 @@ namespace IXVOTRA.Remote.Comm
             switch (type)
             {
                 // NngClient raises AddressChanged when the port or device differs, PortChanged when only the address does.
-                case GPIBChangedType.AddressChanged:
+                case GPIBChangedType.NewGPIB:
                     InitializeGPIBServer(obj.PortName, obj.Address);
                     break;
-                case GPIBChangedType.PortChanged:
+                case GPIBChangedType.Address:
                     s_GPIBDeviceServer?.SetAddress(obj.Address);
                     break;
                 default:

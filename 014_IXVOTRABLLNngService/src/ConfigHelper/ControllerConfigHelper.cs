@@ -187,7 +187,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                     MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.HPL_BoardFeatureConfig, config);
                     break;
                 default:
-                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Default_BoardFealtConfig, config);
+                    MfrConfigManager.SetSpecialBoardFealtConfig(Common.Enum.ConfigFileName.Default_BoardFeatureConfig, config);
                     break;
             }
         }

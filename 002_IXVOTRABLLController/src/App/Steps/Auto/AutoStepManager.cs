@@ -127,13 +127,13 @@ namespace IXVOTRA.BLL.App.Steps.Auto
         public void Pause()
         {
             lock (_Lock)
-                if (RunningState == AutoStepRunningState.Running) RunningState = AutoStepRunningState.Paused;
+                if (RunningState == AutoStepRunningState.Running) RunningState = AutoStepRunningState.Pausing;
         }
 
         public void Continue()
         {
             lock (_Lock)
-                if (RunningState == AutoStepRunningState.Paused) RunningState = AutoStepRunningState.Running;
+                if (RunningState == AutoStepRunningState.Pausing) RunningState = AutoStepRunningState.Running;
         }
 
         public bool MoveToTheNextPoint() => Jump(true);
@@ -144,7 +144,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
         {
             lock (_Lock)
             {
-                if (RunningState != AutoStepRunningState.Running && RunningState != AutoStepRunningState.Paused) return false;
+                if (RunningState != AutoStepRunningState.Running && RunningState != AutoStepRunningState.Pausing) return false;
                 if (!RunningInfo.Move(forward)) return false;
                 _JumpCount++;
                 return true;
@@ -203,7 +203,7 @@ namespace IXVOTRA.BLL.App.Steps.Auto
                 lock (_Lock)
                 {
                     if (runId != _RunId || jump != _JumpCount) return false;
-                    if (RunningState == AutoStepRunningState.Paused) waited -= PollMilliseconds;
+                    if (RunningState == AutoStepRunningState.Pausing) waited -= PollMilliseconds;
                 }
                 if (waited >= timeoutMs || done()) return true;
                 Thread.Sleep(PollMilliseconds);

@@ -1,0 +1,15 @@
+#!/bin/bash
+# Starts the back end MPC.BLL with this control-board stand-in on COM3, in the back end's build
+# output folder: socat links COM3 to "board", the stand-in serves "board", MPC.BLL runs in front.
+# usage: stubs/ControlBoardSim/start-backend.sh [--gas]   (CONFIGURATION=Release for a release build)
+root=$(cd "$(dirname "$0")/../.." && pwd)
+config=${CONFIGURATION:-Debug}
+cd "$root/014_IXVOTRABLLNngService/bin/$config/net10.0" || exit 1
+mkdir -p pipe
+rm -f COM3 board
+socat pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=board &
+socat=$!
+dotnet "$root/stubs/ControlBoardSim/bin/$config/net10.0/ControlBoardSim.dll" board "$@" &
+sim=$!
+trap 'kill $sim $socat 2>/dev/null' EXIT
+./MPC.BLL
