@@ -288,7 +288,7 @@ namespace IXVOTRA.BLL.Controller
             int span = 500;
             var start = this.Progress;
             // Both loops share a budget of timeoutMilliseconds / 500 polls. The first waits for
-            // Normal status, the second for controller progress 100. A signalled event vents the
+            // Exhaust status, the second for controller progress 100. A signalled event vents the
             // controller and returns false.
             var expected = timeoutMilliseconds / span;
             int i = 0;

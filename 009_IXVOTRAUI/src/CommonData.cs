@@ -867,15 +867,15 @@ namespace IXVOTRA.UI
                 // starts with false.
                 switch (currControllerMode)
                 {
-                    case (ControlWorkingPattern.Measurement):// 测量模式
+                    case (ControlWorkingPattern.Fast):// 测量模式
                         info.EnableSetStability = false;//控制稳定度可设置标识
                         info.EnableSetSlewRate = false;//控制速率可设置标识                            
                         break;
-                    case (ControlWorkingPattern.Atmosphere):// 气源模式
+                    case (ControlWorkingPattern.Standard):// 气源模式
                         info.EnableSetStability = false;//控制稳定度可设置标识
                         info.EnableSetSlewRate = false;//控制速率可设置标识
                         break;
-                    case (ControlWorkingPattern.Controller):// 控制器模式
+                    case (ControlWorkingPattern.Custom):// 控制器模式
                         info.EnableSetStability = true;//控制稳定度可设置标识
                         info.EnableSetSlewRate = true;//控制速率可设置标识
                         break;
@@ -1181,7 +1181,7 @@ namespace IXVOTRA.UI
                     // FirstOrderFiltering shows its factor, for example "…, 0.5". Every other
                     // filter type is shown as average filtering with the time, for example "…, 2
                     // s".
-                    info.FilterText = nngMeasureSetupInfo.Filter.FilterType == NngFilterType.FirstOrderFiltering ? LanguageHelper.LanguageResource["FirstOrderFiltering"] + ", " + info.Filter.FirstOrderFilterFactor.ToString() : LanguageHelper.LanguageResource["AverageFiltering"] + ", " + info.Filter.FilterTimeText;
+                    info.FilterText = nngMeasureSetupInfo.Filter.FilterType == NngFilterType.FirstOrder ? LanguageHelper.LanguageResource["FirstOrderFiltering"] + ", " + info.Filter.FirstOrderFilterFactor.ToString() : LanguageHelper.LanguageResource["AverageFiltering"] + ", " + info.Filter.FilterTimeText;
                 }
                 else
                 {

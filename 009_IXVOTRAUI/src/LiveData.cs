@@ -100,8 +100,8 @@ namespace IXVOTRA.UI
             set => SetProperty(ref _ControlExecutinngProgress, value);
         }
 
-        private StepMode _ManualStepMode;
-        public StepMode ManualStepMode
+        private IXVOTRA.Common.Enum.StepMode _ManualStepMode;
+        public IXVOTRA.Common.Enum.StepMode ManualStepMode
         {
             get => _ManualStepMode;
             set => SetProperty(ref _ManualStepMode, value);

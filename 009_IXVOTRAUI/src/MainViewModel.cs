@@ -162,13 +162,13 @@ namespace IXVOTRA.UI
                         // A ProcessItem without a case here leaves the title empty.
                         switch (arg1)
                         {
-                            case ProcessItem.SelfCalibration:
+                            case ProcessItem.CalibrationAuto:
                                 title = languageResource["ValvesSelfCalibration"];
                                 break;
-                            case ProcessItem.SourceModuleCalibration:
+                            case ProcessItem.CalibrationSourceModule:
                                 title = languageResource["LiquidSourceModuleCalibration"];
                                 break;
-                            case ProcessItem.SystemPressureRelief:
+                            case ProcessItem.Exhaust:
                                 title = languageResource["SystemPressureRelief"];
                                 break;
                             default:
@@ -216,56 +216,56 @@ namespace IXVOTRA.UI
                 var strDiagnoseType = string.Empty;
                 switch (controllerProcessTestType)
                 {
-                    case ControllerProcessTestType.SelfCheckOfCylinder:
+                    case ControllerProcessTestType.Pressurization_100:
                         break;
-                    case ControllerProcessTestType.LowPressureModulePressureLeakAndDrainTest:
+                    case ControllerProcessTestType.LowLeakAndEmpty_101:
                         strDiagnoseType = "LowPressureModulePressureLeakAndDrainTest";
                         break;
-                    case ControllerProcessTestType.HighPressureModulePressureLeakAndDrainTest:
+                    case ControllerProcessTestType.HighLeakAndEmpty_102:
                         strDiagnoseType = "HighPressureModulePressureLeakAndDrainTest";
                         break;
-                    case ControllerProcessTestType.LiquidPumpEfficiencyTest:
+                    case ControllerProcessTestType.LiquidPumpEfficiency_103:
                         strDiagnoseType = "LiquidPumpEfficiencyTest";
                         break;
-                    case ControllerProcessTestType.SpeedRegulationTestOfLiquidPumpMotor:
+                    case ControllerProcessTestType.LiquidPumpAdjustSpeed_104:
                         strDiagnoseType = "SpeedRegulationTestOfLiquidPumpMotor";
                         break;
-                    case ControllerProcessTestType.AccumulatorChargingPressureTest:
+                    case ControllerProcessTestType.AccumulatorChargingPressure_105:
                         strDiagnoseType = "AccumulatorChargingPressureTest";
                         break;
-                    case ControllerProcessTestType.CapacitanceDeletionRulerMeasurement:
+                    case ControllerProcessTestType.GridRulerMeasurement_106:
                         strDiagnoseType = "CapacitanceDeletionRulerMeasurement";
                         break;
-                    case ControllerProcessTestType.OutputCapacitanceScaleMeasurement:
+                    case ControllerProcessTestType.BoosterCylinder10MPa_111:
                         break;
-                    case ControllerProcessTestType.DetectionOfNumberOfVolumePulses:
+                    case ControllerProcessTestType.BoosterCylinder70MPa_112:
                         break;
-                    case ControllerProcessTestType.SourceModuleInitialRegistrationOfPistonPosition:
+                    case ControllerProcessTestType.BoosterCylinder50mm_113:
                         break;
-                    case ControllerProcessTestType.RunningInOfBoosterCylinderPiston:
+                    case ControllerProcessTestType.BoosterCylinderPistonRunningIn_114:
                         strDiagnoseType = "RunningInOfBoosterCylinderPiston";
                         break;
-                    case ControllerProcessTestType.BoosterCylinderMotorSpeedTest:
+                    case ControllerProcessTestType.BoosterCylinderMotorSpeed_115:
                         strDiagnoseType = "BoosterCylinderMotorSpeedTest";
                         break;
-                    case ControllerProcessTestType.PressureControl:
+                    case ControllerProcessTestType.PressureControl_130:
                         strDiagnoseType = "PressureControl";
                         break;
-                    case ControllerProcessTestType.ZeroTest:
+                    case ControllerProcessTestType.SensorZeroPointDetection_150:
                         // The resource key differs from the enum name here.
                         strDiagnoseType = "SensorZeroDetection";
                         break;
-                    case ControllerProcessTestType.InitialInspectionOfComponents:
+                    case ControllerProcessTestType.ComponentInitialTest_120:
                         strDiagnoseType = "InitialInspectionOfComponents";
                         break;
-                    case ControllerProcessTestType.SelfInspectionOfHydraulicPlate:
+                    case ControllerProcessTestType.LiquidSelfDiagnosis_121:
                         // The resource key differs from the enum name here.
                         strDiagnoseType = "HydraulicPlateSelfDiagnosis";
                         break;
-                    case ControllerProcessTestType.PumpTest:
+                    case ControllerProcessTestType.PumpTest_200:
                         strDiagnoseType = "PumpTest";
                         break;
-                    case ControllerProcessTestType.CircuitResetTest:
+                    case ControllerProcessTestType.Unknow:
                         break;
                     default:
                         break;
@@ -375,13 +375,13 @@ namespace IXVOTRA.UI
             // A mode with no case keeps the icon from the previous frame.
             switch (LiveData.ControllerMode)
             {
-                case IXVOTRA.Common.Enum.ControlWorkingPattern.SpeedMode:
+                case IXVOTRA.Common.Enum.ControlWorkingPattern.Fast:
                     LiveData.ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     break;
-                case IXVOTRA.Common.Enum.ControlWorkingPattern.StandardMode:
+                case IXVOTRA.Common.Enum.ControlWorkingPattern.Standard:
                     LiveData.ControlModeIconSource = "standardControlMode_ControlSetting_DrawingImage";
                     break;
-                case IXVOTRA.Common.Enum.ControlWorkingPattern.CustomMode:
+                case IXVOTRA.Common.Enum.ControlWorkingPattern.Custom:
                     LiveData.ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                     break;
             }
@@ -452,7 +452,7 @@ namespace IXVOTRA.UI
             // While the controller is Running with progress under 100, the module-changing dialog
             // is shown once; every other frame closes any open dialog and re-arms the flag, so
             // each running episode opens at most one dialog.
-            if (liveData.ControlStatus == ControllerRunningStatus.Running && liveData.ControlExecutinngProgress < 100)
+            if (liveData.ControlStatus == ControllerRunningStatus.CtrlModuleChanging && liveData.ControlExecutinngProgress < 100)
             {
                 if (isModuleChangingProcess)
                 {
@@ -486,7 +486,7 @@ namespace IXVOTRA.UI
 
                 // This branch runs on every live-data frame, so SetMeasure is sent on each frame
                 // that reports Running with progress at 100 or more.
-                if (liveData.ControlStatus == ControllerRunningStatus.Running)
+                if (liveData.ControlStatus == ControllerRunningStatus.CtrlModuleChanging)
                 {
                     NngClient.API.ControllerAPI.SetMeasure();
                 }

@@ -147,7 +147,7 @@ public partial class MainWindow : ToolWindow
             // auto mode retags every module.
             if (NngClient.API.ControllerAPI.IsLiquidControl)
             {
-                if (rangeInfo.Mode == RangeSelectionMode.AUTO && moduleMenu.RangeList.Where(x => x.IsChecked == true).Count() > 0)
+                if (rangeInfo.Mode == RangeSelectionMode.Auto && moduleMenu.RangeList.Where(x => x.IsChecked == true).Count() > 0)
                 {
                     foreach (var rangeMenu in moduleMenu.RangeList)
                     {
@@ -157,7 +157,7 @@ public partial class MainWindow : ToolWindow
             }
             else
             {
-                if (rangeInfo.Mode == RangeSelectionMode.AUTO)
+                if (rangeInfo.Mode == RangeSelectionMode.Auto)
                 {
                     foreach (var rangeMenu in moduleMenu.RangeList)
                     {
@@ -200,13 +200,13 @@ public partial class MainWindow : ToolWindow
             }
 
 
-            if (config.Type == RemindType.EveryDay)
+            if (config.Type == RemindType.Period)
             {
                 // Counts whole days, rounded down. Calibrated 10 days and 23 hours ago gives 10,
                 // which is due when RemindDays is 10 or less.
                 return (DateTime.Now - date).Days >= config.RemindDays;
             }
-            else if(config.Type == RemindType.SpecifiedTime)
+            else if(config.Type == RemindType.FixedDateTime)
             {
                 // A fixed date ignores the calibration date, which only has to parse.
                 return DateTime.Now >= config.RemindDate;

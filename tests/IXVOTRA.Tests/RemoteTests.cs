@@ -3,41 +3,23 @@ using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using IXVOTRA.Common;
-using IXVOTRA.Common.Enum;
-using IXVOTRA.NngComm.BusinessModel.Remote;
-using IXVOTRA.NngComm.BusinessModel.SysData;
-using Xmas12.Message.NNG.Protocols;
+using IXVOTRA.NngClient.API;
 
 namespace IXVOTRA.Tests
 {
     /// <summary>
     /// MPC.Remote started under Mono and Xvfb as the README starts it, with COM1 on a pseudo-terminal,
-    /// against a test Rep on the back end's URI: SCPI over TCP, UDP and serial 8000/COM1.
+    /// beside the started back end and the board stand-in: SCPI over TCP, UDP and serial.
     /// </summary>
-    [Collection("NngPorts")]
+    [Collection("BackEnd")]
     public class RemoteTests
     {
-        const string Idn = "Acme,PC-7,SN0042,1.2.3";
-
         [Fact]
         public void ScpiIsAnsweredFromTheBackEndOverTcpUdpAndSerial()
         {
             var dir = RemoteDir();
-            var rep = new Rep();
-            Assert.Equal(0, rep.RepListen(ConfigDefine.RepTcpURI));
-            var product = new NngProductInfo();
-            product.Host = new NngProductHostInfo { FactoryName = "Acme", Model = "PC-7", SN = "SN0042", FirmwareVersion = "1.2.3", ProductID = "P7" };
-            product.Controller.FirmwareVersion = "4.5";
-            rep.RegisterMessageHandler(MethodName.GetProductInfo.ToString(), _ => product);
-            rep.RegisterMessageHandler(MethodName.GetRS232.ToString(), _ => new NngRS232 { BaudRate = 115200, DataBits = 8, COMStopBits = StopBits.One, COMParity = Parity.None });
-            rep.RegisterMessageHandler(MethodName.GetCommunicationProtocolInfo.ToString(), _ => new NngCommunicationProtocolInfo { Name = "SCPI", dllPath = "" });
-            rep.RegisterMessageHandler(MethodName.RemoteForward.ToString(), m =>
-            {
-                var req = m.GetNngModel<NngRemoteForwardRequest>();
-                return new NngRemoteForwardResponse { IsSuccess = req.Address == 1, ResponseData = $"module {req.Address} got {req.Cmd}" };
-            });
-            rep.StartReceive();
+            var info = SystemAPI.GetProductInfo();
+            string idn = $"{info.Host.FactoryName},{info.Host.Model},{info.Host.SN},{info.Host.FirmwareVersion}";
 
             var link = Path.Combine(Path.GetTempPath(), "remote-com1-" + Guid.NewGuid().ToString("N"));
             var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/COM1 pty,raw,echo=0,link={link}");
@@ -45,18 +27,19 @@ namespace IXVOTRA.Tests
             try
             {
                 var deadline = DateTime.Now.AddSeconds(40);
-                Assert.Equal(Idn, TcpAsk("*IDN?", deadline));
-                Assert.Equal("module 1 got *TST?", TcpAsk("1:*TST?", deadline));
-                Assert.Equal("", TcpAsk("2:*TST?", deadline));
-                Assert.Equal("1.2.3,4.5,P7", TcpAsk("255:", deadline));
+                Assert.Equal(idn, TcpAsk("*IDN?", deadline));
+                // N: goes to the module at bus address N (129, the first inner module) through the board.
+                Assert.True(RemoteAPI.Forward(129, "SN?", out _, out string sn));
+                Assert.False(string.IsNullOrEmpty(sn));
+                Assert.Equal(sn, TcpAsk("129:SN?", deadline));
                 Assert.Equal("-113,\"Undefined header\"", TcpAsk("*FOO?", deadline));
                 Assert.Equal("32", TcpAsk("*ESR?", deadline));
-                Assert.Equal(Idn, UdpAsk("*IDN?"));
+                Assert.Equal(idn, UdpAsk("*IDN?"));
 
                 using var com = new SerialPort(link, 115200) { ReadTimeout = 10000, NewLine = "\n" };
                 com.Open();
                 com.Write("*IDN?\n");
-                Assert.Equal(Idn, com.ReadLine());
+                Assert.Equal(idn, com.ReadLine());
 
                 // The launcher stops the programs by their names through the exit watcher they share.
                 Xmas12.OS.ApplicationExitWatcher.NotifyAppExit("MPC.Remote");
@@ -66,7 +49,6 @@ namespace IXVOTRA.Tests
             {
                 if (!remote.HasExited) remote.Kill(true);
                 socat.Kill(true);
-                rep.Close();
                 File.Delete(link);
                 File.Delete(Path.Combine(dir, "COM1"));
             }

@@ -966,8 +966,8 @@ namespace IXVOTRA.BLL.Controller.Board
             PressureType pType = oModule.Channel.PType;
             PressureUnit pUnit = oModule.Channel.PUnit;
 
-            // Controlling stability is judged only in RunAsController and venting stability only
-            // in Hold. In every other status both flags are cleared.
+            // Controlling stability is judged only in Control and venting stability only
+            // in Vent. In every other status both flags are cleared.
             bool isControlling = (Status == ControllerRunningStatus.Control);
             bool isVenting = (Status == ControllerRunningStatus.Vent);
             bool oldIsControllingStabled = IsControllingStabled;
@@ -1226,7 +1226,7 @@ namespace IXVOTRA.BLL.Controller.Board
         {
             get
             {
-                // Absolute pressure is never auto-zeroed. Only Hold with an online controlling
+                // Absolute pressure is never auto-zeroed. Only Vent with an online controlling
                 // module that is stable near zero qualifies.
                 return Status == ControllerRunningStatus.Vent
                     && BoardLiveData.ControllingPressureType != Xmas12.Core.PressureType.Absolute

@@ -8,7 +8,7 @@ namespace IXVOTRA.BLL.Controller.Calculator
         {
             double v;
 
-            // Only Custom passes the caller's volume through; the other choices give fixed
+            // Only Manual passes the caller's volume through; the other choices give fixed
             // negative values: -0.0 for LessThan100mL, -2 for all others.
             switch (volumeType)
             {

@@ -1482,8 +1482,8 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                     // This waits up to 10 × 200 ms for Checking with progress below 100. A
                     // progress of 100 left over from an earlier run is therefore not taken as the
                     // end of this one.
-                    while ((Livedata.CtrlStatus != ControllerRunningStatus.Checking
-                        || (Livedata.CtrlStatus == ControllerRunningStatus.Checking && Livedata.CtrlExecutingProgress >= 100))
+                    while ((Livedata.CtrlStatus != ControllerRunningStatus.ProcessTest
+                        || (Livedata.CtrlStatus == ControllerRunningStatus.ProcessTest && Livedata.CtrlExecutingProgress >= 100))
                         && cnt++ < 10)
                     {
                         waits = waitEvents;
@@ -1493,7 +1493,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                     }
                     progress = Livedata.CtrlExecutingProgress;
-                    while (Livedata.CtrlStatus == ControllerRunningStatus.Checking && progress < 100)
+                    while (Livedata.CtrlStatus == ControllerRunningStatus.ProcessTest && progress < 100)
                     {
                         waits = waitEvents;
                         int index = WaitHandle.WaitAny(waits, 500);

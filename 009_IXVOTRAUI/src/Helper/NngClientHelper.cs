@@ -41,32 +41,32 @@ namespace IXVOTRA.UI.Helper
                 // A type with no case here keeps an empty name and full name and a sortIndex of 0.
                 switch (controlExtendInfoList1[i].Type)
                 {
-                    case ExtendInfoType.Max:
+                    case ExtendInfoType.MaxValue:
                         name = "Max";
                         fullName = name + " (" + lr["RunningInfo_Max"] + ")";
                         sortIndex = 2;
                         break;
-                    case ExtendInfoType.Min:
+                    case ExtendInfoType.MinValue:
                         name = "Min";
                         fullName = name + " (" + lr["RunningInfo_Min"] + ")";
                         sortIndex = 1;
                         break;
-                    case ExtendInfoType.Avg:
+                    case ExtendInfoType.Average:
                         name = "Avg";
                         fullName = name + " (" + lr["RunningInfo_Avg"] + ")";
                         sortIndex = 3;
                         break;
-                    case ExtendInfoType.Rate:
+                    case ExtendInfoType.ChangeRate:
                         name = "Rate";
                         fullName = name + " (" + lr["RunningInfo_Rate"] + ")";
                         sortIndex = 5;
                         break;
-                    case ExtendInfoType.PP:
+                    case ExtendInfoType.PeakToPeak:
                         name = "P-P";
                         fullName = name + " (" + lr["RunningInfo_PP"] + ")";
                         sortIndex = 4;
                         break;
-                    case ExtendInfoType.Ac:
+                    case ExtendInfoType.Accumulator:
                         name = "Ac";
                         fullName = name + " (" + lr["RunningInfo_Ac"] + ")";
                         sortIndex = 6;
@@ -106,7 +106,7 @@ namespace IXVOTRA.UI.Helper
                         fullName = name + " (" + lr["RunningInfo_IPML"] + ")";
                         sortIndex = 13;
                         break;
-                    case ExtendInfoType.Piston:
+                    case ExtendInfoType.PistonPosition:
                         name = "Piston";
                         fullName = name + " (" + lr["RunningInfo_Piston"] + ")";
                         sortIndex = 15;

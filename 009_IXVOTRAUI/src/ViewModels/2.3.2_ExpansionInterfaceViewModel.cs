@@ -98,7 +98,7 @@ namespace IXVOTRA.UI.ViewModels
 
             // Shows Enable only when the vent mode is CPSControlOutput; any other vent mode shows
             // the disable text.
-            CPSModeText = liveData.ExtendInterfaceStatus.VentMode == Common.Enum.ExtendInterfaceOutputMode.CPSControlOutput ? Configuration.LanguageHelper.LanguageResource["Enable"] : Configuration.LanguageHelper.LanguageResource["ProductInfo_Disable"];
+            CPSModeText = liveData.ExtendInterfaceStatus.VentMode == Common.Enum.ExtendInterfaceOutputMode.CPSOutput ? Configuration.LanguageHelper.LanguageResource["Enable"] : Configuration.LanguageHelper.LanguageResource["ProductInfo_Disable"];
             LiveData.ExpansionInterfaceStatus.DRV1Mode = GetInterfaceMode(liveData.ExtendInterfaceStatus.DRV1Mode);
             LiveData.ExpansionInterfaceStatus.DRV2Mode = GetInterfaceMode(liveData.ExtendInterfaceStatus.DRV2Mode);
             LiveData.ExpansionInterfaceStatus.DO1Mode = GetInterfaceMode(liveData.ExtendInterfaceStatus.DO1Mode);
@@ -118,12 +118,12 @@ namespace IXVOTRA.UI.ViewModels
             switch (mode)
             {
                 case ExtendInterfaceOutputMode.Manual: interfaceMode = ExpansionInterfaceMode.ManualOutput; break;
-                case ExtendInterfaceOutputMode.VacuumControl: interfaceMode = ExpansionInterfaceMode.VacuumPumpControlOutput; break;
-                case ExtendInterfaceOutputMode.CPSControlOutput: interfaceMode = ExpansionInterfaceMode.CPSControlOutput; break;
+                case ExtendInterfaceOutputMode.VacuumPump: interfaceMode = ExpansionInterfaceMode.VacuumPumpControlOutput; break;
+                case ExtendInterfaceOutputMode.CPSOutput: interfaceMode = ExpansionInterfaceMode.CPSControlOutput; break;
                 case ExtendInterfaceOutputMode.Switch: interfaceMode = ExpansionInterfaceMode.StatusOutput; break;
                 case ExtendInterfaceOutputMode.RemoteControl: interfaceMode = ExpansionInterfaceMode.RemoteControl; break;
-                case ExtendInterfaceOutputMode.Supply: interfaceMode = ExpansionInterfaceMode.SupplySwitch; break;
-                case ExtendInterfaceOutputMode.Repeat: interfaceMode = ExpansionInterfaceMode.ReciprocationControl; break;
+                case ExtendInterfaceOutputMode.PositiveSupply: interfaceMode = ExpansionInterfaceMode.SupplySwitch; break;
+                case ExtendInterfaceOutputMode.ReciprocationControl: interfaceMode = ExpansionInterfaceMode.ReciprocationControl; break;
                 default: break;
             }
             return interfaceMode;

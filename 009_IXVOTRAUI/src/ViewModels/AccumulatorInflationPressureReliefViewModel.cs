@@ -66,12 +66,12 @@ namespace IXVOTRA.UI.ViewModels
         private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             ControlStatus = liveData.ControlStatus;
-            if (ControlStatus == ControllerRunningStatus.ExecutingUnderControl)
+            if (ControlStatus == ControllerRunningStatus.ProcessTest)
                 ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // Checked on the receiving thread; the outcome is handled on the UI thread.
             if (isFirst
-                && ControlStatus == ControllerRunningStatus.ExecutingUnderControl
+                && ControlStatus == ControllerRunningStatus.ProcessTest
                 && ControlExecutinngProgress >= 100)
             {
                 //跨线程访问

@@ -59,7 +59,7 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     };
                     break;
-                case PasswordRole.Administrator:
+                case PasswordRole.Manufacturer:
                     AdvancedConfigItems = new List<ShowSetting>()
                     {
                         new ShowSetting(){
@@ -94,7 +94,7 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     };
                     break;
-                case PasswordRole.Supper:
+                case PasswordRole.Engineer:
                     AdvancedConfigItems = new List<ShowSetting>()
                     {
                         new ShowSetting(){

@@ -325,13 +325,13 @@ namespace IXVOTRA.UI.ViewModels
             // step modes with ids 1 to 4 at positions 0 to 3.
             switch (option.StepMode)
             {
-                case IXVOTRA.Common.Enum.StepMode.ConstStep:
+                case IXVOTRA.Common.Enum.StepMode.Point:
                     CurrentStepMode = StepModeList[0];
                     break;
-                case IXVOTRA.Common.Enum.StepMode.ConstPercent:
+                case IXVOTRA.Common.Enum.StepMode.Percent:
                     CurrentStepMode = StepModeList[1];
                     break;
-                case IXVOTRA.Common.Enum.StepMode.ConstEU:
+                case IXVOTRA.Common.Enum.StepMode.Value:
                     CurrentStepMode = StepModeList[2];
                     break;
                 case IXVOTRA.Common.Enum.StepMode.Custom:
@@ -473,13 +473,13 @@ namespace IXVOTRA.UI.ViewModels
             switch (CurrentStepMode.StepMode.Id)
             {
                 case 1:
-                    option.StepMode = IXVOTRA.Common.Enum.StepMode.ConstStep;
+                    option.StepMode = IXVOTRA.Common.Enum.StepMode.Point;
                     break;
                 case 2:
-                    option.StepMode = IXVOTRA.Common.Enum.StepMode.ConstPercent;
+                    option.StepMode = IXVOTRA.Common.Enum.StepMode.Percent;
                     break;
                 case 3:
-                    option.StepMode = IXVOTRA.Common.Enum.StepMode.ConstEU;
+                    option.StepMode = IXVOTRA.Common.Enum.StepMode.Value;
                     break;
                 case 4:
                     option.StepMode = IXVOTRA.Common.Enum.StepMode.Custom;
@@ -520,20 +520,20 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void GetPointList()
         {
-            IXVOTRA.Common.Enum.StepMode mode = IXVOTRA.Common.Enum.StepMode.ConstStep;
+            IXVOTRA.Common.Enum.StepMode mode = IXVOTRA.Common.Enum.StepMode.Point;
             double stepValue = 1;
             switch (CurrentStepMode.StepMode.Id)
             {
                 case 1:
-                    mode = IXVOTRA.Common.Enum.StepMode.ConstStep;
+                    mode = IXVOTRA.Common.Enum.StepMode.Point;
                     stepValue = AutoStep.PointCount;
                     break;
                 case 2:
-                    mode = IXVOTRA.Common.Enum.StepMode.ConstPercent;
+                    mode = IXVOTRA.Common.Enum.StepMode.Percent;
                     stepValue = AutoStep.PercentageValue;
                     break;
                 case 3:
-                    mode = IXVOTRA.Common.Enum.StepMode.ConstEU;
+                    mode = IXVOTRA.Common.Enum.StepMode.Value;
                     stepValue = AutoStep.StepValue;
                     break;
                 case 4:

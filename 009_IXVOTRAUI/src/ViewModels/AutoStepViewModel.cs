@@ -236,22 +236,22 @@ namespace IXVOTRA.UI.ViewModels
 
             switch (option.StepMode)
             {
-                case IXVOTRA.Common.Enum.StepMode.Int:
+                case IXVOTRA.Common.Enum.StepMode.Point:
                     AutoStep.StepModeInfo.StepMode = StepMode.StepPoint;
                     break;
-                case IXVOTRA.Common.Enum.StepMode.Percentage:
+                case IXVOTRA.Common.Enum.StepMode.Percent:
                     AutoStep.StepModeInfo.StepMode = StepMode.Percentage;
                     break;
                 case IXVOTRA.Common.Enum.StepMode.Value:
                     AutoStep.StepModeInfo.StepMode = StepMode.EngineeringUnit;
                     break;
-                case IXVOTRA.Common.Enum.StepMode.Const:
+                case IXVOTRA.Common.Enum.StepMode.Custom:
                     AutoStep.StepModeInfo.StepMode = StepMode.Custom;
                     break;
             }
             switch (option.TravelMode)
             {
-                case IXVOTRA.Common.Enum.TravelMode.Loop:
+                case IXVOTRA.Common.Enum.TravelMode.RoundTrip:
                     AutoStep.CurrentTripMode = StepTripMode.Round;
                     break;
                 case IXVOTRA.Common.Enum.TravelMode.OneWay:
@@ -397,7 +397,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 LiveData.RangeModeIconSource = "manualRange_AutoStep_DrawingImage";
             }
-            else if (liveData.RangeSelectionMode == Common.Enum.RangeSelectionMode.AUTO)
+            else if (liveData.RangeSelectionMode == Common.Enum.RangeSelectionMode.Auto)
             {
                 LiveData.RangeModeIconSource = "autoRange_AutoStep_DrawingImage";
             }
@@ -456,17 +456,17 @@ namespace IXVOTRA.UI.ViewModels
             {
                 switch (liveData.AutoStepInfo.RunningState)
                 {
-                    case NngComm.BusinessModel.APP.AutoStepTaskStatus.Running:
+                    case Common.Enum.AutoStepRunningState.Running:
                         IsInStop = false;
                         IsInPause = false;
                         break;
                     // Pause leaves IsInStop as it was.
-                    case NngComm.BusinessModel.APP.AutoStepTaskStatus.Pause:
+                    case Common.Enum.AutoStepRunningState.Pausing:
                         IsInPause = true;
                         break;
                     // The reported indexes assigned after this switch replace these resets within
                     // the same call.
-                    case NngComm.BusinessModel.APP.AutoStepTaskStatus.Stop:
+                    case Common.Enum.AutoStepRunningState.Stopped:
                         IsInPause = false;
                         IsInStop = true;
                         IsShowDownArrow = false;

@@ -27,7 +27,7 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// 用于区分还原、导出、导入、删除操作
         /// </summary>
-        private PasswordRole _Role = PasswordRole.Operator;
+        private PasswordRole _Role = PasswordRole.User;
         private string _Title;
         private ObservableCollection<BackupConfigInfo> _ConfigList;
         private ObservableCollection<BackupConfigInfo> _BackupConfigList;

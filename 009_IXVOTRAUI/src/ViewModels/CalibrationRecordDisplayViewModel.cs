@@ -48,7 +48,7 @@ namespace IXVOTRA.UI.ViewModels
             _RecodType = recodType;
             // The arrow shows only for self-calibration records, the only type CheckRecordInfo
             // opens.
-            IsShowRightArrow = _RecodType == CalibrationRecordType.SelfCali;
+            IsShowRightArrow = _RecodType == CalibrationRecordType.SelfCalibration;
             // Every role except User works on the manufacturer records. InitRecordInfos derives
             // the same flag, so deleting hits the set that is shown.
             isMfr = _Role != NngCalibrationRole.User;
@@ -144,7 +144,7 @@ namespace IXVOTRA.UI.ViewModels
         private void CheckRecordInfo(CalibrationRecordInfo obj)
         {
             // Only self-calibration records have a detail window; other types ignore the command.
-            if (_RecodType == CalibrationRecordType.SelfCali)
+            if (_RecodType == CalibrationRecordType.SelfCalibration)
             {
                 CalibrationRecordDatasWindow win = new CalibrationRecordDatasWindow(obj);
                 win.ShowDialog();

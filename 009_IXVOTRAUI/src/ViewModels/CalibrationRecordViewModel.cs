@@ -58,7 +58,7 @@ namespace IXVOTRA.UI.ViewModels
             //压力模块数据
             NngCalibrationRecordType type = new NngCalibrationRecordType();
             type.IsMfr = isMfr;
-            type.Value = CalibrationRecordType.PressureModule;
+            type.Value = CalibrationRecordType.Module;
             var list = ModuleAPI.ReadCalibrationRecords(type);
 
             CalibrationRecordModules = new ObservableCollection<ShowSetting>();
@@ -69,7 +69,7 @@ namespace IXVOTRA.UI.ViewModels
                 CalibrationRecordModules.Add(new ShowSetting() { Name = language["PressureModule"], SettingPageCommand = SettingPageCommand.OpenSystemCalibration_CalibrationRecord_PressureModule });
 
             //气源模块数据
-            type.Value = CalibrationRecordType.GasSourceModule;
+            type.Value = CalibrationRecordType.PressureSource;
             list = ModuleAPI.ReadCalibrationRecords(type);
 
             // Gas source records are listed under the LiquidSourceModule text and the LiquidSource
@@ -116,12 +116,12 @@ namespace IXVOTRA.UI.ViewModels
                         if (item.IsChecked == true)
                         {
                             isNeedquit = true;
-                            CalibrationRecordType type = CalibrationRecordType.PressureModule;
+                            CalibrationRecordType type = CalibrationRecordType.Module;
                             // This mapping must mirror the commands assigned in the constructor.
                             // An unmatched command falls back to PressureModule.
                             if (item.SettingPageCommand == SettingPageCommand.OpenSystemCalibration_CalibrationRecord_LiquidSource)
                             {
-                                type = CalibrationRecordType.GasSourceModule;
+                                type = CalibrationRecordType.PressureSource;
                             }
                             else if (item.SettingPageCommand == SettingPageCommand.OpenSystemCalibration_CalibrationRecord_SelfCalibration)
                             {
@@ -174,13 +174,13 @@ namespace IXVOTRA.UI.ViewModels
 
         private void OpenCalibrationRecord_LiquidSource()
         {
-            CalibrationRecordDisplayWindow calibrationRecordDisplayWindow = new CalibrationRecordDisplayWindow(CalibrationRecordType.GasSourceModule, _Role);
+            CalibrationRecordDisplayWindow calibrationRecordDisplayWindow = new CalibrationRecordDisplayWindow(CalibrationRecordType.PressureSource, _Role);
             calibrationRecordDisplayWindow.ShowDialog();
         }
 
         private void OpenCalibrationRecord_PressureModule()
         {
-            CalibrationRecordDisplayWindow calibrationRecordDisplayWindow = new CalibrationRecordDisplayWindow(CalibrationRecordType.PressureModule, _Role);
+            CalibrationRecordDisplayWindow calibrationRecordDisplayWindow = new CalibrationRecordDisplayWindow(CalibrationRecordType.Module, _Role);
             calibrationRecordDisplayWindow.ShowDialog();
         }
     }

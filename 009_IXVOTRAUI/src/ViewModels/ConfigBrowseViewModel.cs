@@ -22,7 +22,7 @@ namespace IXVOTRA.UI.ViewModels
     /// </summary>
     public class ConfigBrowseViewModel : WindowViewModelBase
     {
-        private PasswordRole _Role = PasswordRole.Operator;
+        private PasswordRole _Role = PasswordRole.User;
         private string _BackupName = string.Empty;
         private string _Title;
         private ObservableCollection<ConfigFileInfo> _ItemList;
@@ -93,7 +93,7 @@ namespace IXVOTRA.UI.ViewModels
             }
             // Developers see the whole root. Other roles see a merged view of the user default and
             // user custom folders under it. For developers both of those paths stay empty.
-            if (_Role != PasswordRole.Developer)
+            if (_Role != PasswordRole.Engineer)
             {
                 _UserDefaultPath = Path.Combine(_RootPath, ConfigDefine.Config_Directory_User_Default);
                 _UserCustomPath = Path.Combine(_RootPath, ConfigDefine.Config_Directory_User_Custom);
@@ -226,7 +226,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void GetItemList()
         {
-            if (_Role == PasswordRole.Developer)
+            if (_Role == PasswordRole.Engineer)
             {
                 string path = _RootPath;
                 foreach (var item in Paths)
@@ -266,7 +266,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private ObservableCollection<ConfigFileDetailInfo> GetFileDetailList(string fileName)
         {
-            if (_Role == PasswordRole.Developer)
+            if (_Role == PasswordRole.Engineer)
             {
                 string path = _RootPath;
                 foreach (var item in Paths)
@@ -314,7 +314,7 @@ namespace IXVOTRA.UI.ViewModels
         private bool SaveFileDetailInfo(string fileName, ObservableCollection<ConfigFileDetailInfo> configFileDetailInfos)
         {
             string path;
-            if (_Role == PasswordRole.Developer)
+            if (_Role == PasswordRole.Engineer)
             {
                 path = _RootPath;
             }

@@ -8,7 +8,7 @@ namespace IXVOTRA.UI.ViewModels
 {
     public class ConfigurationManagementViewModel : WindowViewModelBase
     {
-        private PasswordRole _Role = PasswordRole.Operator;
+        private PasswordRole _Role = PasswordRole.User;
 
         public ICommand CurrentConfigCommand { get; private set; }
         public ICommand LastConfigCommand { get; private set; }

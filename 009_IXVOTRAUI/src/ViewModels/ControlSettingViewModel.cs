@@ -157,7 +157,7 @@ namespace IXVOTRA.UI.ViewModels
             // icon and switch untouched.
             switch (ControlSetupInfo.ControllerMode)
             {
-                case ControlWorkingPattern.Speed:
+                case ControlWorkingPattern.Fast:
                     ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = false;
                     ControlSetupInfo.SlewRate.Enabled = false;
@@ -167,7 +167,7 @@ namespace IXVOTRA.UI.ViewModels
                     IsShowRateLimitSwitch = false;
                     ControlSetupInfo.SlewRate.Enabled = false;
                     break;
-                case ControlWorkingPattern.Customer:
+                case ControlWorkingPattern.Custom:
                     ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = true;
                     break;
@@ -260,7 +260,7 @@ namespace IXVOTRA.UI.ViewModels
 
             switch (ControlSetupInfo.ControllerMode)
             {
-                case ControlWorkingPattern.Speed:
+                case ControlWorkingPattern.Fast:
                     ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = false;
                     ControlSetupInfo.SlewRate.Enabled = false;
@@ -270,7 +270,7 @@ namespace IXVOTRA.UI.ViewModels
                     IsShowRateLimitSwitch = false;
                     ControlSetupInfo.SlewRate.Enabled = false;
                     break;
-                case ControlWorkingPattern.Customer:
+                case ControlWorkingPattern.Custom:
                     ControlModeIconSource = "customControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = true;
                     break;

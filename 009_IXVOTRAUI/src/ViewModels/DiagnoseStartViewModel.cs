@@ -71,62 +71,62 @@ namespace IXVOTRA.UI.ViewModels
             {
                 case "BoosterCylinderMotorSpeedTest":
                     Title = lanSource["BoosterCylinderMotorSpeedTest"];
-                    _DiagnoseType = ControllerProcessTestType.BoosterCylinderMotorSpeedTest;
+                    _DiagnoseType = ControllerProcessTestType.BoosterCylinderMotorSpeed_115;
                     break;
                 case "InitialInspectionOfComponents":
                     Title = lanSource["InitialInspectionOfComponents"];
                     // The text key and the enum member have different names here. The title still
                     // uses the key that was passed in.
-                    _DiagnoseType = ControllerProcessTestType.LiquidPumpToQuietZeroCalibrationDetection;
+                    _DiagnoseType = ControllerProcessTestType.ComponentInitialTest_120;
                     break;
                 case "LiquidPumpEfficiencyTest":
                     Title = lanSource["LiquidPumpEfficiencyTest"];
-                    _DiagnoseType = ControllerProcessTestType.LiquidPumpEfficiencyTest;
+                    _DiagnoseType = ControllerProcessTestType.LiquidPumpEfficiency_103;
                     break;
                 case "CapacitanceDeletionRulerMeasurement":
                     Title = lanSource["CapacitanceDeletionRulerMeasurement"];
-                    _DiagnoseType = ControllerProcessTestType.CapacitanceDeletionRulerMeasurement;
+                    _DiagnoseType = ControllerProcessTestType.GridRulerMeasurement_106;
                     break;
                 case "PumpTest":
                     Title = lanSource["PumpTest"];
-                    _DiagnoseType = ControllerProcessTestType.ProgramTest;
+                    _DiagnoseType = ControllerProcessTestType.PumpTest_200;
                     break;
                 case "HydraulicPlateSelfDiagnosis":
                     Title = lanSource["HydraulicPlateSelfDiagnosis"];
-                    _DiagnoseType = ControllerProcessTestType.HydraulicPlateSelfDiagnosis;
+                    _DiagnoseType = ControllerProcessTestType.LiquidSelfDiagnosis_121;
                     break;
                 case "SpeedRegulationTestOfLiquidPumpMotor":
                     Title = lanSource["SpeedRegulationTestOfLiquidPumpMotor"];
-                    _DiagnoseType = ControllerProcessTestType.SpeedRegulationTestOfLiquidPumpMotor;
+                    _DiagnoseType = ControllerProcessTestType.LiquidPumpAdjustSpeed_104;
                     break;
                 case "LowPressureModulePressureLeakAndDrainTest":
                     Title = lanSource["LowPressureModulePressureLeakAndDrainTest"];
-                    _DiagnoseType = ControllerProcessTestType.LowPressureModulePressureLeakAndDrainTest;
+                    _DiagnoseType = ControllerProcessTestType.LowLeakAndEmpty_101;
                     break;
                 case "RunningInOfBoosterCylinderPiston":
                     Title = lanSource["RunningInOfBoosterCylinderPiston"];
-                    _DiagnoseType = ControllerProcessTestType.RunningInOfBoosterCylinderPiston;
+                    _DiagnoseType = ControllerProcessTestType.BoosterCylinderPistonRunningIn_114;
                     break;
                 case "HighPressureModulePressureLeakAndDrainTest":
                     Title = lanSource["HighPressureModulePressureLeakAndDrainTest"];
-                    _DiagnoseType = ControllerProcessTestType.HighPressureModulePressureLeakAndDrainTest;
+                    _DiagnoseType = ControllerProcessTestType.HighLeakAndEmpty_102;
                     break;
                 case "AccumulatorChargingPressureTest":
                     Title = lanSource["AccumulatorChargingPressureTest"];
-                    _DiagnoseType = ControllerProcessTestType.AccumulatorChargingPressureTest;
+                    _DiagnoseType = ControllerProcessTestType.AccumulatorChargingPressure_105;
                     break;
                 case "PressureControl":
                     Title = lanSource["PressureControl"];
-                    _DiagnoseType = ControllerProcessTestType.PressureControl;
+                    _DiagnoseType = ControllerProcessTestType.PressureControl_130;
                     break;
                 case "SensorZeroDetection":
                     Title = lanSource["SensorZeroDetection"];
-                    _DiagnoseType = ControllerProcessTestType.SensorZeroDetection;
+                    _DiagnoseType = ControllerProcessTestType.SensorZeroPointDetection_150;
                     break;
                 // An unknown key leaves the type as Ready and uses the key itself to look up the
                 // title.
                 default:
-                    _DiagnoseType = ControllerProcessTestType.Ready;
+                    _DiagnoseType = ControllerProcessTestType.Unknow;
                     Title = lanSource[diagnoseType];
                     break;
             }
@@ -139,7 +139,7 @@ namespace IXVOTRA.UI.ViewModels
             this.LiveData.ControlStatus= liveData.ControlStatus;
             // Progress is copied only while executing, so in other states the last value stays on
             // screen.
-            if (this.LiveData.ControlStatus == ControllerRunningStatus.Executing)
+            if (this.LiveData.ControlStatus == ControllerRunningStatus.ProcessTest)
                 this.LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // This gate is open only from start until the first final result, so each run raises
@@ -149,7 +149,7 @@ namespace IXVOTRA.UI.ViewModels
                 // A final result is only acted on while the status is Executing. Exactly 100 means
                 // success and anything above 100 means failure, for example 100 gives success and
                 // 101 gives failure. Values up to 99 only move the progress bar.
-                if (this.LiveData.ControlStatus == ControllerRunningStatus.Executing && this.LiveData.ControlExecutinngProgress >= 100)
+                if (this.LiveData.ControlStatus == ControllerRunningStatus.ProcessTest && this.LiveData.ControlExecutinngProgress >= 100)
                 {
                     // Dispatcher.Invoke runs the dialog on the UI thread whichever thread raised
                     // the event. It also blocks the caller until the dialog closes.
@@ -163,12 +163,12 @@ namespace IXVOTRA.UI.ViewModels
                         {
                             ControllerAPI.GetNngProcessDiagnosticMessages((byte)_DiagnoseType);
                             message = lanSource["DiagnoseSuccessTip"];
-                            if (_DiagnoseType == ControllerProcessTestType.AccumulatorChargingPressureTest)
+                            if (_DiagnoseType == ControllerProcessTestType.AccumulatorChargingPressure_105)
                             {
                                 // Only the accumulator test adds a measured value to the success
                                 // text. If no CAV entry is present, the plain success tip is
                                 // shown.
-                                var d = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == Common.Enum.ExtendInfoType.CAV);
+                                var d = liveData.RealTimeInfo.FirstOrDefault(o => o.Type == Common.Enum.ExtendInfoType.Accumulator);
                                 if (d != null)
                                 {
                                     message += "\r\n" + lanSource["RunningInfo_Ac"] + lanSource["Colon"] + " " + d.ValueText + d.UnitText;
@@ -278,7 +278,7 @@ namespace IXVOTRA.UI.ViewModels
 
         private string _DiagnoseTypeText = string.Empty;
 
-        private ControllerProcessTestType _DiagnoseType = ControllerProcessTestType.Ready;
+        private ControllerProcessTestType _DiagnoseType = ControllerProcessTestType.Unknow;
 
         private LiveData _LiveData = new LiveData();
         public LiveData LiveData

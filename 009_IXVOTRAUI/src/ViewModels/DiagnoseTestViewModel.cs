@@ -75,7 +75,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 switch (_Role)
                 {
-                    case IXVOTRA.Common.Enum.NngCalibrationRole.SystemDebugger:
+                    case IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer:
                         showSettings.Add(new ShowSetting() { Name = lrm["FluidCircuitDebugging"], Icon = "fluidCircuitRouteMap_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "FluidCircuitDebugging" });
                         showSettings.Add(new ShowSetting() { Name = lrm["OvervoltageRecord"], Icon = "overvoltageRecord_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "OvervoltageRecord" });
                         showSettings.Add(new ShowSetting() { Name = lrm["RealTimeParameters"], Icon = "realTimeParameters_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "RealTimeControlStatus" });
@@ -87,12 +87,12 @@ namespace IXVOTRA.UI.ViewModels
                         showSettings.Add(new ShowSetting() { Name = lrm["ElectromagneticValveAgingTest"], Icon = "electromagneticValve_SysSet_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "ElectromagneticValveAgingTest" });
                         break;
                     // Commissioning sees only the circuit debugging tool, which fits on one page.
-                    case IXVOTRA.Common.Enum.NngCalibrationRole.Commissioning:
+                    case IXVOTRA.Common.Enum.NngCalibrationRole.User:
                         showSettings.Add(new ShowSetting() { Name = lrm["FluidCircuitDebugging"], Icon = "fluidCircuitRouteMap_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "FluidCircuitDebugging" });
                         break;
                     // EngineerAssessor is the only role offered the desktop exit, program logs,
                     // icon preview, screen test and touch test. Its 15 items fill 3 pages.
-                    case IXVOTRA.Common.Enum.NngCalibrationRole.EngineerAssessor:
+                    case IXVOTRA.Common.Enum.NngCalibrationRole.Engineer:
                         showSettings.Add(new ShowSetting() { Name = lrm["FluidCircuitDebugging"], Icon = "fluidCircuitRouteMap_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "FluidCircuitDebugging" });
                         showSettings.Add(new ShowSetting() { Name = lrm["OvervoltageRecord"], Icon = "overvoltageRecord_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "OvervoltageRecord" });
                         showSettings.Add(new ShowSetting() { Name = lrm["RealTimeParameters"], Icon = "realTimeParameters_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "RealTimeControlStatus" });
@@ -116,7 +116,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 switch (_Role)
                 {
-                    case IXVOTRA.Common.Enum.NngCalibrationRole.SystemDebugger:
+                    case IXVOTRA.Common.Enum.NngCalibrationRole.Manufacturer:
                         showSettings.Add(new ShowSetting() { Name = lrm["GasCircuitDebugging"], Icon = "fluidCircuitRouteMap_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "GasCircuitDebugging" });
                         showSettings.Add(new ShowSetting() { Name = lrm["OvervoltageRecord"], Icon = "overvoltageRecord_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "OvervoltageRecord" });
                         showSettings.Add(new ShowSetting() { Name = lrm["RealTimeParameters"], Icon = "realTimeParameters_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "RealTimeControlStatus" });
@@ -125,10 +125,10 @@ namespace IXVOTRA.UI.ViewModels
                         showSettings.Add(new ShowSetting() { Name = lrm["SystemDebugging"], Icon = "debuggingTool_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "AssemblyManualTest" });
                         showSettings.Add(new ShowSetting() { Name = lrm["ElectromagneticValveAgingTest"], Icon = "electromagneticValve_SysSet_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "ElectromagneticValveAgingTest" });
                         break;
-                    case IXVOTRA.Common.Enum.NngCalibrationRole.Commissioning:
+                    case IXVOTRA.Common.Enum.NngCalibrationRole.User:
                         showSettings.Add(new ShowSetting() { Name = lrm["GasCircuitDebugging"], Icon = "fluidCircuitRouteMap_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "GasCircuitDebugging" });
                         break;
-                    case IXVOTRA.Common.Enum.NngCalibrationRole.EngineerAssessor:
+                    case IXVOTRA.Common.Enum.NngCalibrationRole.Engineer:
                         showSettings.Add(new ShowSetting() { Name = lrm["GasCircuitDebugging"], Icon = "fluidCircuitRouteMap_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "GasCircuitDebugging" });
                         showSettings.Add(new ShowSetting() { Name = lrm["OvervoltageRecord"], Icon = "overvoltageRecord_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "OvervoltageRecord" });
                         showSettings.Add(new ShowSetting() { Name = lrm["RealTimeParameters"], Icon = "realTimeParameters_Diagnosis_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest, CommandParameter = "RealTimeControlStatus" });

@@ -188,7 +188,7 @@ namespace IXVOTRA.UI.ViewModels
                     Thread.Sleep(1000);
 
                     IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
-                    if (liveData.ControlStatus == ControllerRunningStatus.RunWorkProcessFinished && liveData.ControlExecutinngProgress == 100)
+                    if (liveData.ControlStatus == ControllerRunningStatus.ProcessTest && liveData.ControlExecutinngProgress == 100)
                     {
                         return;
                     }

@@ -133,7 +133,7 @@ namespace IXVOTRA.UI.ViewModels
 
             // Progress reaching 100 while in SelfCalibration marks the end of a run. Exactly 100
             // is a success, and anything above 100 is reported as an error.
-            if (isFirstFihish && this.LiveData.ControlStatus == ControllerRunningStatus.SelfCalibration && this.LiveData.ControlExecutinngProgress >= 100)
+            if (isFirstFihish && this.LiveData.ControlStatus == ControllerRunningStatus.CtrlValveCalibration && this.LiveData.ControlExecutinngProgress >= 100)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {

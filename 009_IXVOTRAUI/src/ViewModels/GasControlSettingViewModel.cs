@@ -219,7 +219,7 @@ public class GasControlSettingViewModel : WindowViewModelBase
         // the local copy. No controller call is made here.
         switch (ControlSetupInfo.ControllerMode)
         {
-            case ControlWorkingPattern.High:
+            case ControlWorkingPattern.Fast:
                 ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                 IsShowRateLimitSwitch = false;
                 ControlSetupInfo.SlewRate.Enabled = false;
@@ -300,7 +300,7 @@ public class GasControlSettingViewModel : WindowViewModelBase
             StabilityJudgment = ControlSetupInfo.Stability.StabilityText + ", " + ControlSetupInfo.Stability.StabilityTimeText;
             switch (ControlSetupInfo.ControllerMode)
             {
-                case ControlWorkingPattern.High:
+                case ControlWorkingPattern.Fast:
                     ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     IsShowRateLimitSwitch = false;
                     ControlSetupInfo.SlewRate.Enabled = false;

@@ -238,15 +238,15 @@ namespace IXVOTRA.UI.ViewModels
         {
             // The null-conditional chain tolerates missing live data or RealTimeInfo. A sensor
             // without an entry or unit keeps its last shown value and unit.
-            var s1Value = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.SourceModuleS1)?.ValueText;
-            var s1Unit = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.SourceModuleS1)?.UnitText;
+            var s1Value = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.S1)?.ValueText;
+            var s1Unit = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.S1)?.UnitText;
             if (s1Unit != null)
             {
                 this.S1PressureUnit = s1Unit;
                 this.S1ValueText = s1Value;
             }
-            var s2Value = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.SourceModuleS2)?.ValueText;
-            var s2Unit = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.SourceModuleS2)?.UnitText;
+            var s2Value = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.S2)?.ValueText;
+            var s2Unit = liveData?.RealTimeInfo?.FirstOrDefault(o => o.Type == ExtendInfoType.S2)?.UnitText;
             if (s2Unit != null)
             {
                 this.S2PressureUnit = s2Unit;

@@ -193,7 +193,7 @@ namespace IXVOTRA.UI.ViewModels
             }
 
             DigitalKeyboard digitalKeyboard = new DigitalKeyboard(viewTitle, range, MeasureSetupInfo.HeightCorrection.Height.ToString(),
-                isSign: true, altitudeTipInfoType: AltitudeTipInfoType.Height);
+                isSign: true, altitudeTipInfoType: AltitudeTipInfoType.AltitudeDiff);
             bool? result = digitalKeyboard.ShowDialog();
             if (result.HasValue && result.Value)
             {

@@ -182,14 +182,14 @@ public class InterfaceSettingViewModel : WindowViewModelBase
         // SortIndex must match the position in the list, because SelectItem and the load loop
         // index by it. Tag must be the exact enum name, because SaveSetting turns it back into the
         // enum with Enum.Parse, which throws on any other text.
-        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 0, IsChecked = false, Tag = ExtendInterfaceSystemStatus.HardwareFaultSignal.ToString() });
-        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 1, IsChecked = false, Tag = ExtendInterfaceSystemStatus.PumpRunningSignal.ToString() });
-        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 2, IsChecked = false, Tag = ExtendInterfaceSystemStatus.SecondaryFaultSignal.ToString() });
-        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 3, IsChecked = false, Tag = ExtendInterfaceSystemStatus.HVOnSignal.ToString() });
-        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 4, IsChecked = false, Tag = ExtendInterfaceSystemStatus.WorkingPointSignal.ToString() });
-        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 5, IsChecked = false, Tag = ExtendInterfaceSystemStatus.ActualValueReached.ToString() });
-        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 6, IsChecked = false, Tag = ExtendInterfaceSystemStatus.VacuumControllActive.ToString() });
-        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 7, IsChecked = false, Tag = ExtendInterfaceSystemStatus.GasValveOpenSignal.ToString() });
+        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 0, IsChecked = false, Tag = ExtendInterfaceSystemStatus.Control.ToString() });
+        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 1, IsChecked = false, Tag = ExtendInterfaceSystemStatus.Measure.ToString() });
+        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 2, IsChecked = false, Tag = ExtendInterfaceSystemStatus.Vent.ToString() });
+        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 3, IsChecked = false, Tag = ExtendInterfaceSystemStatus.Stabled.ToString() });
+        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 4, IsChecked = false, Tag = ExtendInterfaceSystemStatus.UnStabled.ToString() });
+        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 5, IsChecked = false, Tag = ExtendInterfaceSystemStatus.OverRange.ToString() });
+        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 6, IsChecked = false, Tag = ExtendInterfaceSystemStatus.PositiveSupplyPressureOverrange.ToString() });
+        AdditionalStatusList.Add(new ExtendInfo() { SortIndex = 7, IsChecked = false, Tag = ExtendInterfaceSystemStatus.VaccumSupplyPressureOverrange.ToString() });
         // This must run after the eight status entries are added, because the DO case writes into
         // AdditionalStatusList[0..7] by index.
         GetInterfaceSettingOption(type);
@@ -212,7 +212,7 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                 ActiveStateList = ActiveState.GetChargeTypeList();
                 ExpansionInterfaceModeList = ExpansionInterfaceMode.GetCPSTypeList();
                 NngExtendInterfaceCPSOption nngExtendInterfaceCPSOption = API.SystemAPI.GetExtendInterfaceCPSOption();
-                if (nngExtendInterfaceCPSOption.OutputMode == ExtendInterfaceOutputMode.ManualOutput)
+                if (nngExtendInterfaceCPSOption.OutputMode == ExtendInterfaceOutputMode.Manual)
                 {
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualOutput;
                     // At load time the cached option is still the default instance, so
@@ -222,7 +222,7 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                     SelectActiveState = nngExtendInterfaceCPSOption.ManualActiveState == SwitchStatus.On ? ActiveState.Close : ActiveState.Open;
                     ActiveStateIsEnabled = false;
                 }
-                else if (nngExtendInterfaceCPSOption.OutputMode == ExtendInterfaceOutputMode.CPSControlOutput)
+                else if (nngExtendInterfaceCPSOption.OutputMode == ExtendInterfaceOutputMode.CPSOutput)
                 {
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.CPSControlOutput;
                     // In CPS control mode the level shown at load is always Close, whatever the
@@ -241,7 +241,7 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                 NngExtendInterfaceDRVOption nngExtendInterfaceDRVOption = API.SystemAPI.GetExtendInterfaceDRVOption(type);
                 // Ports that have both a vacuum pump and a positive supply get the gas mode list.
                 ExpansionInterfaceModeList = nngExtendInterfaceDRVOption.ExistVacuumPumpAndPositiveSupply ? ExpansionInterfaceMode.GetGasDRVTypeList() : ExpansionInterfaceMode.GetDRVTypeList();
-                if (nngExtendInterfaceDRVOption.OutputMode == ExtendInterfaceOutputMode.ManualOutput)
+                if (nngExtendInterfaceDRVOption.OutputMode == ExtendInterfaceOutputMode.Manual)
                 {
                     ActiveStateIsEnabled = false;
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualOutput;
@@ -249,7 +249,7 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                     // reason as in the CPS case.
                     SelectActiveState = nngExtendInterfaceDRVOption.ManualActiveState == SwitchStatus.On ? ActiveState.Close : ActiveState.Open;
                 }
-                else if (nngExtendInterfaceDRVOption.OutputMode == ExtendInterfaceOutputMode.VacuumPumpControlOutput)
+                else if (nngExtendInterfaceDRVOption.OutputMode == ExtendInterfaceOutputMode.VacuumPump)
                 {
                     ActiveStateIsEnabled = false;
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.VacuumPumpControlOutput;
@@ -261,7 +261,7 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.RemoteControl;
                     SelectActiveState = nngExtendInterfaceDRVOption.RemoteControlActiveState == SwitchStatus.On ? ActiveState.Close : ActiveState.Open;
                 }
-                else if (nngExtendInterfaceDRVOption.OutputMode == ExtendInterfaceOutputMode.SupplySwitch)
+                else if (nngExtendInterfaceDRVOption.OutputMode == ExtendInterfaceOutputMode.PositiveSupply)
                 {
                     ActiveStateIsEnabled = false;
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.SupplySwitch;
@@ -277,13 +277,13 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                 ExpansionInterfaceModeList = ExpansionInterfaceMode.GetDOTypeList();
                 NngExtendInterfaceDOOption nngExtendInterfaceDOOption = API.SystemAPI.GetExtendInterfaceDOOption(type);
                 IsGasBoard = nngExtendInterfaceDOOption.StatusModeExistVaccumAndSupply;
-                if (nngExtendInterfaceDOOption.OutputMode == ExtendInterfaceOutputMode.ManualOutput)
+                if (nngExtendInterfaceDOOption.OutputMode == ExtendInterfaceOutputMode.Manual)
                 {
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.ManualOutput;
                     SelectActiveState = nngExtendInterfaceDOOption.ManualActiveState == SwitchStatus.On ? ActiveState.Close : ActiveState.Open;
                     ActiveStateIsEnabled = false;
                 }
-                else if (nngExtendInterfaceDOOption.OutputMode == ExtendInterfaceOutputMode.StatusOutput)
+                else if (nngExtendInterfaceDOOption.OutputMode == ExtendInterfaceOutputMode.Status)
                 {
                     SelectExpansionInterfaceMode = ExpansionInterfaceMode.StatusOutput;
                     SelectActiveState = nngExtendInterfaceDOOption.StatusModeActiveState == SwitchStatus.On ? ActiveState.Close : ActiveState.Open;
@@ -297,28 +297,28 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                 {
                     switch (item.Status)
                     {
-                        case ExtendInterfaceSystemStatus.PumpRunningSignal:
+                        case ExtendInterfaceSystemStatus.Measure:
                             AdditionalStatusList[1].IsChecked = item.Selected;
                             break;
-                        case ExtendInterfaceSystemStatus.HardwareFaultSignal:
+                        case ExtendInterfaceSystemStatus.Control:
                             AdditionalStatusList[0].IsChecked = item.Selected;
                             break;
-                        case ExtendInterfaceSystemStatus.SecondaryFaultSignal:
+                        case ExtendInterfaceSystemStatus.Vent:
                             AdditionalStatusList[2].IsChecked = item.Selected;
                             break;
-                        case ExtendInterfaceSystemStatus.HVOnSignal:
+                        case ExtendInterfaceSystemStatus.Stabled:
                             AdditionalStatusList[3].IsChecked = item.Selected;
                             break;
-                        case ExtendInterfaceSystemStatus.WorkingPointSignal:
+                        case ExtendInterfaceSystemStatus.UnStabled:
                             AdditionalStatusList[4].IsChecked = item.Selected;
                             break;
-                        case ExtendInterfaceSystemStatus.ActualValueReached:
+                        case ExtendInterfaceSystemStatus.OverRange:
                             AdditionalStatusList[5].IsChecked = item.Selected;
                             break;
-                        case ExtendInterfaceSystemStatus.VacuumControllActive:
+                        case ExtendInterfaceSystemStatus.PositiveSupplyPressureOverrange:
                             AdditionalStatusList[6].IsChecked = item.Selected;
                             break;
-                        case ExtendInterfaceSystemStatus.GasValveOpenSignal:
+                        case ExtendInterfaceSystemStatus.VaccumSupplyPressureOverrange:
                             AdditionalStatusList[7].IsChecked = item.Selected;
                             break;
                     }
@@ -399,11 +399,11 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                 nngExtendInterfaceCPSOption.Type = _ExtendInterfaceType;
                 if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                 {
-                    nngExtendInterfaceCPSOption.OutputMode = ExtendInterfaceOutputMode.ManualOutput;
+                    nngExtendInterfaceCPSOption.OutputMode = ExtendInterfaceOutputMode.Manual;
                     nngExtendInterfaceCPSOption.ManualActiveState = SelectActiveState == ActiveState.Close ? SwitchStatus.On : SwitchStatus.Off;
                 }
                 else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.CPSControlOutput)
-                    nngExtendInterfaceCPSOption.OutputMode = ExtendInterfaceOutputMode.CPSControlOutput;
+                    nngExtendInterfaceCPSOption.OutputMode = ExtendInterfaceOutputMode.CPSOutput;
                 ret = API.SystemAPI.SetExtendInterfaceCPSOption(nngExtendInterfaceCPSOption);
                 break;
             case ExtendInterfaceType.DRV1:
@@ -412,12 +412,12 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                 nngExtendInterfaceDRVOption.Type = _ExtendInterfaceType;
                 if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                 {
-                    nngExtendInterfaceDRVOption.OutputMode = ExtendInterfaceOutputMode.ManualOutput;
+                    nngExtendInterfaceDRVOption.OutputMode = ExtendInterfaceOutputMode.Manual;
                     nngExtendInterfaceDRVOption.ManualActiveState = SelectActiveState == ActiveState.Close ? SwitchStatus.On : SwitchStatus.Off;
                 }
                 else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.VacuumPumpControlOutput)
                 {
-                    nngExtendInterfaceDRVOption.OutputMode = ExtendInterfaceOutputMode.VacuumPumpControlOutput;
+                    nngExtendInterfaceDRVOption.OutputMode = ExtendInterfaceOutputMode.VacuumPump;
                     nngExtendInterfaceDRVOption.VacuumPumpActiveState = SelectActiveState == ActiveState.Close ? SwitchStatus.On : SwitchStatus.Off;
                 }
                 else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.RemoteControl)
@@ -427,7 +427,7 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                 }
                 else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.SupplySwitch)
                 {
-                    nngExtendInterfaceDRVOption.OutputMode = ExtendInterfaceOutputMode.SupplySwitch;
+                    nngExtendInterfaceDRVOption.OutputMode = ExtendInterfaceOutputMode.PositiveSupply;
                     nngExtendInterfaceDRVOption.PositiveSupplyActiveState = SelectActiveState == ActiveState.Close ? SwitchStatus.On : SwitchStatus.Off;
                 }
                 ret = API.SystemAPI.SetExtendInterfaceDRVOption(nngExtendInterfaceDRVOption);
@@ -440,12 +440,12 @@ public class InterfaceSettingViewModel : WindowViewModelBase
                 nngExtendInterfaceDOOption.Type = _ExtendInterfaceType;
                 if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.ManualOutput)
                 {
-                    nngExtendInterfaceDOOption.OutputMode = ExtendInterfaceOutputMode.ManualOutput;
+                    nngExtendInterfaceDOOption.OutputMode = ExtendInterfaceOutputMode.Manual;
                     nngExtendInterfaceDOOption.ManualActiveState = SelectActiveState == ActiveState.Close ? SwitchStatus.On : SwitchStatus.Off;
                 }
                 else if (SelectExpansionInterfaceMode == ExpansionInterfaceMode.StatusOutput)
                 {
-                    nngExtendInterfaceDOOption.OutputMode = ExtendInterfaceOutputMode.StatusOutput;
+                    nngExtendInterfaceDOOption.OutputMode = ExtendInterfaceOutputMode.Status;
                     nngExtendInterfaceDOOption.StatusModeActiveState = SelectActiveState == ActiveState.Close ? SwitchStatus.On : SwitchStatus.Off;
                     // Cleared first so the list sent holds exactly the eight rows, in SortIndex
                     // order. The status list is only filled in status-output mode.

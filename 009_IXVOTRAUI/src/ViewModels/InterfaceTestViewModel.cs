@@ -220,12 +220,12 @@ public class InterfaceTestViewModel : WindowViewModelBase
 
         // Only outputs in ManualOutput mode can be tapped. Any other mode means the controller
         // drives the output, so its button is disabled.
-        VENTIsEnable = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.ManualOutput ? true : false;
-        DRV1IsEnable = liveData.ExtendInterfaceStatus.DRV1Mode == ExtendInterfaceOutputMode.ManualOutput ? true : false;
-        DRV2IsEnable = liveData.ExtendInterfaceStatus.DRV2Mode == ExtendInterfaceOutputMode.ManualOutput ? true : false;
-        DO1IsEnable = liveData.ExtendInterfaceStatus.DO1Mode == ExtendInterfaceOutputMode.ManualOutput ? true : false;
-        DO2IsEnable = liveData.ExtendInterfaceStatus.DO2Mode == ExtendInterfaceOutputMode.ManualOutput ? true : false;
-        DO3IsEnable = liveData.ExtendInterfaceStatus.DO3Mode == ExtendInterfaceOutputMode.ManualOutput ? true : false;
+        VENTIsEnable = liveData.ExtendInterfaceStatus.VentMode == ExtendInterfaceOutputMode.Manual ? true : false;
+        DRV1IsEnable = liveData.ExtendInterfaceStatus.DRV1Mode == ExtendInterfaceOutputMode.Manual ? true : false;
+        DRV2IsEnable = liveData.ExtendInterfaceStatus.DRV2Mode == ExtendInterfaceOutputMode.Manual ? true : false;
+        DO1IsEnable = liveData.ExtendInterfaceStatus.DO1Mode == ExtendInterfaceOutputMode.Manual ? true : false;
+        DO2IsEnable = liveData.ExtendInterfaceStatus.DO2Mode == ExtendInterfaceOutputMode.Manual ? true : false;
+        DO3IsEnable = liveData.ExtendInterfaceStatus.DO3Mode == ExtendInterfaceOutputMode.Manual ? true : false;
     }
 
     public override void GoBack()
@@ -251,7 +251,7 @@ public class InterfaceTestViewModel : WindowViewModelBase
         // A type with no case here leaves isOn false, so the request always asks to switch it on.
         switch (interfaceType)
         {
-            case ExtendInterfaceType.Vent:     // VENT
+            case ExtendInterfaceType.CPS:     // VENT
                 isOn = LiveData.ExpansionInterfaceStatus.Vent;
                 break;
             case ExtendInterfaceType.DRV1:     // DRV1

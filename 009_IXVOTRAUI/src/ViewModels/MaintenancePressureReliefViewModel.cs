@@ -113,11 +113,11 @@ namespace IXVOTRA.UI.ViewModels
             }
 
             //控制类型：3泄荷    当前状态：7执行时期（读取进度，与进度条绑定）
-            if (LiveData.ControlStatus == ControllerRunningStatus.ExecutingUnderControl)
+            if (LiveData.ControlStatus == ControllerRunningStatus.ProcessTest)
                 LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             //控制类型：3泄荷    当前状态：7执行时期    进度大于等于100%
-            if (LiveData.ControlStatus == ControllerRunningStatus.ExecutingUnderControl
+            if (LiveData.ControlStatus == ControllerRunningStatus.ProcessTest
                 && LiveData.ControlExecutinngProgress >= 100)
             {
                 //跨线程访问

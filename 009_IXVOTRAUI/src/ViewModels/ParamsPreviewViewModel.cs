@@ -94,7 +94,7 @@ namespace IXVOTRA.UI.ViewModels
         public ParamsPreviewViewModel()
         {
             ChangeSwitchStatusCommand = new RelayCommand<string>(ChangeSwitchStatus);
-            ControlModeList.Add(new ControlMode() { ControlWorkingPattern = ControlWorkingPattern.HighSpeed });
+            ControlModeList.Add(new ControlMode() { ControlWorkingPattern = ControlWorkingPattern.Fast });
             ControlModeList.Add(new ControlMode() { ControlWorkingPattern = ControlWorkingPattern.Standard });
             ControlModeList.Add(new ControlMode() { ControlWorkingPattern = ControlWorkingPattern.Custom });
             RefreshParamsPreviewInfo();
@@ -128,7 +128,7 @@ namespace IXVOTRA.UI.ViewModels
             // A mode not listed here leaves the current mode and icon unchanged.
             switch (paramsPreviewData.ControllerMode)
             {
-                case ControlWorkingPattern.HighSpeed:
+                case ControlWorkingPattern.Fast:
                     {
                         // This assignment also sends the mode to the controller. The rows were
                         // just cleared, so SetControllerMode skips its row update here.
@@ -209,7 +209,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             switch (mode)
             {
-                case ControlWorkingPattern.HighSpeed:
+                case ControlWorkingPattern.Fast:
                     {
                         ControlModeIconSource = "highSpeedControlMode_ControlSetting_DrawingImage";
                     }
@@ -329,7 +329,7 @@ namespace IXVOTRA.UI.ViewModels
             var language = LanguageHelper.LanguageResource;
             switch (ControlWorkingPattern)
             {
-                case ControlWorkingPattern.HighSpeed:
+                case ControlWorkingPattern.Fast:
                     {
                         result = language["RunningInfo_HighSpeed"];
                     }

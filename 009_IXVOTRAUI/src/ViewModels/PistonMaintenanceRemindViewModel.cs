@@ -48,7 +48,7 @@ namespace IXVOTRA.UI.ViewModels
             var dayUnitStr = res["Days"];
             // The keypad accepts 1 to 180 days and starts from the current number with the unit
             // text removed.
-            var keyboard = new DigitalKeyboard(res["UpperLimitOfTestedRange"], new ValueRangeType(1, 180, " " + dayUnitStr), PeriodicMaintenanceCycle.Replace(dayUnitStr, "").Trim(), tipEnum: AltitudeTipInfoType.Normal);
+            var keyboard = new DigitalKeyboard(res["UpperLimitOfTestedRange"], new ValueRangeType(1, 180, " " + dayUnitStr), PeriodicMaintenanceCycle.Replace(dayUnitStr, "").Trim(), tipEnum: AltitudeTipInfoType.Unknow);
             // A cancelled keypad leaves the cycle unchanged.
             var result = keyboard.ShowDialog()!.Value;
             if (result)

@@ -75,7 +75,7 @@ namespace IXVOTRA.UI.ViewModels
             string suffix = " " + RunInfo.GetUnitName();
             DigitalKeyboard otherParamDialog = new DigitalKeyboard(LanguageHelper.LanguageResource["TestPressureValue"], 
                 new ValueRangeType(suffix, false, true), RunInfo.TestPressureValueStr, -1, false,false,
-                Common.Enum.AltitudeTipInfoType.None
+                Common.Enum.AltitudeTipInfoType.Unknow
             );
             var dialogResult2 = otherParamDialog.ShowDialog();
             if (dialogResult2.HasValue && dialogResult2.Value)

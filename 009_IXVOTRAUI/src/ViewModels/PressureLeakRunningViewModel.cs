@@ -23,7 +23,7 @@ using System.Xml.Linq;
 
 namespace IXVOTRA.UI.ViewModels
 {
-    public class PressureLeakRunningViewModel : WindowViewModelBase
+    public partial class PressureLeakRunningViewModel : WindowViewModelBase
     {
         #region 属性/字段
 

@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using IXVOTRA.DataCenter.Data.DB;
+using Xmas12.OS;
 
 namespace IXVOTRA.UI.ViewModels
 {

@@ -81,13 +81,13 @@ namespace IXVOTRA.UI.ViewModels
                 bool IsSupportSinglePointCalibration = false;
                 foreach (var item in moduleCalibrationVM.Modules)
                 {
-                    if (((item.InnerPType == Xmas12.Core.PressureType.Gauge) || item.PMType == BoardPMType.PM1500KPA) || item.PMType == BoardPMType.PMinMPA)
+                    if (((item.InnerPType == Xmas12.Core.PressureType.Gauge) || item.PMType == BoardPMType.ATM) || item.PMType == BoardPMType.BPM)
                     {
                         IsSupportSinglePointCalibration = true;
                     }
                     SysCalibrationInfoInfoList.Add(new SysCalibrationModuleInfo()
                     {
-                        ID = item.Id,
+                        ID = item.Id.ToString(),
                         RangText = item.InnerRangText,
                         CalModuleType = item.PMType,
                         ModuleIndex = item.ModuleIndex,
@@ -102,7 +102,7 @@ namespace IXVOTRA.UI.ViewModels
                     });
                     // LastOrDefault returns the row added just above, so only PMinMPA modules get
                     // the "Inner&" prefix on their range text.
-                    if (item.PMType == BoardPMType.PMinMPA)
+                    if (item.PMType == BoardPMType.BPM)
                     {
                         var modulesInfo = SysCalibrationInfoInfoList.LastOrDefault();
                         modulesInfo.RangText = modulesInfo.RangText.Insert(0, "Inner&");

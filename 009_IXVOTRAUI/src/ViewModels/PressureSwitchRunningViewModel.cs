@@ -34,7 +34,7 @@ namespace IXVOTRA.UI.ViewModels;
 /// control limit, then raises the pressure while the controller reports switch actions. A cycle
 /// ends once the last three action values in the chosen direction agree.
 /// </summary>
-public class PressureSwitchRunningViewModel : WindowViewModelBase
+public partial class PressureSwitchRunningViewModel : WindowViewModelBase
 {
     #region Command
 
@@ -635,7 +635,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
                 {
                     LiveData.RangeModeIconSource = "manualRange_AutoStep_DrawingImage";  
                 }
-                else if (liveData.RangeSelectionMode == RangeSelectionMode.AutoRange)
+                else if (liveData.RangeSelectionMode == RangeSelectionMode.Auto)
                 {
                     LiveData.RangeModeIconSource = "autoRange_AutoStep_DrawingImage";  
                 }
@@ -670,7 +670,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
                 }
 
                 // 1.2 开始测试后才设置
-                var d = liveData.RealTimeInfo?.FirstOrDefault(t => t.Type == ExtendInfoType.PressureSwitch);
+                var d = liveData.RealTimeInfo?.FirstOrDefault(t => t.Type == ExtendInfoType.Switch);
                 // The open and close texts are updated even when no test is running.
                 if (d != null)
                 {
@@ -744,7 +744,7 @@ public class PressureSwitchRunningViewModel : WindowViewModelBase
                     _LiveDataValues.Add(new TimeSpanPoint(elapsed, new double?(liveData.Value)));
                     
                     // 获取控制器反馈
-                    var d2 = liveData.RealTimeInfo?.FirstOrDefault(t => t.Type == ExtendInfoType.PressureSwitch);
+                    var d2 = liveData.RealTimeInfo?.FirstOrDefault(t => t.Type == ExtendInfoType.Switch);
                     // Live points are added before this check, so the trace keeps growing even
                     // when no switch information arrives.
                     if (d2 == null)

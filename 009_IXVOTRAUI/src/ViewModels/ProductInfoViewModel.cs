@@ -207,18 +207,18 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// Medium values other than Gas, Water and Oil give an empty string.
         /// </summary>
-        private string GetMediumText(PressureMedium pressureMedium)
+        private string GetMediumText(IXVOTRA.Common.Enum.PressureMedium pressureMedium)
         {
             string mediumText = string.Empty;
             switch (pressureMedium)
             {
-                case PressureMedium.Gas:
+                case IXVOTRA.Common.Enum.PressureMedium.Gas:
                     mediumText = LanguageHelper.LanguageResource["Gas"];
                     break;
-                case PressureMedium.Water:
+                case IXVOTRA.Common.Enum.PressureMedium.Water:
                     mediumText = LanguageHelper.LanguageResource["Water"];
                     break;
-                case PressureMedium.Oil:
+                case IXVOTRA.Common.Enum.PressureMedium.Oil:
                     mediumText = LanguageHelper.LanguageResource["Oil"];
                     break;
                 default:

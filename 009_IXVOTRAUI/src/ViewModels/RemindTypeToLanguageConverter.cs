@@ -9,7 +9,7 @@ namespace IXVOTRA.UI.ViewModels
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             System.Enum.TryParse(value.ToString(), out RemindType remindType);
-            if (remindType == RemindType.TimeRemind)
+            if (remindType == RemindType.FixedDateTime)
             {
                 return "定时提醒";
             }

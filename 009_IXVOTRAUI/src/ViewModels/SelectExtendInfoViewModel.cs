@@ -268,27 +268,27 @@ namespace IXVOTRA.UI.ViewModels
             LanguageResource languageResource = LanguageHelper.LanguageResource;
             switch (nngExtendInfo.Type)
             {
-                case ExtendInfoType.Max:
+                case ExtendInfoType.MaxValue:
                     name = "Max";
                     fullName = name + " (" + languageResource["RunningInfo_Max"] + ")";
                     break;
-                case ExtendInfoType.Min:
+                case ExtendInfoType.MinValue:
                     name = "Min";
                     fullName = name + " (" + languageResource["RunningInfo_Min"] + ")";
                     break;
-                case ExtendInfoType.Avg:
+                case ExtendInfoType.Average:
                     name = "Avg";
                     fullName = name + " (" + languageResource["RunningInfo_Avg"] + ")";
                     break;
-                case ExtendInfoType.Rate:
+                case ExtendInfoType.ChangeRate:
                     name = "Rate";
                     fullName = name + " (" + languageResource["RunningInfo_Rate"] + ")";
                     break;
-                case ExtendInfoType.Pp:
+                case ExtendInfoType.PeakToPeak:
                     name = "P-P";
                     fullName = name + " (" + languageResource["RunningInfo_PP"] + ")";
                     break;
-                case ExtendInfoType.Ac:
+                case ExtendInfoType.Accumulator:
                     name = "Ac";
                     fullName = name + " (" + languageResource["RunningInfo_Ac"] + ")";
                     break;
@@ -314,15 +314,15 @@ namespace IXVOTRA.UI.ViewModels
                     break;
                 // The resource keys do not always follow the code: HPM and LPM read
                 // RunningInfo_IPMH and RunningInfo_IPML.
-                case ExtendInfoType.Hpm:
+                case ExtendInfoType.IPMH:
                     name = "HPM";
                     fullName = name + " (" + languageResource["RunningInfo_IPMH"] + ")";
                     break;
-                case ExtendInfoType.Lpm:
+                case ExtendInfoType.IPML:
                     name = "LPM";
                     fullName = name + " (" + languageResource["RunningInfo_IPML"] + ")";
                     break;
-                case ExtendInfoType.Piston:
+                case ExtendInfoType.PistonPosition:
                     name = "Piston";
                     fullName = name + " (" + languageResource["RunningInfo_Piston"] + ")";
                     break;

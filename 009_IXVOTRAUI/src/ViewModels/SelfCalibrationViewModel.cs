@@ -111,7 +111,7 @@ namespace IXVOTRA.UI.ViewModels
 
             IsSelfCalibration = isSelfCalibration;
             _Role = role;
-            IsUserRole = role == NngCalibrationRole.USER;
+            IsUserRole = role == NngCalibrationRole.User;
             var resource = LanguageHelper.LanguageResource;
             if (isSelfCalibration)
             {
@@ -146,7 +146,7 @@ namespace IXVOTRA.UI.ViewModels
             this.LiveData.ControlStatus = liveData.ControlStatus;
             this.LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
             this.JudgeRunningStatus(_IsSelfCalibration ?
-                ControllerRunningStatus.SelfCalibrationTuning : ControllerRunningStatus.LiquidSourceModuleCalibration);
+                ControllerRunningStatus.CtrlValveCalibration : ControllerRunningStatus.SupplyPressureModuleCalibration);
 
             if (liveData.LiquidCircuitInfo != null)
             {
@@ -239,8 +239,8 @@ namespace IXVOTRA.UI.ViewModels
             //System S/N
             NngProductInfo sysInfo = SystemAPI.GetProductInfo();
             string serialNumber = sysInfo.Host.SN.Length==0? "MPC": sysInfo.Host.SN;
-            model.RecordType.Value = this._IsSelfCalibration? CalibrationRecordType.Self : CalibrationRecordType.PMCal;
-            model.RecordType.IsMfr = this._Role != NngCalibrationRole.USER;
+            model.RecordType.Value = this._IsSelfCalibration? CalibrationRecordType.SelfCalibration : CalibrationRecordType.Module;
+            model.RecordType.IsMfr = this._Role != NngCalibrationRole.User;
             model.CalibrationDate = date;
             model.ID = model.RecordType.Value.ToString();
             model.Name = serialNumber;

@@ -47,25 +47,25 @@ namespace IXVOTRA.UI.ViewModels
             string languageResult = string.Empty;
             switch (outputMode)
             {
-                case ExtendInterfaceOutputMode.ManualOutput:
+                case ExtendInterfaceOutputMode.Manual:
                     languageResult = res["ManualOutput"];
                     break;
-                case ExtendInterfaceOutputMode.CPSControlOutput:
+                case ExtendInterfaceOutputMode.CPSOutput:
                     languageResult = res["CPSControlOutput"];
                     break;
-                case ExtendInterfaceOutputMode.VacuumPumpControlOutput:
+                case ExtendInterfaceOutputMode.VacuumPump:
                     languageResult = res["VacuumPumpControlOutput"];
                     break;
-                case ExtendInterfaceOutputMode.SupplySwitch:
+                case ExtendInterfaceOutputMode.PositiveSupply:
                     languageResult = res["SupplySwitch"];
                     break;
                 case ExtendInterfaceOutputMode.RemoteControl:
                     languageResult = res["RemoteControl"];
                     break;
-                case ExtendInterfaceOutputMode.StatusOutput:
+                case ExtendInterfaceOutputMode.Status:
                     languageResult = res["StatusOutput"];
                     break;
-                case ExtendInterfaceOutputMode.ReciprocatingPressureControl:
+                case ExtendInterfaceOutputMode.ReciprocationControl:
                     languageResult = res["ReciprocatingPressureControl"];
                     break;
             }
@@ -122,8 +122,8 @@ namespace IXVOTRA.UI.ViewModels
             ChangeCPSEnabledCommand = new RelayCommand(ChangeCPSEnabled);
             _ExtendInterfaceType = type;
             // Vent is presented as "CPS"; every other type uses its enum member name.
-            Title = type == ExtendInterfaceType.Vent ? "CPS" : type.ToString();
-            IsCPSType = type == ExtendInterfaceType.Vent;
+            Title = type == ExtendInterfaceType.CPS ? "CPS" : type.ToString();
+            IsCPSType = type == ExtendInterfaceType.CPS;
             // Only Vent, DRV1 and DRV2 load options. Any other type leaves the list empty and the
             // mode at the enum default.
             GetInterfaceSettingOption(type);
@@ -133,14 +133,14 @@ namespace IXVOTRA.UI.ViewModels
         {
             switch (type)
             {
-                case ExtendInterfaceType.Vent:
+                case ExtendInterfaceType.CPS:
                     NngExtendInterfaceCPSOption cpsOption = SystemAPI.GetExtendInterfaceCPSOption();
                     // CPS always offers exactly these two modes, while DRV modes come from the
                     // list the controller returns.
-                    InterfaceOptionList.Add(new ExtendInterfaceOption { OutputMode = ExtendInterfaceOutputMode.ManualOutput, IsChecked = cpsOption.OutputMode == ExtendInterfaceOutputMode.ManualOutput });  // 手动输出
-                    InterfaceOptionList.Add(new ExtendInterfaceOption { OutputMode = ExtendInterfaceOutputMode.CPSControlOutput, IsChecked = cpsOption.OutputMode == ExtendInterfaceOutputMode.CPSControlOutput });  // cps控制输出
+                    InterfaceOptionList.Add(new ExtendInterfaceOption { OutputMode = ExtendInterfaceOutputMode.Manual, IsChecked = cpsOption.OutputMode == ExtendInterfaceOutputMode.Manual });  // 手动输出
+                    InterfaceOptionList.Add(new ExtendInterfaceOption { OutputMode = ExtendInterfaceOutputMode.CPSOutput, IsChecked = cpsOption.OutputMode == ExtendInterfaceOutputMode.CPSOutput });  // cps控制输出
                     _CurrentInterfaceOutputMode = cpsOption.OutputMode;
-                    IsCPSEnabled = cpsOption.OutputMode == ExtendInterfaceOutputMode.CPSControlOutput;
+                    IsCPSEnabled = cpsOption.OutputMode == ExtendInterfaceOutputMode.CPSOutput;
                     break;
                 case ExtendInterfaceType.DRV1:
                 case ExtendInterfaceType.DRV2:
@@ -168,7 +168,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Confirmation is asked only when switching from manual to CPS output. Switching back
             // is immediate, and any other current mode is left untouched.
-            if(_CurrentInterfaceOutputMode == ExtendInterfaceOutputMode.ManualOutput)
+            if(_CurrentInterfaceOutputMode == ExtendInterfaceOutputMode.Manual)
             {
                 // "是否要启用CPS的压力控制信号输出？启用输出后，设备内置了3秒的采样时间。另外，设备压力自动控制时，CPS控制输出端将无效。";
                 LanguageResource languageResource = LanguageHelper.LanguageResource;
@@ -176,13 +176,13 @@ namespace IXVOTRA.UI.ViewModels
                 var confirmDialog = new QuestionDialog(languageResource["Tip"], tipString, languageResource["Yes"], languageResource["No"]);
                 if (confirmDialog.ShowDialog().Value)
                 {
-                    _CurrentInterfaceOutputMode = ExtendInterfaceOutputMode.CPSControlOutput;
+                    _CurrentInterfaceOutputMode = ExtendInterfaceOutputMode.CPSOutput;
                     IsCPSEnabled = true;
                 }
             }
-            else if(_CurrentInterfaceOutputMode == ExtendInterfaceOutputMode.CPSControlOutput)
+            else if(_CurrentInterfaceOutputMode == ExtendInterfaceOutputMode.CPSOutput)
             {
-                _CurrentInterfaceOutputMode = ExtendInterfaceOutputMode.ManualOutput;
+                _CurrentInterfaceOutputMode = ExtendInterfaceOutputMode.Manual;
                 IsCPSEnabled = false;
             }
         }
@@ -196,7 +196,7 @@ namespace IXVOTRA.UI.ViewModels
             bool result = false;
             switch (_ExtendInterfaceType)
             {
-                case ExtendInterfaceType.Vent:
+                case ExtendInterfaceType.CPS:
                     NngExtendInterfaceCPSOption cpsOption = new NngExtendInterfaceCPSOption();
                     cpsOption.Type = _ExtendInterfaceType;
                     cpsOption.OutputMode = _CurrentInterfaceOutputMode;

@@ -82,7 +82,7 @@ namespace IXVOTRA.UI.ViewModels
             SysCalibrationInfo = info;
             Role = role;
             // Cancel zero is offered for every module type except PMinMPA and PM1500KPA.
-            IsCancelZeroShow = (info.PMType != BoardPMType.PMinMPA) && (info.PMType != BoardPMType.PM1500KPA);
+            IsCancelZeroShow = (info.PMType != BoardPMType.BPM) && (info.PMType != BoardPMType.ATM);
             // The Factory role sees the restore action labelled as clearing calibration data.
             // Every role runs the same RecoverFactory command, which passes the role to
             // ModuleAPI.Restore.

@@ -98,14 +98,14 @@ namespace IXVOTRA.UI.ViewModels
             int bar = SystemAPI.GetPressureMedium();
             // Enum.Parse on a numeric string accepts numbers with no named member. Such a value
             // falls to the default case and disables the correction.
-            PressureMedium medium = (PressureMedium)Enum.Parse(typeof(PressureMedium), bar.ToString());
+            IXVOTRA.Common.Enum.PressureMedium medium = (IXVOTRA.Common.Enum.PressureMedium)Enum.Parse(typeof(IXVOTRA.Common.Enum.PressureMedium), bar.ToString());
             float fakeAirDensity = 0f;
             switch (medium)
             {
-                case PressureMedium.Barometer:
+                case IXVOTRA.Common.Enum.PressureMedium.Water:
                     fakeAirDensity = 1000.0f;
                     break;
-                case PressureMedium.Altimeter:
+                case IXVOTRA.Common.Enum.PressureMedium.Oil:
                     fakeAirDensity = 915.0f;
                     break;
                 default:
@@ -249,17 +249,17 @@ namespace IXVOTRA.UI.ViewModels
 
         private string GetModuleLiveData(IXVOTRA.NngClient.Model.LiveData liveData, BoardPMType moduleType)
         {
-            if (moduleType == BoardPMType.HighMicroPM)
+            if (moduleType == BoardPMType.PMH)
             {
                 return liveData.IPMH_PValueText;
             }
 
-            if (moduleType == BoardPMType.LowMicroPM)
+            if (moduleType == BoardPMType.PML)
             {
                 return liveData.IPML_PValueText;
             }
 
-            if (moduleType == BoardPMType.ExternalPM || moduleType == BoardPMType.ExtendedPM)
+            if (moduleType == BoardPMType.ExtA || moduleType == BoardPMType.ExtB)
             {
                 return liveData.ExtPM_PValueText;
             }
@@ -317,7 +317,7 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     var pressureUnit = Units.GetUnitById(CalibrationModule.UnitId) as PressureUnit;
                     float activePressValue = float.Parse(info.StandardCalValue);
-                    float pressureInKpa = PressureUnit.ConverttoKPa(activePressValue, pressureUnit);
+                    float pressureInKpa = (float)PressureUnit.ConverttoKPa(activePressValue, pressureUnit);
                     ModuleAPI.AbsZero_kp(CalibrationModule.ModuleIndex, pressureInKpa);
                 }
                 else
@@ -351,7 +351,7 @@ namespace IXVOTRA.UI.ViewModels
                 });
             }
 
-            record.RecordType.Value = CalibrationRecordType.Factory;
+            record.RecordType.Value = CalibrationRecordType.Module;
             // The record type is always Factory. IsMfr marks every role other than Factory.
             record.RecordType.IsMfr = Role != CalibrationRole.Factory;
             record.CalibrationDate = date;
@@ -525,7 +525,7 @@ namespace IXVOTRA.UI.ViewModels
             // For onboard or rear modules and for single calibration, both reference slots keep
             // their empty default instances. Fetch and ReceiveLiveData still work on those
             // instances without nulls.
-            if (CalibrationModule.CalModuleType == BoardPMType.OnboardPM || CalibrationModule.CalModuleType == BoardPMType.RearPM || IsSingleCalibration)
+            if (CalibrationModule.CalModuleType == BoardPMType.Controlling || CalibrationModule.CalModuleType == BoardPMType.BPM || IsSingleCalibration)
             {
                 return;
             }
@@ -539,21 +539,21 @@ namespace IXVOTRA.UI.ViewModels
             }
 
             NngCalibrationPM onboardPM = ModuleAPI.GetCurrentPM();
-            NngCalibrationPM extPM = GetCalibrationPM(BoardPMType.ExternalPM);
+            NngCalibrationPM extPM = GetCalibrationPM(BoardPMType.ExtA);
             Unit = onboardPM.UnitText;
 
             // A high and a low micro module pair with each other. The partner is excluded from the
             // reference list below.
-            if (CalibrationModule.CalModuleType == BoardPMType.HighMicroPM)
-                rearPmType = BoardPMType.LowMicroPM;
-            else if (CalibrationModule.CalModuleType == BoardPMType.LowMicroPM)
-                rearPmType = BoardPMType.HighMicroPM;
+            if (CalibrationModule.CalModuleType == BoardPMType.PMH)
+                rearPmType = BoardPMType.PML;
+            else if (CalibrationModule.CalModuleType == BoardPMType.PML)
+                rearPmType = BoardPMType.PMH;
 
             if (!ControllerAPI.IsLiquidControl)
             {
                 // Without liquid control, an external module on an internal source shows only
                 // reference A and the fetch button on the control panel.
-                if (IsInternalPressureSouce && CalibrationModule.CalModuleType == BoardPMType.ExternalPM)
+                if (IsInternalPressureSouce && CalibrationModule.CalModuleType == BoardPMType.ExtA)
                 {
                     IsShowControlControlModule = true;
                     ReferenceModuleInfoA = GetSysCalibrationModuleInfoFromNngPM(onboardPM);
@@ -572,7 +572,7 @@ namespace IXVOTRA.UI.ViewModels
                 // shown.
                 foreach (NngCalibrationPM item in calibrationPMs.Modules)
                 {
-                    if (item.PMType == BoardPMType.OnboardPM || item.PMType == BoardPMType.RearPM)
+                    if (item.PMType == BoardPMType.Controlling || item.PMType == BoardPMType.BPM)
                     {
                         continue;
                     }
@@ -581,7 +581,7 @@ namespace IXVOTRA.UI.ViewModels
                         IsShowReferModule = true;
                         ReferenceModuleInfoB = new SysCalibrationModuleInfo
                         {
-                            ID = item.Id,
+                            ID = item.Id.ToString(),
                             RangText = item.InnerRangText,
                             Lrv = item.Lrv,
                             Urv = item.Urv,
@@ -597,8 +597,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 #region Rear module
                 NngCalibrationPM rearPM = new NngCalibrationPM();
-                if (CalibrationModule.CalModuleType == BoardPMType.ExternalPM)
-                    ReferenceModuleInfoB = GetSysCalibrationModuleInfoFromNngPM(GetCalibrationPM(BoardPMType.HighMicroPM));
+                if (CalibrationModule.CalModuleType == BoardPMType.ExtA)
+                    ReferenceModuleInfoB = GetSysCalibrationModuleInfoFromNngPM(GetCalibrationPM(BoardPMType.PMH));
                 else
                 {
                     ReferenceModuleInfoB = GetSysCalibrationModuleInfoFromNngPM(extPM);
@@ -618,7 +618,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             return new SysCalibrationModuleInfo
             {
-                ID = nngPM.Id,
+                ID = nngPM.Id.ToString(),
                 RangText = nngPM.InnerRangText,
                 Lrv = nngPM.Lrv,
                 Urv = nngPM.Urv,
@@ -635,7 +635,7 @@ namespace IXVOTRA.UI.ViewModels
         private NngCalibrationPM GetCalibrationPM(BoardPMType pMType)
         {
             NngCalibrationPM nngCalibrationPM = new NngCalibrationPM();
-            if (pMType == BoardPMType.MainPM)
+            if (pMType == BoardPMType.Controlling)
             {
                 ModuleAPI.GetModuleInfoByIndex(1);
             }

@@ -127,7 +127,7 @@ namespace IXVOTRA.UI.ViewModels
             // CurrentPressureSource must hold one of these two localized strings exactly, since
             // PressureAltitudeEdit and SavePoint compare against them.
             this.PressureSouceList.AddRange(new string[] { resource["ExternalPressure"], resource["InternalPressure"] });
-            if (module.CalModuleType == BoardPMType.PMINT || module.CalModuleType == BoardPMType.PMEXT)
+            if (module.CalModuleType == BoardPMType.Controlling || module.CalModuleType == BoardPMType.ExtA)
             {
                 this.IsShowHeightAndSource = false;
                 this.CurrentPressureSource = resource["ExternalPressure"];             
@@ -174,7 +174,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 PressureUnit unit = Units.GetUnitById(CalModule.UnitId) as PressureUnit;
                 // 100 kPa expressed in the module's unit, e.g. 100 when the unit is kPa.
-                float sigleValue = PressureUnit.ConvertFromKPa(100, unit);
+                float sigleValue = (float)PressureUnit.ConvertFromKPa(100, unit);
                 Calpoints.Add(sigleValue);
             }
             else
@@ -197,7 +197,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             ValueRangeType seting = new ValueRangeType(-100, 100, "cm", true, true);
             AltitudeTipInfoType altitudeTip = CurrentPressureSource == LanguageHelper.LanguageResource["ExternalPressure"] ?
-            AltitudeTipInfoType.External : AltitudeTipInfoType.Internal;
+            AltitudeTipInfoType.ExternPressureSource : AltitudeTipInfoType.InnerPressureSource;
             DigitalKeyboard digitalKeyboard = new DigitalKeyboard("", seting, PressureAltitude, 6, true, false, altitudeTip);
             bool? result = digitalKeyboard.ShowDialog();
             if (result.HasValue && result.Value)
@@ -265,7 +265,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             string unit = "";
             ValueRangeType seting = new ValueRangeType(LowLim, HighLim, unit, true, true);
-            var digitalKeyboard = new DigitalKeyboard("", seting, value.ToString(), 6, false, false, AltitudeTipInfoType.None);
+            var digitalKeyboard = new DigitalKeyboard("", seting, value.ToString(), 6, false, false, AltitudeTipInfoType.Unknow);
             var result = digitalKeyboard.ShowDialog();
             if (result.HasValue && result.Value)
             {

@@ -50,7 +50,7 @@ namespace IXVOTRA.UI.ViewModels
             var res = LanguageHelper.LanguageResource;
             // Clearing first makes a refresh replace the entries rather than append to them.
             if (SystemShowSettings.Count > 0) SystemShowSettings.Clear();
-            if(_Role== NngCalibrationRole.PCU)
+            if(_Role== NngCalibrationRole.Engineer)
             {
                 SystemShowSettings.Add(new ShowSetting() { Name = res["SystemOperationLog"], CommandParameter = "SystemOperationLog" });
                 // These names are not looked up in the language resources, so they show as
@@ -81,7 +81,7 @@ namespace IXVOTRA.UI.ViewModels
         /// </summary>
         private void OpenSystemOperationLog()
         {
-            if(_Role==NngCalibrationRole.PCU)
+            if(_Role==NngCalibrationRole.Engineer)
             {
                 // For PCU the role is passed and the diagnosis list is loaded before the dialog
                 // opens. Other roles only set the system operation flag.

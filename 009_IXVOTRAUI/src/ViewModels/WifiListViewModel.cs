@@ -131,7 +131,7 @@ namespace IXVOTRA.UI.ViewModels
                         // Password entry allows up to 255 characters. An empty entry, like a
                         // cancel, attempts no connection.
                         AlphabetKeyBoard dialog = new AlphabetKeyBoard(point.WifiName, string.Empty, 255, 
-                            isPasswordBox: true, isShowClose: true, isShowEnter: true, isShowToggle: false, 
+                            isPassWord: true, isOnlyEnglish: false, isUseHand: true, isBytesLength: false, 
                             KeyboardMemoryType.Close, null);
                         if (dialog.ShowDialog() == true)
                         {

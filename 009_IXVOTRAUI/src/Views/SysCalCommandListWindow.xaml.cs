@@ -1,4 +1,5 @@
 using Framework;
+using IXVOTRA.Common.Enum;
 using IXVOTRA.UI.ViewModels;
 using Xmas12.Core;
 
@@ -6,10 +7,13 @@ namespace IXVOTRA.UI.Views
 {
     public partial class SysCalCommandListWindow : SettingWindow
     {
-        public SysCalCommandListWindow(CalibrationRole role, SysCalibrationModuleInfo info) : base(false)
+        /// <summary>
+        /// The user calibrates as owner, every other role as factory, as the back end maps them.
+        /// </summary>
+        public SysCalCommandListWindow(NngCalibrationRole role, SysCalibrationModuleInfo info) : base(false)
         {
             InitializeComponent();
-            _ViewModel = new SysCalCommandListViewModel(role, info);
+            _ViewModel = new SysCalCommandListViewModel(role == NngCalibrationRole.User ? CalibrationRole.User : CalibrationRole.Factory, info);
         }
     }
 }

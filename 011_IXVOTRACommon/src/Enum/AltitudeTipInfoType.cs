@@ -23,7 +23,6 @@ namespace IXVOTRA.Common.Enum
         /// <summary>
         /// 外部压力源的参考部分
         /// </summary>
-        ExternPressureSource = 3,
-        None = Unknow, Normal = Unknow, Height = AltitudeDiff, Internal = InnerPressureSource, External = ExternPressureSource, 头部高度 = AltitudeDiff, 内部气压高度差 = InnerPressureSource, 外部气压高度差 = ExternPressureSource
+        ExternPressureSource = 3
     }
 }

@@ -22,7 +22,6 @@ namespace IXVOTRA.Common.Enum
         /// 正在暂停
         /// </summary>
         Pausing = 2,
-        Finished = 3,
-        Paused = Pausing
+        Finished = 3
     }
 }

@@ -54,7 +54,6 @@ namespace IXVOTRA.Common.Enum
         DO1 = 28,
         DO2 = 29,
         DO3 = 30,
-        Switch = 31,
-        CommonBoardFeatureConfig = CommonBoardFeature, Default_BoardFealtConfig = Default_BoardFeatureConfig, AD_AuthorizationExpirationConfig = AuthorizationExpirationConfig
+        Switch = 31
     }
 }

@@ -8,7 +8,6 @@ namespace IXVOTRA.Common.Enum
         Fast = 0,
         Standard = 1,
         Custom = 2,
-        Normal = Standard,
         AlwaysOnWithExHaust = Custom + 1
     }
 }

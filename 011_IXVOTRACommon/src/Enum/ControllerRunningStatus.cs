@@ -23,11 +23,6 @@ namespace IXVOTRA.Common.Enum
 		/// Jumps from 9 to 256 instead of taking the next number, 10.
 		/// </summary>
 		VirtualProcessTest = 256,
-		控制阀自校准中 = CtrlValveCalibration,
-		液源模块自校准中 = SupplyPressureModuleCalibration,
-		Hold = Vent, RunAsController = Control, Normal = Measure, Controlling = Control, Measuring = Measure, Venting = Vent,
-		Idle = Measure, Ventting = Vent, Exhausting = Exhaust, ToControl = Control, Positive = Control, KEEPING = Control,
-		Executing = CtrlModuleChanging, ModuleChanging = CtrlModuleChanging, MODULECHANGING = CtrlModuleChanging, GASPROCESSING = ProcessTest,
-		Vacuum = 10, Checking = 11, ZeroCalibrating = 12, None = 13
+		Vacuum = 10, ZeroCalibrating = 12, None = 13
 	}
 }

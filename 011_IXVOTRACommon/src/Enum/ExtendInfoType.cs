@@ -24,13 +24,6 @@ namespace IXVOTRA.Common.Enum
 		S1,
 		S2,
 		Accumulator,
-		Switch,
-		Art,
-		ExtPM,
-		Max,
-		Min,
-		PMH,
-		PP,
-		PistonPct
+		Switch
 	}
 }

@@ -11,7 +11,6 @@ namespace IXVOTRA.Common.Enum
 		Pressure,
 		VSupply,
 		Supply,
-		Target,
-		TargetPressure = Target
+		Target
 	}
 }

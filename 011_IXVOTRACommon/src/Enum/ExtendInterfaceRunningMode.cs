@@ -18,6 +18,6 @@ namespace IXVOTRA.Common.Enum
 		RemoteControl,
 		PositiveSupply,
 		ReciprocationControl,
-		EiManual = Manual, EiAuto = GasLiquidSeparator, Simulation = ReciprocationControl + 1
+		Simulation = ReciprocationControl + 1
 	}
 }

@@ -16,6 +16,6 @@ namespace IXVOTRA.Common.Enum
 		CloseAccumulatorChecking,
 		CloseFinished,
 		VentReady, VentFinish, VacReady, VacFinish, Finished, VentDisconnect, VacDisconnect,
-		NotExecuted = None, OpenedWaiting = OpenWaiting, Running = VacDisconnect + 1, Completed, Executed, WaitingVacuumRecover
+		Running = VacDisconnect + 1, Completed, Executed, WaitingVacuumRecover
 	}
 }

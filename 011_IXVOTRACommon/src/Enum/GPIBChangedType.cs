@@ -9,8 +9,6 @@ namespace IXVOTRA.Common.Enum
 	public enum GPIBChangedType
 	{
 		NewGPIB,
-		Address,
-		AddressChanged,
-		PortChanged
+		Address
 	}
 }

@@ -14,7 +14,6 @@ namespace IXVOTRA.Common.Enum
 		Voltage,
 		Temperature,
 		Current,
-		ControlInformation,
-		ALL = Normal, AllMeasuredData = Normal, TYPE_1 = Calibration, TYPE_2 = Voltage, TYPE_3 = Temperature, TYPE_4 = Current, TYPE_5 = ControlInformation
+		ControlInformation
 	}
 }

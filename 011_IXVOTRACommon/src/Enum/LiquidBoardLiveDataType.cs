@@ -13,8 +13,6 @@ namespace IXVOTRA.Common.Enum
 		Voltage,
 		Temperature,
 		Current,
-		ControlInformation,
-		CtrlInformation = ControlInformation, All = Normal, CalibrationAndModuleOnlineStatus = Calibration, Pressre_IPM_EPM = Voltage,
-		Process = Temperature, Current_Pressure = Current, StatusAndControl_Project = ControlInformation
+		ControlInformation
 	}
 }

@@ -11,7 +11,6 @@ namespace IXVOTRA.Common.Enum
 		Gas,
 		Water,
 		Oil,
-		None = -1,
-		Liquid = Water
+		None = -1
 	}
 }

@@ -10,7 +10,6 @@ namespace IXVOTRA.Common.Enum
 	{
 		CalibrationAuto,
 		CalibrationSourceModule,
-		Exhaust,
-		CalibrationSensor
+		Exhaust
 	}
 }

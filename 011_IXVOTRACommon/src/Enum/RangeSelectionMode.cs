@@ -9,8 +9,6 @@ namespace IXVOTRA.Common.Enum
 	public enum RangeSelectionMode
 	{
 		Manual,
-		Auto,
-		Automatic = Auto,
-		AUTOMATIC = Auto
+		Auto
 	}
 }

@@ -9,7 +9,6 @@ namespace IXVOTRA.Common.Enum
 	public enum RemindType
 	{
 		FixedDateTime,
-		Period,
-		RemindDate = FixedDateTime, RemindDays = Period
+		Period
 	}
 }

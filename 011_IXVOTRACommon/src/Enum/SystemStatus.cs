@@ -16,7 +16,6 @@ namespace IXVOTRA.Common.Enum
 		SwitchAutoTest,
 		AutoStep,
 		LeakTest,
-		ProgramTest,
-		FrontDoorOpening = FrontDoorOpen
+		ProgramTest
 	}
 }

@@ -9,7 +9,6 @@ namespace IXVOTRA.Common.Enum
 	public enum TravelMode
 	{
 		RoundTrip,
-		OneWay,
-		Linear = OneWay
+		OneWay
 	}
 }

@@ -10,6 +10,6 @@ namespace IXVOTRA.Common.Enum
 	{
 		Increased,
 		Disappeared,
-		Trigger = Increased, Rending = Disappeared, None = -1
+		None = -1
 	}
 }

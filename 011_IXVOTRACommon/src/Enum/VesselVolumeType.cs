@@ -12,6 +12,6 @@ namespace IXVOTRA.Common.Enum
 		Manual,
 		Normal,
 		Switching,
-		LessThan100mL, Custom, AutoDetection
+		LessThan100mL
 	}
 }

@@ -53,7 +53,7 @@ namespace IXVOTRA.Remote.Comm
         {
             switch (type)
             {
-                // NngClient raises AddressChanged when the port or device differs, PortChanged when only the address does.
+                // NngClient raises NewGPIB when the port or device differs, Address when only the address does.
                 case GPIBChangedType.NewGPIB:
                     InitializeGPIBServer(obj.PortName, obj.Address);
                     break;

@@ -56,7 +56,7 @@ namespace IXVOTRA.UI.ViewModels.Dialog
 
             // Any status other than Exhausting closes with false, including a sample taken before
             // exhausting has begun.
-            if (liveData.ControlStatus != IXVOTRA.Common.Enum.ControllerRunningStatus.Exhausting)
+            if (liveData.ControlStatus != IXVOTRA.Common.Enum.ControllerRunningStatus.Exhaust)
             {
                 CloseDialog(false);
                 return;

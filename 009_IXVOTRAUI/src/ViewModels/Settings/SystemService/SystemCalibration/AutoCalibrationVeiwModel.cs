@@ -123,7 +123,7 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
             // Auto calibration is offered only when another fitted PM's range fully covers this
             // module's range.
             var exclusiveType = GetExclusiveType(module.CalModuleType);
-            return exclusiveType != BoardPMType.None;
+            return exclusiveType != BoardPMType.Unknown;
         }
 
 
@@ -229,9 +229,9 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
         private static BoardPMType GetExclusiveType(BoardPMType pMType)
         {
             // Each GetCalibrationPM call asks ModuleAPI for the full PM list again.
-            NngCalibrationPM PM1 = GetCalibrationPM(BoardPMType.S1_855BPM2LockerPM);
-            NngCalibrationPM PM2 = GetCalibrationPM(BoardPMType.BackwardPM);
-            NngCalibrationPM PM3 = GetCalibrationPM(BoardPMType.ForwardPM);
+            NngCalibrationPM PM1 = GetCalibrationPM(BoardPMType.Controlling);
+            NngCalibrationPM PM2 = GetCalibrationPM(BoardPMType.PML);
+            NngCalibrationPM PM3 = GetCalibrationPM(BoardPMType.PMH);
             NngCalibrationPM pMCal = GetCalibrationPM(pMType);
 
             double calLrv = pMCal.Lrv;
@@ -239,41 +239,41 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
             // Forward or backward PMs are checked against S1. For S1, the forward PM is tried
             // first, and the backward PM only when no forward PM is fitted. Example: a range of
             // 0–100 covered by a forward PM of 0–200 returns ForwardPM.
-            if (pMType == BoardPMType.BackwardPM || pMType == BoardPMType.ForwardPM)
+            if (pMType == BoardPMType.PML || pMType == BoardPMType.PMH)
             {
                 // A PM missing from the list comes back as a new NngCalibrationPM. An Id that is
                 // null or empty counts as not fitted.
-                if (!string.IsNullOrEmpty(PM1.Id))
+                if (PM1.Id != 0)
                 {
                     if (PM1.Lrv <= calLrv && PM1.Urv >= calUrv)
                     {
-                        return BoardPMType.S1_855BPM2LockerPM;
+                        return BoardPMType.Controlling;
                     }
 
                 }
             }
-            else if (pMType == BoardPMType.S1_855BPM2LockerPM)
+            else if (pMType == BoardPMType.Controlling)
             {
-                if (!string.IsNullOrEmpty(PM3.Id))
+                if (PM3.Id != 0)
                 {
                     double forwardLrv = PM3.Lrv;
                     double forwardUrv = PM3.Urv;
                     if (forwardLrv <= calLrv && forwardUrv >= calUrv)
                     {
-                        return BoardPMType.ForwardPM;
+                        return BoardPMType.PMH;
                     }
                 }
-                else if (!string.IsNullOrEmpty(PM2.Id))
+                else if (PM2.Id != 0)
                 {
                     double backwardLrv = PM2.Lrv;
                     double backwardUrv = PM2.Urv;
                     if (backwardLrv <= calLrv && backwardUrv >= calUrv)
                     {
-                        return BoardPMType.BackwardPM;
+                        return BoardPMType.PML;
                     }
                 }
             }
-            return BoardPMType.None;
+            return BoardPMType.Unknown;
         }
         /// <summary>
         /// 获取对应的检测元件模块信息
