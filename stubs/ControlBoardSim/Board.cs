@@ -17,7 +17,7 @@ namespace ControlBoardSim
     {
         public const byte Address = 1;
         public const ushort ErrUnknownCommand = 1, ErrBadParameter = 2, ErrNoData = 107;
-        private const byte Measure = 0, Control = 1, Vent = 2, SwitchTest = 4, Exhaust = 7, ManualControl = 8, Checking = 11;
+        private const byte Measure = 0, Control = 1, Vent = 2, SwitchTest = 4, Exhaust = 7, ManualControl = 8, Checking = 9; // ControllerRunningStatus.ProcessTest
         private const byte AccumulatorCheck = 8; // ControllerProcessTestType.Accumulator_Two
         private const double Atm = 101.325, PositiveSupply = 7500, VacuumSupply = -90;
 
@@ -29,6 +29,7 @@ namespace ControlBoardSim
         private readonly Dictionary<string, byte[]> _Written = new(); // blocks a getter reads back
         private string _SN = "CB24120001";
         private double _P, _StartP;                 // pressure at the board, kPa gauge
+        private double _PumpP;                      // liquid pump source pressure, kPa: the pump output builds it
         private byte _Status = Measure, _Progress = 100, _PType, _ModuleIndex;
         private bool _Auto = true;
         private float _Target, _SlewRate, _VentRate, _Volume, _AutoVent, _ExtVent, _VIn, _VOut, _Pwm, _FanPwm;
@@ -36,6 +37,8 @@ namespace ControlBoardSim
         private float[] _LiquidValves = new float[6];
         private float _SwLower, _SwUpper, _SwRate;
         private byte _SwMode;
+        private bool _SwDown;  // a switch test sweeps on for a tenth of its span past each switch action, then turns
+        private double _SwTurn; // gauge kPa where the sweep turns
         private byte _SwitchLevel, _SwitchType;
         private float _SwitchValue;
 
@@ -84,7 +87,12 @@ namespace ControlBoardSim
                         MoveTo(0, _VentRate, dt);
                         break;
                     case SwitchTest:
-                        MoveTo((_SwMode == 2 ? _SwLower : _SwUpper) - (_PType == 1 ? Atm : 0), _SwRate, dt);
+                        if (_SwDown ? _P <= _SwTurn : _P >= _SwTurn)
+                        {
+                            _SwDown = !_SwDown;
+                            _SwTurn = _SwDown ? double.NegativeInfinity : double.PositiveInfinity;
+                        }
+                        MoveTo((_SwDown ? _SwLower : _SwUpper) - (_PType == 1 ? Atm : 0), _SwRate, dt);
                         break;
                     case Checking:
                         _Progress = (byte)Math.Min(100, _Progress + 100 * dt);
@@ -94,6 +102,7 @@ namespace ControlBoardSim
                         _P = Math.Max(VacuumSupply, Math.Min(PositiveSupply, _P + (_VIn - _VOut) * _FastRate * dt));
                         break;
                 }
+                if (!_Gas) _PumpP += Math.Max(-1000 * dt, Math.Min(1000 * dt, _LiquidValves[4] * 2500 - _PumpP));
                 UpdateSwitch();
             }
         }
@@ -121,6 +130,7 @@ namespace ControlBoardSim
             else if (_SwitchLevel == 1 && _P <= _SwitchAt - _SwitchHyst) level = 0;
             if (level == _SwitchLevel) return;
             _SwitchLevel = level;
+            _SwTurn = _P + (level == 1 ? 1 : -1) * (_SwUpper - _SwLower) / 10;
             _SwitchType = (byte)(level == 1 ? 1 : 2); // SwitchingValueType Rising / Falling
             _SwitchValue = InType(level == 1 ? _SwitchAt : _SwitchAt - _SwitchHyst);
         }
@@ -269,13 +279,15 @@ namespace ControlBoardSim
             return null;
         }
 
-        /// <summary>state 1 starts the sweep toward the upper (mode 1) or lower (mode 2) limit at the given rate; anything else stops it.</summary>
+        /// <summary>state 1 starts the sweep toward the upper (mode 1) or lower (mode 2) limit at the given rate, turning a tenth of the span past each switch action; anything else stops it.</summary>
         private byte[] SwitchTestParams(byte[] b)
         {
             _SwMode = b[1];
             _SwLower = F(b, 2);
             _SwUpper = F(b, 6);
             _SwRate = F(b, 10);
+            _SwDown = _SwMode == 2;
+            _SwTurn = _SwDown ? double.NegativeInfinity : double.PositiveInfinity;
             SetStatus(b[0] == 1 ? SwitchTest : Measure);
             return Ok;
         }
@@ -299,7 +311,7 @@ namespace ControlBoardSim
             var l = new List<byte> { type, _Status, _Progress, (byte)(_ModuleIndex | (_Auto ? 0x80 : 0)), _ModulesStatus };
             l.AddRange(B(p));
             l.Add(_PType);
-            l.AddRange(B(p, _Target, 600f, 600f, 50f, (float)ipmh.Read(), 0f, 0f, (float)Baro.Read()));
+            l.AddRange(B(p, _Target, (float)_PumpP, 600f, 50f, (float)ipmh.Read(), 0f, 0f, (float)Baro.Read()));
             l.Add(2); // atmosphere from the internal high-precision barometer
             l.Add(SwitchByte);
             l.AddRange(B(_SwitchValue, _ExtVent));

@@ -1,5 +1,6 @@
 // Stand-in for the host's USB bus: nothing is plugged in until a test or tool calls Insert*/Remove*,
-// which raise the same events a real watcher would.
+// which raise the same events a real watcher would. From outside the process, a line "DeviceID|Product"
+// in the file usb-devices in the working directory plugs a device in; taking the line out removes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,27 @@ namespace Xmas12.OS.USB
         public static UsbDeviceWatcher Instance { get; } = new UsbDeviceWatcher();
 
         internal readonly List<UsbDeviceStatusChangedEventArgs> Devices = new List<UsbDeviceStatusChangedEventArgs>();
+
+        private readonly HashSet<string> _FromFile = new HashSet<string>();
+        private readonly System.Threading.Timer _FileWatch;
+
+        private UsbDeviceWatcher()
+        {
+            _FileWatch = new System.Threading.Timer(_ => { try { ReadDeviceFile(); } catch (Exception) { } }, null, 0, 500);
+        }
+
+        private void ReadDeviceFile()
+        {
+            var lines = System.IO.File.Exists("usb-devices") ? System.IO.File.ReadAllLines("usb-devices") : new string[0];
+            var now = lines.Select(l => l.Split('|')).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1]);
+            foreach (var id in _FromFile.Where(id => !now.ContainsKey(id)).ToList())
+            {
+                _FromFile.Remove(id);
+                RemoveDevice(id);
+            }
+            foreach (var kv in now.Where(kv => _FromFile.Add(kv.Key)))
+                InsertDevice(kv.Key, kv.Value);
+        }
 
         public event EventHandler<UsbStorageCreatEventArgs> OnUsbStorageInserted;
         public event EventHandler<UsbStorageDeleteEventArgs> OnUsbStorageRemoved;

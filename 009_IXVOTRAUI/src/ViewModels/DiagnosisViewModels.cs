@@ -134,5 +134,24 @@ namespace IXVOTRA.UI.ViewModels
     /// </summary>
     public class ModuleChangingDialogViewModel : WindowViewModelBase
     {
+        private int _Progress;
+        public int Progress { get => _Progress; set => SetProperty(ref _Progress, value); }
+
+        public ModuleChangingDialogViewModel()
+        {
+            Progress = ControllerAPI.GetLiveData()?.ControlExecutinngProgress ?? 0;
+            ControllerAPI.LiveDataReceived += LiveDataReceived;
+        }
+
+        private void LiveDataReceived(NngClient.Model.LiveData liveData)
+        {
+            Progress = liveData.ControlExecutinngProgress;
+        }
+
+        public override void OnClosed(EventArgs e)
+        {
+            ControllerAPI.LiveDataReceived -= LiveDataReceived;
+            base.OnClosed(e);
+        }
     }
 }

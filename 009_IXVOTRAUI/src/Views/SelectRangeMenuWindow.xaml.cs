@@ -36,6 +36,7 @@ namespace IXVOTRA.UI.Views
             MenuItemList = new ObservableCollection<ModuleMenuItem>();
             SelectItemCommand = new RelayCommand<string>(SelectItem);
             InitializeComponent();
+            Loaded += (s, e) => menuPanel.Margin = new Thickness(0, TopMargin, 0, 0);
         }
 
         private void SelectItem(string rangeIndex)
