@@ -40,6 +40,8 @@ namespace IXVOTRA.Tests
                 com.Open();
                 com.Write("*IDN?\n");
                 Assert.Equal(idn, com.ReadLine());
+                com.Write("129:SN?\n");
+                Assert.Equal(sn, com.ReadLine());
 
                 // The launcher stops the programs by their names through the exit watcher they share.
                 Xmas12.OS.ApplicationExitWatcher.NotifyAppExit("MPC.Remote");
