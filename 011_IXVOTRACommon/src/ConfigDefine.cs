@@ -140,7 +140,7 @@ namespace IXVOTRA.Common
 
         public static string ScreenCheckPath = ToolsPath + "\\ScreenCheck";
 
-        public static string LogoDirectory = ResourcesPath + "\\Logo";
+        public static string LogoDirectory = Path.Combine(ResourcesPath, "Logo");
         public static string LogoFileSuffix = ".jpg";
 
         /// <summary>

@@ -609,6 +609,7 @@ namespace IXVOTRA.BLL.NngService
             var slewRate = ControllerConfigHelper.GetSpecialBoardFeatureConfig();
             slewRate.FastModeStabilityInPercent = stabilitySetting.StabilityValueInPercent;
             slewRate.FastModeStabilitySeconds = stabilitySetting.StabilitySecond;
+            ControllerConfigHelper.SaveSpecialBoardFealtConfig(slewRate);
             return new NngBooleanModel(true);
         }
         private static NngStabilitySetting GetStandardStabilitySetting(NngCommMsg msg)
@@ -626,6 +627,7 @@ namespace IXVOTRA.BLL.NngService
             var slewRate = ControllerConfigHelper.GetSpecialBoardFeatureConfig();
             slewRate.StandardModeStabilityInPercent = stabilitySetting.StabilityValueInPercent;
             slewRate.StandardModeStablilitySeconds = stabilitySetting.StabilitySecond;
+            ControllerConfigHelper.SaveSpecialBoardFealtConfig(slewRate);
             return new NngBooleanModel(true);
         }
         #endregion

@@ -112,6 +112,7 @@ namespace IXVOTRA.BLL.NngService
             RepService.RegisterMessageHandler(MethodName.SetAuthorizationInfo, SetAuthorizationInfo);
             //设置授剩余天数
             RepService.RegisterMessageHandler(MethodName.AuthorizeRemindDate, AuthorizeRemindDate);
+            RepService.RegisterMessageHandler(MethodName.GetProductAuthorizationInfo, GetProductAuthorizationInfo);
             #endregion
 
             #region 锁屏管理

@@ -400,6 +400,7 @@ namespace IXVOTRA.BLL.NngService
         private static SysData.NngDiagnosisCollections GetDiagnosis(String filePath)
         {
             var result = new SysData.NngDiagnosisCollections();
+            filePath = Path.Combine(filePath.Split('\\', StringSplitOptions.RemoveEmptyEntries));
             
             // A missing folder or an empty folder yields an empty collection, never null, so
             // callers can sort DiagnosisList without checks.

@@ -155,6 +155,16 @@ namespace IXVOTRA.BLL.NngService
             manager.AuthorizePromptDate();
             return new NngBooleanModel(true);
         }
+        private static NngProductAuthorizationInfo GetProductAuthorizationInfo(NngCommMsg arg)
+        {
+            AuthorizationExpirationManager manager = AuthorizationExpirationManager.Entity;
+            return new NngProductAuthorizationInfo
+            {
+                IsNeedPassword = manager.IsNeedPassword,
+                IsNeedPrompt = manager.isNeedPrompt,
+                MinUnauthorizedToPrompt = manager.MinUnauthorizedToPrompt,
+            };
+        }
         #endregion
 
 

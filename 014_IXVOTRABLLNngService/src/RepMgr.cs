@@ -462,12 +462,12 @@ namespace IXVOTRA.BLL.NngService
 
         }
 
-        private static IXVOTRA.NngComm.BusinessModel.NngBooleanModel DeleteCalibrationRecords(NngCommMsg arg)
+        private static IXVOTRA.NngComm.BusinessModel.Module.NngCalibrationRecords DeleteCalibrationRecords(NngCommMsg arg)
         {
             var recordType = arg.GetNngModel<IXVOTRA.NngComm.BusinessModel.Module.NngCalibrationRecordType>();
-            // The reply is always true. The outcome of the delete is not passed back.
+            // The reply is the record list left after the delete, which ModuleAPI.DeleteCalibrationRecords reads.
             IXVOTRA.DataCenter.DataManager.DeleteCalibrationRecord(recordType.Value, recordType.IsMfr);
-            return new IXVOTRA.NngComm.BusinessModel.NngBooleanModel(true);
+            return ReadCalibrationRecords(arg);
         }
 
         private static IXVOTRA.NngComm.BusinessModel.Module.NngCalibrationRecords ReadCalibrationRecords(NngCommMsg arg)

@@ -18,6 +18,7 @@ namespace ControlBoardSim
         public const byte Address = 1;
         public const ushort ErrUnknownCommand = 1, ErrBadParameter = 2, ErrNoData = 107;
         private const byte Measure = 0, Control = 1, Vent = 2, SwitchTest = 4, Exhaust = 7, ManualControl = 8, Checking = 9; // ControllerRunningStatus.ProcessTest
+        private const byte SupplyCal = 5, ValveCal = 6; // self calibration of the supply module / control valves
         private const byte AccumulatorCheck = 8; // ControllerProcessTestType.Accumulator_Two
         private const double Atm = 101.325, PositiveSupply = 7500, VacuumSupply = -90;
 
@@ -93,6 +94,10 @@ namespace ControlBoardSim
                             _SwTurn = _SwDown ? double.NegativeInfinity : double.PositiveInfinity;
                         }
                         MoveTo((_SwDown ? _SwLower : _SwUpper) - (_PType == 1 ? Atm : 0), _SwRate, dt);
+                        break;
+                    case ValveCal:
+                    case SupplyCal:
+                        _Progress = (byte)Math.Min(100, _Progress + 50 * dt); // runs 2 s, then waits at 100 to be stopped
                         break;
                     case Checking:
                         _Progress = (byte)Math.Min(100, _Progress + 100 * dt);
@@ -209,7 +214,7 @@ namespace ControlBoardSim
                     _Volume = F(b, 9);
                     return Ok;
                 case 519: return Cat(B(0f, (float)_Modules[129].Urv), new byte[] { 0 });
-                case 520: Keep($"selfcal{b[0]}", b); return Ok;
+                case 520: Keep($"selfcal{b[0]}", b); SetStatus(b[1] != 0 ? Measure : b[0] == 0 ? ValveCal : SupplyCal); return Ok;
                 case 521: foreach (var k in _Written.Keys.Where(k => k.StartsWith($"caldate{b[0]}/")).ToList()) _Written.Remove(k); return Ok;
                 case 522: Keep($"caldate{b[0]}/{b[1]}", b.Skip(2).Take(4).ToArray()); return Ok;
                 case 523: return Read($"caldate{b[0]}/{b[1]}");

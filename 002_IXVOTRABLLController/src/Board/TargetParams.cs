@@ -15,7 +15,7 @@ namespace IXVOTRA.BLL.Controller.Board
         /// </summary>
         public double NominalTargetPressure { get; set; }
 
-        public PressureUnit NominalTargetPressureUnit { get; set; }
+        public PressureUnit NominalTargetPressureUnit { get; set; } = PressureUnit.kPa;
 
 
 

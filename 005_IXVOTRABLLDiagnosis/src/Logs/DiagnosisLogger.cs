@@ -22,7 +22,7 @@ namespace IXVOTRA.BLL.Diagnosis.Logs
 
         internal DiagnosisLogger(string dirPath,string logFileName,int fileNum,long fileSizeBytes)
         {
-            OutputPath = dirPath;
+            OutputPath = System.IO.Path.Combine(dirPath.Split('\\', StringSplitOptions.RemoveEmptyEntries));
             Logger = InternalCreateLogger(OutputPath, logFileName, fileNum, fileSizeBytes);
             LogEnable = true;
         }
@@ -42,7 +42,7 @@ namespace IXVOTRA.BLL.Diagnosis.Logs
             if (archiveAboveSize > 0)
                 fileTarget.ArchiveAboveSize = archiveAboveSize;
             fileTarget.ArchiveNumbering = ArchiveNumberingMode.Sequence;
-            fileTarget.FileName = logOutputPath + @"\" + fileName + ".log";
+            fileTarget.FileName = System.IO.Path.Combine(logOutputPath, fileName + ".log");
             fileTarget.AutoFlush = true;
             fileTarget.EnableFileDelete = true;
 
