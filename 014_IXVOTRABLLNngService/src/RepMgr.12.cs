@@ -16,16 +16,13 @@ using Xmas12.Core.Switch;
 using Xmas12.Platform.Aaeon;
 using System.IO;
 using Xmas12.Log;
-using Xmas12.Platform.Aaeon.FsuInterface.Input;
 using IXVOTRA.ConfigCenter.Config;
-using Xmas12.Platform.Aaeon.ColorLed;
 using IXVOTRA.BLL.Controller.Liquid.Board;
 using IXVOTRA.BLL.Controller.Gas.Board;
 using IXVOTRA.BLL.Controller;
 using IXVOTRA.BLL.NngService.ConfigHelper;
 using Xmas12.Business.Pressure;
 using IXVOTRA.BLL.Diagnosis;
-using Xmas12.Business.DigitalInputOutput;
 
 namespace IXVOTRA.BLL.NngService
 {

@@ -14,14 +14,3 @@ namespace Xmas12.Platform.Aaeon
         }
     }
 }
-
-// The back end imports these board namespaces without using their types.
-namespace Xmas12.Platform.Aaeon.ColorLed
-{
-    internal static class Namespace { }
-}
-
-namespace Xmas12.Platform.Aaeon.FsuInterface.Input
-{
-    internal static class Namespace { }
-}

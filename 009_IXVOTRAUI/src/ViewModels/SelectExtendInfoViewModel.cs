@@ -15,7 +15,6 @@ using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngClient.Model;
 
-using Xmas12.Business.BaseDevice;
 using Xmas12.Core;
 
 namespace IXVOTRA.UI.ViewModels

@@ -12,7 +12,6 @@ using System.Windows.Input;
 
 using System;
 
-using Xmas12.Business.BaseDevice;
 
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.ComponentModel;

@@ -1,5 +1,4 @@
 using Configuration;
-using Xmas12.Business.BaseDevice;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 using IXVOTRA.Common.Enum;
