@@ -12,13 +12,17 @@ namespace IXVOTRA.Tests
     /// MPC.BLL started once as the README starts it (stubs/ControlBoardSim/start-backend.sh: socat,
     /// the board stand-in, MPC.BLL), reached through NngClient as the screens reach it.
     /// </summary>
-    public sealed class BackEndFixture : IDisposable
+    public class BackEndFixture : IDisposable
     {
         private readonly Process _BackEnd;
 
-        public BackEndFixture()
+        public BackEndFixture() : this("")
         {
-            var psi = new ProcessStartInfo("bash", Path.Combine(RepoRoot, "stubs", "ControlBoardSim", "start-backend.sh"));
+        }
+
+        protected BackEndFixture(string boardOption)
+        {
+            var psi = new ProcessStartInfo("bash", Path.Combine(RepoRoot, "stubs", "ControlBoardSim", "start-backend.sh") + boardOption);
             psi.Environment["CONFIGURATION"] = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
             _BackEnd = Process.Start(psi);
             ControllerAPI.LiveDataReceived += d => Last = d;
@@ -61,6 +65,12 @@ namespace IXVOTRA.Tests
         }
     }
 
+    /// <summary>The same with the stand-in answering as the gas board.</summary>
+    public class GasBackEndFixture() : BackEndFixture(" --gas");
+
     [CollectionDefinition("BackEnd")]
     public class BackEndCollection : ICollectionFixture<BackEndFixture> { }
+
+    [CollectionDefinition("GasBackEnd")]
+    public class GasBackEndCollection : ICollectionFixture<GasBackEndFixture> { }
 }
