@@ -657,7 +657,7 @@ namespace IXVOTRA.UI
 
         private void SetMoveToThePrevious()
         {
-            var nngResult = NngClient.API.ControllerAPI.SetMoveToTheNext();
+            var nngResult = NngClient.API.ControllerAPI.SetMoveToThePrevious();
             if (!nngResult.IsSuccess)
             {
                 var languageResource = LanguageHelper.LanguageResource;
@@ -669,7 +669,7 @@ namespace IXVOTRA.UI
 
         private void SetMoveToTheNext()
         {
-            var nngResult = NngClient.API.ControllerAPI.SetMoveToThePrevious();
+            var nngResult = NngClient.API.ControllerAPI.SetMoveToTheNext();
             if (!nngResult.IsSuccess)
             {
                 var languageResource = LanguageHelper.LanguageResource;

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Input;
 using Configuration;
 using Framework;
 using IXVOTRA.Common.Enum;
@@ -10,6 +11,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
 using Xmas12.Log;
 
 namespace IXVOTRA.UI.ViewModels
@@ -66,11 +68,21 @@ namespace IXVOTRA.UI.ViewModels
 
         private bool _IsLoaded;
 
+        private List<NngDiagnosis> _Diagnoses = new List<NngDiagnosis>();
+
+        /// <summary>A row opens the detail window at that row's diagnosis.</summary>
+        public ICommand OpenDetailCommand { get; }
+
+        public HistoricalNotificationsViewModel()
+        {
+            OpenDetailCommand = new RelayCommand<SystemWarningInfo>(info => new Views.HistoricalWarningDetailWindow(DiagnosisInfoList.IndexOf(info), _Diagnoses).ShowDialog());
+        }
+
         public void GetDiagnosisInfoList()
         {
             var collections = _Role == NngCalibrationRole.Engineer ? SystemAPI.GetFactorysDiagnosis() : SystemAPI.GetUsersDiagnosis();
-            DiagnosisInfoList = new ObservableCollection<SystemWarningInfo>(
-                (collections?.DiagnosisList ?? new List<NngDiagnosis>()).OrderByDescending(d => d.ExceptionDateTime).Select(NngMutualInfoHelper.GetSystemWarningInfo));
+            _Diagnoses = (collections?.DiagnosisList ?? new List<NngDiagnosis>()).OrderByDescending(d => d.ExceptionDateTime).ToList();
+            DiagnosisInfoList = new ObservableCollection<SystemWarningInfo>(_Diagnoses.Select(NngMutualInfoHelper.GetSystemWarningInfo));
             _IsLoaded = true;
         }
 

@@ -1,7 +1,7 @@
 using Framework;
-using IXVOTRA.UI.ViewModels.Backup;
+using IXVOTRA.UI.ViewModels;
 
-namespace IXVOTRA.UI.Views.Backup;
+namespace IXVOTRA.UI.Views;
 
 public partial class ExpansionInterfaceWindow : ToolWindow
 {

@@ -1,8 +1,8 @@
 using Framework;
 using IXVOTRA.Common.Enum;
-using IXVOTRA.UI.ViewModels.Backup;
+using IXVOTRA.UI.ViewModels;
 
-namespace IXVOTRA.UI.Views.Backup;
+namespace IXVOTRA.UI.Views;
 
 public partial class InterfaceSettingWindow : SettingWindow
 {

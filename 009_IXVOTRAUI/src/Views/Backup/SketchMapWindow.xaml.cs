@@ -1,5 +1,5 @@
 using Framework;
-using IXVOTRA.UI.ViewModels.Backup;
+using IXVOTRA.UI.ViewModels;
 
 namespace IXVOTRA.UI.Views.Backup;
 
