@@ -1187,6 +1187,22 @@ namespace IXVOTRA.UI
                 {
                     info.FilterText = languageResource["Closed"];
                 }
+
+                // The range's own stability, in the range's unit, as the measure stability screen shows it.
+                var st = nngMeasureSetupInfo.Stability;
+                info.Stability = new MeasureStability()
+                {
+                    RangeId = st.RangeId,
+                    Enabled = st.Enabled,
+                    IsStabilityValueInPercent = st.IsStabilityValueInPercent,
+                    StabilityValueInPercent = st.StabilityValueInPercent,
+                    StabilityValue = st.StabilityValue,
+                    StabilityUnitId = st.StabilityUnitId,
+                    StabilityUnitText = info.UnitText,
+                    StabilityTime = st.StabilityTime,
+                    StabilityTimeText = st.StabilityTime.ToString() + " s",
+                };
+                info.Stability.StabilityText = st.IsStabilityValueInPercent ? "±" + st.StabilityValueInPercent.ToString() + " %FS" : st.StabilityValue.ToString() + " " + info.UnitText;
             }
             // As with control setup, a null reply returns an empty MeasureSetupInfo whose Filter
             // and texts are null.

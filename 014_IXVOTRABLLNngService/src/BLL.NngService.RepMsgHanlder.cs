@@ -179,6 +179,24 @@ namespace IXVOTRA.BLL.NngService
             return new NngBooleanModel(result);
         }
 
+        /// <summary>The stability of that one range, kept with its module's settings. An unknown RangeId returns false.</summary>
+        private static NngBooleanModel SetRangeStability(NngCommMsg msg)
+        {
+            var data = msg.GetNngModel<NngMeasureStability>();
+            var pfi = GetPressureFunctionalItemById(data.RangeId);
+            if (pfi == null) return new NngBooleanModel(false);
+            var config = pfi.FuncMgr.configHelper.GetStabilityConfig();
+            config.Enable = data.Enabled;
+            config.IsStabilityValueInPercent = data.IsStabilityValueInPercent;
+            config.StabilityValueInPercent = data.StabilityValueInPercent;
+            config.StabilityValue = data.StabilityValue;
+            config.StabilityUnit = Units.GetUnitById(data.StabilityUnitId) ?? PressureUnit.kPa;
+            config.StabilityTimeSeconds = data.StabilityTime;
+            pfi.FuncMgr.configHelper.SetStabilityConfig(config);
+            ConfigHelper.ModuleConfigHelper.SaveStabilityConfig(pfi);
+            return new NngBooleanModel(true);
+        }
+
         /// <summary>
         /// A missing "Id" key, a non-numeric value, or a unit that is not a temperature unit throws
         /// and returns false. In that case the stored config is left unchanged, because it is

@@ -410,6 +410,7 @@ namespace IXVOTRA.BLL.NngService
             RepService.RegisterMessageHandler(MethodName.GetMeasureSetupInfo, GetMeasureSetupInfo);
             RepService.RegisterMessageHandler(MethodName.SetRangeResolution, SetRangeResolution);
             RepService.RegisterMessageHandler(MethodName.SetRangeFilter, SetRangeFilter);
+            RepService.RegisterMessageHandler(MethodName.SetRangeStability, SetRangeStability);
 
             RepService.RegisterMessageHandler(MethodName.SetCustomPressurUnit, SetCustomPressureUnit);
             RepService.RegisterMessageHandler(MethodName.GetCustomPressurUnitList, GetCustomPressureUnitList);

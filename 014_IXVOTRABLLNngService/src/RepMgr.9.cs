@@ -417,6 +417,17 @@ namespace IXVOTRA.BLL.NngService
                 filter.FirstOrderFilterFactor = fil.FirstOrderFilterFactor;
                 filter.FilterTime = (int)fil.FilterTimeSeconds;
                 info.Filter = filter;
+                var st = pfunctionalItem.FuncMgr.configHelper.GetStabilityConfig();
+                info.Stability = new NngMeasureStability
+                {
+                    RangeId = filter.RangeId,
+                    Enabled = st.Enable,
+                    IsStabilityValueInPercent = st.IsStabilityValueInPercent,
+                    StabilityValueInPercent = st.StabilityValueInPercent,
+                    StabilityValue = Math.Round(Unit.Convert(st.StabilityValue, st.StabilityUnit ?? PressureUnit.kPa, punit), info.Decimals),
+                    StabilityUnitId = punit.Id,
+                    StabilityTime = st.StabilityTimeSeconds,
+                };
             }
             return info;
         }

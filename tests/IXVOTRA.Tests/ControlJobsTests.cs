@@ -203,6 +203,7 @@ namespace IXVOTRA.Tests
             try
             {
                 Assert.True(ControllerAPI.SetVent());
+                Assert.True(Settled(d => d.PType == PressureType.Gauge && d.ZeroEnable)); // the main screen's zero button
                 Assert.True(BackEndFixture.WaitFor(ControllerAPI.GetIsManaualZeroConditionMatched, 15)); // vented and steady
                 Assert.True(ControllerAPI.SetZero());
 
@@ -223,12 +224,12 @@ namespace IXVOTRA.Tests
                 Assert.True(Settled(d => !d.TareEnable && Math.Abs(d.Value - 350) < 0.5));
                 Assert.True(ControllerAPI.SetControl().IsSuccess);
 
-                // 1 m of water at 1000 kg/m3: 9.80665 kPa.
-                Assert.True(ControllerAPI.SetHeightCorrection(true, true, 1, 1000, 9.80665, 20, TemperatureUnit.C.Id));
-                Assert.True(Settled(d => d.HeightCorrectionEnable && Math.Abs(Math.Abs(d.HeightCorrectionValue) - 9.81) < 0.05), $"head {backEnd.Last.HeightCorrectionValue}");
+                // 35 cm of water at 1000 kg/m3: 3.432 kPa.
+                Assert.True(ControllerAPI.SetHeightCorrection(true, true, 35, 1000, 9.80665, 20, TemperatureUnit.C.Id));
+                Assert.True(Settled(d => d.HeightCorrectionEnable && Math.Abs(Math.Abs(d.HeightCorrectionValue) - 3.432) < 0.02), $"head {backEnd.Last.HeightCorrectionValue}");
                 var hc = ControllerAPI.GetControlSetupInfo().HeightCorrection;
                 Assert.True(hc.Enabled);
-                Assert.Equal(1, hc.Height);
+                Assert.Equal(35, hc.Height);
 
                 Assert.True(ControllerAPI.SetAutoZero(true));
                 Assert.True(ControllerAPI.GetControlSetupInfo().IsAutoZero);
@@ -251,6 +252,7 @@ namespace IXVOTRA.Tests
             var setup = ControllerAPI.GetControlSetupInfo();
             var range = ControllerAPI.GetRangeInfo();
             var fast = SettingThresholdAPI.GetFastStabilitySetting();
+            var ranges = new[] { BoardPMType.PMH, BoardPMType.ATM }.Select(t => ModuleAPI.GetModuleInfoByIndex((int)t).MeasureSetupInfo.Stability).ToList();
             try
             {
                 Assert.True(ModuleAPI.SetRangeResolution(rangeId, 3));
@@ -265,11 +267,18 @@ namespace IXVOTRA.Tests
                 Assert.False(ModuleAPI.SetRangeFilter("999", true, NngFilterType.FirstOrder, 0.3, 2)); // no such range
 
                 Assert.True(ControllerAPI.SetControllerMode(ControlWorkingPattern.Custom));
-                Assert.True(ModuleAPI.SetRangeStability(rangeId, true, true, 0.1, 1, kPa, 5));
+                Assert.True(ControllerAPI.SetStability(true, 0.1, 1, kPa, 5));
                 var st = ControllerAPI.GetControlSetupInfo().Stability;
                 Assert.Equal(0.1, st.StabilityValueInPercent, 6);
                 Assert.Equal(5, st.StabilityTime);
-                Assert.False(ModuleAPI.SetRangeStability(rangeId, true, true, 5, 1, kPa, 5)); // above 1 %FS
+                Assert.False(ControllerAPI.SetStability(true, 5, 1, kPa, 5)); // above 1 %FS
+                // The measure stability screen: each range keeps its own.
+                Assert.True(ModuleAPI.SetRangeStability(ranges[0].RangeId, true, true, 0.2, 1, kPa, 7));
+                Assert.True(ModuleAPI.SetRangeStability(ranges[1].RangeId, false, false, 0.3, 2, kPa, 9));
+                var s0 = ModuleAPI.GetMeasureSetupInfo(ranges[0].RangeId).Stability;
+                var s1 = ModuleAPI.GetMeasureSetupInfo(ranges[1].RangeId).Stability;
+                Assert.Equal((true, true, 0.2, 7), (s0.Enabled, s0.IsStabilityValueInPercent, s0.StabilityValueInPercent, s0.StabilityTime));
+                Assert.Equal((false, false, 2.0, 9), (s1.Enabled, s1.IsStabilityValueInPercent, s1.StabilityValue, s1.StabilityTime));
                 Assert.True(SettingThresholdAPI.SetFastStabilitySetting(0.02, 3));
                 Assert.Equal(3, SettingThresholdAPI.GetFastStabilitySetting().StabilitySecond);
 
@@ -286,6 +295,8 @@ namespace IXVOTRA.Tests
                 ModuleAPI.SetRangeResolution(rangeId, before.Resolution);
                 ModuleAPI.SetRangeFilter(rangeId, before.Filter.Enabled, before.Filter.FilterType, before.Filter.FirstOrderFilterFactor, before.Filter.FilterTime);
                 ControllerAPI.SetStability(setup.Stability);
+                foreach (var b in ranges)
+                    ModuleAPI.SetRangeStability(b.RangeId, b.Enabled, b.IsStabilityValueInPercent, b.StabilityValueInPercent, b.StabilityValue, b.StabilityUnitId, b.StabilityTime);
                 SettingThresholdAPI.SetFastStabilitySetting(fast.StabilityValueInPercent, fast.StabilitySecond);
                 ControllerAPI.SetControllerMode(setup.ControllerMode);
                 ControllerAPI.SetRangeSelectionMode(range.Mode);
@@ -321,6 +332,9 @@ namespace IXVOTRA.Tests
                 o.RangeLower = 0;
                 o.RangeUpper = 1000;
                 Assert.True(APPAPI.SetAutoStepOption(o));
+                Assert.True(APPAPI.ExitAutoStep() && APPAPI.EnterAutoStep()); // the range reads back as saved on reopening
+                var back = APPAPI.GetAutoStepOption().AutoStepOption;
+                Assert.Equal((0.0, 1000.0), (back.RangeLower, back.RangeUpper));
                 var points = APPAPI.GetAutoStepOption().AutoStepPoints.Points.Select(p => p.PointValue);
                 Assert.Equal(new double[] { 100, 200, 300 }, points);
                 var calc = APPAPI.GetCalculateAutoStepPoints(o.RangeSelectionMode, o.SelectedRangeLogicalId, StepMode.Point, 5, 0, 400, kPa);

@@ -424,8 +424,8 @@ public static class ControllerAPI
         model.ControllerPMType = nngLiveData.ControllerPMType;
         model.ControllerMode = nngLiveData.ControllerMode;
         model.SetPointLimitsEnable = nngLiveData.SetPointLimitsEnable;
-        // Zero is disabled only for the Gauge pressure type; every other type enables it.
-        model.ZeroEnable = nngLiveData.PType == PressureType.Gauge ? false : true;
+        // Zero is disabled only for the Absolute pressure type; every other type enables it.
+        model.ZeroEnable = nngLiveData.PType != PressureType.Absolute;
         model.AutoZeroEnable = nngLiveData.AutoZeroEnable;
         model.HeightCorrectionEnable = nngLiveData.HeightCorrectionEnable;
         model.TareEnable = nngLiveData.TareEnable;

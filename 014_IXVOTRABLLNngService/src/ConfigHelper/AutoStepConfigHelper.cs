@@ -39,18 +39,19 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             var decimals = ServiceManager.Controller.Decimals;
             var pType = ServiceManager.Controller.ControlOption.PressureType;
 
-            // In gauge mode the stored bounds are shifted by +100 kPa before conversion. The shift
-            // is written back into config, so the caller's object holds the shifted values after
-            // return. For example, 0 to 500 kPa becomes 100 to 600 kPa; in kPa with 1 decimal that
-            // gives 100.0 and 600.0.
+            // In gauge mode the stored bounds are shifted by +100 kPa before conversion, on copies
+            // so config is left unchanged. For example, 0 to 500 kPa becomes 100 to 600 kPa; in kPa
+            // with 1 decimal that gives 100.0 and 600.0.
+            var rangeLower_kPa = config.RangeLower_kPa;
+            var rangeUpper_kPa = config.RangeUpper_kPa;
             if (pType == Xmas12.Core.PressureType.Guage)
             {
-                config.RangeLower_kPa = config.RangeLower_kPa + 100;
-                config.RangeUpper_kPa = config.RangeUpper_kPa + 100;
+                rangeLower_kPa = rangeLower_kPa + 100;
+                rangeUpper_kPa = rangeUpper_kPa + 100;
             }
 
-            var Lrv = System.Math.Round(PressureUnit.ConvertFromKPa(config.RangeLower_kPa, unit), decimals);
-            var Urv = System.Math.Round(PressureUnit.ConvertFromKPa(config.RangeUpper_kPa, unit), decimals);
+            var Lrv = System.Math.Round(PressureUnit.ConvertFromKPa(rangeLower_kPa, unit), decimals);
+            var Urv = System.Math.Round(PressureUnit.ConvertFromKPa(rangeUpper_kPa, unit), decimals);
 
             // A bound at or beyond the range without setpoint limit is replaced by the limited
             // bound. For example, with LrvWithoutSetpointLimit 0, Lrv 5 and a configured lower

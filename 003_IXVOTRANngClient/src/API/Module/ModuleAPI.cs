@@ -220,7 +220,7 @@ namespace IXVOTRA.NngClient.API.Module
             para.StabilityValue = stabilityValue;
             para.StabilityUnitId = stabilityUnitId;
             para.StabilityTime = stabilityTime;
-            var receiv = ReqClient.SendAndReceive(MethodName.SetStability, para);
+            var receiv = ReqClient.SendAndReceive(MethodName.SetRangeStability, para);
             return ReqClient.AnalyzeBooleanMsg(receiv);
         }
 

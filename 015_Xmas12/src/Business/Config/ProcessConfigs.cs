@@ -41,7 +41,7 @@ namespace Xmas12.Business.Config
     {
         public bool Enable { get; set; }
         public UnitsType UnitsType { get; set; }
-        /// <summary>Height in m (METRIC) or ft.</summary>
+        /// <summary>Height in cm (METRIC) or in, as the head height screen enters it.</summary>
         public double Height { get; set; }
         /// <summary>Medium density in kg/m³ (METRIC) or lb/ft³.</summary>
         public double Density { get; set; } = 1000;
@@ -50,7 +50,7 @@ namespace Xmas12.Business.Config
         public Unit TemperatureUnit { get; set; }
         public double TemperatureValue { get; set; } = 20;
 
-        public double GetHeight_SI() => UnitsType == UnitsType.METRIC ? Height : Height * 0.3048;
+        public double GetHeight_SI() => UnitsType == UnitsType.METRIC ? Height / 100 : Height * 0.0254;
         public double GetDensity_SI() => UnitsType == UnitsType.METRIC ? Density : Density * 16.018463;
         public double GetGravity_SI() => UnitsType == UnitsType.METRIC ? Gravity : Gravity * 0.3048;
     }

@@ -9,5 +9,6 @@ namespace IXVOTRA.NngComm.BusinessModel.Module
         public string RangeText { get; set; }
         public int Decimals { get; set; }
         public NngFilter Filter { get; set; } = new NngFilter();
+        public NngMeasureStability Stability { get; set; } = new NngMeasureStability();
     }
 }
