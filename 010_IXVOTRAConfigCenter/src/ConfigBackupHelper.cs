@@ -134,10 +134,14 @@ namespace IXVOTRA.ConfigCenter
             CopyDirectory(ConfigDefine.ConfigPath_Current, ConfigDefine.ConfigPath_Last);
         }
 
+        /// <summary>Applies the reloaded settings to the running program (MPC.BLL sets it).</summary>
+        public static Action Reloaded { get; set; }
+
         private static void Reload()
         {
             MfrConfigManager.LoadProduct();
             UserConfigManager.LoadUser();
+            Reloaded?.Invoke();
         }
 
         private static string GetBackupFile(string name) => Path.Combine(ConfigDefine.ConfigPath_Backup, name + ConfigDefine.ConfigBackupSuffix);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using IXVOTRA.BLL.Controller;
 using IXVOTRA.BLL.Controller.Board;
@@ -67,6 +68,17 @@ namespace IXVOTRA.BLL.NngService
             ManualStepConfigHelper.LoadManualStepConfig();
             AutoStepConfigHelper.LoadAutoStepConfig();
             PersonalizationConfigHelper.LoadingPersonalizationConfig();
+            // A restore or factory reset applies what it reloads as the start does.
+            ConfigBackupHelper.Reloaded = () =>
+            {
+                var board = controller.Board;
+                foreach (var pm in board.InternalModules.Concat(board.ExternalModules).Append(board.ATMRefModule).Where(o => o?.IsOnline == true))
+                    ModuleConfigHelper.PressureModuleConfigLoading(pm, board);
+                ControllerConfigHelper.LoadCommonBoardFeatureConfig();
+                ControllerConfigHelper.LoadControlOptionConfig();
+                ControllerConfigHelper.LoadRangeSelectionConfig();
+                PersonalizationConfigHelper.LoadingPersonalizationConfig();
+            };
             SetProgress(50);
 
             ControllerPubService.Entity.InitializeService();

@@ -245,6 +245,7 @@ namespace IXVOTRA.BLL.NngService
                     DateTimeNow = dateTimeNow,
                     DateFormat = personalConfig.DateFormat,
                     TimeFormat = personalConfig.TimeFormat,
+                    TimeZoneName = Xmas12.OS.Linux.DateTimeUtil.TimeZoneId,
                 };
 
                 NngVolumeInfo volumeInfo = new NngVolumeInfo();

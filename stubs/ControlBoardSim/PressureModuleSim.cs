@@ -32,8 +32,8 @@ namespace ControlBoardSim
         public int Decimals { get; }
         public double ZeroOffset { get; private set; }
 
-        /// <summary>What the module reads: the pressure at its port, held inside its range, plus its zero offset.</summary>
-        public double Read() => Math.Max(Lrv, Math.Min(Urv, _Source())) + ZeroOffset;
+        /// <summary>What the module reads: the pressure at its port, over its range too, plus its zero offset.</summary>
+        public double Read() => _Source() + ZeroOffset;
 
         private void RestoreFactory()
         {

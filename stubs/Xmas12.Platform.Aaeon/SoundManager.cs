@@ -1,4 +1,7 @@
 // Stand-in for the panel PC's buzzer (a device): keeps the last prompt played and whether the alarm sounds.
+// From outside the process, the file over-range-alarm in the working directory is there while the alarm sounds.
+using System.IO;
+
 namespace Xmas12.Platform.Aaeon
 {
     public static class SoundManager
@@ -18,7 +21,14 @@ namespace Xmas12.Platform.Aaeon
             if (SwitchActionPromptEnable) LastPrompt = nameof(SwitchActionPrompt);
         }
 
-        public static void StartOverRangeAlarm() => IsOverRangeAlarming = OverRangeAlarmEnable;
-        public static void StopOverRangeAlarm() => IsOverRangeAlarming = false;
+        public static void StartOverRangeAlarm() => ShowAlarm(OverRangeAlarmEnable);
+        public static void StopOverRangeAlarm() => ShowAlarm(false);
+
+        private static void ShowAlarm(bool on)
+        {
+            IsOverRangeAlarming = on;
+            if (on) File.WriteAllText("over-range-alarm", string.Empty);
+            else File.Delete("over-range-alarm");
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace IXVOTRA.Tests
     public class SystemJobsTests(BackEndFixture backEnd)
     {
         static readonly string BackEndDir = Path.Combine(BackEndFixture.RepoRoot, "014_IXVOTRABLLNngService");
-        static readonly string BinDir = Path.Combine(BackEndDir, "bin", AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug", "net10.0");
+        internal static readonly string BinDir = Path.Combine(BackEndDir, "bin", AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug", "net10.0");
 
         static void Wait(Func<bool> done, string what) => Assert.True(BackEndFixture.WaitFor(done, 10), what);
 
@@ -236,7 +236,8 @@ namespace IXVOTRA.Tests
                 Assert.InRange((now - day.AddHours(6.5)).TotalSeconds, 0, 10);
                 Wait(() => SystemAPI.GetDateTime().DateTimeNow.Date == day, "clock published");
 
-                Assert.True(SystemAPI.SetTimeZone("Asia/Tokyo"));
+                Assert.True(SystemAPI.SetTimeZone("W. Europe Standard Time"));
+                Wait(() => SystemAPI.GetDateTime().TimeZoneName == "W. Europe Standard Time", "zone published");
                 Assert.False(SystemAPI.SetTimeZone("No/Such_Zone"));
             }
             finally
@@ -304,6 +305,30 @@ namespace IXVOTRA.Tests
                 PersonalizationAPI.SetVolumeValue(old);
                 File.Delete(Path.Combine(BackEndDir, "config", "Backup", name + ".MPCConfig"));
                 if (Directory.Exists(Path.Combine(BackEndDir, "config", "Backup", name))) Directory.Delete(Path.Combine(BackEndDir, "config", "Backup", name), true);
+            }
+        }
+
+        // A restore reaches the running controller: the restored head height shows in live data.
+        [Fact]
+        public void Restore_AppliesTheRestoredHeadHeight()
+        {
+            var backup = new NngConfigBackup { Name = "SysJobsHead-" + Guid.NewGuid().ToString("N")[..8], Role = PasswordRole.User };
+            try
+            {
+                Assert.True(ControllerAPI.SetHeightCorrection(true, true, 3, 1000, 9.80665, 20, TemperatureUnit.C.Id));
+                Wait(() => backEnd.Last.HeightCorrectionEnable && Math.Abs(backEnd.Last.HeightCorrectionValue) > 1, "head height set");
+                var saved = backEnd.Last.HeightCorrectionValue;
+                Assert.True(ConfigurationManagementAPI.ConfigBackup(backup));
+                Assert.True(ControllerAPI.SetHeightCorrection(true, true, 1, 1000, 9.80665, 20, TemperatureUnit.C.Id));
+                Wait(() => Math.Abs(backEnd.Last.HeightCorrectionValue - saved) > 1, "head height changed");
+                Assert.True(ConfigurationManagementAPI.ConfigRestore(backup));
+                Wait(() => Math.Abs(backEnd.Last.HeightCorrectionValue - saved) < 0.01, $"restored head {backEnd.Last.HeightCorrectionValue}, saved {saved}");
+            }
+            finally
+            {
+                ControllerAPI.SetHeightCorrection(false, true, 0, 1000, 9.80665, 20, TemperatureUnit.C.Id);
+                File.Delete(Path.Combine(BackEndDir, "config", "Backup", backup.Name + ".MPCConfig"));
+                if (Directory.Exists(Path.Combine(BackEndDir, "config", "Backup", backup.Name))) Directory.Delete(Path.Combine(BackEndDir, "config", "Backup", backup.Name), true);
             }
         }
 
@@ -389,6 +414,33 @@ namespace IXVOTRA.Tests
                 SystemAPI.ProcessDiagnosticUIStartOrStopEvent -= onToggle;
                 SystemAPI.ProcessDiagnosticUICloseEvent -= onClose;
             }
+        }
+    }
+
+    /// <summary>Job 15 on the gas board: the stand-in's pressure drives the low module (-100..700 kPa) past its range.</summary>
+    [Collection("GasBackEnd")]
+    public class GasSystemJobsTests(GasBackEndFixture backEnd)
+    {
+        [Fact]
+        public void OverPressure_FaultReachesWarningsAndUserLog_AlarmSounds()
+        {
+            var alarm = Path.Combine(SystemJobsTests.BinDir, "over-range-alarm");
+            var start = DateTime.Now.AddSeconds(-2);
+            try
+            {
+                Assert.True(ControllerAPI.SetTarget(900, PressureUnit.kPa.Id, PressureType.Gauge).IsSuccess);
+                Assert.True(ControllerAPI.SetControl().IsSuccess);
+                Assert.True(BackEndFixture.WaitFor(() => SystemAPI.GetLiveDiagnosisCollections()?.DiagnosisList.Any(d => d.ExceptionCode == 323) == true, 20), $"warning at {backEnd.Last.Value}");
+                Assert.True(SystemAPI.GetUsersDiagnosis().DiagnosisList.Any(d => d.ExceptionCode == 323 && d.ExceptionDateTime >= start));
+                Assert.True(File.Exists(alarm), "over-range alarm");
+            }
+            finally
+            {
+                ControllerAPI.SetVent();
+                BackEndFixture.WaitFor(() => Math.Abs(backEnd.Last.Value) < 1, 15);
+                ControllerAPI.SetMeasure();
+            }
+            Assert.True(BackEndFixture.WaitFor(() => !File.Exists(alarm), 5), "alarm stopped");
         }
     }
 }

@@ -12,13 +12,13 @@ namespace Xmas12.Diagnosis
         Fault = Level_4_Fault,
     }
 
-    /// <summary>Where an exception is logged: Major goes to the user's log too, LiveCaptureOnly is only shown live.</summary>
+    /// <summary>Where an exception goes: the raisers raise Error only, so every name reaches every reader (alarm, live list, user log).</summary>
     public enum ExceptionLogLevel
     {
         Error = 0,
-        Alarm = 1,
-        Major = 2,
-        LiveCaptureOnly = 3,
+        Alarm = Error,
+        Major = Error,
+        LiveCaptureOnly = Error,
     }
 
     /// <summary>One diagnosed fault: its code, message and parameters.</summary>

@@ -25,6 +25,7 @@ namespace Xmas12.Business.Pressure
         private readonly List<PressureFunctionalItem> _Items = new List<PressureFunctionalItem>();
         private PressureFunctionalItem _Selected;
         private bool _IsAutoRange;
+        private bool _IsOverRangeSounding;
 
         public PressureChannel(PressureModule.PressureModule module, bool isAutoRange) : base(module)
         {
@@ -104,6 +105,14 @@ namespace Xmas12.Business.Pressure
                 var fit = _Items.Where(i => !i.IsOverRange).OrderBy(i => i.InnerRange.Span_kPa).FirstOrDefault();
                 if (fit != null) _Selected = fit;
             }
+        }
+
+        /// <summary>The module's over-range alarm starts when its selected item reads past its range and stops when it is back.</summary>
+        internal void SoundOverRange(bool isOverRange)
+        {
+            if (isOverRange == _IsOverRangeSounding) return;
+            _IsOverRangeSounding = isOverRange;
+            (isOverRange ? Module.Sounds?.StartOverRangeAlarm : Module.Sounds?.StopOverRangeAlarm)?.Invoke();
         }
 
         /// <summary>Zeroes the module with offset (kPa).</summary>

@@ -103,6 +103,7 @@ namespace Xmas12.Business.Pressure
             double atm = VarMgr["Atm"].Value_kPa;
             double inInner = ToType(v, pType, InnerRange.PType, atm) - (InnerRange.IsAbsolute ? _AbsDelta_kPa : 0);
             IsOverRange = !double.IsNaN(inInner) && !InnerRange.Contains_kPa(inInner);
+            if (Channel?.SelectedPressureFunctionalItem == this) Channel.SoundOverRange(IsOverRange);
             double shown = ToType(inInner, InnerRange.PType, PType, atm);
             VarMgr["SensorTrimmed"].Value_kPa = shown;
             double pv = FuncMgr.Run(shown);
