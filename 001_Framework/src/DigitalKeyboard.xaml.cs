@@ -21,6 +21,7 @@ namespace Framework
         private readonly bool _isPassword;
         private readonly List<string> _passwords;
         private readonly string _passwordErrorMessage;
+        private readonly bool _enableEq;
         private readonly bool _isRange;
         private readonly AltitudeTipInfoType _tipType;
         private TextBox _editing;
@@ -36,17 +37,28 @@ namespace Framework
         public int MaxLength { get; set; }
 
         /// <summary>
-        /// Text or password entry: digits and points, no range. maxLength 0 is no limit.
+        /// Text or password entry: digits and points, no range. maxLength 0 is no limit. With validPws the entry is
+        /// masked and OK takes only one of them (warningTip otherwise); enableEq takes it as soon as it is typed.
         /// </summary>
-        public DigitalKeyboard(string title, string currentValue = "", int maxLength = 0, bool isSign = false, bool isPassword = false,
-            bool isShowPlainText = false, bool isAllowEmpty = false, List<string> passwords = null, bool isVerifyPassword = false, string passwordErrorMessage = null)
+        public DigitalKeyboard(string title, string currentValue = "", int maxLength = 0, bool isSign = false, bool enableOk = true,
+            bool isShowPlainText = false, bool isAllowEmpty = false, List<string> validPws = null, bool enableEq = false, string warningTip = null)
             : this(title, null, currentValue, -1, isSign, isAllowEmpty, AltitudeTipInfoType.Unknow, false)
         {
             MaxLength = maxLength;
-            _isPassword = isPassword && !isShowPlainText;
-            _passwords = isVerifyPassword ? passwords : null;
-            _passwordErrorMessage = passwordErrorMessage;
+            btnConfirm.IsEnabled = enableOk;
+            _isPassword = validPws != null && !isShowPlainText;
+            _passwords = validPws;
+            _enableEq = enableEq;
+            _passwordErrorMessage = warningTip;
             ShowValues();
+        }
+
+        /// <summary>
+        /// Password entry checked against passwordlist; showErrorInfo shows errInfo on a wrong one.
+        /// </summary>
+        public DigitalKeyboard(string title, string currentValue, int maxLength, bool isSign, bool enableOk, List<string> passwordlist, bool showErrorInfo, string errInfo)
+            : this(title, currentValue, maxLength, isSign, enableOk, false, false, passwordlist, false, showErrorInfo ? errInfo : string.Empty)
+        {
         }
 
         /// <summary>
@@ -120,6 +132,8 @@ namespace Framework
                 _text = text;
             txbMessage.Text = string.Empty;
             ShowValues();
+            if (_enableEq && _passwords != null && _passwords.Contains(_text))
+                Confirm_Click(this, null);
         }
 
         private void Input_GotFocus(object sender, RoutedEventArgs e)

@@ -152,8 +152,8 @@ namespace Framework
             }
             #endregion
 
-            // The door flag splits the stages. VentReady, VentFinish, VacReady, VacFinish and
-            // Finished act only while the door reads open. VentDisconnect and VacDisconnect act
+            // The door flag splits the stages. OpenWaiting, VentFinish, VacReady, VacFinish and
+            // OpenFinished act only while the door reads open. VentDisconnect and VacDisconnect act
             // only while it reads closed. A stage arriving under the other door state touches no
             // window here. The countdown and None cleanups further down still run whatever the
             // door state.
@@ -164,7 +164,7 @@ namespace Framework
                 {
                     case FrontDoorExecuteStage.None:
                         break;
-                    case FrontDoorExecuteStage.VentReady:
+                    case FrontDoorExecuteStage.OpenWaiting:
                         // This runs for every live-data packet, so each window is guarded by its
                         // field. A repeated stage leaves an already open window alone instead of
                         // stacking a new one. Dispatcher.Invoke is synchronous, so the live-data
@@ -230,11 +230,11 @@ namespace Framework
                             }
                         }));
                         break;
-                    case FrontDoorExecuteStage.Finished:
+                    case FrontDoorExecuteStage.OpenFinished:
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             // Which result window opens depends on ControllerAPI.IsLiquidControl
-                            // at the moment Finished arrives. The detection window is closed only
+                            // at the moment OpenFinished arrives. The detection window is closed only
                             // after the result window is shown.
                             if (ControllerAPI.IsLiquidControl)
                             {
@@ -341,9 +341,9 @@ namespace Framework
                 }
             }
 
-            // The countdown lives only during VentReady. Any other stage closes it, with the door
+            // The countdown lives only during OpenWaiting. Any other stage closes it, with the door
             // open or closed.
-            if (liveData.FrontDoorExecuteStage != FrontDoorExecuteStage.VentReady)
+            if (liveData.FrontDoorExecuteStage != FrontDoorExecuteStage.OpenWaiting)
             {
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {

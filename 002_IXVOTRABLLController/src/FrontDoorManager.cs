@@ -203,7 +203,7 @@ namespace IXVOTRA.BLL.Controller
                 }
 
                 #region 流程            
-                ExecuteStage = FrontDoorExecuteStage.Running;
+                ExecuteStage = FrontDoorExecuteStage.OpenVenting;
                 Progress = 5;
 
                 // This thread blocks until the task returns, so openings never overlap. The task
@@ -221,7 +221,7 @@ namespace IXVOTRA.BLL.Controller
                 #endregion
 
                 Progress = 100;
-                ExecuteStage = FrontDoorExecuteStage.Completed;
+                ExecuteStage = FrontDoorExecuteStage.OpenFinished;
 
                 var startTime = Environment.TickCount64;
 
@@ -237,7 +237,7 @@ namespace IXVOTRA.BLL.Controller
 
                 Progress = 0;
                 Progress = 100;
-                ExecuteStage = FrontDoorExecuteStage.Executed;
+                ExecuteStage = FrontDoorExecuteStage.CloseFinished;
             }
             ExecuteStage = FrontDoorExecuteStage.None;
         }

@@ -346,7 +346,7 @@ namespace IXVOTRA.BLL.Controller.Liquid
             if (frontDoorContext.Manager.WaitVentToFinished(30000, 30, frontDoorContext.ClosedEvents) == false)
                 return;
             SetVent();
-            frontDoorContext.SetExecuteStage(FrontDoorExecuteStage.WaitingVacuumRecover);
+            frontDoorContext.SetExecuteStage(FrontDoorExecuteStage.OpenAccumulatorChecking);
             // Accumulator check reports progress from the manager's current progress up to 100.
             LiquidBoard.CheckingAccumulator((int progress) => frontDoorContext.SetProgress(progress), frontDoorContext.Manager.Progress, 100, frontDoorContext.ClosedEvents, true);
         }

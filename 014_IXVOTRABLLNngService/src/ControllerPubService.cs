@@ -250,7 +250,7 @@ namespace IXVOTRA.BLL.NngService
             model.Decimals = ctrlr.Decimals;
             // A controller with no running status never reports stable, whatever IsControlStable
             // says.
-            if (ctrlr.Status == ControllerRunningStatus.None)
+            if (ctrlr.Status == ControllerRunningStatus.Unkown)
                 model.IsStabled = false;
             else
                 model.IsStabled = ctrlr.IsControlStable;
@@ -384,8 +384,8 @@ namespace IXVOTRA.BLL.NngService
             Xmas12.Core.PressureUnit fromUnit = AutoStepManager.Instance.RunningInfo.Option.RangeUnit as Xmas12.Core.PressureUnit;
             int decimals = ServiceManager.Controller.Decimals;
             // Previous and next points are filled only when step points exist and the run state is
-            // neither NONE nor UNKNOWN. Otherwise they keep their defaults.
-            if (AutoStepManager.Instance.RunningInfo.StepPoints.Count > 0 && AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Unkown && AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Unkown)
+            // neither Stopped nor Unkown. Otherwise they keep their defaults.
+            if (AutoStepManager.Instance.RunningInfo.StepPoints.Count > 0 && AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Stopped && AutoStepManager.Instance.RunningState != IXVOTRA.Common.Enum.AutoStepRunningState.Unkown)
             {
                 // This uses the zero-based index, so it must run before PointIndex is incremented
                 // at the end.

@@ -214,7 +214,7 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {
                 int progress = ServiceManager.Controller.Board.ControlExecutingProgress;
-                if (ServiceManager.Controller.Status == ControllerRunningStatus.None)
+                if (ServiceManager.Controller.Status == ControllerRunningStatus.Unkown)
                 {
                     result.IsFinish = progress >= 100;
                     result.IsSuccess = progress == 100;
@@ -253,7 +253,7 @@ namespace IXVOTRA.BLL.NngService
             if (ServiceManager.Controller.Board.IsLiquidControl)
             {
                 int progress = ServiceManager.Controller.Board.ControlExecutingProgress;
-                if (ServiceManager.Controller.Status == ControllerRunningStatus.None || ServiceManager.Controller.Status == ControllerRunningStatus.None)
+                if (ServiceManager.Controller.Status == ControllerRunningStatus.Unkown)
                 {
                     result.IsFinish = progress >= 100;
                     result.IsSuccess = progress == 100;

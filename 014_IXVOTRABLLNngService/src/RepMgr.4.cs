@@ -200,8 +200,8 @@ namespace IXVOTRA.BLL.NngService
             model.Medium = ServiceManager.Controller.Feature.Medium;
             model.CheckFrontDoor = ServiceManager.Controller.Feature.FrontDoor_CheckEnable;
             var option = ServiceManager.Controller.ControlOption.Clone();
-            // Any volume type other than ConstantVolume is reported as fixed. When the setting is
-            // written back, true always maps to FixedVolume, so another type does not survive a
+            // Any volume type other than Adaption is reported as fixed. When the setting is
+            // written back, true always maps to Manual, so another type does not survive a
             // read and write.
             model.VolumeTypeIsFixed = option.VolumeType != VesselVolumeType.Adaption;
             // The cast drops any fractional part, so 12.7 mL is reported as 12.

@@ -44,7 +44,7 @@ namespace IXVOTRA.BLL.NngService
 
         private static Xmas12.Core.CalibrationRole GetCalibrationRole(IXVOTRA.Common.Enum.NngCalibrationRole nngRole)
         {
-            // Every role other than OWNER maps to FACTORY.
+            // Every role other than User maps to FACTORY.
             return nngRole == IXVOTRA.Common.Enum.NngCalibrationRole.User ? Xmas12.Core.CalibrationRole.OWNER : Xmas12.Core.CalibrationRole.FACTORY;
         }
 

@@ -587,8 +587,8 @@ namespace IXVOTRA.BLL.NngService
             ControlOption control = ServiceManager.Controller.ControlOption.Clone();
             if (control != null)
             {
-                pressL = param.PressureLower;
-                pressU = param.PressureUpper;
+                pressL = XConvert.ToFloat(param.PressureLower);
+                pressU = XConvert.ToFloat(param.PressureUpper);
                 // The switch-test step is a tenth of the span. For example, a lower limit of 0 and
                 // an upper limit of 500 give a step of 50, in the same unit as the limits.
                 step = (pressU - pressL) * 0.1f;

@@ -19,7 +19,7 @@ namespace ControlBoardSim
         public const ushort ErrUnknownCommand = 1, ErrBadParameter = 2, ErrNoData = 107;
         private const byte Measure = 0, Control = 1, Vent = 2, SwitchTest = 4, Exhaust = 7, ManualControl = 8, Checking = 9; // ControllerRunningStatus.ProcessTest
         private const byte SupplyCal = 5, ValveCal = 6; // self calibration of the supply module / control valves
-        private const byte AccumulatorCheck = 8; // ControllerProcessTestType.Accumulator_Two
+        private const byte AccumulatorCheck = 105; // ControllerProcessTestType.AccumulatorChargingPressure_105
         private const double Atm = 101.325, PositiveSupply = 7500, VacuumSupply = -90;
 
         private readonly object _Lock = new object();

@@ -624,10 +624,10 @@ namespace IXVOTRA.BLL.Controller.Board
             // When IsStartControl is false no command is sent, result stays true, and only the
             // stored target is updated.
             bool result = true;
-            // A gauge target of zero under RunOnceFirst is reached by venting with
+            // A gauge target of zero under VentToZero is reached by venting with
             // ventSettingParam rather than by a control command.
             if (XMath.IsEqual(targetSetting.InternalTargetPressure_kPa, 0) && PressureType == PressureType.Gauge
-                && zeroPointCtrlStrategy == ZeroPointControlStrategy.RunOnceFirst)
+                && zeroPointCtrlStrategy == ZeroPointControlStrategy.VentToZero)
             {
                 //修改释放压力
                 if (targetSetting.IsStartControl)

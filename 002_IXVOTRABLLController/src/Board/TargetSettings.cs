@@ -34,7 +34,7 @@ namespace IXVOTRA.BLL.Controller.Board
         {
             InternalTargetPressure_kPa = double.NaN;    //一个比较特殊的数值: 表示强制跳过零点目标值判断挑战(软零点设定无效)
 
-            ZeroPointCtrlStrategy = ZeroPointControlStrategy.NothingDo;    //理论上应该是零点设定 无效时才应用该属性
+            ZeroPointCtrlStrategy = ZeroPointControlStrategy.ControlToZero;    //理论上应该是零点设定 无效时才应用该属性
 
             IsStartControl = true;  //开启控制 
 
@@ -57,10 +57,10 @@ namespace IXVOTRA.BLL.Controller.Board
         }
 
         /// <summary>
-        /// A shorthand using NothingDo with control started, the same values the parameterless
+        /// A shorthand using ControlToZero with control started, the same values the parameterless
         /// constructor uses.
         /// </summary>
-        public TargetSettings(double headHeightCorrectionValue_kPa, SlewRateOption slewRateOption) : this(headHeightCorrectionValue_kPa, ZeroPointControlStrategy.NothingDo, slewRateOption, true)
+        public TargetSettings(double headHeightCorrectionValue_kPa, SlewRateOption slewRateOption) : this(headHeightCorrectionValue_kPa, ZeroPointControlStrategy.ControlToZero, slewRateOption, true)
         {
 
         }

@@ -14,10 +14,6 @@ namespace IXVOTRA.BLL.Controller.Enums
         RunningWithSuspend = 11,
         RunningWithStopped = 12,
 
-        RunningWithoutDiscovered = 13,
-
-        Unconnected = Discovered, CONNECTED = Discovered, Connected = Initialized, INITIALIZED = Initialized,
-        Running = RunningWithStarted, SUBSTANTIVENESS = RunningWithStarted, SUSPENDED = RunningWithSuspend,
-        HINT = RunningWithStopped, DISCONNECTED = RunningWithoutDiscovered
+        RunningWithoutDiscovered = 13
     }
 }

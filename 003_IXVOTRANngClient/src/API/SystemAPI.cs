@@ -159,7 +159,6 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool GetHomeScreenState()
         {
-            // The home-screen state is read through the NeedShowHomeScreen request.
             NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetHomeScreenState);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
@@ -170,7 +169,6 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool GetLockScreenState()
         {
-            // The lock-screen state is read through the NeedLockScreen request.
             NngCommMsg response = ReqClient.SendAndReceive(MethodName.GetLockScreenState);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
@@ -499,8 +497,6 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool ResetPressureUnitsConfig()
         {
-            // The request name here is NngResetPressureUnitsConfig, which differs from the Get and
-            // Set pressure-unit request names.
             NngCommMsg response = ReqClient.SendAndReceive(MethodName.ResetPressureUnitsConfig);
             return ReqClient.AnalyzeBooleanMsg(response);
         }
@@ -735,8 +731,7 @@ namespace IXVOTRA.NngClient.API
                 SN = sn,
                 Model = mainModel
             };
-            // Despite the Get prefix, this sends a SetAuthorizationID request and returns whatever
-            // string the reply carries. The isExpire argument travels in the IsAuthorized field.
+            // Returns whatever string the reply carries. The isExpire argument travels in the IsAuthorized field.
             NngStringModel response = ReqClient.SendAndReceive(MethodName.GetAuthorizationIDCode, instance).GetNngModel<NngStringModel>();
             return response.StringValue;
         }
@@ -748,8 +743,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static string GetAuthorizationCode(string id)
         {
-            // As above, this issues a Set request, here SetAuthorizationCode, and hands back the
-            // string from the reply. The id is wrapped as a plain string model.
+            // Hands back the string from the reply. The id is wrapped as a plain string model.
             NngStringModel response = ReqClient.SendAndReceive(MethodName.GetAuthorizationID, new NngStringModel(id)).GetNngModel<NngStringModel>();
             return response.StringValue;
         }
@@ -1039,7 +1033,7 @@ namespace IXVOTRA.NngClient.API
         /// <returns></returns>
         public static bool SetExtendInterfaceOptionReset()
         {
-            // This sends ResetExtendInterfaceAll with no payload. No ExtendInterfaceType is given,
+            // This sends SetExtendInterfaceOptionReset with no payload. No ExtendInterfaceType is given,
             // so it cannot target a single board.
             NngCommMsg response = ReqClient.SendAndReceive(MethodName.SetExtendInterfaceOptionReset);
             return ReqClient.AnalyzeBooleanMsg(response);

@@ -229,7 +229,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             }
             
             if (ret)
-                ConnectionStatus = BoardConnectionStatus.Connected;
+                ConnectionStatus = BoardConnectionStatus.Initialized;
             return ret;
         }
 
@@ -246,7 +246,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         public override void SetFeature(XVersion firmwareVersion, XVersion hardwareVersion)
         {
             // A new feature object marks the board as unconnected until Initialize succeeds again.
-            ConnectionStatus = BoardConnectionStatus.Unconnected;
+            ConnectionStatus = BoardConnectionStatus.Discovered;
             LiquidFeature = new LiquidControlBoardFeature(firmwareVersion, hardwareVersion);
         }
 
@@ -467,7 +467,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
             StartControlTaskDaemon();
 
-            ConnectionStatus = BoardConnectionStatus.Running;
+            ConnectionStatus = BoardConnectionStatus.RunningWithStarted;
             return true;
         }
 
@@ -1302,8 +1302,8 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             bool result = Commands.GetProcessDiagnosticMessages((byte)processTestItem, out testResultMsg);
             if (result && !string.IsNullOrEmpty(testResultMsg))
             {
-                // Only Accumulator_Two extracts data from the message. The other items return the
-                // message unchanged.
+                // Only AccumulatorChargingPressure_105 extracts data from the message. The other
+                // items return the message unchanged.
                 switch (processTestItem)
                 {
                     case ControllerProcessTestType.Voltage_Current: break;
@@ -1313,7 +1313,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                     case ControllerProcessTestType.IplTesting: break;
                     case ControllerProcessTestType.ExternalTesting: break;
                     case ControllerProcessTestType.SolenoidValve: break;
-                    case ControllerProcessTestType.Accumulator_Two:
+                    case ControllerProcessTestType.AccumulatorChargingPressure_105:
                         {
                             int index;
                             int errorCode = 0;
@@ -1476,7 +1476,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
             for (int i = 1; i <= times; i++)
             {
-                if (StartProcessTest(ControllerProcessTestType.Accumulator_Two))
+                if (StartProcessTest(ControllerProcessTestType.AccumulatorChargingPressure_105))
                 {
                     int cnt = 0;
                     // This waits up to 10 × 200 ms for Checking with progress below 100. A
@@ -1511,7 +1511,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                     //执行结束，判断是否成功？
                     if (progress == 100 || i == times)
                     {
-                        GetProcessTestStatus(ControllerProcessTestType.Accumulator_Two, out string msg);
+                        GetProcessTestStatus(ControllerProcessTestType.AccumulatorChargingPressure_105, out string msg);
 
                         break;
                     }
@@ -1540,10 +1540,10 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             var ctrlTask = StartNewControlTask((ctrlTaskData) =>
             {
                 XResult result = XResult.Abort;
-                SetControlRunningStatus(ControllerRunningStatus.None, 0);
+                SetControlRunningStatus(ControllerRunningStatus.Unkown, 0);
                 bool rct = CheckingAccumulator((progress) =>
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.None, progress);
+                    SetControlRunningStatus(ControllerRunningStatus.Unkown, progress);
                     return ControlExecutingProgress;
                 }, 0, 100, new EventWaitHandle[] { ctrlTaskData.WaitEvent }, true, true);
 
@@ -1555,7 +1555,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 {
                     // 105 is the failure progress value used throughout this class, and 100 the
                     // success value.
-                    SetControlRunningStatus(ControllerRunningStatus.None, 105);
+                    SetControlRunningStatus(ControllerRunningStatus.Unkown, 105);
                     result = XResult.Failed_By_Execute;
                 }
 
@@ -1575,10 +1575,10 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             var ctrlTask = StartNewControlTask((ctrlTaskData) =>
             {
                 XResult result = XResult.Abort;
-                SetControlRunningStatus(ControllerRunningStatus.None, 0);
+                SetControlRunningStatus(ControllerRunningStatus.Unkown, 0);
                 bool rct = DoAuxiliaryliquidsuction((progress) =>
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.None, progress);
+                    SetControlRunningStatus(ControllerRunningStatus.Unkown, progress);
                     return ControlExecutingProgress;
                 }, new EventWaitHandle[] { ctrlTaskData.WaitEvent });
 
@@ -1588,7 +1588,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 }
                 else
                 {
-                    SetControlRunningStatus(ControllerRunningStatus.None, 105);
+                    SetControlRunningStatus(ControllerRunningStatus.Unkown, 105);
                     result = XResult.Failed_By_Execute;
                 }
 

@@ -370,7 +370,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             // 1. 达到ZeroTargetToleranceOfFS_Vent方式检查时仍然未达到目标，计时后判断排气异常；
             // 2. 压力降到设定值时，压力回升 PressureChangedValueOfFS_Vent
             bool wIsPressureDown = false, wIsPressureRise = false;
-            if (execParams.CtrlStatus == ControllerRunningStatus.Vacuum && execParams.Stable == false)
+            if (execParams.CtrlStatus == ControllerRunningStatus.Vent && execParams.Stable == false)
             {
                 // The fixed 0.5 kPa keeps small ranges from needing an almost exact zero. Example:
                 // 0.001 × 1000 kPa + 0.5 = 1.5 kPa.
@@ -390,7 +390,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
                         var wCheckValue = Math.Min(wMaxDeltaPressure, wPressureRiseValueOfFS_ventkPa);
 
-                        var wPressureDelta = execParams.Calculator.CalculatePeaktoPeakPressurekPa((int)Option.PressureChangedTimeSeconds, ControllerRunningStatus.Vacuum);
+                        var wPressureDelta = execParams.Calculator.CalculatePeaktoPeakPressurekPa((int)Option.PressureChangedTimeSeconds, ControllerRunningStatus.Vent);
 
                         if (wPressureDelta < wCheckValue)
                         {

@@ -161,7 +161,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             }
 
             if (ret)
-                ConnectionStatus = BoardConnectionStatus.INITIALIZED;
+                ConnectionStatus = BoardConnectionStatus.Initialized;
             return ret;
         }
 
@@ -173,8 +173,8 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
         public override void SetFeature(XVersion firmwareVersion, XVersion hardwareVersion)
         {
-            // Marks the board as connected; Initialize later advances this to INITIALIZED.
-            ConnectionStatus = BoardConnectionStatus.CONNECTED;
+            // Marks the board as connected; Initialize later advances this to Initialized.
+            ConnectionStatus = BoardConnectionStatus.Discovered;
             GasFeature = new GasControlBoardFeature(firmwareVersion, hardwareVersion);
         }
 
@@ -577,7 +577,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
             StartControlTaskDaemon();
 
-            ConnectionStatus = BoardConnectionStatus.SUBSTANTIVENESS;
+            ConnectionStatus = BoardConnectionStatus.RunningWithStarted;
             return true;
         }
 
@@ -598,7 +598,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
             _CommunicatingThread?.Join(100);
             _CommunicatingThread = null;
 
-            ConnectionStatus = BoardConnectionStatus.HINT;
+            ConnectionStatus = BoardConnectionStatus.RunningWithStopped;
             return true;
         }
 
@@ -608,7 +608,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         /// </summary>
         public override bool SuspendDaemon()
         {
-            ConnectionStatus = BoardConnectionStatus.SUSPENDED;
+            ConnectionStatus = BoardConnectionStatus.RunningWithSuspend;
             _SuspendEvent.Reset();
             return true;
         }
@@ -616,7 +616,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         public override bool ResumeDaemon()
         {
             _SuspendEvent.Set();
-            ConnectionStatus = BoardConnectionStatus.SUBSTANTIVENESS;
+            ConnectionStatus = BoardConnectionStatus.RunningWithStarted;
             return true;
         }
 
@@ -692,7 +692,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                     {
                         LogHelper.Error("Controller board is not connected");
                         _SuspendEvent.Reset();
-                        ConnectionStatus = BoardConnectionStatus.DISCONNECTED;
+                        ConnectionStatus = BoardConnectionStatus.RunningWithoutDiscovered;
                     }
                 }
 

@@ -87,7 +87,7 @@ namespace IXVOTRA.UI.ViewModels
                     }
                     SysCalibrationInfoInfoList.Add(new SysCalibrationModuleInfo()
                     {
-                        ID = item.Id.ToString(),
+                        ID = item.Id,
                         RangText = item.InnerRangText,
                         CalModuleType = item.PMType,
                         ModuleIndex = item.ModuleIndex,

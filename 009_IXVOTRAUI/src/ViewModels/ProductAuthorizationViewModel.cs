@@ -113,7 +113,7 @@ namespace IXVOTRA.UI.ViewModels
             //计算授权码
             var authorCode = SystemAPI.GetAuthorizationCode(IdentificationCode);
             List<string> pws = new List<string>() { authorCode, BootUpPassword };
-            DigitalKeyboard digitalKeyboard = new(languageResource["AuthorizationCode"], string.Empty, 0, false, false, false, false, passwords: pws, isVerifyPassword: true, passwordErrorMessage: warningTip);
+            DigitalKeyboard digitalKeyboard = new(languageResource["AuthorizationCode"], string.Empty, 0, false, enableOk: true, false, false, validPws: pws, enableEq: false, warningTip: warningTip);
             if (digitalKeyboard.ShowDialog().Value)
             {
                 SystemAPI.AuthorizeRemindDate();

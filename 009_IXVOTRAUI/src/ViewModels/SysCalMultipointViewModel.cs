@@ -581,7 +581,7 @@ namespace IXVOTRA.UI.ViewModels
                         IsShowReferModule = true;
                         ReferenceModuleInfoB = new SysCalibrationModuleInfo
                         {
-                            ID = item.Id.ToString(),
+                            ID = item.Id,
                             RangText = item.InnerRangText,
                             Lrv = item.Lrv,
                             Urv = item.Urv,
@@ -618,7 +618,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             return new SysCalibrationModuleInfo
             {
-                ID = nngPM.Id.ToString(),
+                ID = nngPM.Id,
                 RangText = nngPM.InnerRangText,
                 Lrv = nngPM.Lrv,
                 Urv = nngPM.Urv,

@@ -215,7 +215,7 @@ namespace IXVOTRA.UI.ViewModels
             var password = language["Password"].ToString();
             var passwordlist = SystemConfig.Instance.Passwords;
             var error = language["PasswordIsError"];
-            DigitalKeyboard passwowrdkeyboard = new(password, string.Empty, 0, false, true, passwords: passwordlist, isVerifyPassword: true, passwordErrorMessage: error);
+            DigitalKeyboard passwowrdkeyboard = new(password, string.Empty, 0, false, true, passwordlist: passwordlist, showErrorInfo: true, errInfo: error);
 
             var ret = passwowrdkeyboard.ShowDialog();
             strReturnValue = passwowrdkeyboard.ReturnValue;

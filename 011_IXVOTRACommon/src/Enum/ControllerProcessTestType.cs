@@ -31,6 +31,33 @@ namespace IXVOTRA.Common.Enum
 		LiquidSelfDiagnosis_121,
 		PumpTest_200 = 200,
 		Unknow,
-		Voltage_Current = 1, PressureSensor, PistonNoadTesting, IpmTesting, IplTesting, ExternalTesting, SolenoidValve, Accumulator_Two
+		/// <summary>
+		/// Board test of the supply voltages and currents.
+		/// </summary>
+		Voltage_Current = 1,
+		/// <summary>
+		/// Board test of the pressure sensors.
+		/// </summary>
+		PressureSensor,
+		/// <summary>
+		/// Board test of the piston with no load.
+		/// </summary>
+		PistonNoadTesting,
+		/// <summary>
+		/// Board test of the IPM pressure module.
+		/// </summary>
+		IpmTesting,
+		/// <summary>
+		/// Board test of the IPL pressure module.
+		/// </summary>
+		IplTesting,
+		/// <summary>
+		/// Board test of the external pressure module.
+		/// </summary>
+		ExternalTesting,
+		/// <summary>
+		/// Board test of the solenoid valves.
+		/// </summary>
+		SolenoidValve
 	}
 }

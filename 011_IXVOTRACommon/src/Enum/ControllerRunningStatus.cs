@@ -23,6 +23,9 @@ namespace IXVOTRA.Common.Enum
 		/// Jumps from 9 to 256 instead of taking the next number, 10.
 		/// </summary>
 		VirtualProcessTest = 256,
-		Vacuum = 10, ZeroCalibrating = 12, None = 13
+		/// <summary>
+		/// The board is setting its zero point; the zero returner output follows it.
+		/// </summary>
+		ZeroCalibrating = 12
 	}
 }

@@ -15,7 +15,25 @@ namespace IXVOTRA.Common.Enum
 		OpenFinished,
 		CloseAccumulatorChecking,
 		CloseFinished,
-		VentReady, VentFinish, VacReady, VacFinish, Finished, VentDisconnect, VacDisconnect,
-		Running = VacDisconnect + 1, Completed, Executed, WaitingVacuumRecover
+		/// <summary>
+		/// Venting is done with the door open; the detection window says so.
+		/// </summary>
+		VentFinish,
+		/// <summary>
+		/// The vacuum step is ready with the door open.
+		/// </summary>
+		VacReady,
+		/// <summary>
+		/// The vacuum step is done with the door open.
+		/// </summary>
+		VacFinish,
+		/// <summary>
+		/// The door closed after venting; the detection window says so.
+		/// </summary>
+		VentDisconnect,
+		/// <summary>
+		/// The door closed after the vacuum step; the detection and result windows close.
+		/// </summary>
+		VacDisconnect
 	}
 }

@@ -12,6 +12,29 @@ namespace IXVOTRA.Common.Enum
 		Percent,
 		Value,
 		Custom,
-		FormalAtmRef = Custom + 1, PostAtmRef, Datum, CombineSmallMode, CombineMediumMode, CombineLargeMode
+		/// <summary>
+		/// Manual step by a value, referred to the atmosphere before the step.
+		/// </summary>
+		FormalAtmRef,
+		/// <summary>
+		/// Manual step by a value, referred to the atmosphere after the step.
+		/// </summary>
+		PostAtmRef,
+		/// <summary>
+		/// Manual step from a datum value; shown like Value and Percent.
+		/// </summary>
+		Datum,
+		/// <summary>
+		/// Manual step combining small steps.
+		/// </summary>
+		CombineSmallMode,
+		/// <summary>
+		/// Manual step combining medium steps.
+		/// </summary>
+		CombineMediumMode,
+		/// <summary>
+		/// Manual step combining large steps.
+		/// </summary>
+		CombineLargeMode
 	}
 }

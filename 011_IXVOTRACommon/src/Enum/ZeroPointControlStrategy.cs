@@ -10,7 +10,13 @@ namespace IXVOTRA.Common.Enum
 	{
 		VentToZero,
 		ControlToZero,
+		/// <summary>
+		/// Zero handling tied to the related output; the default of the controller configuration.
+		/// </summary>
 		RelateOutput,
-		NothingDo, RunOnceFirst, Auto
+		/// <summary>
+		/// Automatic zero handling; the default of a new control option.
+		/// </summary>
+		Auto
 	}
 }

@@ -50,11 +50,11 @@ namespace Xmas12.Business
 
         protected BaseModule(string name)
         {
-            Id = Interlocked.Increment(ref s_NextId);
+            Id = Interlocked.Increment(ref s_NextId).ToString();
             Name = name;
         }
 
-        public int Id { get; }
+        public string Id { get; }
         public string Name { get; }
         /// <summary>Kind of module (its position name: IPMH, IPML, EPM, ATM ...); with SN it keys the module's stored settings.</summary>
         public string ModuleCategory => Name;

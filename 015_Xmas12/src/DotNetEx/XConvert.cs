@@ -37,14 +37,8 @@ namespace Xmas12.DotNetEx
             return ToString(lrv, decimals, true) + "~" + ToString(urv, decimals, true);
         }
 
-        /// <summary>Parses invariant or current-culture text; NaN when it is no number.</summary>
-        public static float ToFloat(string text)
-        {
-            if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ||
-                float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out v))
-                return v;
-            return float.NaN;
-        }
+        /// <summary>A number or invariant number text as float.</summary>
+        public static float ToFloat(object value) => Convert.ToSingle(value, CultureInfo.InvariantCulture);
     }
 
     public static class DoubleExtensions

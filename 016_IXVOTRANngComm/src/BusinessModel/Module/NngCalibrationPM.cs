@@ -7,7 +7,7 @@ namespace IXVOTRA.NngComm.BusinessModel.Module
     {
         public BoardPMType PMType { get; set; }
         public int ModuleIndex { get; set; }
-        public int Id { get; set; }
+        public string Id { get; set; }
         public string InnerRangText { get; set; }
         public string UnitText { get; set; }
         public int UnitID { get; set; }

@@ -243,7 +243,7 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
             {
                 // A PM missing from the list comes back as a new NngCalibrationPM. An Id that is
                 // null or empty counts as not fitted.
-                if (PM1.Id != 0)
+                if (!string.IsNullOrEmpty(PM1.Id))
                 {
                     if (PM1.Lrv <= calLrv && PM1.Urv >= calUrv)
                     {
@@ -254,7 +254,7 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
             }
             else if (pMType == BoardPMType.Controlling)
             {
-                if (PM3.Id != 0)
+                if (!string.IsNullOrEmpty(PM3.Id))
                 {
                     double forwardLrv = PM3.Lrv;
                     double forwardUrv = PM3.Urv;
@@ -263,7 +263,7 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
                         return BoardPMType.PMH;
                     }
                 }
-                else if (PM2.Id != 0)
+                else if (!string.IsNullOrEmpty(PM2.Id))
                 {
                     double backwardLrv = PM2.Lrv;
                     double backwardUrv = PM2.Urv;
