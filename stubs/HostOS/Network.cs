@@ -1,8 +1,11 @@
-// Stand-in for the host's network adapters: a wired "Ethernet" adapter and the WLAN adapter; settings
-// written here are kept and read back, nothing reaches this machine's network.
+// Stand-in for the host's network adapters: this machine's wired ones and the WLAN adapter (this machine's
+// wireless one, else its first wired one), each starting from its own MAC and addresses; settings written here
+// are kept and read back, nothing reaches this machine's network.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 
 namespace Xmas12.OS.Network
 {
@@ -20,16 +23,37 @@ namespace Xmas12.OS.Network
             public bool IsWireless, Dhcp = true;
         }
 
-        internal static readonly Dictionary<string, Adapter> Adapters = new Dictionary<string, Adapter>
-        {
-            ["Ethernet"] = new Adapter { Name = "Ethernet", Mac = "02-00-00-00-00-01", Ip = "192.168.1.100", Mask = "255.255.255.0", Gateway = "192.168.1.1" },
-            [WIFI.Wifi.InterfaceGuid.ToString()] = new Adapter { Name = WIFI.Wifi.InterfaceGuid.ToString(), Mac = "02-00-00-00-00-02", Ip = "192.168.1.101", Mask = "255.255.255.0", Gateway = "192.168.1.1", IsWireless = true },
-        };
+        internal static readonly Dictionary<string, Adapter> Adapters = FromThisMachine();
 
-        // What the DHCP server hands out: the adapter's first address.
+        // What the DHCP server hands out: the address the adapter had at start.
         private static readonly Dictionary<string, Adapter> Leases = Adapters.ToDictionary(kv => kv.Key, kv => new Adapter { Ip = kv.Value.Ip, Mask = kv.Value.Mask, Gateway = kv.Value.Gateway });
 
         public static event Action OnIPAddressChanged;
+
+        private static Dictionary<string, Adapter> FromThisMachine()
+        {
+            var found = new List<Adapter>();
+            foreach (var n in NetworkInterface.GetAllNetworkInterfaces())
+            {
+                if (n.OperationalStatus != OperationalStatus.Up || n.NetworkInterfaceType == NetworkInterfaceType.Loopback) continue;
+                var ip = n.GetIPProperties();
+                var v4 = ip.UnicastAddresses.FirstOrDefault(u => u.Address.AddressFamily == AddressFamily.InterNetwork);
+                if (v4 == null) continue;
+                found.Add(new Adapter
+                {
+                    Name = n.Name, Mac = string.Join("-", n.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2"))),
+                    Ip = v4.Address.ToString(), Mask = v4.IPv4Mask.ToString(),
+                    Gateway = ip.GatewayAddresses.FirstOrDefault(g => g.Address.AddressFamily == AddressFamily.InterNetwork)?.Address.ToString(),
+                    IsWireless = n.NetworkInterfaceType == NetworkInterfaceType.Wireless80211,
+                });
+            }
+            var adapters = found.Where(a => !a.IsWireless).ToDictionary(a => a.Name);
+            var wlan = found.FirstOrDefault(a => a.IsWireless) ?? found.FirstOrDefault();
+            var guid = WIFI.Wifi.InterfaceGuid.ToString();
+            if (wlan != null)
+                adapters[guid] = new Adapter { Name = guid, Mac = wlan.Mac, Ip = wlan.Ip, Mask = wlan.Mask, Gateway = wlan.Gateway, IsWireless = true };
+            return adapters;
+        }
 
         private readonly Adapter _A;
         private readonly Adapter _Lease;

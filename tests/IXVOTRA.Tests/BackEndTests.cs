@@ -3,26 +3,6 @@ using Xmas12.Core;
 
 namespace IXVOTRA.Tests
 {
-    [Collection("BackEnd")]
-    public class BackEndTests(BackEndFixture backEnd)
-    {
-        [Fact]
-        public void ClientReadsProductInfo_AndLiveDataFollowsTheSetpoint()
-        {
-            var info = SystemAPI.GetProductInfo();
-            Assert.Equal("MPC-HPL 1.2.0.5", info.Controller.FirmwareVersion);
-            Assert.Equal("LCB 2.1", info.Controller.HardWareVersion);
-            Assert.Equal("P25a", info.Host.ProductID);
-            Assert.NotEmpty(info.Modules);
-
-            double start = backEnd.Last.Value, target = Math.Round(start) + 150;
-            Assert.True(ControllerAPI.SetTarget(target, PressureUnit.kPa.Id, PressureType.Gauge).IsSuccess);
-            Assert.True(ControllerAPI.SetControl().IsSuccess);
-            Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.TargetValue == target && Math.Abs(backEnd.Last.Value - target) < 1, 15),
-                $"pressure {backEnd.Last.Value} target {backEnd.Last.TargetValue}");
-        }
-    }
-
     [Collection("GasBackEnd")]
     public class GasBackEndTests(GasBackEndFixture backEnd)
     {

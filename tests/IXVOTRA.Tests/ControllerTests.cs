@@ -77,7 +77,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void VesselVolume_OnlyCustomPassesTheVolume()
+        public void VesselVolume_OnlyManualPassesTheVolume()
         {
             Assert.Equal(250, VesselVolumeConverter.GetVolumeValue(VesselVolumeType.Manual, 250));
             Assert.Equal(0, VesselVolumeConverter.GetVolumeValue(VesselVolumeType.LessThan100mL, 250));

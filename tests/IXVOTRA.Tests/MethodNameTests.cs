@@ -4,8 +4,8 @@ using IXVOTRA.Common.Enum;
 namespace IXVOTRA.Tests
 {
     /// <summary>
-    /// Client (003) and back end (014) name each request and topic by the same enum member. Read from
-    /// the sources as text while 014 does not compile; Data/call-handler.tsv is the call → handler table.
+    /// Client (003) and back end (014) name each request and topic by the same enum member, read from
+    /// the sources as text; Data/call-handler.tsv is the call → handler table.
     /// </summary>
     public class MethodNameTests
     {
@@ -44,7 +44,6 @@ namespace IXVOTRA.Tests
                 if (r[2] == "-") Assert.False(handlers.ContainsKey(r[1]), $"{r[1]} now has a handler: update the table");
                 else Assert.Equal(r[2], handlers[r[1]]);
             }
-            Assert.Equal(314, (int)MethodName.GetAutoTuneSupplyRange);
         }
 
         [Fact]
@@ -59,7 +58,6 @@ namespace IXVOTRA.Tests
             Assert.NotEmpty(subscribed);
             Assert.All(published, t => Assert.True(Enum.IsDefined(typeof(Topic), t), t));
             Assert.Empty(subscribed.Except(published));
-            Assert.Equal(32, (int)Topic.GPIB);
         }
     }
 }

@@ -79,7 +79,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void ReqSend_WithoutServerFailsWithNngCode()
+        public void ReqDial_WithoutServerFailsWithNngCode()
         {
             var req = new Req();
             Assert.NotEqual(0, req.ReqDial("tcp://127.0.0.1:17499"));

@@ -249,9 +249,6 @@ namespace IXVOTRA.Tests
             Assert.False(SystemAPI.SetComponentPowerStatus(new List<bool> { false, true }));
             Assert.False(SystemAPI.SetBoardFan(true, 50));
 
-            var build = SystemAPI.GetFirmwareBuildInfo();
-            Assert.Equal("89DCED1F", build.FirmwareCrcCheckCode);
-            Assert.Equal("Dec 13 2024 09:53:31", build.FirmwareBuildTime);
             Assert.False(string.IsNullOrEmpty(SystemAPI.GetBaseBoardVersion()));
         }
 

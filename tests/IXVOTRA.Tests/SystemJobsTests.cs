@@ -1,4 +1,6 @@
 using System.IO.Ports;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel;
@@ -54,25 +56,30 @@ namespace IXVOTRA.Tests
             }
         }
 
+        // The host stand-in starts from this machine's own adapters; back on DHCP an adapter has its own address again.
         [Fact]
         public void Ethernet_StaticAddressIsKeptAndPublished_UnknownAdapterRefused()
         {
+            Wait(() => CommunicationAPI.NngEthernets?.Enthernets.Count > 0, "adapters published");
+            var name = CommunicationAPI.NngEthernets.Enthernets[0].AdapterName;
+            var own = NetworkInterface.GetAllNetworkInterfaces().First(n => n.Name == name).GetIPProperties().UnicastAddresses
+                .First(u => u.Address.AddressFamily == AddressFamily.InterNetwork).Address.ToString();
             bool changed = false;
             Action onChanged = () => changed = true;
             CommunicationAPI.OnIPAddressChanged += onChanged;
             try
             {
                 Assert.False(CommunicationAPI.SetEthernet(new NngSetEthernet { AdapterName = "NoSuchAdapter", IsSelectedDHCP = true }));
-                Assert.True(CommunicationAPI.SetEthernet(new NngSetEthernet { AdapterName = "Ethernet", IsSelectedDHCP = false, IPAddress = "10.1.2.3", SubnetMask = "255.255.0.0", Gateway = "10.1.0.1" }));
+                Assert.True(CommunicationAPI.SetEthernet(new NngSetEthernet { AdapterName = name, IsSelectedDHCP = false, IPAddress = "10.1.2.3", SubnetMask = "255.255.0.0", Gateway = "10.1.0.1" }));
                 Wait(() => changed, "OnIPAddressChanged");
-                Wait(() => CommunicationAPI.NngEthernets?.Enthernets.Any(e => e.AdapterName == "Ethernet" && !e.DhcpEnabled && e.IpAddress == "10.1.2.3" && e.SubnetMask == "255.255.0.0" && e.Gateway == "10.1.0.1") == true, "static address");
+                Wait(() => CommunicationAPI.NngEthernets?.Enthernets.Any(e => e.AdapterName == name && !e.DhcpEnabled && e.IpAddress == "10.1.2.3" && e.SubnetMask == "255.255.0.0" && e.Gateway == "10.1.0.1") == true, "static address");
             }
             finally
             {
                 CommunicationAPI.OnIPAddressChanged -= onChanged;
-                Assert.True(CommunicationAPI.SetEthernet(new NngSetEthernet { AdapterName = "Ethernet", IsSelectedDHCP = true }));
+                Assert.True(CommunicationAPI.SetEthernet(new NngSetEthernet { AdapterName = name, IsSelectedDHCP = true }));
             }
-            Wait(() => CommunicationAPI.NngEthernets.Enthernets.Any(e => e.AdapterName == "Ethernet" && e.DhcpEnabled && e.IpAddress == e.DhcpIpAddress), "back to DHCP");
+            Wait(() => CommunicationAPI.NngEthernets.Enthernets.Any(e => e.AdapterName == name && e.DhcpEnabled && e.IpAddress == own), "back to DHCP");
         }
 
         [Fact]

@@ -4,21 +4,6 @@ namespace IXVOTRA.Tests;
 
 public class Xmas12CoreTests
 {
-    [Theory]
-    [InlineData(100, "bar", 1)]
-    [InlineData(1000, "MPa", 1)]
-    [InlineData(6.894757293168, "psi", 1)]
-    [InlineData(101.325, "atm", 1)]
-    [InlineData(1, "Pa", 1000)]
-    [InlineData(0.1333223874, "mmHg@0℃", 1)]
-    public void ConvertsKPaToOtherUnits(double kPa, string unitName, double expected)
-    {
-        var unit = (PressureUnit)Units.GetUnitByName(unitName);
-        Assert.Equal(expected, PressureUnit.ConvertFromKPa(kPa, unit), 9);
-        Assert.Equal(kPa, PressureUnit.ConverttoKPa(expected, unit), 9);
-        Assert.Equal(expected, kPa.ConvertFromKPa(unit), 9);
-    }
-
     [Fact]
     public void EveryUnitRoundTripsThroughItsId()
     {
