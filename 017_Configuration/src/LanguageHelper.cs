@@ -16,8 +16,6 @@ namespace Configuration
         }
 
         public string this[string key] => key != null && _strings.TryGetValue(key, out string text) ? text : key;
-
-        internal bool Contains(string key) => _strings.ContainsKey(key);
     }
 
     /// <summary>

@@ -23,14 +23,6 @@ namespace Microsoft.Ink
 
     public class RecognitionAlternate
     {
-        private readonly string _text;
-
-        public RecognitionAlternate(string text)
-        {
-            _text = text;
-        }
-
-        public override string ToString() => _text;
     }
 
     public class RecognitionAlternates

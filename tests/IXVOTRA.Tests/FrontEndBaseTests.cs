@@ -52,8 +52,9 @@ public class FrontEndBaseTests
         }
         Assert.True(keys.Count > 300);
 
+        var shipped = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(root, "017_Configuration/config/languages/en-US.json")))!;
+        Assert.DoesNotContain(keys, k => !shipped.ContainsKey(k));
         LanguageResource english = LanguageHelper.GetCurrentLanguageResource();
-        Assert.DoesNotContain(keys, k => !english.Contains(k));
         Assert.Equal("Do you want to restart?", english["DoYouWantToRestart"]);
         Assert.Equal("NoSuchKey", english["NoSuchKey"]);
 

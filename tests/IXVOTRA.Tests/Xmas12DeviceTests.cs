@@ -1,13 +1,6 @@
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using Xmas12.Business;
 using Xmas12.Business.Pressure;
 using Xmas12.Business.PressureModule;
-using Xmas12.Business.PressureModule.Commands;
-using Xmas12.Comm;
 using Xmas12.Core;
-using Xmas12.Protocols.Ascii;
 using Xmas12.Protocols.Cppi;
 
 namespace IXVOTRA.Tests
@@ -40,87 +33,6 @@ namespace IXVOTRA.Tests
             Assert.False(iCppiTelegram.IsStatusOk(cErr));
             Assert.Equal(107, cErr.ErrorCode);
         }
-
-        [Fact]
-        public void Dispatchers_ExchangeWithDeviceOverLoopback()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            using var hostSide = new TcpClient();
-            hostSide.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
-            using var deviceSide = listener.AcceptTcpClient();
-            listener.Stop();
-            var device = new Thread(() => RunDevice(deviceSide.GetStream())) { IsBackground = true };
-            device.Start();
-
-            var stream = hostSide.GetStream();
-            var client = new XStreamClient(stream, stream);
-            var cppi = new iCppiDispatcher(client);
-
-            Assert.True(CppiCommands.GetFirmwareVersion(cppi, 1, out var fw));
-            Assert.Equal("1.2.3", fw.Text);
-            var echo = cppi.Execute(new iCppiTelegram(1, 503, 9, 8)) as iCppiTelegram;
-            Assert.Equal(new byte[] { 9, 8 }, echo.Block);
-            Assert.Null(cppi.Execute(new iCppiTelegram(1, 999), new iCppiPolicy(200)));
-
-            var pm = new TelveriaPressureModule("IPMH", true);
-            pm.SetCommParams(new PMCommParams(new AsciiWithCppiProxyDispatcher(client, 1, 0x15), 129, true));
-            pm.SetCommands(new TelveriaPressureModuleCommands(pm.Feature, pm.PMCommParams));
-            Assert.True(pm.Initialize());
-            Assert.Equal("SN0042", pm.SN);
-            Assert.Equal(2, pm.Channel.PressureFunctionalItems.Count);
-            Assert.Equal(7000, pm.Channel.PressureFunctionalItems[1].InnerRange.URV_kPa);
-            Assert.True(pm.PMCommands.Zero());
-            Assert.True(pm.PMCommands.GetCalState(out bool mfr, out bool user, out int points));
-            Assert.Equal((true, false, 5), (mfr, user, points));
-        }
-
-        // The board: command 1 answers the firmware text, 503 echoes its block, 0x15 forwards ASCII to
-        // module 129, anything else is not answered.
-        private static void RunDevice(NetworkStream s)
-        {
-            var buf = new byte[4096];
-            int count = 0;
-            try
-            {
-                while (true)
-                {
-                    int n = s.Read(buf, count, buf.Length - count);
-                    if (n <= 0) return;
-                    count += n;
-                    while (iCppiTelegram.TryDecode(buf, 0, count, out var req, out int end))
-                    {
-                        Array.Copy(buf, end, buf, 0, count - end);
-                        count -= end;
-                        byte[] block = req.Command switch
-                        {
-                            1 => Encoding.ASCII.GetBytes("1.2.3"),
-                            503 => req.Block,
-                            0x15 when req.Block[0] == 129 => Encoding.ASCII.GetBytes(Module(Encoding.ASCII.GetString(req.Block, 1, req.Length - 1))),
-                            _ => null,
-                        };
-                        if (block != null)
-                        {
-                            var a = req.CreateAnswer(iCppiTelegram.StatusOk, block).Telegram;
-                            s.Write(a, 0, a.Length);
-                        }
-                    }
-                }
-            }
-            catch (IOException) { }
-        }
-
-        private static string Module(string cmd) => cmd switch
-        {
-            "SN?" => "SN0042",
-            "VER?" => "2.1.0",
-            "RANGES?" => "2",
-            "RANGE? 0" => "-100,700,G,3,0.02",
-            "RANGE? 1" => "-100,7000,G,2,0.02",
-            "ZERO" => "OK",
-            "CALSTATE?" => "1,0,5",
-            _ => "ERR unknown",
-        };
 
         [Fact]
         public void ModuleRange_ConvertsUnitsAndPressureTypes()

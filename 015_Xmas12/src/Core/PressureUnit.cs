@@ -105,8 +105,6 @@ namespace Xmas12.Core
 
     public static class PressureUnitExtensions
     {
-        public static double ConvertFromKPa(this double value_kPa, PressureUnit unit) => PressureUnit.ConvertFromKPa(value_kPa, unit);
-
         public static double ConvertFromKPa(this float value_kPa, PressureUnit unit) => PressureUnit.ConvertFromKPa(value_kPa, unit);
 
         public static double ConverttoKPa(this double value, PressureUnit unit) => PressureUnit.ConverttoKPa(value, unit);

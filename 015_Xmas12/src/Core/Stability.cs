@@ -56,12 +56,6 @@ namespace Xmas12.Core
             }
         }
 
-        public void Reset()
-        {
-            lock (_Lock)
-                _Samples.Clear();
-        }
-
         private List<double> GetDwellValues()
         {
             lock (_Lock)

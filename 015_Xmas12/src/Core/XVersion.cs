@@ -16,8 +16,6 @@ namespace Xmas12.Core
 
         public XVersion() { }
 
-        public XVersion(string text) { Text = text; }
-
         public string Text
         {
             get => _Text;

@@ -50,8 +50,6 @@ namespace Xmas12.DotNetEx
     public static class DoubleExtensions
     {
         public static string ToString(this double value, int decimals, bool fixedDecimals) => XConvert.ToString(value, decimals, fixedDecimals);
-
-        public static string ToString(this float value, int decimals, bool fixedDecimals) => XConvert.ToString(value, decimals, fixedDecimals);
     }
 
     public static class XMath
@@ -106,15 +104,9 @@ namespace Xmas12.DotNetEx
 
         public static byte[] GetBytes(float value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
-        public static byte[] GetBytes(double value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
-
-        public static byte[] GetBytes(short value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
-
         public static byte[] GetBytes(ushort value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
         public static byte[] GetBytes(int value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
-
-        public static byte[] GetBytes(uint value, bool isLittleEndian = false) => Order(BitConverter.GetBytes(value), isLittleEndian);
 
         public static float ToSingle(byte[] value, int startIndex, bool isLittleEndian = false) => BitConverter.ToSingle(Slice(value, startIndex, 4, isLittleEndian), 0);
 

@@ -46,7 +46,6 @@ namespace Xmas12.Business.Pressure
         public override TPressureRange Range => _Selected.PRange;
         public bool IsMultirange => _Items.Count > 1;
         public bool IsOverRange => _Selected.IsOverRange;
-        public bool IsAutoRangeEnabled => _IsAutoRange;
 
         /// <summary>All items' ranges as one, in the selected item's unit and type.</summary>
         public TPressureRange UnionRange

@@ -69,8 +69,6 @@ namespace Xmas12.Business.Pressure
         public string RangeText => PRange.RangeText;
         public string RangeTextWithoutUnit => PRange.RangeTextWithoutUnit;
 
-        public double Value => VarMgr.Ref.PV.Value;
-
         /// <summary>True when the last reading (in the inner range's type) is outside the inner range.</summary>
         public bool IsOverRange { get; private set; }
 

@@ -111,8 +111,6 @@ namespace Xmas12.Business.ProcessFunctions
 
         public TareConfig Config { get; set; } = new TareConfig();
 
-        public bool Enable => Config.Enable;
-
         /// <summary>Tare in kPa (0 when disabled).</summary>
         public double TareValue_kPa => Config.Enable ? Config.TareValue : 0;
 
@@ -224,6 +222,5 @@ namespace Xmas12.Business.ProcessFunctions
         }
 
         public StabilityConfig GetStabilityConfig() => _Stability;
-        public void SetStabilityConfig(StabilityConfig config) => _Stability = config ?? new StabilityConfig();
     }
 }

@@ -17,7 +17,6 @@ namespace Xmas12.Protocols.Cppi
         public const int HeaderLength = 7;
         public const byte StatusOk = 0x00;
         public const byte StatusCError = 0x01;
-        public const byte StatusFailed = 0x02;
 
         public iCppiTelegram(byte address, ushort command, params byte[] block)
             : this(address, command, StatusOk, block)

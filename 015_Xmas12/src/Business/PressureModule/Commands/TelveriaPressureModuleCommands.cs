@@ -58,8 +58,6 @@ namespace Xmas12.Business.PressureModule.Commands
             return true;
         }
 
-        public bool GetPressure(out double value_kPa) => TryD(Query("P?"), out value_kPa);
-
         public bool Zero(double offset_kPa = 0) => Set(offset_kPa == 0 ? "ZERO" : $"ZERO {N(offset_kPa)}");
         public bool ABSZero(double value_kPa) => Set($"ABSZERO {N(value_kPa)}");
         public bool ResetZero() => Set("ZERORST");

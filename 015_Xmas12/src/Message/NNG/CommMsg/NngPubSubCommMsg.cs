@@ -14,8 +14,6 @@ namespace Xmas12.Message.NNG.CommMsg
         public SerializeType SerializeType { get; set; }
         public byte[] Data { get; set; }
 
-        public NngPubSubCommMsg() { }
-
         public NngPubSubCommMsg(string topic, byte[] data, SerializeType serializeType)
         {
             Topic = topic;

@@ -17,7 +17,6 @@ namespace Xmas12.Message.NNG.Common
         [DllImport(Lib)] internal static extern int nng_req0_open(out uint socket);
         [DllImport(Lib)] internal static extern int nng_pub0_open(out uint socket);
         [DllImport(Lib)] internal static extern int nng_sub0_open(out uint socket);
-        [DllImport(Lib)] internal static extern int nng_close(uint socket);
         [DllImport(Lib)] internal static extern void nng_closeall();
         [DllImport(Lib)] internal static extern int nng_listen(uint socket, string url, IntPtr listener, int flags);
         [DllImport(Lib)] internal static extern int nng_dial(uint socket, string url, IntPtr dialer, int flags);

@@ -36,9 +36,6 @@ namespace Xmas12.Message.NNG.Protocols
             return NngNative.nng_socket_set_ms(_socket, option, ms);
         }
 
-        /// <summary>Closes the socket: its listeners and dialers go, and the receive loop ends.</summary>
-        public int Close() => _openResult != 0 ? _openResult : NngNative.nng_close(_socket);
-
         protected int Listen(string uri)
         {
             if (_openResult != 0) return _openResult;
