@@ -1,6 +1,7 @@
 // Stand-in for the MaterialDesignThemes package, which is not served here: only the members the
 // front end calls, with the package's names. The theme dictionaries hold the brushes the XAML uses.
 using System.Windows;
+using System.Windows.Input;
 
 namespace MaterialDesignThemes.Wpf
 {
@@ -31,5 +32,10 @@ namespace MaterialDesignThemes.Wpf
             else
                 dictionaries[dictionaries.IndexOf(old)] = theme;
         }
+    }
+
+    public class DialogHost : System.Windows.Controls.ContentControl
+    {
+        public static readonly RoutedCommand CloseDialogCommand = new RoutedCommand(nameof(CloseDialogCommand), typeof(DialogHost));
     }
 }

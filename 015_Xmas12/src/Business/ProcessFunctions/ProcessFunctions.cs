@@ -222,5 +222,6 @@ namespace Xmas12.Business.ProcessFunctions
         }
 
         public StabilityConfig GetStabilityConfig() => _Stability;
+        public void SetStabilityConfig(StabilityConfig config) => _Stability = config ?? new StabilityConfig();
     }
 }
