@@ -1,5 +1,5 @@
 #!/bin/bash
-# Lays out the four programs as the launcher expects them: IXVOTRA beside bll/MPC.BLL.exe,
+# Lays out the four programs as the launcher expects them: MPC.exe beside bll/MPC.BLL.exe,
 # ui/MPC.UI.exe and remote/MPC.Remote.exe (the launcher's own paths).
 # usage: ./layout.sh [output folder, default out]
 set -e

@@ -1,6 +1,7 @@
 // Stand-in for the host's USB bus: nothing is plugged in until a test or tool calls Insert*/Remove*,
 // which raise the same events a real watcher would. From outside the process, a line "DeviceID|Product"
-// in the file usb-devices in the working directory plugs a device in; taking the line out removes it.
+// or "DeviceID|Product|serial port" in the file usb-devices in the working directory plugs a device in;
+// taking the line out removes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,7 @@ namespace Xmas12.OS.USB
         {
             public string DeviceID { get; set; }
             public string Product { get; set; }
+            public string PortName { get; set; }
         }
 
         public class UsbStorageCreatEventArgs : EventArgs
@@ -29,7 +31,7 @@ namespace Xmas12.OS.USB
 
         public static UsbDeviceWatcher Instance { get; } = new UsbDeviceWatcher();
 
-        internal readonly List<UsbDeviceStatusChangedEventArgs> Devices = new List<UsbDeviceStatusChangedEventArgs>();
+        public readonly List<UsbDeviceStatusChangedEventArgs> Devices = new List<UsbDeviceStatusChangedEventArgs>();
 
         private readonly HashSet<string> _FromFile = new HashSet<string>();
         private readonly System.Threading.Timer _FileWatch;
@@ -42,14 +44,14 @@ namespace Xmas12.OS.USB
         private void ReadDeviceFile()
         {
             var lines = System.IO.File.Exists("usb-devices") ? System.IO.File.ReadAllLines("usb-devices") : new string[0];
-            var now = lines.Select(l => l.Split('|')).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1]);
+            var now = lines.Select(l => l.Split('|')).Where(p => p.Length == 2 || p.Length == 3).ToDictionary(p => p[0]);
             foreach (var id in _FromFile.Where(id => !now.ContainsKey(id)).ToList())
             {
                 _FromFile.Remove(id);
                 RemoveDevice(id);
             }
             foreach (var kv in now.Where(kv => _FromFile.Add(kv.Key)))
-                InsertDevice(kv.Key, kv.Value);
+                InsertDevice(kv.Key, kv.Value[1], kv.Value.ElementAtOrDefault(2));
         }
 
         public event EventHandler<UsbStorageCreatEventArgs> OnUsbStorageInserted;
@@ -57,9 +59,9 @@ namespace Xmas12.OS.USB
         public event EventHandler<UsbDeviceStatusChangedEventArgs> OnUsbDeviceInserted;
         public event EventHandler<UsbDeviceStatusChangedEventArgs> OnUsbDeviceRemoved;
 
-        public void InsertDevice(string deviceId, string product)
+        public void InsertDevice(string deviceId, string product, string portName = null)
         {
-            var e = new UsbDeviceStatusChangedEventArgs { DeviceID = deviceId, Product = product };
+            var e = new UsbDeviceStatusChangedEventArgs { DeviceID = deviceId, Product = product, PortName = portName };
             lock (Devices) Devices.Add(e);
             OnUsbDeviceInserted?.Invoke(this, e);
         }
@@ -81,27 +83,5 @@ namespace Xmas12.OS.USB
 
         public void RemoveStorage(string pnpDeviceId) =>
             OnUsbStorageRemoved?.Invoke(this, new UsbStorageDeleteEventArgs { PNPDeviceID = pnpDeviceId });
-    }
-
-    /// <summary>A USB-GPIB adapter among the plugged-in devices, reached through a serial port.</summary>
-    public class UsbGPIBDevice
-    {
-        public string PortName { get; set; }
-        public string DeviceID { get; set; }
-        public string Product { get; set; }
-
-        public static UsbGPIBDevice GetAttachedGPIBDevice(string product) => Find(d => true, product);
-
-        public static UsbGPIBDevice GetAttachedGPIBDevice(string deviceId, string product) => Find(d => d.DeviceID == deviceId, product);
-
-        private static UsbGPIBDevice Find(Func<UsbDeviceWatcher.UsbDeviceStatusChangedEventArgs, bool> match, string product)
-        {
-            var devices = UsbDeviceWatcher.Instance.Devices;
-            lock (devices)
-            {
-                var d = devices.FirstOrDefault(o => match(o) && o.Product != null && o.Product.Contains(product));
-                return d == null ? null : new UsbGPIBDevice { PortName = "GPIB0", DeviceID = d.DeviceID, Product = d.Product };
-            }
-        }
     }
 }

@@ -9,7 +9,7 @@ namespace IXVOTRA.Tests
 {
     /// <summary>
     /// MPC.Remote started under Mono and Xvfb as the README starts it, with COM1 on a pseudo-terminal,
-    /// beside the started back end and the board stand-in: SCPI over TCP, UDP and serial.
+    /// beside the started back end and the board stand-in: SCPI over TCP, UDP, serial and GPIB.
     /// </summary>
     [Collection("BackEnd")]
     public class RemoteTests
@@ -54,6 +54,51 @@ namespace IXVOTRA.Tests
                 File.Delete(link);
                 File.Delete(Path.Combine(dir, "COM1"));
             }
+        }
+
+        // The adapter stand-in on /dev/ttyUSB0 (a name Mono lists), plugged into the host stand-in beside the back end.
+        [Fact]
+        public async Task BusIdnThroughTheGpibAdapterIsAnsweredByRemote()
+        {
+            var dir = RemoteDir();
+            var info = SystemAPI.GetProductInfo();
+            var root = BackEndFixture.RepoRoot;
+            var config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
+            var plug = Path.Combine(root, "014_IXVOTRABLLNngService", "bin", config, "net10.0", "usb-devices");
+            var link = Path.Combine(Path.GetTempPath(), "gpib-" + Guid.NewGuid().ToString("N"));
+            var socat = Process.Start("socat", $"pty,raw,echo=0,link=/dev/ttyUSB0 pty,raw,echo=0,link={link}");
+            Assert.True(BackEndFixture.WaitFor(() => File.Exists(link), 5));
+            var sim = Path.Combine(root, "stubs", "GpibAdapterSim", "bin", config, "net10.0", "GpibAdapterSim.dll");
+            var adapter = Process.Start(new ProcessStartInfo("dotnet", $"{sim} {link}") { RedirectStandardInput = true, RedirectStandardOutput = true });
+            var remote = StartRemote(dir);
+            try
+            {
+                File.WriteAllText(plug, "USB\\VID_3923&PID_709B\\01|GPIB-USB adapter|/dev/ttyUSB0\n");
+                // Asked again until Remote has set the adapter up and serves the port.
+                var answer = adapter.StandardOutput.ReadLineAsync();
+                var deadline = DateTime.Now.AddSeconds(60);
+                do adapter.StandardInput.WriteLine("*IDN?");
+                while (await Task.WhenAny(answer, Task.Delay(3000)) != answer && DateTime.Now < deadline);
+                Assert.True(answer.IsCompleted);
+                Assert.Equal($"{info.Host.FactoryName},{info.Host.Model},{info.Host.SN},{info.Host.FirmwareVersion}", await answer);
+            }
+            finally
+            {
+                File.Delete(plug);
+                remote.Kill(true);
+                adapter.Kill(true);
+                socat.Kill(true);
+                File.Delete(link);
+                File.Delete("/dev/ttyUSB0");
+            }
+        }
+
+        [Fact]
+        public void ModuleErrorReplyReachesTheCaller()
+        {
+            Assert.True(RemoteAPI.Forward(129, "P", out string result, out string reply));
+            Assert.Equal("ERR", result);
+            Assert.Equal("ERR unknown command", reply);
         }
 
         static string RemoteDir()

@@ -132,7 +132,7 @@ namespace IXVOTRA.Tests
             try
             {
                 Assert.Null(CommunicationAPI.GetGPIBInfo());
-                File.WriteAllText(plug, "USB\\VID_3923&PID_709B\\01|GPIB-USB adapter\n");
+                File.WriteAllText(plug, "USB\\VID_3923&PID_709B\\01|GPIB-USB adapter|/dev/ttyUSB0\n");
                 Wait(() => inserted != null, "GPIBInserted");
                 Assert.Equal("USB\\VID_3923&PID_709B\\01", inserted.DeviceID);
                 Assert.False(string.IsNullOrEmpty(inserted.PortName));

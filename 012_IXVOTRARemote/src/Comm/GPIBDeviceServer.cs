@@ -58,8 +58,7 @@ namespace IXVOTRA.Remote.Comm
                 var curSerialPort = SerialServer.SerialClient.Client;
                 curSerialPort.Handshake = Handshake.RequestToSend;
                 curSerialPort.DtrEnable = true;
-                curSerialPort.DiscardNull = false;
-                curSerialPort.ParityReplace = 0;
+                // DiscardNull and ParityReplace keep their defaults (no effect with Parity.None): their setters throw under Mono.
             }
             else
             {
@@ -120,8 +119,6 @@ namespace IXVOTRA.Remote.Comm
 
                 sp.Handshake = Handshake.RequestToSend;
                 sp.DtrEnable = true;
-                sp.DiscardNull = false;
-                sp.ParityReplace = 0;
             }
         }
 

@@ -26,7 +26,8 @@ namespace Xmas12.Business.PressureModule.Commands
         /// <summary>Sends cmd as is; result is "OK"/"ERR", response the module's answer.</summary>
         public bool ForwardCommand(string cmd, out string result, out string response)
         {
-            response = Query(cmd?.Trim() ?? string.Empty) ?? string.Empty;
+            var p = _CommParams;
+            response = p?.Dispatcher?.Execute(p.Address, cmd?.Trim() ?? string.Empty)?.Trim() ?? string.Empty;
             bool ok = response.Length > 0 && !response.StartsWith("ERR", StringComparison.Ordinal);
             result = ok ? "OK" : "ERR";
             return ok;
