@@ -21,6 +21,7 @@ namespace ControlBoardSim
         private const byte SupplyCal = 5, ValveCal = 6; // self calibration of the supply module / control valves
         private const byte AccumulatorCheck = 8; // ControllerProcessTestType.Accumulator_Two
         private const double Atm = 101.325, PositiveSupply = 7500, VacuumSupply = -90;
+        private const double PumpMax = 10000, PistonStroke = 60; // kPa the pump builds against a stopped piston; piston travel
 
         private readonly object _Lock = new object();
         private readonly bool _Gas;
@@ -31,6 +32,7 @@ namespace ControlBoardSim
         private string _SN = "CB24120001";
         private double _P, _StartP;                 // pressure at the board, kPa gauge
         private double _PumpP;                      // liquid pump source pressure, kPa: the pump output builds it
+        private double _PistonPos = 50;             // liquid booster piston position
         private byte _Status = Measure, _Progress = 100, _PType, _ModuleIndex;
         private bool _Auto = true;
         private float _Target, _SlewRate, _VentRate, _Volume, _AutoVent, _ExtVent, _VIn, _VOut, _Pwm, _FanPwm;
@@ -67,6 +69,9 @@ namespace ControlBoardSim
                 _ModulesStatus = 0x01 | 0x02 | 0x10; // IPMH, IPML, high barometer
             }
         }
+
+        /// <summary>The front door input, open while Program finds its door file.</summary>
+        public bool DoorOpen { get; set; }
 
         private PressureModuleSim CtrlModule => _Modules.TryGetValue((byte)(129 + _ModuleIndex), out var m) ? m : _Modules[129];
         private PressureModuleSim Baro => _Modules[_Gas ? (byte)134 : (byte)133];
@@ -107,7 +112,14 @@ namespace ControlBoardSim
                         _P = Math.Max(VacuumSupply, Math.Min(PositiveSupply, _P + (_VIn - _VOut) * _FastRate * dt));
                         break;
                 }
-                if (!_Gas) _PumpP += Math.Max(-1000 * dt, Math.Min(1000 * dt, _LiquidValves[4] * 2500 - _PumpP));
+                if (!_Gas)
+                {
+                    // The pump's flow moves the piston (VinH forward, VinL back) until it stops; only then does the pressure build.
+                    double pos = Math.Max(0, Math.Min(PistonStroke, _PistonPos + (_LiquidValves[2] > _LiquidValves[0] ? 20 : -20) * _LiquidValves[4] * _LiquidValves[5] * dt));
+                    bool build = _LiquidValves[4] > 0 && pos == _PistonPos;
+                    _PistonPos = pos;
+                    _PumpP += Math.Max(-2000 * dt, Math.Min(2000 * dt, (build ? PumpMax : 0) - _PumpP));
+                }
                 UpdateSwitch();
             }
         }
@@ -198,6 +210,7 @@ namespace ControlBoardSim
                 case 500:
                     if (b[0] != Measure && b[0] != Control && b[0] != Vent && b[0] != Exhaust) throw new CmdError(ErrBadParameter);
                     SetStatus(b[0] == Exhaust ? Vent : b[0]); // the liquid board reports its exhaust as venting
+                    if (_Status == Vent) _LiquidValveByte |= 1; // and opens the isolation valve
                     return Ok;
                 case 501: return new[] { _Status };
                 case 502: _Target = F(b, 0); _StartP = _P; return Ok;
@@ -316,11 +329,11 @@ namespace ControlBoardSim
             var l = new List<byte> { type, _Status, _Progress, (byte)(_ModuleIndex | (_Auto ? 0x80 : 0)), _ModulesStatus };
             l.AddRange(B(p));
             l.Add(_PType);
-            l.AddRange(B(p, _Target, (float)_PumpP, 600f, 50f, (float)ipmh.Read(), 0f, 0f, (float)Baro.Read()));
+            l.AddRange(B(p, _Target, (float)_PumpP, (float)(_LiquidValves[2] > 0 ? _PumpP : 600), (float)_PistonPos, (float)ipmh.Read(), 0f, 0f, (float)Baro.Read()));
             l.Add(2); // atmosphere from the internal high-precision barometer
             l.Add(SwitchByte);
             l.AddRange(B(_SwitchValue, _ExtVent));
-            l.AddRange(new byte[6]);
+            l.AddRange(new byte[] { (byte)(DoorOpen ? 1 : 0), 0, 0, 0, 0, 0 }); // exception bytes: bit 0 the front door
             switch (type)
             {
                 case 1: l.AddRange(B((float)(ipmh.Read() - ipmh.ZeroOffset), (float)(ipml.Read() - ipml.ZeroOffset), 600f, 600f)); break;
@@ -344,7 +357,7 @@ namespace ControlBoardSim
             var l = new List<byte> { type, _Status, _Progress, (byte)(_ModuleIndex | (_Auto ? 0x80 : 0)), _ModulesStatus, _PType };
             l.AddRange(B(_Target, InType(CtrlModule.Read()), InType(_Modules[129].Read()), InType(_Modules[130].Read()),
                 (float)_Modules[135].Read(), (float)_Modules[136].Read(), 0f, (float)Baro.Read(), _VIn, _VOut, _Pwm));
-            l.AddRange(new byte[] { _Valves, _Outputs, 0, SwitchByte });
+            l.AddRange(new byte[] { _Valves, _Outputs, (byte)(DoorOpen ? 1 : 0), SwitchByte }); // DI bit 0: the front door
             l.AddRange(B(_SwitchValue, _ExtVent));
             l.AddRange(new byte[6]);
             l.AddRange(B(_Pwm * 3000, 31.5f));

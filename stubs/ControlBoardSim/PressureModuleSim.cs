@@ -8,7 +8,7 @@ namespace ControlBoardSim
     {
         private const int FactoryRole = 2, UserRole = 0;
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-        private readonly Func<double> _Source;
+        private readonly Func<double> _Source, _Raw;
         private readonly Dictionary<int, SortedDictionary<int, (double Ref, double Value)>> _Cal = new();
         private readonly Dictionary<int, string> _CalDate = new();
         private readonly Dictionary<int, SortedDictionary<int, (double Ref, double Value)>> _Pending = new();
@@ -21,7 +21,8 @@ namespace ControlBoardSim
             Urv = urv;
             Absolute = absolute;
             Decimals = decimals;
-            _Source = source;
+            _Source = () => Calibrated(source());
+            _Raw = source;
             RestoreFactory();
         }
 
@@ -34,6 +35,19 @@ namespace ControlBoardSim
 
         /// <summary>What the module reads: the pressure at its port, held inside its range, plus its zero offset.</summary>
         public double Read() => Math.Max(Lrv, Math.Min(Urv, _Source())) + ZeroOffset;
+
+        private SortedDictionary<int, (double Ref, double Value)> Active => _Cal.TryGetValue(UserRole, out var u) ? u : _Cal.TryGetValue(FactoryRole, out var f) ? f : null;
+
+        /// <summary>The active calibration maps the sensor's reading onto the reference, linearly between its points.</summary>
+        private double Calibrated(double raw)
+        {
+            var p = Active?.Values.OrderBy(x => x.Value).ToList();
+            if (p == null || p.Count == 0) return raw;
+            int i = 1;
+            while (i < p.Count - 1 && raw > p[i].Value) i++;
+            if (p.Count == 1 || p[i].Value == p[i - 1].Value) return raw + p[0].Ref - p[0].Value;
+            return p[i - 1].Ref + (raw - p[i - 1].Value) * (p[i].Ref - p[i - 1].Ref) / (p[i].Value - p[i - 1].Value);
+        }
 
         private void RestoreFactory()
         {
@@ -70,8 +84,7 @@ namespace ControlBoardSim
                         if (r == FactoryRole) RestoreFactory();
                         return "OK";
                     case "CALSTATE?":
-                        var active = _Cal.ContainsKey(UserRole) ? _Cal[UserRole] : _Cal.TryGetValue(FactoryRole, out var f) ? f : null;
-                        return $"{(_Cal.ContainsKey(FactoryRole) ? 1 : 0)},{(_Cal.ContainsKey(UserRole) ? 1 : 0)},{active?.Count ?? 0}";
+                        return $"{(_Cal.ContainsKey(FactoryRole) ? 1 : 0)},{(_Cal.ContainsKey(UserRole) ? 1 : 0)},{Active?.Count ?? 0}";
                     case "CALDATE?": return _CalDate.TryGetValue(I(a[0]), out var date) ? date : "ERR not calibrated";
                     case "CALSTART": _Pending[I(a[0])] = new SortedDictionary<int, (double, double)>(); return "OK";
                     case "CALABORT": return _Pending.Remove(I(a[0])) ? "OK" : "ERR no calibration running";
@@ -90,7 +103,7 @@ namespace ControlBoardSim
                         return (_Pending.TryGetValue(I(a[0]), out var p2) ? p2.Count : _Cal.TryGetValue(I(a[0]), out var c2) ? c2.Count : 0).ToString(Inv);
                     case "CALPOINT":
                         if (!_Pending.TryGetValue(I(a[0]), out var p3)) return "ERR no calibration running";
-                        p3[I(a[1])] = (D(a[2]), Read());
+                        p3[I(a[1])] = (D(a[2]), _Raw());
                         return "OK";
                     case "CALDATA":
                         if (!_Pending.TryGetValue(I(a[0]), out var p4)) return "ERR no calibration running";

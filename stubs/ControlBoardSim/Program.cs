@@ -7,6 +7,7 @@
 //   dotnet ControlBoardSim.dll board [--gas] [--switch-at kPa] [--switch-hyst kPa]
 // --switch-at: gauge pressure at which the pressure switch input closes (default 500 kPa);
 // --switch-hyst: how far below it the input opens again (default 5 kPa).
+// The front door is open while a file named door-open exists beside the pty link.
 using System.Diagnostics;
 using System.Globalization;
 using Xmas12.Protocols.Cppi;
@@ -37,11 +38,13 @@ namespace ControlBoardSim
             }
 
             var board = new Board(gas, switchAt, switchHyst);
+            string doorFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path)), "door-open");
             var clock = Stopwatch.StartNew();
             double last = 0;
             using var timer = new Timer(_ =>
             {
                 double now = clock.Elapsed.TotalSeconds;
+                board.DoorOpen = File.Exists(doorFile);
                 board.Step(now - last);
                 last = now;
             }, null, 50, 50);

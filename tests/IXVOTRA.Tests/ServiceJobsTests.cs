@@ -78,7 +78,9 @@ namespace IXVOTRA.Tests
             Assert.True(ControllerAPI.SetControl().IsSuccess);
             Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.Value > 200, 15));
             Assert.True(ControllerAPI.SetExhaust());
-            Assert.True(BackEndFixture.WaitFor(() => Math.Abs(backEnd.Last.Value) < 1, 15), $"pressure {backEnd.Last.Value}");
+            // Pressure relief and valve aging wait for the liquid board's exhaust: Vent at 100 %.
+            Assert.True(BackEndFixture.WaitFor(() => ControllerAPI.GetLiveData() is var d && d.ControlStatus == ControllerRunningStatus.Vent
+                && d.ControlExecutinngProgress == 100 && Math.Abs(d.Value) < 1, 15), $"pressure {backEnd.Last.Value}");
             Assert.True(ControllerAPI.SetMeasure());
 
             bool wasChecking = SystemAPI.GetIsCheckFrontDoor();
@@ -91,6 +93,36 @@ namespace IXVOTRA.Tests
             finally
             {
                 SystemAPI.SetIsCheckFrontDoor(wasChecking);
+            }
+        }
+
+        [Fact]
+        public void PistonMaintenance_VentsReturnsPushesBothWaysAndVents()
+        {
+            // PistonMaintenanceViewModel: each phase's commands, then its goal in the live data; the goal is 80 % of IPML.
+            var pm = ControllerAPI.GetNngIPMLIPMH();
+            Assert.True(pm.IPML_IsOnline && pm.IPMH_IsOnline);
+            double limit = pm.IPML_MaxAbsValue_KPa * 0.8;
+            bool Reached(Func<NngComm.BusinessModel.Controller.LiquidCircuitInfo, bool> goal) =>
+                BackEndFixture.WaitFor(() => backEnd.Last.LiquidCircuitInfo is { } c && goal(c), 40);
+            Assert.True(ControllerAPI.EntryPistonMaintenance());
+            try
+            {
+                Assert.True(ControllerAPI.SetVent());
+                Assert.True(Reached(c => c.PMH_KPa < 30 && c.Viso));
+                Assert.True(ControllerAPI.SetBoosterReturn() && ControllerAPI.SetForwardStart());
+                Assert.True(Reached(c => c.Pin_KPa > limit), $"pin {backEnd.Last.LiquidCircuitInfo?.Pin_KPa}");
+                Assert.True(ControllerAPI.SetForwardPush());
+                Assert.True(Reached(c => c.Pctl_KPa > limit), $"pctl {backEnd.Last.LiquidCircuitInfo?.Pctl_KPa}");
+                Assert.True(ControllerAPI.SetReversePush() && ControllerAPI.SetForwardStart());
+                Assert.True(Reached(c => c.Pin_KPa > limit), $"pin {backEnd.Last.LiquidCircuitInfo?.Pin_KPa}");
+                Assert.True(ControllerAPI.SetVent());
+                Assert.True(Reached(c => c.PML_KPa < 30));
+            }
+            finally
+            {
+                ControllerAPI.ExitPistonMaintenance();
+                ControllerAPI.SetMeasure();
             }
         }
 

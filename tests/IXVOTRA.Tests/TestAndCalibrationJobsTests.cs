@@ -131,6 +131,16 @@ namespace IXVOTRA.Tests
             Assert.Equal("2025-03-04", ModuleAPI.GetCalDate(pmh, role));
             Assert.Equal("2025-03-04", ModuleAPI.GetCalDateWithoutRole(pmh)); // the user date wins
 
+            // SysCalMultipointViewModel records it where CalibrationRecordViewModel(User) reads.
+            var user = new NngCalibrationRecordType { Value = CalibrationRecordType.Module, IsMfr = false };
+            ModuleAPI.DeleteCalibrationRecords(user.IsMfr, user.Value);
+            var record = new NngCalibrationRecord { ID = "129", Name = "-100 ~ 100000 kPa", CalibrationDate = "2025-03-04" };
+            record.RecordType.Value = CalibrationRecordType.Module;
+            record.RecordType.IsMfr = role != CalibrationRole.User;
+            Assert.True(ModuleAPI.SaveCalibrationRecord(record));
+            Assert.Equal("2025-03-04", ModuleAPI.ReadCalibrationRecords(user).CalRecords.Single().CalibrationDate);
+            ModuleAPI.DeleteCalibrationRecords(user.IsMfr, user.Value);
+
             // Back to the factory calibration.
             Assert.True(ModuleAPI.Restore(pmh, role));
             Assert.False(ModuleAPI.GetCalState(pmh, role).User);

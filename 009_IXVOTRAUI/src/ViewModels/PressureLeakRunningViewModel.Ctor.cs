@@ -1,4 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
+using LiveChartsCore.SkiaSharpView.Painting;
+using SkiaSharp;
+using IXVOTRA.DataCenter.Data.DB;
 
 namespace IXVOTRA.UI.ViewModels
 {
@@ -11,6 +14,15 @@ namespace IXVOTRA.UI.ViewModels
         public PressureLeakRunningViewModel(PressureLeakTestInfo testInfo)
         {
             TestInfo = testInfo;
+            _TestTimeDatas = new List<DBPressureLeakTestPointData>();
+            _FrameStroke_Light = new SolidColorPaint(SKColors.Gray);
+            _FrameStroke_Dark = new SolidColorPaint(SKColors.DimGray);
+            _SeparatorsPaint_Light = new SolidColorPaint(SKColors.LightGray);
+            _SeparatorsPaint_Dark = new SolidColorPaint(SKColors.DimGray);
+            _LabelPaint_Light = new SolidColorPaint(SKColors.Black);
+            _LabelPaint_Dark = new SolidColorPaint(SKColors.White);
+            _LineStroke = new SolidColorPaint(SKColors.DodgerBlue, 2);
+            _SplitLineStroke = new SolidColorPaint(SKColors.Orange, 1);
             ZeroCommand = new RelayCommand(Zero);
             StartCommand = new RelayCommand(Start);
             StopCommand = new RelayCommand(Stop);

@@ -1,4 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
+using System.Diagnostics;
 
 namespace IXVOTRA.UI.ViewModels;
 
@@ -10,6 +11,11 @@ public partial class PressureSwitchRunningViewModel
     public PressureSwitchRunningViewModel(PressureSwitchTestInfo testInfo)
     {
         TestInfo = testInfo;
+        _Stopwatch = new Stopwatch();
+        _EachHighValues = new List<double>();
+        _EachLowValues = new List<double>();
+        _LiveData = new LiveData();
+        _TotalTestTimeLimit_Minute = 30;
         ZeroCommand = new RelayCommand(Zero);
         StartCommand = new RelayCommand(Start);
         StopCommand = new RelayCommand(Stop);

@@ -352,8 +352,7 @@ namespace IXVOTRA.UI.ViewModels
             }
 
             record.RecordType.Value = CalibrationRecordType.Module;
-            // The record type is always Factory. IsMfr marks every role other than Factory.
-            record.RecordType.IsMfr = Role != CalibrationRole.Factory;
+            record.RecordType.IsMfr = Role != CalibrationRole.User;
             record.CalibrationDate = date;
             record.ID = CalibrationModule.ID;
             record.Name = CalibrationModule.RangText;
