@@ -33,7 +33,7 @@ namespace ControlBoardSim
         public int Decimals { get; }
         public double ZeroOffset { get; private set; }
 
-        /// <summary>What the module reads: the pressure at its port, over its range too, plus its zero offset.</summary>
+        /// <summary>What the module reads: the pressure at its port after its calibration, over its range too, plus its zero offset.</summary>
         public double Read() => _Source() + ZeroOffset;
 
         private SortedDictionary<int, (double Ref, double Value)> Active => _Cal.TryGetValue(UserRole, out var u) ? u : _Cal.TryGetValue(FactoryRole, out var f) ? f : null;

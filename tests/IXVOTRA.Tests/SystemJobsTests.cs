@@ -322,11 +322,11 @@ namespace IXVOTRA.Tests
             var backup = new NngConfigBackup { Name = "SysJobsHead-" + Guid.NewGuid().ToString("N")[..8], Role = PasswordRole.User };
             try
             {
-                Assert.True(ControllerAPI.SetHeightCorrection(true, true, 3, 1000, 9.80665, 20, TemperatureUnit.C.Id));
+                Assert.True(ControllerAPI.SetHeightCorrection(true, true, 300, 1000, 9.80665, 20, TemperatureUnit.C.Id));
                 Wait(() => backEnd.Last.HeightCorrectionEnable && Math.Abs(backEnd.Last.HeightCorrectionValue) > 1, "head height set");
                 var saved = backEnd.Last.HeightCorrectionValue;
                 Assert.True(ConfigurationManagementAPI.ConfigBackup(backup));
-                Assert.True(ControllerAPI.SetHeightCorrection(true, true, 1, 1000, 9.80665, 20, TemperatureUnit.C.Id));
+                Assert.True(ControllerAPI.SetHeightCorrection(true, true, 100, 1000, 9.80665, 20, TemperatureUnit.C.Id));
                 Wait(() => Math.Abs(backEnd.Last.HeightCorrectionValue - saved) > 1, "head height changed");
                 Assert.True(ConfigurationManagementAPI.ConfigRestore(backup));
                 Wait(() => Math.Abs(backEnd.Last.HeightCorrectionValue - saved) < 0.01, $"restored head {backEnd.Last.HeightCorrectionValue}, saved {saved}");
