@@ -84,7 +84,7 @@ namespace IXVOTRA.BLL.AuthoriaztionManager
 
             for (int i = 0; i < dtList.Count(); i++)
             {
-                if (GetDateByNumber(i) != DateTime.MaxValue)
+                if (!IsInvalidDateTime(GetDateByNumber(i)))
                 {
                     SetDateAdd(i, res.Days);
                 }

@@ -391,7 +391,7 @@ namespace IXVOTRA.BLL.NngService
                 // The date and the milliseconds come from the current clock. Only hour, minute and
                 // second are replaced. The int to ushort casts wrap negative values rather than
                 // rejecting them.
-                var oldSystemTime = TimeUtil.DateTime2SystemTime(TimeUtil.GetLocalTime());
+                var oldSystemTime = TimeUtil.DateTime2SystemTime(System.DateTime.Now);
                 oldSystemTime.hour = (ushort)model.Hour;
                 oldSystemTime.minute = (ushort)model.Minute;
                 oldSystemTime.second = (ushort)model.Second;
@@ -412,7 +412,7 @@ namespace IXVOTRA.BLL.NngService
             if (model != null)
             {
                 // The current time of day is kept. Only year, month and day are replaced.
-                var oldSystemDate = TimeUtil.DateTime2SystemTime(TimeUtil.GetLocalTime());
+                var oldSystemDate = TimeUtil.DateTime2SystemTime(System.DateTime.Now);
                 newSystemDate.OldSystemDate.Year = oldSystemDate.year;
                 newSystemDate.OldSystemDate.Month = oldSystemDate.month;
                 newSystemDate.OldSystemDate.Day = oldSystemDate.day;

@@ -236,7 +236,7 @@ namespace IXVOTRA.BLL.NngService
                 var personalConfig = UserConfigManager.GetPersonalizationConfig();
                 // Local time is sent each second together with the user's formats, so subscribers
                 // can show a clock without keeping their own.
-                var dateTimeNow = Xmas12.OS.TimeUtil.GetLocalTime();
+                var dateTimeNow = DateTime.Now;
                 var dateFormat = personalConfig.DateFormat;
                 var timeFormat = personalConfig.TimeFormat;
 

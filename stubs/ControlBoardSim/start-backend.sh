@@ -1,6 +1,7 @@
 #!/bin/bash
 # Starts the back end MPC.BLL with this control-board stand-in on COM3, in the back end's build
-# output folder: socat links COM3 to "board", the stand-in serves "board", MPC.BLL runs in front.
+# output folder: socat links COM3 to "board", the stand-in serves "board", MPC.BLL runs in front
+# under libfaketime (package faketime).
 # usage: stubs/ControlBoardSim/start-backend.sh [--gas]   (CONFIGURATION=Release for a release build)
 root=$(cd "$(dirname "$0")/../.." && pwd)
 config=${CONFIGURATION:-Debug}
@@ -12,4 +13,7 @@ socat=$!
 dotnet "$root/stubs/ControlBoardSim/bin/$config/net10.0/ControlBoardSim.dll" board "$@" &
 sim=$!
 trap 'kill $sim $socat 2>/dev/null' EXIT
-./MPC.BLL
+# MPC.BLL alone runs under libfaketime: setting the date or time writes the offset (seconds) into "clock".
+echo +0 > clock
+arch=$(dpkg-architecture -qDEB_HOST_MULTIARCH 2>/dev/null || gcc -print-multiarch)
+LD_PRELOAD=/usr/lib/$arch/faketime/libfaketime.so.1 FAKETIME_TIMESTAMP_FILE="$PWD/clock" FAKETIME_NO_CACHE=1 ./MPC.BLL

@@ -1,39 +1,24 @@
-// Stand-in for the host clock and time zone: a set time is kept as an offset to this machine's clock.
+// Stand-in for the host clock and time zone: a set time moves this process's clock (libfaketime), not this machine's.
 using System;
+using System.Globalization;
+using System.IO;
 
 namespace Xmas12.OS
 {
-    public struct SystemTime
+    /// <summary>
+    /// Sets this process's clock. MPC.BLL runs under libfaketime (start-backend.sh): the offset to
+    /// this machine's clock, in seconds, is kept in the file FAKETIME_TIMESTAMP_FILE names.
+    /// </summary>
+    public static class HostClock
     {
-        public ushort year, month, dayOfWeek, day, hour, minute, second, milliseconds;
-    }
-
-    public static class TimeUtil
-    {
-        private static TimeSpan _Offset = TimeSpan.Zero;
-
-        public static DateTime GetLocalTime() => DateTime.Now + _Offset;
-
-        public static SystemTime DateTime2SystemTime(DateTime t) => new SystemTime
+        public static bool SetLocalTime(DateTime t)
         {
-            year = (ushort)t.Year, month = (ushort)t.Month, dayOfWeek = (ushort)t.DayOfWeek, day = (ushort)t.Day,
-            hour = (ushort)t.Hour, minute = (ushort)t.Minute, second = (ushort)t.Second, milliseconds = (ushort)t.Millisecond
-        };
-
-        public static DateTime SystemTime2DateTime(SystemTime t) =>
-            new DateTime(t.year, t.month, t.day, t.hour, t.minute, t.second, t.milliseconds);
-
-        public static bool SetLocalTime(SystemTime t)
-        {
-            try
-            {
-                _Offset = SystemTime2DateTime(t) - DateTime.Now;
-                return true;
-            }
-            catch (ArgumentOutOfRangeException)
-            {
-                return false;
-            }
+            var file = Environment.GetEnvironmentVariable("FAKETIME_TIMESTAMP_FILE");
+            if (string.IsNullOrEmpty(file)) return false;
+            double offset = double.Parse(File.ReadAllText(file), CultureInfo.InvariantCulture);
+            offset += (t.ToUniversalTime() - DateTime.UtcNow).TotalSeconds;
+            File.WriteAllText(file, offset.ToString("+0.###;-0.###", CultureInfo.InvariantCulture));
+            return true;
         }
     }
 

@@ -10,7 +10,7 @@ namespace IXVOTRA.Tests
 {
     /// <summary>
     /// MPC.BLL started once as the README starts it (stubs/ControlBoardSim/start-backend.sh: socat,
-    /// the board stand-in, MPC.BLL), reached through NngClient as the screens reach it.
+    /// the board stand-in, MPC.BLL under libfaketime), reached through NngClient as the screens reach it.
     /// </summary>
     public class BackEndFixture : IDisposable
     {

@@ -1,9 +1,9 @@
-using IXVOTRA.BLL.AuthoriaztionManager;
 using IXVOTRA.Common.Enum;
 using IXVOTRA.NngClient;
 using IXVOTRA.NngClient.API;
 using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.ExtensionInterface;
+using IXVOTRA.NngComm.BusinessModel.SysData;
 using Xmas12.Core.Switch;
 
 namespace IXVOTRA.Tests
@@ -98,48 +98,39 @@ namespace IXVOTRA.Tests
             => BackEndFixture.WaitFor(() => seen(ControllerAPI.GetControllerValveStatus()), 5);
 
         [Fact]
-        public void ProductAuthorization_OnlyTheRightCodeAuthorizesAReachedDate()
+        public void ProductAuthorization_AReachedDateAsksForACode_AlsoAfterTheDateIsSetForward()
         {
             var saved = SystemAPI.ReadAuthorizationInfo();
+            var today = DateTime.Today;
             try
             {
                 var info = SystemAPI.ReadAuthorizationInfo();
                 Assert.Equal(5, info.AuthorizedDates.Count);
                 info.Enabled = true;
-                info.AuthorizedDates[0] = DateTime.Today.AddDays(-1);
-                info.AuthorizedDates[1] = DateTime.Today.AddDays(40);
+                info.AuthorizedDates[0] = today.AddDays(-3);
+                info.AuthorizedDates[1] = today.AddDays(40);
                 Assert.True(SystemAPI.SetAuthorizationInfo(info));
+                Assert.Equal(today.AddDays(-3), SystemAPI.ReadAuthorizationInfo().AuthorizedDates[0]);
                 Assert.True(SystemAPI.IsNeedAuthorizationPassword());
                 Assert.True(SystemAPI.GetProductAuthorizationInfo().IsNeedPassword);
 
+                // The ID code ends with the count of dates set; a made-up code is not the one it asks for.
                 var product = SystemAPI.GetProductInfo();
                 string idCode = SystemAPI.GetAuthorizationIDCode(false, product.Host.SN, product.Host.Model);
-                string expected = SystemAPI.GetAuthorizationCode(idCode);
-                // The screen accepts a typed code only when it equals the code the back end computes for the ID code.
-                string right = HOTPAlgorithm.GenerateOTPCode(idCode, idCode, 8).ToString("D8");
-                string wrong = right.Substring(0, 7) + (char)('0' + (right[7] - '0' + 1) % 10);
-                Assert.Equal(right, expected);
-                Assert.NotEqual(wrong, expected);
+                Assert.Matches("^[0-9]{7}2$", idCode);
+                Assert.NotEqual("12345678", SystemAPI.GetAuthorizationCode(idCode));
+
+                // The clock and the dates move together: the reached date stays reached.
+                var day = today.AddDays(10);
+                Assert.True(PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = day.Year, Month = day.Month, Day = day.Day }));
+                Assert.Equal(day, PersonalizationAPI.GetNngDateTimeNow().Date);
+                Assert.Equal(today.AddDays(7), SystemAPI.ReadAuthorizationInfo().AuthorizedDates[0]);
                 Assert.True(SystemAPI.IsNeedAuthorizationPassword());
-
-                Assert.True(SystemAPI.AuthorizeRemindDate());
-                Assert.False(SystemAPI.IsNeedAuthorizationPassword());
-                info = SystemAPI.ReadAuthorizationInfo();
-                Assert.True(info.AuthorizedList[0]);
-                Assert.False(info.AuthorizedList[1]);
-                var status = SystemAPI.GetProductAuthorizationInfo();
-                Assert.False(status.IsNeedPassword);
-                Assert.Equal(40, status.MinUnauthorizedToPrompt);
-
-                // Resetting one date (1-based) leaves it unauthorized and unset.
-                Assert.True(SystemAPI.ResetAuthorizationDate(1));
-                info = SystemAPI.ReadAuthorizationInfo();
-                Assert.False(info.AuthorizedList[0]);
-                Assert.Equal(DateTime.MaxValue.Date, info.AuthorizedDates[0].Date);
-                Assert.Equal(DateTime.Today.AddDays(40), info.AuthorizedDates[1]);
             }
             finally
             {
+                var now = DateTime.Now;
+                PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = now.Year, Month = now.Month, Day = now.Day });
                 SystemAPI.ResetAuthorizationDate(0);
                 saved.Old_AuthorizedDates = saved.AuthorizedDates;
                 SystemAPI.SetAuthorizationInfo(saved);

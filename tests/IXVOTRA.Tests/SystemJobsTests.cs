@@ -219,9 +219,8 @@ namespace IXVOTRA.Tests
             }
         }
 
-        // The host clock stand-in keeps the set date and time; the clock the screens show follows it.
-        // The date goes back, then forward again: a change moves the authorization dates with it, and
-        // ones never set (saved as 9999-12-31) cannot move ahead.
+        // The host clock stand-in moves the back end's clock to the set date and time; the clock the
+        // screens show follows it. The date goes back, then forward again.
         [Fact]
         public void DateTimeAndTimeZone_AreSetOnTheHostClock()
         {
