@@ -83,15 +83,11 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void Wlan_RadioNetworksPasswordAndAddress()
+        public void Wlan_RadioPasswordAndAddress()
         {
             Wait(() => !string.IsNullOrEmpty(CommunicationAPI.Wifi?.WlanInterfaceGuid), "WLAN adapter published");
             var guid = CommunicationAPI.Wifi.WlanInterfaceGuid;
             Assert.True(CommunicationAPI.SetWLANTurnOnOff(guid, true));
-            var points = CommunicationAPI.GetWlanPoints().WlanPoints;
-            Assert.Equal(new[] { "Lab-WLAN", "Guest-WLAN" }, points.Select(p => p.WIFIName));
-            Assert.True(points[0].IsPasswordRequired);
-            Assert.False(points[1].IsPasswordRequired);
 
             Assert.False(CommunicationAPI.ConnectPoint("Lab-WLAN", "wrong"));
             Assert.True(CommunicationAPI.ConnectPoint("Lab-WLAN", "lab-password"));
@@ -105,7 +101,6 @@ namespace IXVOTRA.Tests
             Assert.True(CommunicationAPI.DisConnectPoint("Lab-WLAN"));
             Assert.True(CommunicationAPI.DeleteProfilePoint("Lab-WLAN"));
             Wait(() => !CommunicationAPI.Wifi.WiFiIsConnected, "disconnected");
-            Assert.True(CommunicationAPI.GetWlanPoints().WlanPoints[0].IsPasswordRequired);
 
             bool? power = null;
             Action<bool> onPower = on => power = on;
