@@ -26,8 +26,7 @@ namespace Xmas12.Business.PressureModule.Commands
         /// <summary>Sends cmd as is; result is "OK"/"ERR", response the module's answer.</summary>
         public bool ForwardCommand(string cmd, out string result, out string response)
         {
-            var p = _CommParams;
-            response = p?.Dispatcher?.Execute(p.Address, cmd?.Trim() ?? string.Empty)?.Trim() ?? string.Empty;
+            response = Execute(cmd?.Trim() ?? string.Empty) ?? string.Empty;
             bool ok = response.Length > 0 && !response.StartsWith("ERR", StringComparison.Ordinal);
             result = ok ? "OK" : "ERR";
             return ok;
@@ -116,12 +115,17 @@ namespace Xmas12.Business.PressureModule.Commands
             return true;
         }
 
-        private string Query(string cmd)
+        /// <summary>The module's answer as it is, ERR included.</summary>
+        private string Execute(string cmd)
         {
             var p = _CommParams;
-            if (p?.Dispatcher == null) return null;
-            var answer = p.Dispatcher.Execute(p.Address, cmd);
-            return answer == null || answer.StartsWith("ERR", StringComparison.Ordinal) ? null : answer.Trim();
+            return p?.Dispatcher?.Execute(p.Address, cmd)?.Trim();
+        }
+
+        private string Query(string cmd)
+        {
+            var answer = Execute(cmd);
+            return answer == null || answer.StartsWith("ERR", StringComparison.Ordinal) ? null : answer;
         }
 
         private bool Set(string cmd) => Query(cmd) == "OK";
