@@ -71,6 +71,9 @@ namespace IXVOTRA.Tests
     [CollectionDefinition("BackEnd")]
     public class BackEndCollection : ICollectionFixture<BackEndFixture> { }
 
+    /// <summary>A back end of its own for a class that moves its clock: a clock set back holds its timers until it catches up.</summary>
+    public class ClockBackEndFixture() : BackEndFixture("");
+
     [CollectionDefinition("GasBackEnd")]
     public class GasBackEndCollection : ICollectionFixture<GasBackEndFixture> { }
 }

@@ -130,46 +130,6 @@ namespace IXVOTRA.Tests
             => BackEndFixture.WaitFor(() => seen(ControllerAPI.GetControllerValveStatus()), 5);
 
         [Fact]
-        public void ProductAuthorization_AReachedDateAsksForACode_AlsoAfterTheDateIsSetForward()
-        {
-            var saved = SystemAPI.ReadAuthorizationInfo();
-            var today = DateTime.Today;
-            try
-            {
-                var info = SystemAPI.ReadAuthorizationInfo();
-                Assert.Equal(5, info.AuthorizedDates.Count);
-                info.Enabled = true;
-                info.AuthorizedDates[0] = today.AddDays(-3);
-                info.AuthorizedDates[1] = today.AddDays(40);
-                Assert.True(SystemAPI.SetAuthorizationInfo(info));
-                Assert.Equal(today.AddDays(-3), SystemAPI.ReadAuthorizationInfo().AuthorizedDates[0]);
-                Assert.True(SystemAPI.IsNeedAuthorizationPassword());
-                Assert.True(SystemAPI.GetProductAuthorizationInfo().IsNeedPassword);
-
-                // The ID code ends with the count of dates set; a made-up code is not the one it asks for.
-                var product = SystemAPI.GetProductInfo();
-                string idCode = SystemAPI.GetAuthorizationIDCode(false, product.Host.SN, product.Host.Model);
-                Assert.Matches("^[0-9]{7}2$", idCode);
-                Assert.NotEqual("12345678", SystemAPI.GetAuthorizationCode(idCode));
-
-                // The clock and the dates move together: the reached date stays reached.
-                var day = today.AddDays(10);
-                Assert.True(PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = day.Year, Month = day.Month, Day = day.Day }));
-                Assert.Equal(day, PersonalizationAPI.GetNngDateTimeNow().Date);
-                Assert.Equal(today.AddDays(7), SystemAPI.ReadAuthorizationInfo().AuthorizedDates[0]);
-                Assert.True(SystemAPI.IsNeedAuthorizationPassword());
-            }
-            finally
-            {
-                var now = DateTime.Now;
-                PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = now.Year, Month = now.Month, Day = now.Day });
-                SystemAPI.ResetAuthorizationDate(0);
-                saved.Old_AuthorizedDates = saved.AuthorizedDates;
-                SystemAPI.SetAuthorizationInfo(saved);
-            }
-        }
-
-        [Fact]
         public void ExtensionInterface_OptionsModesTestAndReset()
         {
             try
@@ -308,6 +268,50 @@ namespace IXVOTRA.Tests
                 ScreenCheckAPI.AudioTestHandler -= audio;
                 ScreenCheckAPI.LightTestHandler -= light;
                 ScreenCheckAPI.TouchTestHandler -= touch;
+            }
+        }
+    }
+
+    /// <summary>Job 17 moves the back end's clock: it runs on a back end of its own.</summary>
+    public class ProductAuthorizationTests : IClassFixture<ClockBackEndFixture>
+    {
+        [Fact]
+        public void ProductAuthorization_AReachedDateAsksForACode_AlsoAfterTheDateIsSetForward()
+        {
+            var saved = SystemAPI.ReadAuthorizationInfo();
+            var today = DateTime.Today;
+            try
+            {
+                var info = SystemAPI.ReadAuthorizationInfo();
+                Assert.Equal(5, info.AuthorizedDates.Count);
+                info.Enabled = true;
+                info.AuthorizedDates[0] = today.AddDays(-3);
+                info.AuthorizedDates[1] = today.AddDays(40);
+                Assert.True(SystemAPI.SetAuthorizationInfo(info));
+                Assert.Equal(today.AddDays(-3), SystemAPI.ReadAuthorizationInfo().AuthorizedDates[0]);
+                Assert.True(SystemAPI.IsNeedAuthorizationPassword());
+                Assert.True(SystemAPI.GetProductAuthorizationInfo().IsNeedPassword);
+
+                // The ID code ends with the count of dates set; a made-up code is not the one it asks for.
+                var product = SystemAPI.GetProductInfo();
+                string idCode = SystemAPI.GetAuthorizationIDCode(false, product.Host.SN, product.Host.Model);
+                Assert.Matches("^[0-9]{7}2$", idCode);
+                Assert.NotEqual("12345678", SystemAPI.GetAuthorizationCode(idCode));
+
+                // The clock and the dates move together: the reached date stays reached.
+                var day = today.AddDays(10);
+                Assert.True(PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = day.Year, Month = day.Month, Day = day.Day }));
+                Assert.Equal(day, PersonalizationAPI.GetNngDateTimeNow().Date);
+                Assert.Equal(today.AddDays(7), SystemAPI.ReadAuthorizationInfo().AuthorizedDates[0]);
+                Assert.True(SystemAPI.IsNeedAuthorizationPassword());
+            }
+            finally
+            {
+                var now = DateTime.Now;
+                PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = now.Year, Month = now.Month, Day = now.Day });
+                SystemAPI.ResetAuthorizationDate(0);
+                saved.Old_AuthorizedDates = saved.AuthorizedDates;
+                SystemAPI.SetAuthorizationInfo(saved);
             }
         }
     }

@@ -224,34 +224,6 @@ namespace IXVOTRA.Tests
         // The host clock stand-in moves the back end's clock to the set date and time; the clock the
         // screens show follows it. The date goes back, then forward again.
         [Fact]
-        public void DateTimeAndTimeZone_AreSetOnTheHostClock()
-        {
-            var today = DateTime.Now.Date;
-            try
-            {
-                var day = today.AddDays(-3);
-                Assert.True(PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = day.Year, Month = day.Month, Day = day.Day }));
-                Assert.True(PersonalizationAPI.SetSystemTime(new NngSystemTime { Hour = 6, Minute = 30, Second = 0 }));
-                var now = PersonalizationAPI.GetNngDateTimeNow();
-                Assert.Equal(day, now.Date);
-                Assert.InRange((now - day.AddHours(6.5)).TotalSeconds, 0, 10);
-                Wait(() => SystemAPI.GetDateTime().DateTimeNow.Date == day, "clock published");
-
-                Assert.True(SystemAPI.SetTimeZone("W. Europe Standard Time"));
-                Wait(() => SystemAPI.GetDateTime().TimeZoneName == "W. Europe Standard Time", "zone published");
-                Assert.False(SystemAPI.SetTimeZone("No/Such_Zone"));
-            }
-            finally
-            {
-                var now = DateTime.Now;
-                PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = now.Year, Month = now.Month, Day = now.Day });
-                PersonalizationAPI.SetSystemTime(new NngSystemTime { Hour = now.Hour, Minute = now.Minute, Second = now.Second });
-                SystemAPI.SetTimeZone(TimeZoneInfo.Local.Id);
-            }
-            Assert.Equal(today, PersonalizationAPI.GetNngDateTimeNow().Date);
-        }
-
-        [Fact]
         public void StartLogo_IsCopiedFromTheLogoFolder_MissingOneRefused()
         {
             var resources = Path.Combine(BackEndDir, "resources");
@@ -442,6 +414,40 @@ namespace IXVOTRA.Tests
                 ControllerAPI.SetMeasure();
             }
             Assert.True(BackEndFixture.WaitFor(() => !File.Exists(alarm), 5), "alarm stopped");
+        }
+    }
+
+    /// <summary>Job 13's clock moves the back end's clock: it runs on a back end of its own.</summary>
+    public class SystemClockTests : IClassFixture<ClockBackEndFixture>
+    {
+        static void Wait(Func<bool> done, string what) => Assert.True(BackEndFixture.WaitFor(done, 10), what);
+
+        [Fact]
+        public void DateTimeAndTimeZone_AreSetOnTheHostClock()
+        {
+            var today = DateTime.Now.Date;
+            try
+            {
+                var day = today.AddDays(-3);
+                Assert.True(PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = day.Year, Month = day.Month, Day = day.Day }));
+                Assert.True(PersonalizationAPI.SetSystemTime(new NngSystemTime { Hour = 6, Minute = 30, Second = 0 }));
+                var now = PersonalizationAPI.GetNngDateTimeNow();
+                Assert.Equal(day, now.Date);
+                Assert.InRange((now - day.AddHours(6.5)).TotalSeconds, 0, 10);
+                Wait(() => SystemAPI.GetDateTime().DateTimeNow.Date == day, "clock published");
+
+                Assert.True(SystemAPI.SetTimeZone("W. Europe Standard Time"));
+                Wait(() => SystemAPI.GetDateTime().TimeZoneName == "W. Europe Standard Time", "zone published");
+                Assert.False(SystemAPI.SetTimeZone("No/Such_Zone"));
+            }
+            finally
+            {
+                var now = DateTime.Now;
+                PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = now.Year, Month = now.Month, Day = now.Day });
+                PersonalizationAPI.SetSystemTime(new NngSystemTime { Hour = now.Hour, Minute = now.Minute, Second = now.Second });
+                SystemAPI.SetTimeZone(TimeZoneInfo.Local.Id);
+            }
+            Assert.Equal(today, PersonalizationAPI.GetNngDateTimeNow().Date);
         }
     }
 }
