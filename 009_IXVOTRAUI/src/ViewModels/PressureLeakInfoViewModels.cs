@@ -13,7 +13,7 @@ namespace IXVOTRA.UI.ViewModels
 {
     /// <summary>
     /// Shows a saved leak test over four pages; StartTest closes with true so the caller runs it
-    /// again with the same settings.
+    /// again with the same settings, Browse lists the test's points stored under its id.
     /// </summary>
     public class PressureLeakTestInfoViewModel : WindowViewModelBase
     {
@@ -23,13 +23,15 @@ namespace IXVOTRA.UI.ViewModels
         public PagingConfig PagingConfig { get => _PagingConfig; set => SetProperty(ref _PagingConfig, value); }
 
         public ICommand StartTestCommand { get; private set; }
+        public ICommand BrowseCommand { get; private set; }
         public ICommand SlideFlipUpCommand { get; private set; }
         public ICommand SlideFlipDownCommand { get; private set; }
 
-        public PressureLeakTestInfoViewModel(PressureLeakTestInfo testInfo)
+        public PressureLeakTestInfoViewModel(PressureLeakTestInfo testInfo, string id)
         {
             TestInfo = testInfo;
             StartTestCommand = new RelayCommand(() => RaiseCloseRequest(true));
+            BrowseCommand = new RelayCommand(() => new PressureLeakBrowseWindow(new PressureLeakBrowseViewModel(TestInfo, id)).ShowDialog());
             SlideFlipUpCommand = new RelayCommand(() => PagingConfig.PageNumber = PagingConfig.PageNumber <= 1 ? PagingConfig.PageCount : PagingConfig.PageNumber - 1);
             SlideFlipDownCommand = new RelayCommand(() => PagingConfig.PageNumber = PagingConfig.PageNumber >= PagingConfig.PageCount ? 1 : PagingConfig.PageNumber + 1);
             PagingConfig = new PagingConfig(1, 1, (pageNumber) => PagingConfig.PageNumber = pageNumber);

@@ -91,7 +91,7 @@ namespace IXVOTRA.UI.ViewModels
                     return;
                 }
                 info.Init();
-                ShowTestInfoWindow(info);
+                ShowTestInfoWindow(info, item.ID);
                 return;
             }
             item.IsChecked = !item.IsChecked;
@@ -204,9 +204,9 @@ namespace IXVOTRA.UI.ViewModels
             ItemList = list;
         }
 
-        private void ShowTestInfoWindow(PressureLeakTestInfo testInfo)
+        private void ShowTestInfoWindow(PressureLeakTestInfo testInfo, string id)
         {
-            var view = new PressureLeakTestInfoWindow(new PressureLeakTestInfoViewModel(testInfo));
+            var view = new PressureLeakTestInfoWindow(new PressureLeakTestInfoViewModel(testInfo, id));
             if (view.ShowDialog() == true)
             {
                 ShowRunInfoWindow(new PressureLeakTestInfo() { RunInfo = testInfo.RunInfo, SaveInfo = testInfo.SaveInfo });
