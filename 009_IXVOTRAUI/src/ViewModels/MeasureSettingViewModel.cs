@@ -227,6 +227,7 @@ namespace IXVOTRA.UI.ViewModels
             EditHeadHeightCorrectionCommand = new RelayCommand(EditHeadHeightCorrection);
             EditFilteringCommand = new RelayCommand(EditFiltering);
             EditTareCommand = new RelayCommand(EditTare);
+            EditStabilityCommand = new RelayCommand(EditStability);
             SelectSwitchTypeCommand = new RelayCommand<string>(SelectSwitchType);
 
             // 获取测量信息
@@ -486,6 +487,19 @@ namespace IXVOTRA.UI.ViewModels
             }
         }
 
+        /// <summary>
+        /// 设置稳定性
+        /// </summary>
+        private void EditStability()
+        {
+            MeasureStabilityWindow window = new MeasureStabilityWindow();
+            if (window.ShowDialog() == true)
+            {
+                // 更新
+                GetRangeInfo(_RangeId);
+            }
+        }
+
         public IRelayCommand<string> SelectSwitchTypeCommand { get; private set; }
         /// <summary>
         /// 选择压力开关类型
@@ -617,6 +631,10 @@ namespace IXVOTRA.UI.ViewModels
         /// 设置去皮
         /// </summary>
         public ICommand EditTareCommand { get; private set; }
+        /// <summary>
+        /// 设置稳定性
+        /// </summary>
+        public ICommand EditStabilityCommand { get; private set; }
         #endregion
         #endregion
     }
