@@ -53,6 +53,7 @@ namespace IXVOTRA.UI.ViewModels
                     SystemShowSettings.Add(new ShowSetting() { Name = language["AccumulatorMaintenance"], Icon = "accumulatorInflation_SysSet_DrawingImage", SettingPageCommand = SettingPageCommand.OpenAccumulatorInflation });
                 }
                 SystemShowSettings.Add(new ShowSetting() { Name = language["AuxiliaryAspiration"], Icon = "auxiliaryAspiration_SysSet_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance, CommandParameter = "AuxiliaryAspiration" });
+                SystemShowSettings.Add(new ShowSetting() { Name = language["LiquidCircuitExhaust"], Icon = "liquidCircuitExhaust_SysSet_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance, CommandParameter = "LiquidCircuitExhaust" });
                 SystemShowSettings.Add(new ShowSetting() { Name = language["DiagnoseTest"], Icon = "diagnoseTest_SysSet_DrawingImage", SettingPageCommand = SettingPageCommand.OpenMaintenance_DiagnoseTest });
             }
             else
@@ -76,6 +77,8 @@ namespace IXVOTRA.UI.ViewModels
                     }
                     else if (Equals(obj.CommandParameter, "AuxiliaryAspiration"))
                         AuxiliaryAspiration();
+                    else if (Equals(obj.CommandParameter, "LiquidCircuitExhaust"))
+                        LiquidCircuitExhaust();
                     break;
                 case SettingPageCommand.MaintenancePressureRelief:
                     MaintenancePressureRelief();
@@ -163,6 +166,11 @@ namespace IXVOTRA.UI.ViewModels
         private void AuxiliaryAspiration()
         {
             AuxiliaryAspirationWindow window = new AuxiliaryAspirationWindow();
+            window.ShowDialog();
+        }
+        private void LiquidCircuitExhaust()
+        {
+            LiquidCircuitExhaustWindow window = new LiquidCircuitExhaustWindow();
             window.ShowDialog();
         }
         private bool? OpenPasswordKeyboard(ref string strReturnValue)
