@@ -103,7 +103,7 @@ namespace Framework
     }
 
     /// <summary>
-    /// The list of remembered keyboard entries; it shows all of AllItemsSource.
+    /// The list of remembered keyboard entries; it shows AllItemsSource from PageIndex on.
     /// </summary>
     public class PaginationLazy : ItemsControl
     {
@@ -113,8 +113,18 @@ namespace Framework
             set => ItemsSource = value;
         }
 
-        /// <summary>The index of the first item shown.</summary>
+        /// <summary>The index of the first item shown; the items before it are left out.</summary>
         public int PageIndex { get; set; }
+
+        protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            if (newValue != null && PageIndex > 0)
+            {
+                var shown = new HashSet<object>(newValue.Cast<object>().Skip(PageIndex));
+                Items.Filter = shown.Contains;
+            }
+        }
     }
 
     public static class FileSysHelper
