@@ -269,6 +269,9 @@ namespace IXVOTRA.UI.ViewModels
         }
         private void Stop()
         {
+            // The points gathered since the last write are kept, as the timed end keeps them.
+            if (IsRunning) SaveTestTimeDatas();
+
             StopTest();
 
             SaveData();
@@ -770,6 +773,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 LiveData.RangeText = liveData.RangeText;
                 LiveData.ValueText = liveData.ValueText;
+                LiveData.UnitText = liveData.UnitText;
                 // The raw value is only stored here. The timer samples it once per second for the
                 // chart and the test data.
                 _LiveDataValue = liveData.Value;

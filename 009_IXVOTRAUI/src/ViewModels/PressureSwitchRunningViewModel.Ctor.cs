@@ -1,4 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
+using LiveChartsCore.SkiaSharpView.Painting;
+using SkiaSharp;
 using System.Diagnostics;
 
 namespace IXVOTRA.UI.ViewModels;
@@ -16,6 +18,13 @@ public partial class PressureSwitchRunningViewModel
         _EachLowValues = new List<double>();
         _LiveData = new LiveData();
         _TotalTestTimeLimit_Minute = 30;
+        _FrameStroke_Light = new SolidColorPaint(SKColors.Gray);
+        _FrameStroke_Dark = new SolidColorPaint(SKColors.DimGray);
+        _SeparatorsPaint_Light = new SolidColorPaint(SKColors.LightGray);
+        _SeparatorsPaint_Dark = new SolidColorPaint(SKColors.DimGray);
+        _LabelPaint_Light = new SolidColorPaint(SKColors.Black);
+        _LabelPaint_Dark = new SolidColorPaint(SKColors.White);
+        _LineStroke = new SolidColorPaint(SKColors.DodgerBlue, 2);
         ZeroCommand = new RelayCommand(Zero);
         StartCommand = new RelayCommand(Start);
         StopCommand = new RelayCommand(Stop);

@@ -629,6 +629,7 @@ public partial class PressureSwitchRunningViewModel : WindowViewModelBase
                 // 1.1 固定值
                 LiveData.RangeText = liveData.RangeText;
                 LiveData.ValueText = liveData.ValueText;
+                LiveData.UnitText = liveData.UnitText;
                 LiveData.ExpansionInterfaceStatus.Switch = liveData.ExtendInterfaceStatus.Switch;
 
                 if (liveData.RangeSelectionMode == RangeSelectionMode.Manual)
