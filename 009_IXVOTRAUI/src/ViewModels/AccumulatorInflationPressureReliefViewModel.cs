@@ -66,12 +66,13 @@ namespace IXVOTRA.UI.ViewModels
         private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             ControlStatus = liveData.ControlStatus;
-            if (ControlStatus == ControllerRunningStatus.ProcessTest)
+            // The liquid board, the only one with this step, reports its exhaust as Vent.
+            if (ControlStatus == ControllerRunningStatus.Vent)
                 ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // Checked on the receiving thread; the outcome is handled on the UI thread.
             if (isFirst
-                && ControlStatus == ControllerRunningStatus.ProcessTest
+                && ControlStatus == ControllerRunningStatus.Vent
                 && ControlExecutinngProgress >= 100)
             {
                 //跨线程访问
