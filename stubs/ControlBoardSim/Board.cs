@@ -1,6 +1,7 @@
 // The stand-in board: its state, the pressure model and the Cppi commands that 004
 // (LiquidControlCommands) and 008 (GasControlCommands) send. Floats travel big-endian
 // (XBitConverter with isLittleEndian false), as those classes encode them.
+using System.Globalization;
 using System.Text;
 using Xmas12.DotNetEx;
 using Xmas12.Protocols.Cppi;
@@ -22,6 +23,7 @@ namespace ControlBoardSim
         private const byte AccumulatorCheck = 105; // ControllerProcessTestType.AccumulatorChargingPressure_105
         private const double Atm = 101.325, PositiveSupply = 7500, VacuumSupply = -90;
         private const double PumpMax = 10000, PistonStroke = 60; // kPa the pump builds against a stopped piston; piston travel
+        private const double AccumulatorCharge = 3800; // kPa of the accumulator's gas: the pump line holds there while the accumulator fills
 
         private readonly object _Lock = new object();
         private readonly bool _Gas;
@@ -33,7 +35,7 @@ namespace ControlBoardSim
         private double _P, _StartP;                 // pressure at the board, kPa gauge
         private double _PumpP;                      // liquid pump source pressure, kPa: the pump output builds it
         private double _PistonPos = 50;             // liquid booster piston position
-        private byte _Status = Measure, _Progress = 100, _PType, _ModuleIndex;
+        private byte _Status = Measure, _Progress = 100, _PType, _ModuleIndex, _ProcessItem;
         private bool _Auto = true;
         private float _Target, _SlewRate, _VentRate, _Volume, _AutoVent, _ExtVent, _VIn, _VOut, _Pwm, _FanPwm;
         private byte _Valves, _Outputs, _LiquidValveByte;
@@ -86,7 +88,8 @@ namespace ControlBoardSim
                 switch (_Status)
                 {
                     case Control:
-                        MoveTo(_PType == 1 ? _Target - Atm : _Target, _SlewRate, dt);
+                        // on the controlling module's reading, which its calibration and zero set apart from the port pressure
+                        MoveTo(_P + (_PType == 1 ? _Target - Atm : _Target) - CtrlModule.Read(), _SlewRate, dt);
                         break;
                     case Vent:
                     case Exhaust:
@@ -102,11 +105,9 @@ namespace ControlBoardSim
                         break;
                     case ValveCal:
                     case SupplyCal:
-                        _Progress = (byte)Math.Min(100, _Progress + 50 * dt); // runs 2 s, then waits at 100 to be stopped
-                        break;
                     case Checking:
-                        _Progress = (byte)Math.Min(100, _Progress + 100 * dt);
-                        if (_Progress == 100) SetStatus(Measure);
+                        // runs 2 s (the accumulator check until the pump line holds at the accumulator's charge), then waits at 100 to be stopped
+                        _Progress = (byte)Math.Min(AccumulatorCharging && Math.Abs(_PumpP - AccumulatorCharge) > 1 ? 99 : 100, _Progress + 50 * dt);
                         break;
                     case ManualControl:
                         _P = Math.Max(VacuumSupply, Math.Min(PositiveSupply, _P + (_VIn - _VOut) * _FastRate * dt));
@@ -114,15 +115,18 @@ namespace ControlBoardSim
                 }
                 if (!_Gas)
                 {
-                    // The pump's flow moves the piston (VinH forward, VinL back) until it stops; only then does the pressure build.
+                    // The pump's flow moves the piston (VinH forward, VinL back) until it stops; the pressure falls as it moves and builds only after.
                     double pos = Math.Max(0, Math.Min(PistonStroke, _PistonPos + (_LiquidValves[2] > _LiquidValves[0] ? 20 : -20) * _LiquidValves[4] * _LiquidValves[5] * dt));
-                    bool build = _LiquidValves[4] > 0 && pos == _PistonPos;
+                    bool moving = pos != _PistonPos, build = _LiquidValves[4] > 0 && !moving;
                     _PistonPos = pos;
-                    _PumpP += Math.Max(-2000 * dt, Math.Min(2000 * dt, (build ? PumpMax : 0) - _PumpP));
+                    // The accumulator check runs the pump into the accumulator.
+                    _PumpP = moving ? 0 : _PumpP + Math.Max(-2000 * dt, Math.Min(2000 * dt, (AccumulatorCharging ? AccumulatorCharge : build ? PumpMax : 0) - _PumpP));
                 }
                 UpdateSwitch();
             }
         }
+
+        private bool AccumulatorCharging => !_Gas && _Status == Checking && _ProcessItem == AccumulatorCheck;
 
         private void MoveTo(double target, double rate, double dt)
         {
@@ -243,9 +247,9 @@ namespace ControlBoardSim
                     _LiquidValveByte = b[0];
                     for (int i = 0; i < 6; i++) _LiquidValves[i] = F(b, 1 + 4 * i);
                     return Ok;
-                case 536: Keep("process", b); if (b[0] == AccumulatorCheck) SetStatus(Checking); return Ok;
+                case 536: Keep("process", b); _ProcessItem = b[0]; SetStatus(Checking); return Ok;
                 case 1010: Keep($"process{b[0]}", b); return Ok;
-                case 1020: return A("ERRcode=100:test=3800kPa,");
+                case 1020: return A($"ERRcode=100:test={(b[0] == AccumulatorCheck ? _PumpP : CtrlModule.Read()).ToString("F0", CultureInfo.InvariantCulture)}kPa,"); // the accumulator check reads the pump line
                 case 539: Keep("zeroabs", b); return Ok;
                 case 541: Keep("zeroreturn", b); return Ok;
                 case 566: return SwitchTestParams(b);
@@ -333,7 +337,8 @@ namespace ControlBoardSim
             l.Add(2); // atmosphere from the internal high-precision barometer
             l.Add(SwitchByte);
             l.AddRange(B(_SwitchValue, _ExtVent));
-            l.AddRange(new byte[] { (byte)(DoorOpen ? 1 : 0), 0, 0, 0, 0, 0 }); // exception bytes: bit 0 the front door
+            // exception bytes: bit 0 the front door, bit 11 214 PML over pressure (LiquidDiagnosis: bit k is the k-th code in order)
+            l.AddRange(new byte[] { (byte)(DoorOpen ? 1 : 0), (byte)(ipml.Read() > ipml.Urv ? 0x08 : 0), 0, 0, 0, 0 });
             switch (type)
             {
                 case 1: l.AddRange(B((float)(ipmh.Read() - ipmh.ZeroOffset), (float)(ipml.Read() - ipml.ZeroOffset), 600f, 600f)); break;
