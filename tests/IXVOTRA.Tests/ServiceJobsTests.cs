@@ -27,11 +27,11 @@ namespace IXVOTRA.Tests
             Assert.True(BackEndFixture.WaitFor(() => (running |= !(result = SystemAPI.GetCheckAccumulatoResult()).IsFinish) && result.IsFinish, 60),
                 $"progress {result?.Progress}");
             Assert.True(result.IsSuccess, $"progress {result.Progress}");
-            Assert.Equal(3.8, result.AccumulatoValue);
+            Assert.Equal(Math.Round(backEnd.Last.LiquidCircuitInfo.Pin_KPa / 1000, 3), result.AccumulatoValue); // the pump line the check reads
             Assert.Equal("MPa", result.UnitText);
 
             var info = SystemAPI.GetAccumulatoInfo();
-            Assert.Equal(3.8, info.AccumulatoValue);
+            Assert.Equal(result.AccumulatoValue, info.AccumulatoValue);
             Assert.False(info.OverWorkRange);
             Assert.Equal(DateTime.Now.ToString("yyyy"), info.CheckDate.Substring(0, 4));
 
@@ -44,6 +44,26 @@ namespace IXVOTRA.Tests
                 $"progress {suction?.Progress}");
             Assert.True(suction.IsSuccess, $"progress {suction.Progress}");
             Assert.True(ControllerAPI.SetMeasure());
+            Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.ControlStatus == ControllerRunningStatus.Measure, 5));
+        }
+
+        [Fact]
+        public void AssemblyTest_AnItemRunsToItsEnd_AndIsStopped()
+        {
+            // DiagnoseStartViewModel: start the item, wait for the board's run at 100 %, read its result, stop.
+            byte item = (byte)ControllerProcessTestType.SensorZeroPointDetection_150;
+            Assert.True(ControllerAPI.SetMeasure() && ControllerAPI.EntryProcessDiagnostic());
+            try
+            {
+                Assert.True(ControllerAPI.SetProcessDiagnosticItem(item));
+                Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.ControlStatus == ControllerRunningStatus.ProcessTest && backEnd.Last.ControlExecutinngProgress == 100, 10));
+                Assert.True(ControllerAPI.GetNngProcessDiagnosticMessages(item).DiagnosticResult);
+            }
+            finally
+            {
+                ControllerAPI.SetMeasure();
+                ControllerAPI.ExitProcessDiagnostic();
+            }
             Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.ControlStatus == ControllerRunningStatus.Measure, 5));
         }
 

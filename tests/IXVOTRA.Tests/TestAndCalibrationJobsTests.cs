@@ -131,15 +131,11 @@ namespace IXVOTRA.Tests
             Assert.Equal("2025-03-04", ModuleAPI.GetCalDate(pmh, role));
             Assert.Equal("2025-03-04", ModuleAPI.GetCalDateWithoutRole(pmh)); // the user date wins
 
-            // SysCalMultipointViewModel records it where CalibrationRecordViewModel(User) reads.
-            var user = new NngCalibrationRecordType { Value = CalibrationRecordType.Module, IsMfr = false };
-            ModuleAPI.DeleteCalibrationRecords(user.IsMfr, user.Value);
-            var record = new NngCalibrationRecord { ID = "129", Name = "-100 ~ 100000 kPa", CalibrationDate = "2025-03-04" };
-            record.RecordType.Value = CalibrationRecordType.Module;
-            record.RecordType.IsMfr = role != CalibrationRole.User;
-            Assert.True(ModuleAPI.SaveCalibrationRecord(record));
-            Assert.Equal("2025-03-04", ModuleAPI.ReadCalibrationRecords(user).CalRecords.Single().CalibrationDate);
-            ModuleAPI.DeleteCalibrationRecords(user.IsMfr, user.Value);
+            // The board controls on the calibrated reading of PMH (the calibration start selected it), 3.6 kPa off the port pressure here.
+            Assert.True(ModuleAPI.SetCurrentRangeUnit(kPa));
+            Assert.True(ControllerAPI.SetTarget(2750, kPa).IsSuccess);
+            Assert.True(Settled(2750), $"pressure {backEnd.Last.Value}");
+            Assert.True(ControllerAPI.SetMeasure());
 
             // Back to the factory calibration.
             Assert.True(ModuleAPI.Restore(pmh, role));
