@@ -853,6 +853,7 @@ namespace IXVOTRA.UI.ViewModels
             if (_TestTimeDatas.Count > 0)
             {
                 DBPressureLeakTestPointData.Insert(_TestTimeDatas);
+                _TestTimeDatas.Clear();
             }
         }
 
