@@ -62,6 +62,7 @@ namespace IXVOTRA.Tests
         {
             var dir = RemoteDir();
             var info = SystemAPI.GetProductInfo();
+            string idn = $"{info.Host.FactoryName},{info.Host.Model},{info.Host.SN},{info.Host.FirmwareVersion}";
             var root = BackEndFixture.RepoRoot;
             var config = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
             var plug = Path.Combine(root, "014_IXVOTRABLLNngService", "bin", config, "net10.0", "usb-devices");
@@ -73,14 +74,17 @@ namespace IXVOTRA.Tests
             var remote = StartRemote(dir);
             try
             {
+                // Plugged in once Remote is up, as a user does: Remote sets it up on the back end's event.
+                Assert.Equal(idn, TcpAsk("*IDN?", DateTime.Now.AddSeconds(40)));
                 File.WriteAllText(plug, "USB\\VID_3923&PID_709B\\01|GPIB-USB adapter|/dev/ttyUSB0\n");
-                // Asked again until Remote has set the adapter up and serves the port.
+                // Set up once Remote has held the port for 2 s in a row (the set-up takes well under that).
+                var pts = new FileInfo("/dev/ttyUSB0").LinkTarget;
+                int held = 0;
+                Assert.True(BackEndFixture.WaitFor(() => (held = HoldsPort(pts, socat.Id) ? held + 1 : 0) > 10, 60));
+
                 var answer = adapter.StandardOutput.ReadLineAsync();
-                var deadline = DateTime.Now.AddSeconds(60);
-                do adapter.StandardInput.WriteLine("*IDN?");
-                while (await Task.WhenAny(answer, Task.Delay(3000)) != answer && DateTime.Now < deadline);
-                Assert.True(answer.IsCompleted);
-                Assert.Equal($"{info.Host.FactoryName},{info.Host.Model},{info.Host.SN},{info.Host.FirmwareVersion}", await answer);
+                adapter.StandardInput.WriteLine("*IDN?");
+                Assert.Equal(idn, await answer.WaitAsync(TimeSpan.FromSeconds(10)));
             }
             finally
             {
@@ -100,6 +104,14 @@ namespace IXVOTRA.Tests
             Assert.Equal("ERR", result);
             Assert.Equal("ERR unknown command", reply);
         }
+
+        // Whether a process other than socat (which holds both ends) has the pseudo-terminal open.
+        static bool HoldsPort(string pts, int socat) =>
+            Directory.GetDirectories("/proc").Where(p => int.TryParse(Path.GetFileName(p), out int id) && id != socat).Any(p =>
+            {
+                try { return Directory.GetFiles(p + "/fd").Any(f => new FileInfo(f).LinkTarget == pts); }
+                catch { return false; }
+            });
 
         static string RemoteDir()
         {

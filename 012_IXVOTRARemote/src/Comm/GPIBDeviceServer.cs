@@ -119,6 +119,7 @@ namespace IXVOTRA.Remote.Comm
 
                 sp.Handshake = Handshake.RequestToSend;
                 sp.DtrEnable = true;
+                // DiscardNull and ParityReplace keep their defaults (no effect with Parity.None): their setters throw under Mono.
             }
         }
 
@@ -505,7 +506,8 @@ namespace IXVOTRA.Remote.Comm
             do
             {
                 Thread.Sleep(5);
-                var str = sp.ReadExisting();
+                // BytesToRead first for Mono: its ReadExisting waits for a byte, Windows' returns what is waiting at once.
+                var str = sp.BytesToRead > 0 ? sp.ReadExisting() : string.Empty;
                 if (str.Length > 0)
                 {
                     rspSb.Append(str);
@@ -549,7 +551,8 @@ namespace IXVOTRA.Remote.Comm
             do
             {
                 Thread.Sleep(5);
-                var str = sp.ReadExisting();
+                // BytesToRead first for Mono: its ReadExisting waits for a byte, Windows' returns what is waiting at once.
+                var str = sp.BytesToRead > 0 ? sp.ReadExisting() : string.Empty;
                 if (str.Length > 0)
                 {
                     if (str.StartsWith("Unrecognized command"))
