@@ -46,14 +46,13 @@ namespace IXVOTRA.Remote.Comm
         }
 
         /// <summary>
-        /// Add reinitializes the server on the reported port. SetAddress only rewrites the address.
+        /// NewGPIB (the port or device differs) reinitializes the server on the reported port. Address only rewrites the address.
         /// Other change types are ignored.
         /// </summary>
         private static void CommunicationAPI_GPIBChanged(GPIBChangedType type, NngGPIBInfo obj)
         {
             switch (type)
             {
-                // NngClient raises NewGPIB when the port or device differs, Address when only the address does.
                 case GPIBChangedType.NewGPIB:
                     InitializeGPIBServer(obj.PortName, obj.Address);
                     break;
