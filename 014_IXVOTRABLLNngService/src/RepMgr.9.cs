@@ -415,7 +415,7 @@ namespace IXVOTRA.BLL.NngService
                 filter.Enabled = fil.Enable;
                 filter.FilterType = fil.FilterType == Xmas12.Business.ProcessFunctions.FilterType.First ? NngFilterType.FirstOrder : NngFilterType.Average;
                 filter.FirstOrderFilterFactor = fil.FirstOrderFilterFactor;
-                filter.FilterTime = (int)fil.FilterTimeSeconds;
+                filter.FilterTime = fil.FilterTimeSeconds;
                 info.Filter = filter;
                 var st = pfunctionalItem.FuncMgr.configHelper.GetStabilityConfig();
                 info.Stability = new NngMeasureStability

@@ -317,7 +317,7 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     var pressureUnit = Units.GetUnitById(CalibrationModule.UnitId) as PressureUnit;
                     float activePressValue = float.Parse(info.StandardCalValue);
-                    float pressureInKpa = (float)PressureUnit.ConverttoKPa(activePressValue, pressureUnit);
+                    float pressureInKpa = PressureUnit.ConverttoKPa(activePressValue, pressureUnit);
                     ModuleAPI.AbsZero_kp(CalibrationModule.ModuleIndex, pressureInKpa);
                 }
                 else

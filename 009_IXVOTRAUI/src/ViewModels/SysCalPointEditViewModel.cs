@@ -174,7 +174,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 PressureUnit unit = Units.GetUnitById(CalModule.UnitId) as PressureUnit;
                 // 100 kPa expressed in the module's unit, e.g. 100 when the unit is kPa.
-                float sigleValue = (float)PressureUnit.ConvertFromKPa(100, unit);
+                float sigleValue = PressureUnit.ConvertFromKPa(100, unit);
                 Calpoints.Add(sigleValue);
             }
             else

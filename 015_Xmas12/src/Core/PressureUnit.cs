@@ -101,6 +101,10 @@ namespace Xmas12.Core
         public static double ConvertFromKPa(double value_kPa, PressureUnit unit) => unit.FromBase(value_kPa);
 
         public static double ConverttoKPa(double value, PressureUnit unit) => unit.ToBase(value);
+
+        public static float ConvertFromKPa(float value_kPa, PressureUnit unit) => (float)unit.FromBase(value_kPa);
+
+        public static float ConverttoKPa(float value, PressureUnit unit) => (float)unit.ToBase(value);
     }
 
     public static class PressureUnitExtensions

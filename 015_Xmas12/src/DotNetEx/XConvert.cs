@@ -44,6 +44,8 @@ namespace Xmas12.DotNetEx
     public static class DoubleExtensions
     {
         public static string ToString(this double value, int decimals, bool fixedDecimals) => XConvert.ToString(value, decimals, fixedDecimals);
+
+        public static string ToString(this float value, int decimals, bool fixedDecimals) => XConvert.ToString(value, decimals, fixedDecimals);
     }
 
     public static class XMath

@@ -23,7 +23,7 @@ namespace Xmas12.Business.Config
         public bool Enable { get; set; }
         public FilterType FilterType { get; set; } = FilterType.First;
         public double FirstOrderFilterFactor { get; set; } = 0.5;
-        public double FilterTimeSeconds { get; set; } = 1;
+        public int FilterTimeSeconds { get; set; } = 1;
         /// <summary>A step larger than MaxDelta restarts the filter at the new value.</summary>
         public double MaxDelta { get; set; } = double.PositiveInfinity;
         public Unit MaxDeltaUnit { get; set; } = PressureUnit.kPa;

@@ -29,7 +29,7 @@ namespace Xmas12.Business.Pressure
         }
 
         private static int DecimalsOf(int digits, PressureUnit unit)
-            => digits - (int)Math.Round(Math.Log10(PressureUnit.ConverttoKPa(1, unit ?? PressureUnit.kPa)));
+            => digits - (int)Math.Round(Math.Log10(PressureUnit.ConverttoKPa(1d, unit ?? PressureUnit.kPa)));
     }
 
     public partial class PressureFunctionalItem

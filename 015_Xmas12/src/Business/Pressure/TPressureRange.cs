@@ -55,7 +55,7 @@ namespace Xmas12.Business.Pressure
         {
             get
             {
-                double kPaPerUnit = PressureUnit.ConverttoKPa(1, PUnit);
+                double kPaPerUnit = PressureUnit.ConverttoKPa(1d, PUnit);
                 int d = Decimals + (int)Math.Round(Math.Log10(kPaPerUnit));
                 return Math.Max(0, Math.Min(Option.DigitsMax, d));
             }
@@ -88,7 +88,7 @@ namespace Xmas12.Business.Pressure
         public bool IsQualifiedPressureUnit(PressureUnit unit)
         {
             if (unit == null) return false;
-            double kPaPerUnit = PressureUnit.ConverttoKPa(1, unit);
+            double kPaPerUnit = PressureUnit.ConverttoKPa(1d, unit);
             return !double.IsNaN(kPaPerUnit) && kPaPerUnit > 0 && Decimals + Math.Log10(kPaPerUnit) <= Option.DigitsMax;
         }
 
