@@ -66,7 +66,7 @@ namespace IXVOTRA.BLL.NngService
 
             ControllerConfigHelper.SaveHeightCorrectionConfig(param);
             // The correction is applied and saved whatever the state. Control is re-sent only
-            // while the controller is stabilized, and the handler always reports success.
+            // while the controller is in control, and the handler always reports success.
             if (ServiceManager.Controller.Status == ControllerRunningStatus.Control)
             {
                 ServiceManager.Controller.SetControl();
@@ -83,7 +83,7 @@ namespace IXVOTRA.BLL.NngService
 
             ControllerConfigHelper.SaveTareConfig(param);
             // The tare is applied and saved whatever the state. Control is re-sent only while the
-            // controller is stabilized, and the handler always reports success.
+            // controller is in control, and the handler always reports success.
             if (ServiceManager.Controller.Status == ControllerRunningStatus.Control)
             {
                 ServiceManager.Controller.SetControl();

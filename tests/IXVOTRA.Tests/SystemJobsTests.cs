@@ -221,8 +221,6 @@ namespace IXVOTRA.Tests
             }
         }
 
-        // The host clock stand-in moves the back end's clock to the set date and time; the clock the
-        // screens show follows it. The date goes back, then forward again.
         [Fact]
         public void StartLogo_IsCopiedFromTheLogoFolder_MissingOneRefused()
         {

@@ -129,8 +129,8 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
         }
 
         /// <summary>
-        /// Connects if needed, reads ALL live data and brings the modules up. A controlling module
-        /// is chosen only when an internal module came online. The state becomes INITIALIZED only
+        /// Connects if needed, reads the Normal live data and brings the modules up. A controlling module
+        /// is chosen only when an internal module came online. The state becomes Initialized only
         /// on success.
         /// </summary>
         public override bool Initialize()

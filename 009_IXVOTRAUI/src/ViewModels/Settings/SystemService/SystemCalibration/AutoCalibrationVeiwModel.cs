@@ -225,7 +225,7 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
         /// </summary>    
         /// 
         /// <param name="pMType"></param>
-        /// <returns>量程覆盖该元件的检测元件类型，没有则返回 None</returns>
+        /// <returns>量程覆盖该元件的检测元件类型，没有则返回 Unknown</returns>
         private static BoardPMType GetExclusiveType(BoardPMType pMType)
         {
             // Each GetCalibrationPM call asks ModuleAPI for the full PM list again.
@@ -236,9 +236,9 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
 
             double calLrv = pMCal.Lrv;
             double calUrv = pMCal.Urv;
-            // Forward or backward PMs are checked against S1. For S1, the forward PM is tried
-            // first, and the backward PM only when no forward PM is fitted. Example: a range of
-            // 0–100 covered by a forward PM of 0–200 returns ForwardPM.
+            // PML or PMH is checked against Controlling. For Controlling, PMH is tried first, and
+            // PML only when no PMH is fitted. Example: a range of 0–100 covered by a PMH of 0–200
+            // returns PMH.
             if (pMType == BoardPMType.PML || pMType == BoardPMType.PMH)
             {
                 // A PM missing from the list comes back as a new NngCalibrationPM. An Id that is
