@@ -22,6 +22,9 @@ namespace IXVOTRA.Common.Enum
         /// 正在暂停
         /// </summary>
         Pausing = 2,
+        /// <summary>
+        /// 已完成
+        /// </summary>
         Finished = 3
     }
 }
