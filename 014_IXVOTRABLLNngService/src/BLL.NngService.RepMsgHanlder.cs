@@ -190,7 +190,7 @@ namespace IXVOTRA.BLL.NngService
             config.IsStabilityValueInPercent = data.IsStabilityValueInPercent;
             config.StabilityValueInPercent = data.StabilityValueInPercent;
             config.StabilityValue = data.StabilityValue;
-            config.StabilityUnit = Units.GetUnitById(data.StabilityUnitId) ?? PressureUnit.kPa;
+            config.StabilityUnit = Units.GetUnitById(data.StabilityUnitId);
             config.StabilityTimeSeconds = data.StabilityTime;
             pfi.FuncMgr.configHelper.SetStabilityConfig(config);
             ConfigHelper.ModuleConfigHelper.SaveStabilityConfig(pfi);
