@@ -24,7 +24,7 @@ namespace Xmas12.OS
 
     public static class SystemManagement
     {
-        public static string BaseBoardVersion { get; set; } = "1.0";
+        public static string BaseBoardVersion { get; } = "1.0";
 
         public static string GetBaseBoardVersion() => BaseBoardVersion;
     }

@@ -1,7 +1,6 @@
-// Stand-in for the host's USB bus: nothing is plugged in until a test or tool calls Insert*/Remove*,
-// which raise the same events a real watcher would. From outside the process, a line "DeviceID|Product"
-// or "DeviceID|Product|serial port" in the file usb-devices in the working directory plugs a device in;
-// taking the line out removes it.
+// Stand-in for the host's USB bus: nothing is plugged in until a line "DeviceID|Product" or
+// "DeviceID|Product|serial port" in the file usb-devices in the working directory plugs a device in,
+// raising the same event a real watcher would; taking the line out removes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,11 +76,5 @@ namespace Xmas12.OS.USB
             }
             OnUsbDeviceRemoved?.Invoke(this, e);
         }
-
-        public void InsertStorage(string diskRoot, string pnpDeviceId) =>
-            OnUsbStorageInserted?.Invoke(this, new UsbStorageCreatEventArgs { DiskRoot = { diskRoot }, DriveType = "Removable Disk", PNPDeviceID = pnpDeviceId });
-
-        public void RemoveStorage(string pnpDeviceId) =>
-            OnUsbStorageRemoved?.Invoke(this, new UsbStorageDeleteEventArgs { PNPDeviceID = pnpDeviceId });
     }
 }

@@ -16,7 +16,7 @@ namespace Xmas12.Business
         Auto,
     }
 
-    /// <summary>Prompts a module plays: over-range alarm start/stop, online, offline (and two spare ones).</summary>
+    /// <summary>Prompts a module plays: over-range alarm start/stop (the online, offline and two spare ones are taken, not played).</summary>
     public class BusinessSounds
     {
         public BusinessSounds(Action startOverRangeAlarm, Action stopOverRangeAlarm, Action onlinePrompt, Action offlinePrompt,
@@ -24,18 +24,10 @@ namespace Xmas12.Business
         {
             StartOverRangeAlarm = startOverRangeAlarm;
             StopOverRangeAlarm = stopOverRangeAlarm;
-            OnlinePrompt = onlinePrompt;
-            OfflinePrompt = offlinePrompt;
-            StartAlarm = startAlarm;
-            StopAlarm = stopAlarm;
         }
 
         public Action StartOverRangeAlarm { get; }
         public Action StopOverRangeAlarm { get; }
-        public Action OnlinePrompt { get; }
-        public Action OfflinePrompt { get; }
-        public Action StartAlarm { get; }
-        public Action StopAlarm { get; }
     }
 
     public interface IModule

@@ -13,12 +13,10 @@ namespace Xmas12.Business.PressureModule
         {
             Dispatcher = dispatcher;
             Address = address;
-            EncapsulationByCppi = encapsulationByCppi;
         }
 
         public AsciiWithCppiProxyDispatcher Dispatcher { get; }
         public byte Address { get; }
-        public bool EncapsulationByCppi { get; }
     }
 
     /// <summary>What a module supports, read at Initialize.</summary>
