@@ -1,5 +1,7 @@
-// Stand-in for the host's WLAN radio and the networks in reach: two networks ("Lab-WLAN", secured with
-// the password "lab-password", and "Guest-WLAN", open); radio state, connection and saved profiles are kept.
+// Stand-in for the host's WLAN radio and the networks in reach: radio state, connection and saved profiles
+// are kept. The networks in reach are the lines of the file wlan-networks in the working directory:
+// "Name|signal strength" is an open network, "Name|signal strength|password" a secured one; taking a line
+// out takes that network out of reach.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,17 +40,29 @@ namespace Xmas12.OS.WIFI
     {
         public static readonly Guid InterfaceGuid = new Guid("5d1f3a52-7a0e-4c1b-9a43-000000000001");
 
-        internal static readonly List<AccessPoint> AccessPointsInReach = new List<AccessPoint>
+        private static readonly Dictionary<string, AccessPoint> _Read = new Dictionary<string, AccessPoint>();
+
+        internal static List<AccessPoint> AccessPointsInReach
         {
-            new AccessPoint("Lab-WLAN", 80, "lab-password"),
-            new AccessPoint("Guest-WLAN", 55, null),
-        };
+            get
+            {
+                var lines = System.IO.File.Exists("wlan-networks") ? System.IO.File.ReadAllLines("wlan-networks") : new string[0];
+                var now = lines.Select(l => l.Split('|')).Where(p => p.Length == 2 || p.Length == 3).ToDictionary(p => string.Join("|", p));
+                lock (_Read)
+                {
+                    foreach (var line in _Read.Keys.Except(now.Keys).ToList()) _Read.Remove(line);
+                    foreach (var kv in now.Where(kv => !_Read.ContainsKey(kv.Key)))
+                        _Read[kv.Key] = new AccessPoint(kv.Value[0], uint.Parse(kv.Value[1]), kv.Value.ElementAtOrDefault(2));
+                    return now.Keys.Select(l => _Read[l]).ToList();
+                }
+            }
+        }
 
         public string WlanInterfaceGuid => InterfaceGuid.ToString();
 
         /// <summary>None while the radio is off.</summary>
         public IEnumerable<AccessPoint> GetAccessPoints() =>
-            WLAN.WlanManager.Instance.WlanIsTurnOn(InterfaceGuid) ? AccessPointsInReach.ToList() : new List<AccessPoint>();
+            WLAN.WlanManager.Instance.WlanIsTurnOn(InterfaceGuid) ? AccessPointsInReach : new List<AccessPoint>();
     }
 
     public class AccessPoint

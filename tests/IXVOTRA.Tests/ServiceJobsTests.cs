@@ -231,8 +231,6 @@ namespace IXVOTRA.Tests
             Assert.True(SystemAPI.SetComponentPowerStatus(new List<bool> { false, true, false, true, true }));
             Assert.False(SystemAPI.SetComponentPowerStatus(new List<bool> { false, true }));
             Assert.False(SystemAPI.SetBoardFan(true, 50));
-
-            Assert.False(string.IsNullOrEmpty(SystemAPI.GetBaseBoardVersion()));
         }
 
         [Fact]

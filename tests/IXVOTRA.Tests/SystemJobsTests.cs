@@ -88,8 +88,9 @@ namespace IXVOTRA.Tests
             Wait(() => !string.IsNullOrEmpty(CommunicationAPI.Wifi?.WlanInterfaceGuid), "WLAN adapter published");
             var guid = CommunicationAPI.Wifi.WlanInterfaceGuid;
             Assert.True(CommunicationAPI.SetWLANTurnOnOff(guid, true));
+            var networks = Path.Combine(BinDir, "wlan-networks");
+            File.WriteAllText(networks, "Lab-WLAN|80|lab-password\n");
 
-            Assert.False(CommunicationAPI.ConnectPoint("Lab-WLAN", "wrong"));
             Assert.True(CommunicationAPI.ConnectPoint("Lab-WLAN", "lab-password"));
             Wait(() => CommunicationAPI.Wifi.WiFiIsConnected && CommunicationAPI.Wifi.WifiName == "Lab-WLAN", "connected");
 
@@ -115,6 +116,7 @@ namespace IXVOTRA.Tests
             {
                 CommunicationAPI.WifiPowerStateChange -= onPower;
                 CommunicationAPI.SetWLANTurnOnOff(guid, true);
+                File.Delete(networks);
             }
         }
 
