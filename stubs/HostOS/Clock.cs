@@ -56,14 +56,11 @@ namespace Xmas12.OS.Audio
 {
     public static class VolumeHelper
     {
-        public static int Volume { get; private set; } = 80;
         public static bool Mute { get; set; }
 
         public static bool SetSystemVolume(int percent)
         {
-            if (percent < 0 || percent > 100) return false;
-            Volume = percent;
-            return true;
+            return percent >= 0 && percent <= 100;
         }
     }
 }

@@ -15,13 +15,6 @@ namespace Microsoft.Xaml.Behaviors
     {
         public DefaultTriggerAttribute(Type targetType, Type triggerType, object parameter)
         {
-            TargetType = targetType;
-            TriggerType = triggerType;
-            Parameter = parameter;
         }
-
-        public Type TargetType { get; }
-        public Type TriggerType { get; }
-        public object Parameter { get; }
     }
 }

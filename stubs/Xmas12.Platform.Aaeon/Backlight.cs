@@ -1,16 +1,11 @@
-// Stand-in for the panel PC board (a device): the backlight keeps the brightness it is given.
+// Stand-in for the panel PC board (a device): the backlight takes a brightness from 0 to 100 percent.
 namespace Xmas12.Platform.Aaeon
 {
     public static class Backlight
     {
-        /// <summary>Brightness in percent, 0..100.</summary>
-        public static int Brightness { get; private set; } = 100;
-
         public static bool SetBrightness(int percent)
         {
-            if (percent < 0 || percent > 100) return false;
-            Brightness = percent;
-            return true;
+            return percent >= 0 && percent <= 100;
         }
     }
 }

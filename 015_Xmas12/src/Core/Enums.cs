@@ -50,9 +50,7 @@ namespace Xmas12.Core
     public enum PressueRangeLevel
     {
         Extremely_Low = 0,
-        LEVEL_0 = Extremely_Low,
         Ultra_Low = 1,
-        LEVEL_1 = Ultra_Low,
         Low = 2,
         LEVEL_2 = Low,
         Middle = 3,

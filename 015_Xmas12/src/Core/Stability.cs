@@ -14,10 +14,7 @@ namespace Xmas12.Core
 
         public Stability(PressureUnit unit)
         {
-            Unit = unit;
         }
-
-        public PressureUnit Unit { get; }
 
         public bool Enable { get; set; }
 

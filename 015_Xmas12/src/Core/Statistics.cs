@@ -17,10 +17,7 @@ namespace Xmas12.Core
 
         public Statistics(PressureUnit unit) : base(null)
         {
-            Unit = unit;
         }
-
-        public PressureUnit Unit { get; }
 
         public double MaxValue { get; private set; } = double.NaN;
 

@@ -3,11 +3,8 @@ namespace Xmas12.Diagnosis
     public enum ExceptionLevel
     {
         Level_1_Info = 1,
-        Info = Level_1_Info,
         Level_2_Warning = 2,
-        Warning = Level_2_Warning,
         Level_3_Error = 3,
-        Error = Level_3_Error,
         Level_4_Fault = 4,
         Fault = Level_4_Fault,
     }

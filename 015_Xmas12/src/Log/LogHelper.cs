@@ -33,10 +33,6 @@ namespace Xmas12.Log
     public static class LogLevel
     {
         public static readonly NLog.LogLevel Trace = NLog.LogLevel.Trace;
-        public static readonly NLog.LogLevel Debug = NLog.LogLevel.Debug;
-        public static readonly NLog.LogLevel Info = NLog.LogLevel.Info;
-        public static readonly NLog.LogLevel Warn = NLog.LogLevel.Warn;
-        public static readonly NLog.LogLevel Error = NLog.LogLevel.Error;
         public static readonly NLog.LogLevel Fatal = NLog.LogLevel.Fatal;
     }
 
@@ -79,16 +75,12 @@ namespace Xmas12.Log.Targets
     public enum ArchiveNumberingMode
     {
         Sequence = NLog.Targets.ArchiveNumberingMode.Sequence,
-        Rolling = NLog.Targets.ArchiveNumberingMode.Rolling,
-        Date = NLog.Targets.ArchiveNumberingMode.Date,
-        DateAndSequence = NLog.Targets.ArchiveNumberingMode.DateAndSequence,
     }
 
     public class FileTarget : NLog.Targets.FileTarget
     {
         public new ArchiveNumberingMode ArchiveNumbering
         {
-            get => (ArchiveNumberingMode)base.ArchiveNumbering;
             set => base.ArchiveNumbering = (NLog.Targets.ArchiveNumberingMode)value;
         }
     }

@@ -5,7 +5,7 @@ namespace Xmas12.OS
     /// <summary>The panel PC's clock in the fields of the host's SYSTEMTIME.</summary>
     public struct SystemTime
     {
-        public ushort year, month, dayOfWeek, day, hour, minute, second, milliseconds;
+        public ushort year, month, day, hour, minute, second, milliseconds;
     }
 
     /// <summary>
@@ -17,7 +17,7 @@ namespace Xmas12.OS
 
         public static SystemTime DateTime2SystemTime(DateTime t) => new SystemTime
         {
-            year = (ushort)t.Year, month = (ushort)t.Month, dayOfWeek = (ushort)t.DayOfWeek, day = (ushort)t.Day,
+            year = (ushort)t.Year, month = (ushort)t.Month, day = (ushort)t.Day,
             hour = (ushort)t.Hour, minute = (ushort)t.Minute, second = (ushort)t.Second, milliseconds = (ushort)t.Millisecond
         };
 

@@ -5,7 +5,6 @@ namespace Xmas12.Business.Pressure
     /// <summary>A functional item: its variables and its process functions.</summary>
     public interface IFunctionalItem
     {
-        string Name { get; }
         VarManager VarMgr { get; }
         FunctionManager FuncMgr { get; }
     }

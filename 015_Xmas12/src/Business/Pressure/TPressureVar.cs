@@ -6,12 +6,6 @@ namespace Xmas12.Business.Pressure
     /// <summary>A named pressure value, kept in kPa and shown in PUnit with Digits decimals.</summary>
     public class TPressureVar
     {
-        public TPressureVar(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
         public double Value_kPa { get; set; } = double.NaN;
         public PressureUnit PUnit { get; set; } = PressureUnit.kPa;
         public int Digits { get; set; } = 3;
@@ -40,7 +34,7 @@ namespace Xmas12.Business.Pressure
 
         internal TPressureVar Add(string name)
         {
-            var v = new TPressureVar(name);
+            var v = new TPressureVar();
             _Vars[name] = v;
             return v;
         }

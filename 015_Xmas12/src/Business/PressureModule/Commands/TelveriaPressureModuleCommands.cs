@@ -15,11 +15,8 @@ namespace Xmas12.Business.PressureModule.Commands
 
         public TelveriaPressureModuleCommands(TelveriaPressureModuleFeature feature, PMCommParams commParams)
         {
-            Feature = feature;
             _CommParams = commParams;
         }
-
-        public TelveriaPressureModuleFeature Feature { get; }
 
         internal void SetCommParams(PMCommParams commParams) => _CommParams = commParams;
 
