@@ -24,7 +24,7 @@ namespace Xmas12.OS
 
     public static class SystemManagement
     {
-        public static string BaseBoardVersion { get; set; } = "1.0";
+        public static string BaseBoardVersion { get; } = "1.0";
 
         public static string GetBaseBoardVersion() => BaseBoardVersion;
     }
@@ -56,14 +56,11 @@ namespace Xmas12.OS.Audio
 {
     public static class VolumeHelper
     {
-        public static int Volume { get; private set; } = 80;
         public static bool Mute { get; set; }
 
         public static bool SetSystemVolume(int percent)
         {
-            if (percent < 0 || percent > 100) return false;
-            Volume = percent;
-            return true;
+            return percent >= 0 && percent <= 100;
         }
     }
 }
