@@ -37,7 +37,7 @@ namespace ControlBoardSim
         private double _PistonPos = 50;             // liquid booster piston position
         private byte _Status = Measure, _Progress = 100, _PType, _ModuleIndex, _ProcessItem;
         private bool _Auto = true;
-        private float _Target, _SlewRate, _VentRate, _Volume, _AutoVent, _ExtVent, _VIn, _VOut, _Pwm, _FanPwm;
+        private float _Target, _SlewRate, _VentRate, _ExtVent, _VIn, _VOut, _Pwm, _FanPwm;
         private byte _Valves, _Outputs, _LiquidValveByte;
         private float[] _LiquidValves = new float[6];
         private float _SwLower, _SwUpper, _SwRate;
@@ -227,8 +227,6 @@ namespace ControlBoardSim
                 case 518:
                     _PType = (byte)(b[0] == 1 ? 1 : 0);
                     _SlewRate = F(b, 1);
-                    _AutoVent = F(b, 5);
-                    _Volume = F(b, 9);
                     return Ok;
                 case 519: return Cat(B(0f, (float)_Modules[129].Urv), new byte[] { 0 });
                 case 520: Keep($"selfcal{b[0]}", b); SetStatus(b[1] != 0 ? Measure : b[0] == 0 ? ValveCal : SupplyCal); return Ok;
@@ -286,7 +284,7 @@ namespace ControlBoardSim
                 case 0x25D: _FanPwm = F(b, 1); return Ok;
                 case 0x25F: SetStatus(Exhaust); return Ok;
                 case 0x262: SelectModule((b[0] & 0x80) != 0, (byte)(b[0] & 0x7F)); return Ok;
-                case 0x26A: _PType = (byte)(b[0] == 1 ? 1 : 0); _Volume = F(b, 1); return Ok;
+                case 0x26A: _PType = (byte)(b[0] == 1 ? 1 : 0); return Ok;
                 case 0x26B: return Cat(B(0f, (float)_Modules[129].Urv), new byte[] { 0 });
                 case 0x26C: Keep($"tune{b[0]}", B(1f, 0f, (float)CtrlModule.Lrv, (float)CtrlModule.Urv)); return Ok;
                 case 0x26E: Keep($"tunetime{b[0]}", b.Skip(1).ToArray()); return Ok;

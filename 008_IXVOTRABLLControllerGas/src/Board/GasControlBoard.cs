@@ -173,7 +173,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
 
         public override void SetFeature(XVersion firmwareVersion, XVersion hardwareVersion)
         {
-            // Marks the board as connected; Initialize later advances this to Initialized.
+            // Marks the board as discovered; Initialize later advances this to Initialized.
             ConnectionStatus = BoardConnectionStatus.Discovered;
             GasFeature = new GasControlBoardFeature(firmwareVersion, hardwareVersion);
         }
