@@ -159,7 +159,7 @@ namespace IXVOTRA.BLL.Controller
         {
             // Deep copy through a JSON round trip. Nested options come back as new objects, and
             // only what Newtonsoft writes and can set again is carried over.
-            var optionClone = JsonConvert.DeserializeObject<ControlOption>(JsonConvert.SerializeObject(this));
+            var optionClone = JsonConvert.DeserializeObject<ControlOption>(JsonConvert.SerializeObject(this), new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
             return optionClone;
 
         }

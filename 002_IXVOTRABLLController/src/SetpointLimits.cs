@@ -29,6 +29,7 @@ namespace IXVOTRA.BLL.Controller
 
 
         private double _Lower_kPa;//内部测量：绝对
+        [JsonProperty]
         public double Lower_kPa
         {
             get
@@ -51,6 +52,7 @@ namespace IXVOTRA.BLL.Controller
         }
 
         private double _Upper_kPa;//内部测量：绝对
+        [JsonProperty]
         public double Upper_kPa
         {
             get
