@@ -130,6 +130,7 @@ namespace IXVOTRA.ConfigCenter
         public static FilterConfig GetFilterConfig(ModuleConfigParam p) => Get<FilterConfig>(GetModuleKey(p), p.RangeText + "_Filter_");
         public static bool SetFilterConfig(ModuleConfigParam p, FilterConfig config) => SetModule(p, config, "_Filter_");
 
+        public static StabilityConfig GetModuleStabilityConfig(ModuleConfigParam p) => Get<StabilityConfig>(GetModuleKey(p), p.RangeText + "_Stability_");
         public static bool SetModuleStabilityConfig(ModuleConfigParam p, StabilityConfig config) => SetModule(p, config, "_Stability_");
 
         private static string GetModuleKey(ModuleConfigParam p) => GetModuleKey(p.ModuleName, p.ModuleCategory);

@@ -29,6 +29,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
                 var pConfig = GetModuleConfigParam(item);
                 // 模块配置
                 var moduleConfig = UserConfigManager.GetPressureModuleConfig(pConfig);
+                item.FuncMgr.configHelper.SetStabilityConfig(UserConfigManager.GetModuleStabilityConfig(pConfig));
                 // An item with no stored unit is skipped entirely, so its unit, resolution,
                 // filter, height correction and tare settings stay as they were.
                 if (Unit.IsNullOrEmpty(moduleConfig.Unit))
