@@ -77,6 +77,10 @@ namespace IXVOTRA.BLL.NngService
                 ControllerConfigHelper.LoadCommonBoardFeatureConfig();
                 ControllerConfigHelper.LoadControlOptionConfig();
                 ControllerConfigHelper.LoadRangeSelectionConfig();
+                ExtendInterfaceConfigHelper.LoadSwitchConfig();
+                ExtendInterfaceConfigHelper.LoadExtendInterfaceConfig();
+                ManualStepConfigHelper.LoadManualStepConfig();
+                AutoStepConfigHelper.LoadAutoStepConfig();
                 PersonalizationConfigHelper.LoadingPersonalizationConfig();
             };
             SetProgress(50);

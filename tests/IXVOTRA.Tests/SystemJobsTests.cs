@@ -7,6 +7,7 @@ using IXVOTRA.NngComm.BusinessModel;
 using IXVOTRA.NngComm.BusinessModel.ConfigBackup;
 using IXVOTRA.NngComm.BusinessModel.SysData;
 using Xmas12.Core;
+using Xmas12.Core.Switch;
 
 namespace IXVOTRA.Tests
 {
@@ -281,25 +282,30 @@ namespace IXVOTRA.Tests
             }
         }
 
-        // A restore reaches the running controller: the restored head height shows in live data.
+        // A restore reaches the running controller: the restored head height and switch type show in live data.
         [Fact]
-        public void Restore_AppliesTheRestoredHeadHeight()
+        public void Restore_AppliesTheRestoredHeadHeightAndSwitchType()
         {
             var backup = new NngConfigBackup { Name = "SysJobsHead-" + Guid.NewGuid().ToString("N")[..8], Role = PasswordRole.User };
+            var switchType = backEnd.Last.PressureSwitchCategory;
             try
             {
                 Assert.True(ControllerAPI.SetHeightCorrection(true, true, 300, 1000, 9.80665, 20, TemperatureUnit.C.Id));
+                Assert.True(ServiceAPI.SetPressureSwitchCategory(SwitchCategory.Machine));
                 Wait(() => backEnd.Last.HeightCorrectionEnable && Math.Abs(backEnd.Last.HeightCorrectionValue) > 1, "head height set");
                 var saved = backEnd.Last.HeightCorrectionValue;
                 Assert.True(ConfigurationManagementAPI.ConfigBackup(backup));
                 Assert.True(ControllerAPI.SetHeightCorrection(true, true, 100, 1000, 9.80665, 20, TemperatureUnit.C.Id));
-                Wait(() => Math.Abs(backEnd.Last.HeightCorrectionValue - saved) > 1, "head height changed");
+                Assert.True(ServiceAPI.SetPressureSwitchCategory(SwitchCategory.Electronic_PNP));
+                Wait(() => Math.Abs(backEnd.Last.HeightCorrectionValue - saved) > 1 && backEnd.Last.PressureSwitchCategory == SwitchCategory.Electronic_PNP, "head height and switch type changed");
                 Assert.True(ConfigurationManagementAPI.ConfigRestore(backup));
                 Wait(() => Math.Abs(backEnd.Last.HeightCorrectionValue - saved) < 0.01, $"restored head {backEnd.Last.HeightCorrectionValue}, saved {saved}");
+                Wait(() => backEnd.Last.PressureSwitchCategory == SwitchCategory.Machine, $"restored switch type {backEnd.Last.PressureSwitchCategory}");
             }
             finally
             {
                 ControllerAPI.SetHeightCorrection(false, true, 0, 1000, 9.80665, 20, TemperatureUnit.C.Id);
+                ServiceAPI.SetPressureSwitchCategory(switchType);
                 File.Delete(Path.Combine(BackEndDir, "config", "Backup", backup.Name + ".MPCConfig"));
                 if (Directory.Exists(Path.Combine(BackEndDir, "config", "Backup", backup.Name))) Directory.Delete(Path.Combine(BackEndDir, "config", "Backup", backup.Name), true);
             }
