@@ -441,6 +441,9 @@ namespace IXVOTRA.Tests
                 Assert.Equal(day, now.Date);
                 Assert.InRange((now - day.AddHours(6.5)).TotalSeconds, 0, 10);
                 Wait(() => SystemAPI.GetDateTime().DateTimeNow.Date == day, "clock published");
+                // The diagnosis runs on with the clock set back: the diagnosis test's fault shows.
+                Assert.True(SystemAPI.SetDiagnosisTest(new NngDiagnosisTest { IsOpen = true, TestValues = new List<byte> { 0, 0x08, 0, 0, 0, 0 } }));
+                Wait(() => SystemAPI.GetFactoryDiagnosticLiveData().DiagnosisList.Any(d => d.ExceptionCode == 214), "fault diagnosed");
 
                 Assert.True(SystemAPI.SetTimeZone("W. Europe Standard Time"));
                 Wait(() => SystemAPI.GetDateTime().TimeZoneName == "W. Europe Standard Time", "zone published");
@@ -448,6 +451,7 @@ namespace IXVOTRA.Tests
             }
             finally
             {
+                SystemAPI.SetDiagnosisTest(new NngDiagnosisTest { IsOpen = false });
                 var now = DateTime.Now;
                 PersonalizationAPI.SetSystemDate(new NngSystemDate { Year = now.Year, Month = now.Month, Day = now.Day });
                 PersonalizationAPI.SetSystemTime(new NngSystemTime { Hour = now.Hour, Minute = now.Minute, Second = now.Second });

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using Xmas12.Business.ProcessFunctions;
 
 namespace Xmas12.Core
@@ -9,7 +10,7 @@ namespace Xmas12.Core
     /// </summary>
     public class Stability
     {
-        private readonly Queue<KeyValuePair<DateTime, double>> _Samples = new Queue<KeyValuePair<DateTime, double>>();
+        private readonly Queue<KeyValuePair<long, double>> _Samples = new Queue<KeyValuePair<long, double>>();
         private readonly object _Lock = new object();
 
         public Stability(PressureUnit unit)
@@ -39,18 +40,18 @@ namespace Xmas12.Core
             }
         }
 
-        public void Execute(double value) => Execute(value, DateTime.UtcNow);
+        public void Execute(double value) => Execute(value, Stopwatch.GetTimestamp());
 
-        internal void Execute(double value, DateTime time)
+        internal void Execute(double value, long time)
         {
             if (!Enable)
                 return;
             lock (_Lock)
             {
                 Value = value;
-                _Samples.Enqueue(new KeyValuePair<DateTime, double>(time, value));
+                _Samples.Enqueue(new KeyValuePair<long, double>(time, value));
                 // Keep one sample older than the dwell so that the window is known to cover it.
-                var start = time.AddSeconds(-StabilityTimeSeconds);
+                var start = time - StabilityTimeSeconds * Stopwatch.Frequency;
                 while (_Samples.Count > 1 && _Samples.ElementAt(1).Key <= start)
                     _Samples.Dequeue();
             }
@@ -63,7 +64,7 @@ namespace Xmas12.Core
                 if (_Samples.Count == 0 || double.IsNaN(Value))
                     return null;
                 var last = _Samples.Last().Key;
-                if (_Samples.Peek().Key > last.AddSeconds(-StabilityTimeSeconds))
+                if (_Samples.Peek().Key > last - StabilityTimeSeconds * Stopwatch.Frequency)
                     return null;
                 return _Samples.Select(o => o.Value).ToList();
             }
@@ -127,7 +128,7 @@ namespace Xmas12.Core
         public void SetValue(double value)
         {
             Value = value;
-            var now = DateTime.UtcNow;
+            var now = Stopwatch.GetTimestamp();
             lock (_Items)
             {
                 foreach (var s in _Items.Values)

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using Xmas12.Business.ProcessFunctions;
 
 namespace Xmas12.Core
@@ -10,7 +11,7 @@ namespace Xmas12.Core
     {
         private const double RateWindowSeconds = 1;
         private readonly object _Lock = new object();
-        private readonly Queue<KeyValuePair<DateTime, double>> _Recent = new Queue<KeyValuePair<DateTime, double>>();
+        private readonly Queue<KeyValuePair<long, double>> _Recent = new Queue<KeyValuePair<long, double>>();
         private double _Sum;
         private long _Count;
         private double _TareValue_kPa;
@@ -36,18 +37,18 @@ namespace Xmas12.Core
                 SetTare(tare);
             if (double.IsNaN(value))
                 return;
-            var now = DateTime.UtcNow;
+            var now = Stopwatch.GetTimestamp();
             lock (_Lock)
             {
                 MaxValue = _Count == 0 ? value : Math.Max(MaxValue, value);
                 MinValue = _Count == 0 ? value : Math.Min(MinValue, value);
                 _Sum += value;
                 _Count++;
-                _Recent.Enqueue(new KeyValuePair<DateTime, double>(now, value));
-                while (_Recent.Count > 2 && (now - _Recent.Peek().Key).TotalSeconds > RateWindowSeconds)
+                _Recent.Enqueue(new KeyValuePair<long, double>(now, value));
+                while (_Recent.Count > 2 && (now - _Recent.Peek().Key) / (double)Stopwatch.Frequency > RateWindowSeconds)
                     _Recent.Dequeue();
                 var first = _Recent.Peek();
-                double dt = (now - first.Key).TotalSeconds;
+                double dt = (now - first.Key) / (double)Stopwatch.Frequency;
                 ChangeRate = dt > 0 ? (value - first.Value) / dt : 0;
             }
         }

@@ -1,3 +1,5 @@
+using System.Diagnostics;
+
 namespace Xmas12.Diagnosis
 {
     public enum ExceptionLevel
@@ -111,7 +113,7 @@ namespace Xmas12.Diagnosis
     public class DiagnosisManager
     {
         private const int TickMilliseconds = 100;
-        private readonly List<KeyValuePair<IDiagnosisable, DateTime>> _Items = new List<KeyValuePair<IDiagnosisable, DateTime>>();
+        private readonly List<KeyValuePair<IDiagnosisable, long>> _Items = new List<KeyValuePair<IDiagnosisable, long>>();
         private Thread _Thread;
 
         public DiagnosisManager(ExceptionManager exceptionManager)
@@ -124,7 +126,7 @@ namespace Xmas12.Diagnosis
         public void Register(IDiagnosisable item)
         {
             lock (_Items)
-                _Items.Add(new KeyValuePair<IDiagnosisable, DateTime>(item, DateTime.MinValue));
+                _Items.Add(new KeyValuePair<IDiagnosisable, long>(item, long.MinValue));
         }
 
         public void Start()
@@ -140,7 +142,7 @@ namespace Xmas12.Diagnosis
             while (true)
             {
                 List<IDiagnosisable> due = new List<IDiagnosisable>();
-                var now = DateTime.UtcNow;
+                var now = Stopwatch.GetTimestamp();
                 lock (_Items)
                 {
                     for (int i = 0; i < _Items.Count; i++)
@@ -148,7 +150,7 @@ namespace Xmas12.Diagnosis
                         if (_Items[i].Value <= now)
                         {
                             due.Add(_Items[i].Key);
-                            _Items[i] = new KeyValuePair<IDiagnosisable, DateTime>(_Items[i].Key, now.AddMilliseconds(_Items[i].Key.IntervalMilliseconds));
+                            _Items[i] = new KeyValuePair<IDiagnosisable, long>(_Items[i].Key, now + _Items[i].Key.IntervalMilliseconds * Stopwatch.Frequency / 1000);
                         }
                     }
                 }

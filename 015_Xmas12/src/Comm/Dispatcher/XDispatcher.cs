@@ -33,10 +33,10 @@ namespace Xmas12.Comm.Dispatcher
 
                     var buf = new byte[1024];
                     int count = 0;
-                    var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+                    var deadline = Environment.TickCount + timeoutMs;
                     while (true)
                     {
-                        int left = (int)(deadline - DateTime.UtcNow).TotalMilliseconds;
+                        int left = deadline - Environment.TickCount;
                         if (left <= 0) return null;
                         if (count == buf.Length) Array.Resize(ref buf, buf.Length * 2);
                         int n = Client.Read(buf, count, buf.Length - count, left);
