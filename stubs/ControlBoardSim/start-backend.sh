@@ -13,10 +13,11 @@ socat=$!
 dotnet "$root/stubs/ControlBoardSim/bin/$config/net10.0/ControlBoardSim.dll" board "$@" &
 sim=$!
 trap 'kill $sim $socat 2>/dev/null' EXIT
-# MPC.BLL alone runs under libfaketime: setting the date or time writes the offset (seconds) into "clock".
+# MPC.BLL alone runs under libfaketime: setting the date or time writes the offset (seconds) into "clock",
+# which outlives a restart as a panel's clock does.
 # The monotonic clocks stay this machine's, as a set date leaves them on a panel (libfaketime's monotonic
 # fix off: with it, sleeps under that option return at once).
-echo +0 > clock
+[ -f clock ] || echo +0 > clock
 arch=$(dpkg-architecture -qDEB_HOST_MULTIARCH 2>/dev/null || gcc -print-multiarch)
 LD_PRELOAD=/usr/lib/$arch/faketime/libfaketime.so.1 FAKETIME_TIMESTAMP_FILE="$PWD/clock" FAKETIME_NO_CACHE=1 \
   FAKETIME_DONT_FAKE_MONOTONIC=1 FAKETIME_FORCE_MONOTONIC_FIX=0 ./MPC.BLL

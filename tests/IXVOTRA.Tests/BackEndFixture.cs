@@ -22,6 +22,8 @@ namespace IXVOTRA.Tests
 
         protected BackEndFixture(string boardOption)
         {
+            // The back end keeps its clock over a restart: the tests start on this machine's.
+            File.WriteAllText(Path.Combine(SystemJobsTests.BinDir, "clock"), "+0");
             var psi = new ProcessStartInfo("bash", Path.Combine(RepoRoot, "stubs", "ControlBoardSim", "start-backend.sh") + boardOption);
             psi.Environment["CONFIGURATION"] = AppContext.BaseDirectory.Contains("/Release/") ? "Release" : "Debug";
             _BackEnd = Process.Start(psi);
