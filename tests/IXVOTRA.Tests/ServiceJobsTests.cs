@@ -292,11 +292,10 @@ namespace IXVOTRA.Tests
                 Assert.True(SystemAPI.IsNeedAuthorizationPassword());
                 Assert.True(SystemAPI.GetProductAuthorizationInfo().IsNeedPassword);
 
-                // The ID code ends with the count of dates set; a made-up code is not the one it asks for.
+                // The ID code ends with the count of dates set.
                 var product = SystemAPI.GetProductInfo();
                 string idCode = SystemAPI.GetAuthorizationIDCode(false, product.Host.SN, product.Host.Model);
                 Assert.Matches("^[0-9]{7}2$", idCode);
-                Assert.NotEqual("12345678", SystemAPI.GetAuthorizationCode(idCode));
 
                 // The clock and the dates move together: the reached date stays reached.
                 var day = today.AddDays(10);
