@@ -73,7 +73,7 @@ namespace IXVOTRA.Tests
     [CollectionDefinition("BackEnd")]
     public class BackEndCollection : ICollectionFixture<BackEndFixture> { }
 
-    /// <summary>A back end of its own for a class that moves its clock: a clock set back holds its timers until it catches up.</summary>
+    /// <summary>A back end of its own for a class that moves its clock: the date and time it sets would stay for the tests after it.</summary>
     public class ClockBackEndFixture() : BackEndFixture("");
 
     [CollectionDefinition("GasBackEnd")]
