@@ -101,8 +101,6 @@ namespace Xmas12.Core
     {
         private readonly Dictionary<string, Stability> _Items = new Dictionary<string, Stability>();
 
-        public double Value { get; private set; } = double.NaN;
-
         public Stability this[string key]
         {
             get
@@ -124,7 +122,6 @@ namespace Xmas12.Core
 
         public void SetValue(double value)
         {
-            Value = value;
             var now = Stopwatch.GetTimestamp();
             lock (_Items)
             {
