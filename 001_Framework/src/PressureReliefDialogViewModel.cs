@@ -110,15 +110,14 @@ namespace Framework
             }
             #endregion
 
-            // Progress is taken only while the board reports its exhaust: Vent on the liquid board,
-            // Exhaust on the gas board. In any other status the last shown value stays.
-            bool exhausting = LiveData.ControlStatus == (IsLiquidControl ? ControllerRunningStatus.Vent : ControllerRunningStatus.Exhaust);
-            if (exhausting)
+            // Progress is taken only while the status is Ventilate. In any other status the last
+            // shown value stays.
+            if (LiveData.ControlStatus == ControllerRunningStatus.Exhaust)
                 LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // Exactly 100 counts as success and closes with true. Any value above 100 shows the
             // error text and leaves the dialog open. Both cases stop the run first.
-            if (exhausting && liveData.ControlExecutinngProgress >= 100)
+            if (LiveData.ControlStatus == ControllerRunningStatus.Exhaust && liveData.ControlExecutinngProgress >= 100)
             {
                 // The finishing step runs through Dispatcher.Invoke, which blocks this handler
                 // until the UI thread has run it.
@@ -130,7 +129,7 @@ namespace Framework
                     string Message = string.Empty;
                     bool FSO = true;
                     // The copy was set from the incoming sample just above under the same
-                    // exhausting condition, so this compares the value that was just received.
+                    // Ventilate condition, so this compares the value that was just received.
                     if (LiveData.ControlExecutinngProgress == 100)
                     {
                         Message = LR["DiagnoseSuccessTip"];
@@ -197,7 +196,7 @@ namespace Framework
         {
             var LR = LanguageHelper.LanguageResource;
             // Exhaust is requested first, then the handler is attached. Progress only counts once
-            // a sample reports the board's exhaust state.
+            // a sample reports Ventilate.
             ControllerAPI.SetExhaust();
             // Removed in StopTest, which both Exit and the completion branch call.
             ControllerAPI.LiveDataReceived += ReceiveLiveData;

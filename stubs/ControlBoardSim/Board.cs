@@ -213,8 +213,8 @@ namespace ControlBoardSim
                 case 430: _ExtVent = F(b, 0); return Ok;
                 case 500:
                     if (b[0] != Measure && b[0] != Control && b[0] != Vent && b[0] != Exhaust) throw new CmdError(ErrBadParameter);
-                    SetStatus(b[0] == Exhaust ? Vent : b[0]); // the liquid board reports its exhaust as venting
-                    if (_Status == Vent) _LiquidValveByte |= 1; // and opens the isolation valve
+                    SetStatus(b[0]);
+                    if (_Status == Vent || _Status == Exhaust) _LiquidValveByte |= 1; // venting and exhaust open the isolation valve
                     return Ok;
                 case 501: return new[] { _Status };
                 case 502: _Target = F(b, 0); _StartP = _P; return Ok;

@@ -98,8 +98,8 @@ namespace IXVOTRA.Tests
             Assert.True(ControllerAPI.SetControl().IsSuccess);
             Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.Value > 200, 15));
             Assert.True(ControllerAPI.SetExhaust());
-            // Pressure relief and valve aging wait for the liquid board's exhaust: Vent at 100 %.
-            Assert.True(BackEndFixture.WaitFor(() => ControllerAPI.GetLiveData() is var d && d.ControlStatus == ControllerRunningStatus.Vent
+            // Pressure relief and valve aging wait for the exhaust at 100 %.
+            Assert.True(BackEndFixture.WaitFor(() => ControllerAPI.GetLiveData() is var d && d.ControlStatus == ControllerRunningStatus.Exhaust
                 && d.ControlExecutinngProgress == 100 && Math.Abs(d.Value) < 1, 15), $"pressure {backEnd.Last.Value}");
             Assert.True(ControllerAPI.SetMeasure());
 

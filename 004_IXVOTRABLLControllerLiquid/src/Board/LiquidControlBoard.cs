@@ -1411,9 +1411,9 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 {
                     stepCount = 0;
 
-                    // This waits up to 20 × 500 ms, or 10 s, for the board to enter Venting. Any
+                    // This waits up to 20 × 500 ms, or 10 s, for the board to enter Exhaust. Any
                     // signalled wait handle aborts the check with false.
-                    while (Livedata.CtrlStatus != ControllerRunningStatus.Vent && (stepCount++) < 20)
+                    while (Livedata.CtrlStatus != ControllerRunningStatus.Exhaust && (stepCount++) < 20)
                     {
                         waits = waitEvents;
                         int index = WaitHandle.WaitAny(waits, 500);
@@ -1422,9 +1422,9 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
                     }
                     progress = Livedata.CtrlExecutingProgress;
-                    // This waits until venting reports 100 percent or the board leaves the Venting
+                    // This waits until the exhaust reports 100 percent or the board leaves the Exhaust
                     // state.
-                    while (Livedata.CtrlStatus == ControllerRunningStatus.Vent && progress < 100)
+                    while (Livedata.CtrlStatus == ControllerRunningStatus.Exhaust && progress < 100)
                     {
                         waits = waitEvents;
                         int index = WaitHandle.WaitAny(waits, 500);
@@ -1682,9 +1682,9 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
         private bool WaitExhaustToFinish(EventWaitHandle[] waitEvents)
         {
             int stepCount = 0;
-            // Up to 20 × 500 ms is allowed for Venting to begin. The method then returns true only
-            // if venting reached 100 percent.
-            while (Livedata.CtrlStatus != ControllerRunningStatus.Vent && (stepCount++) < 20)
+            // Up to 20 × 500 ms is allowed for Exhaust to begin. The method then returns true only
+            // if the exhaust reached 100 percent.
+            while (Livedata.CtrlStatus != ControllerRunningStatus.Exhaust && (stepCount++) < 20)
             {
                 WaitHandle[] waits = waitEvents;
                 int index = WaitHandle.WaitAny(waits, 500);
@@ -1693,7 +1693,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
 
             }
             int progress = Livedata.CtrlExecutingProgress;
-            while (Livedata.CtrlStatus == ControllerRunningStatus.Vent && progress < 100)
+            while (Livedata.CtrlStatus == ControllerRunningStatus.Exhaust && progress < 100)
             {
                 WaitHandle[] waits = waitEvents;
                 int index = WaitHandle.WaitAny(waits, 500);

@@ -66,13 +66,12 @@ namespace IXVOTRA.UI.ViewModels
         private void ReceiveLiveData(IXVOTRA.NngClient.Model.LiveData liveData)
         {
             ControlStatus = liveData.ControlStatus;
-            // The liquid board, the only one with this step, reports its exhaust as Vent.
-            if (ControlStatus == ControllerRunningStatus.Vent)
+            if (ControlStatus == ControllerRunningStatus.Exhaust)
                 ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
             // Checked on the receiving thread; the outcome is handled on the UI thread.
             if (isFirst
-                && ControlStatus == ControllerRunningStatus.Vent
+                && ControlStatus == ControllerRunningStatus.Exhaust
                 && ControlExecutinngProgress >= 100)
             {
                 //跨线程访问

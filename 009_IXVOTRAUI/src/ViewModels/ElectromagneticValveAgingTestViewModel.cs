@@ -172,7 +172,7 @@ namespace IXVOTRA.UI.ViewModels
         /// <summary>
         /// The constructor calls this without awaiting it, so GetDataList runs while this is still
         /// waiting. It sends an exhaust command and then polls once per second. IsLoading stays
-        /// true until the controller reports its exhaust at progress 100, and there
+        /// true until the controller reports the work process finished at progress 100, and there
         /// is no other way out of the loop.
         /// </summary>
         private async void LoadingProcess()
@@ -188,8 +188,7 @@ namespace IXVOTRA.UI.ViewModels
                     Thread.Sleep(1000);
 
                     IXVOTRA.NngClient.Model.LiveData liveData = ControllerAPI.GetLiveData();
-                    // The liquid board reports its exhaust as Vent, the gas board as Exhaust.
-                    if (liveData.ControlStatus == (_IsLiquidControl ? ControllerRunningStatus.Vent : ControllerRunningStatus.Exhaust) && liveData.ControlExecutinngProgress == 100)
+                    if (liveData.ControlStatus == ControllerRunningStatus.Exhaust && liveData.ControlExecutinngProgress == 100)
                     {
                         return;
                     }

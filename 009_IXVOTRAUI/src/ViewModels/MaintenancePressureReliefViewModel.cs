@@ -112,13 +112,12 @@ namespace IXVOTRA.UI.ViewModels
                 }
             }
 
-            // The liquid board reports its exhaust as Vent, the gas board as Exhaust; the progress drives the bar.
-            bool exhausting = LiveData.ControlStatus == (IsLiquidControl ? ControllerRunningStatus.Vent : ControllerRunningStatus.Exhaust);
-            if (exhausting)
+            //控制类型：3泄荷    当前状态：7执行时期（读取进度，与进度条绑定）
+            if (LiveData.ControlStatus == ControllerRunningStatus.Exhaust)
                 LiveData.ControlExecutinngProgress = liveData.ControlExecutinngProgress;
 
-            //进度大于等于100%
-            if (exhausting
+            //控制类型：3泄荷    当前状态：7执行时期    进度大于等于100%
+            if (LiveData.ControlStatus == ControllerRunningStatus.Exhaust
                 && LiveData.ControlExecutinngProgress >= 100)
             {
                 //跨线程访问
