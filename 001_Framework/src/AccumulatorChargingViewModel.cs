@@ -72,6 +72,7 @@ namespace Framework
             if (!_IsFrontDoorOpened)
             {
                 _DetectionCancelTokenSource.Cancel();
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 this.RaiseCloseRequest(false);
             }
         }
@@ -145,6 +146,7 @@ namespace Framework
                     CurrentStep = InflationStep.Step1;
                     break;
                 case InflationStep.Step4:
+                    ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                     this.RaiseCloseRequest(true);
                     break;
                 // None and Detecting have no next step and fall back to None.
@@ -183,6 +185,7 @@ namespace Framework
             if (exitDialog.ShowDialog().Value)
             {
                 ControllerAPI.SetVent();
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 base.GoBack();
             }
         }
