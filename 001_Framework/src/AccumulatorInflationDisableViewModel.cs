@@ -104,6 +104,7 @@ namespace Framework
                 // thread.
                 Application.Current.Dispatcher.Invoke(() =>
                 {
+                    ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                     _DetectionCancelTokenSource.Cancel();
                     this.RaiseCloseRequest(false);
                 });  
@@ -196,6 +197,7 @@ namespace Framework
             else
             {
                 _DetectionCancelTokenSource.Cancel();
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 base.GoBack();
             }
         }
