@@ -61,6 +61,10 @@ namespace Framework
         /// </summary>
         private nint _imeContent = IntPtr.Zero;
         /// <summary>
+        /// Keeps keys that arrive during lazy engine setup in order on the UI thread.
+        /// </summary>
+        private Task _imeKeyTask;
+        /// <summary>
         /// Filled by either the pinyin engine or handwriting recognition, whichever is active.
         /// </summary>
         private List<string> _candidateStrs = new List<string>();
@@ -438,7 +442,7 @@ namespace Framework
             ExHandWriteCultureInfo handWriteCulture = UserConfig.Instance.HandWriteLanguageSelect;
             if (handWriteCulture == null)
             {
-                handWriteCulture = SystemConfig.Instance.HandWriteCultures.FirstOrDefault(p => p.IsEnable = true);
+                handWriteCulture = SystemConfig.Instance.HandWriteCultures.FirstOrDefault(p => p.IsEnable == true);
             }
 
             bool isInstalled = SwitchLanguage(handWriteCulture.CultureCode);
@@ -529,7 +533,7 @@ namespace Framework
                     showReplace += "●";
                 }
                 KeyBoardInput.Text = KeyBoardInput.Text.Insert(insertIndex, showReplace);
-                Result = Result?.Insert(insertIndex, addValue);
+                Result = (Result ?? string.Empty).Insert(insertIndex, addValue);
                 KeyBoardInput.CaretIndex = insertIndex + showReplace.Length;
             }
             else
@@ -1372,17 +1376,24 @@ namespace Framework
         /// <summary>
         /// The engine context is created lazily on a worker thread the first time a key arrives
         /// while it is still zero. This happens when OnLoaded starts in pinyin mode without going
-        /// through ChangeChinesePatternStatus. The key is processed only after the await resumes on
-        /// the UI thread.
+        /// through ChangeChinesePatternStatus. Keys are then processed one after another, in order,
+        /// on the UI thread.
         /// </summary>
         private async void IMEAddStringKey(char key)
         {
-            if (_imeContent == IntPtr.Zero)
+            if (_imeContent == IntPtr.Zero || _imeKeyTask != null)
             {
-                await Task.Run(() =>
+                Task pending = _imeKeyTask ?? Task.Run(() =>
                 {
                     InitIME();
                 });
+                _imeKeyTask = pending.ContinueWith(_ =>
+                {
+                    ImeProcessKeyEx(_imeContent, (uint)0, 0, key);
+                    RefreshCandidateList();
+                }, TaskScheduler.FromCurrentSynchronizationContext());
+                await _imeKeyTask;
+                return;
             }
 
             ImeProcessKeyEx(_imeContent, (uint)0, 0, key);
@@ -1463,7 +1474,7 @@ namespace Framework
             // 1050 gives 100 per unit.
             double countItemHeight = (CandidateList.ActualWidth - 50) / 10;
 
-            int forNum = candidateStrs.Count - CandidateList.Items.Count;
+            int forNum = candidateStrs.Count;
             if ((candidateStrs.Count - CandidateList.Items.Count) > _candidatePreviewLoad)
             {
                 forNum = _candidatePreviewLoad + CandidateList.Items.Count;
