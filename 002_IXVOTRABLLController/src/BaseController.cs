@@ -125,7 +125,7 @@ namespace IXVOTRA.BLL.Controller {
         /// Counts as stable once either a controlled setpoint or a vent has settled.
         /// </summary>
         public bool IsControlStable => Board.IsControllingStabled || Board.IsVentingStabled;
-        public bool IsOverRange => SelectedControllingFuncItem.IsOverRange;
+        public bool IsOverRange => SelectedControllingFuncItem != null && SelectedControllingFuncItem.IsOverRange;
         public bool IsPositiveSupplyPressureOverRange => Board.IsPositiveSupplyPressureOverRange;
         public bool IsVaccumSupplyPressureOverRange => Board.IsVaccumSupplyPressureOverRange;
 
