@@ -1639,7 +1639,7 @@ namespace IXVOTRA.BLL.Controller.Board
         /// </summary>
         private void OnControlTaskRunning()
         {
-            while (!_IsExitControlTaskDaemonThreadFlag)
+            while (!_IsExitControlTaskDaemonThreadFlag && ReferenceEquals(_ControlTaskDaemonThread, Thread.CurrentThread))
             {
                 if (_ControlTaskDataQueue.TryPeek(out ControlTaskData? taskData))
                 {
@@ -1649,8 +1649,16 @@ namespace IXVOTRA.BLL.Controller.Board
                             // The flag is raised from inside the worker, so while it is true the
                             // loop leaves Status and ControlExecutingProgress to the running task.
                             IsControlTaskState = true;
-                            ControlTaskResult result = taskData.ExecuteFunc.Invoke(taskData);
-                            tcs.SetResult(result);
+                            try
+                            {
+                                ControlTaskResult result = taskData.ExecuteFunc.Invoke(taskData);
+                                tcs.SetResult(result);
+                            }
+                            catch (Exception ex)
+                            {
+                                LogHelper.Info(ex.ToString());
+                                tcs.TrySetResult(ControlTaskResult.Empty);
+                            }
                         }
                     );
                     // Blocks this daemon thread until the task function returns, so tasks run
@@ -1660,7 +1668,8 @@ namespace IXVOTRA.BLL.Controller.Board
                     // The task stays in the queue for its whole run. That keeps
                     // IsControlTaskRunning true and makes StartNewControlTask refuse a second task
                     // until this point.
-                    _ControlTaskDataQueue.TryDequeue(out _);// 移除控制任务
+                    if (_ControlTaskDataQueue.TryPeek(out ControlTaskData? head) && ReferenceEquals(head, taskData))
+                        _ControlTaskDataQueue.TryDequeue(out _);// 移除控制任务
                 }
 
                 // With no task active, the public status mirrors the raw board status. Status and
