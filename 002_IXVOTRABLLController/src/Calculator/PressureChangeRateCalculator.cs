@@ -49,7 +49,8 @@ public class PressureChangeRateCalculator
 
     public void Reset()
     {
-        // Only the indexes are cleared; items already stored stay in the list.
+        // The indexes and the stored items are cleared.
+        _LivePressureList.Clear();
         Head = 0;
         IsFull = false;
     }
