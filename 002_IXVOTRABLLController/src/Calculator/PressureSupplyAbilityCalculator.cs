@@ -123,7 +123,7 @@ public class PressureSupplyAbilityCalculator
             case PressureSupplyAbilityCalcType.Extend:
                 if (targetPType == PressureType.A)
                 {
-                    pumpAbilityLower = 100;
+                    pumpAbilityLower = PressureUnit.ConvertFromKPa(100, targetUnit);
                     pumpAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);
                 }
                 else
@@ -136,7 +136,7 @@ public class PressureSupplyAbilityCalculator
             case PressureSupplyAbilityCalcType.Norminal:
                 if (targetPType == PressureType.A)
                 {
-                    pumpAbilityLower = 100;
+                    pumpAbilityLower = PressureUnit.ConvertFromKPa(100, targetUnit);
                     pumpAbilityUpper = PressureUnit.ConvertFromKPa(InternalpumpHighabilityAbs_kPa, targetUnit);
                 }
                 else
