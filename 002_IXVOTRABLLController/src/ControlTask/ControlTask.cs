@@ -36,8 +36,7 @@ public static class ControlTaskIDGenerator
     {
         // Counting starts from zero, so the first ID handed out is 1 and 0 is left for
         // ControlTaskResult.Empty.
-        Interlocked.Increment(ref s_TaskId);
-        return s_TaskId;
+        return Interlocked.Increment(ref s_TaskId);
     }
 }
 public struct ControlTaskResult
