@@ -119,9 +119,9 @@ namespace IXVOTRA.BLL.Controller
 
             // The open-wait event releases a countdown in progress, and the exit event ends the
             // idle and closed waits.
-            _OpenWaitingEvent?.Set();
-
             _ExitThreadEvent?.Set();
+
+            _OpenWaitingEvent?.Set();
 
             if (_RunningThread != null)
             {
@@ -182,7 +182,7 @@ namespace IXVOTRA.BLL.Controller
 
                     // Index 1 means the door closed early: the status is restored and the loop
                     // waits for the next opening. Index 0 ends the countdown early, and the task
-                    // still runs.
+                    // still runs unless exit was requested.
                     int index = WaitHandle.WaitAny(openedWaitingEvents, 1000);
                     if (index == 1)  //Closed             
                     {
@@ -193,7 +193,10 @@ namespace IXVOTRA.BLL.Controller
                         break;
                     }
                     if (index == 0)  //Exit Thread Evtent
+                    {
+                        breaked = openedEvents[0].WaitOne(0);
                         break;
+                    }
                 }
 
                 if (breaked)
