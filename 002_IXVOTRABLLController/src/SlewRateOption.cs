@@ -64,6 +64,10 @@ namespace IXVOTRA.BLL.Controller
 
         public static bool operator ==(SlewRateOption lSlewRateOption, SlewRateOption rSlewRateOption)
         {
+            if (ReferenceEquals(lSlewRateOption, rSlewRateOption))
+                return true;
+            if (ReferenceEquals(lSlewRateOption, null) || ReferenceEquals(rSlewRateOption, null))
+                return false;
             if (lSlewRateOption.MaxRateEnable == rSlewRateOption.MaxRateEnable &&
                 XMath.IsEqual(lSlewRateOption.CustomSlewRate_kPa_sec, rSlewRateOption.CustomSlewRate_kPa_sec) &&
                 XMath.IsEqual(lSlewRateOption.MaxSlewRate_kPa_sec, rSlewRateOption.MaxSlewRate_kPa_sec))
