@@ -768,7 +768,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
                 }
                 else //不联机则采用其原始值，因为正式处理值等于Filtered、Tared、HeightCorrect、PV值。
                 {
-                    HeightCorrectedPressure_kPa = FilteredPressure_kPa = TaredPressure_kPa = FilteredPressure_kPa = Livedata.Pressure;
+                    HeightCorrectedPressure_kPa = FilteredPressure_kPa = TaredPressure_kPa = FinalPressure_kPa = Livedata.Pressure;
                 }
 
                 if (isCtrlStatusChanged)
