@@ -172,7 +172,7 @@ namespace IXVOTRA.BLL.Controller.Liquid.Board
             10量程9
             */
 
-            var it = this.Dispatcher.Execute(new XS.iCppiTelegram(this.Address, 516, new byte[] { ctrlModuleRange })) as XS.iCppiTelegram;
+            var it = this.Dispatcher.Execute(new XS.iCppiTelegram(this.Address, 516, new byte[] { isAutoRange ? (byte)0 : ctrlModuleRange })) as XS.iCppiTelegram;
             if (XS.iCppiTelegram.IsStatusOk(it))
             {
                 return true;
