@@ -132,8 +132,9 @@ namespace IXVOTRA.BLL.Diagnosis.Logs
                     charLen++;
 
                 _OffsetFromEnd--;
-                if(-_OffsetFromEnd>=_Reader.BaseStream.Length)
+                if(-_OffsetFromEnd>_Reader.BaseStream.Length)
                 {
+                    _Reader.BaseStream.Seek(0, SeekOrigin.Begin);
                     break;
                 }
                 _Reader.BaseStream.Seek(_OffsetFromEnd, SeekOrigin.End);
