@@ -279,7 +279,8 @@ namespace IXVOTRA.DataCenter.Data.DB
             string op = be.NodeType.ToSqlSymbol();
             if (obj == null)
             {
-                dataTable.sqlBuilder.Where($"{left.Member.Name} {op} NULL");
+                string nullOp = be.NodeType == ExpressionType.Equal ? "IS" : be.NodeType == ExpressionType.NotEqual ? "IS NOT" : op;
+                dataTable.sqlBuilder.Where($"{left.Member.Name} {nullOp} NULL");
             }
             else
             {
