@@ -300,9 +300,9 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                             // Pressure smaller in magnitude than the target means it still has to
                             // move away from zero. Otherwise it has passed the target and must
                             // come back toward zero. A zero target always takes the else path.
-                            if (Math.Abs(execParams.Target_kPa) > Math.Abs(execParams.Pressure_kPa))
+                            if (Math.Abs(execParams.Target_kPa_G) > Math.Abs(execParams.Pressure_kPa_G))
                             {
-                                if (execParams.Target_kPa > 0)
+                                if (execParams.Target_kPa_G > 0)
                                     wIsPositiveControlling = true;
                                 else
                                     wIsVacuumControlling = true;
@@ -334,7 +334,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                             {
                                 // Pressure beyond a positive target must drop, and beyond a
                                 // negative or zero target must rise.
-                                if (execParams.Target_kPa > 0)
+                                if (execParams.Target_kPa_G > 0)
                                     IsTargetUnreachableInPressureDropWithPositive = true;
                                 else
                                     IsTargetUnreachableInPressureRiseWithNegative = true;
