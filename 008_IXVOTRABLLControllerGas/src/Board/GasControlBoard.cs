@@ -1383,7 +1383,7 @@ namespace IXVOTRA.BLL.Controller.Gas.Board
                         return new ControlTaskResult(ctrlTaskData.TaskId, xResult);
                     }
 
-                    if (Livedata.VSupply_kPa > pSupplyValue - 5 && Livedata.PSupply_kPa < pSupplyValue + 5)
+                    if (Livedata.VSupply_kPa > pSupplyValue - 5 && Livedata.VSupply_kPa < pSupplyValue + 5)
                     {
                         break;
                     }
