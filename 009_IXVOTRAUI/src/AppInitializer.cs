@@ -165,7 +165,7 @@ namespace IXVOTRA.UI
                 {
                     try
                     {
-                        using (FileStream fileStream = new FileStream(langPath, FileMode.Open))
+                        using (FileStream fileStream = new FileStream(langPath, FileMode.Open, FileAccess.Read))
                         {
                             // If the file's root element is not a ResourceDictionary, "as" yields
                             // null and the next line throws. The catch below then treats that like
@@ -194,7 +194,7 @@ namespace IXVOTRA.UI
                 {
                     try
                     {
-                        using (FileStream fileStream = new FileStream(fontPath, FileMode.Open))
+                        using (FileStream fileStream = new FileStream(fontPath, FileMode.Open, FileAccess.Read))
                         {
                             ResourceDictionary fontDictionary = XamlReader.Load(fileStream) as ResourceDictionary;
                             fontDictionary.Source = new Uri(fontPath);
@@ -220,7 +220,7 @@ namespace IXVOTRA.UI
                 {
                     try
                     {
-                        using (FileStream fileStream = new FileStream(fontSizePath, FileMode.Open))
+                        using (FileStream fileStream = new FileStream(fontSizePath, FileMode.Open, FileAccess.Read))
                         {
                             ResourceDictionary fontSizeDictionary = XamlReader.Load(fileStream) as ResourceDictionary;
                             fontSizeDictionary.Source = new Uri(fontSizePath);
@@ -251,7 +251,7 @@ namespace IXVOTRA.UI
                 {
                     try
                     {
-                        using (FileStream fileStream = new FileStream(langPath, FileMode.Open))
+                        using (FileStream fileStream = new FileStream(langPath, FileMode.Open, FileAccess.Read))
                         {
                             ResourceDictionary langDictionary = XamlReader.Load(fileStream) as ResourceDictionary;
                             langDictionary.Source = new Uri(langPath);
@@ -273,7 +273,7 @@ namespace IXVOTRA.UI
                 {
                     try
                     {
-                        using (FileStream fileStream = new FileStream(fontPath, FileMode.Open))
+                        using (FileStream fileStream = new FileStream(fontPath, FileMode.Open, FileAccess.Read))
                         {
                             ResourceDictionary fontDictionary = XamlReader.Load(fileStream) as ResourceDictionary;
                             fontDictionary.Source = new Uri(fontPath);
@@ -295,7 +295,7 @@ namespace IXVOTRA.UI
                 {
                     try
                     {
-                        using (FileStream fileStream = new FileStream(fontSizePath, FileMode.Open))
+                        using (FileStream fileStream = new FileStream(fontSizePath, FileMode.Open, FileAccess.Read))
                         {
                             ResourceDictionary fontSizeDictionary = XamlReader.Load(fileStream) as ResourceDictionary;
                             fontSizeDictionary.Source = new Uri(fontSizePath);
