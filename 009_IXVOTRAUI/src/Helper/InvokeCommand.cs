@@ -43,9 +43,9 @@ namespace IXVOTRA.UI.Helper
 
         protected override void Invoke(object parameter)
         {
-            // A binding on CommandParameter takes precedence. Without a binding, the trigger's
+            // A binding or locally set value on CommandParameter takes precedence. Without either, the trigger's
             // event argument is passed instead.
-            object actualParameter = BindingOperations.IsDataBound(this, CommandParameterProperty) ? CommandParameter : parameter;
+            object actualParameter = BindingOperations.IsDataBound(this, CommandParameterProperty) || ReadLocalValue(CommandParameterProperty) != DependencyProperty.UnsetValue ? CommandParameter : parameter;
             ICommand command = Command;
             // CanExecute and Execute receive the same parameter. If CanExecute returns false, the
             // action is silently skipped.
