@@ -33,7 +33,8 @@ namespace IXVOTRA.UI.Helper
                 System.Array retArray = System.Array.CreateInstance(elementType, sampleArray.Length);
                 for (int i = 0; i < sampleArray.Length; i++)
                 {
-                    retArray.SetValue(DeepCopyWithReflection(sampleArray.GetValue(i)), i);
+                    object element = sampleArray.GetValue(i);
+                    if (element != null) retArray.SetValue(DeepCopyWithReflection(element), i);
                 }
                 return (T)Convert.ChangeType(retArray, obj.GetType());
             }
@@ -47,6 +48,7 @@ namespace IXVOTRA.UI.Helper
                 | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);//获取所有属性范围
             foreach (System.Reflection.PropertyInfo p in pro)
             {
+                if (p.GetIndexParameters().Length > 0) continue;
                 object propertyValue = p.GetValue(obj, null);
                 if (propertyValue == null)
                 {
