@@ -55,7 +55,7 @@ namespace IXVOTRA.UI
                 // object exists.
                 Application app = appInitializer.Initialize();
 
-                Application.Current.Startup += Current_Startup;
+                Current_Startup(app, null);
                 Application.Current.Exit += Current_Exit;
 
                 appInitializer.SettingsInitialize();
