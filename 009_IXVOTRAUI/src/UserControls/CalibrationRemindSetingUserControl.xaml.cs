@@ -21,9 +21,10 @@ public partial class CalibrationRemindSetingUserControl : UserControl
 
     public CalibrationRemindSetingUserControl()
     {
-        // Set before InitializeComponent so the XAML bindings resolve against this control's own
+        // Set on the root content after InitializeComponent so the XAML bindings resolve against this control's own
         // properties, such as RemindConfig.
-        DataContext = this;
         InitializeComponent();
+        if (Content is FrameworkElement root)
+            root.DataContext = this;
     }
 }
