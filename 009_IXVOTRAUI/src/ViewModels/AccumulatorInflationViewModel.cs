@@ -223,7 +223,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Stops the polling loop before the window closes.
             _DetectionCancelTokenSource.Cancel();
-            RaiseCloseRequest(true);
+            RaiseCloseRequest(CurrentStep == InflationStep.Step4);
         }
     }
 }
