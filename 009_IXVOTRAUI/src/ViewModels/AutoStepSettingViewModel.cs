@@ -542,6 +542,7 @@ namespace IXVOTRA.UI.ViewModels
                 default:
                     break;
             }
+            if (SelectRange == null) return;
             // stepValue means something different per mode. It is the point count for mode 1, the
             // percent for mode 2 and the engineering-unit step for mode 3. Custom mode passes 1.
             NngCalculateAutoStepPointsResult rs = APPAPI.GetCalculateAutoStepPoints(_RangeSelectionMode, SelectRange.RangeIndex, mode, stepValue, AutoStep.Range.Lower, AutoStep.Range.Upper, _PUnitId);
