@@ -546,6 +546,12 @@ namespace IXVOTRA.UI.ViewModels
             if (result == null || !result.IsSuccess)
             {
                 var language = LanguageHelper.LanguageResource;
+                if (result == null)
+                {
+                    var dialog = new InformationDialog(language["Start"], CombineMultiLanguage(new System.Collections.Generic.List<string>() { language["Start"], language["Failed"] }), false);
+                    dialog.ShowDialog();
+                    return;
+                }
                 var error = new ErrorInfoDialog(language["Start"], NngMutualInfoHelper.GetSystemErrorMessage(result.Code));
                 error.ShowDialog();
             }
