@@ -489,6 +489,8 @@ namespace IXVOTRA.UI.ViewModels.Backup
         {
             // Always edits the first adapter.
             NngEthernets nng = CommunicationAPI.NngEthernets;
+            if (nng?.Enthernets == null || nng.Enthernets.Count == 0)
+                return;
             // 1: Open the window of Ethernet setting
             EthernetWindow ethSettingView = new EthernetWindow(nng.Enthernets[0].AdapterName);
             ethSettingView.ShowDialog();
@@ -751,7 +753,15 @@ namespace IXVOTRA.UI.ViewModels.Backup
                 _cancellationTokenSource.Cancel();
             }
 
+            UnsubscribeEvents();
             RaiseCloseRequest(true);
+        }
+
+        private void UnsubscribeEvents()
+        {
+            CommunicationAPI.NngEthernetsReceived -= RefreshEthernetStatus;
+            SystemAPI.LiveDiagnosisCollectionsChange -= SystemAPI_LiveDiagnosisCollectionsChange;
+            CommunicationAPI.WifiReceivedChanged -= CommunicationAPI_WifiReceivedChanged;
         }
 
         /// <summary>
@@ -870,6 +880,7 @@ namespace IXVOTRA.UI.ViewModels.Backup
             // 锁屏
             SystemAPI.SetLockScreenState(true, false);
 
+            UnsubscribeEvents();
             RaiseCloseRequest(true);
         }
     }
