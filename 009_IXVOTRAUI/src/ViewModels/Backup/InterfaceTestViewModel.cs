@@ -126,7 +126,6 @@ public class InterfaceTestViewModel : WindowViewModelBase
     {
         ControllerAPI.LiveDataReceived -= ReceiveLiveData;
         base.GoBack();
-        ControllerAPI.LiveDataReceived += ReceiveLiveData;
     }
 
     /// <summary>
