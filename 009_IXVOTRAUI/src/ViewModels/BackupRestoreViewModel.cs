@@ -388,16 +388,18 @@ namespace IXVOTRA.UI.ViewModels
                 ProgressDialog dialog = new ProgressDialog(Title, doingAction, names.Count);
                 CancellationTokenSource _CancellationTokenSource = new CancellationTokenSource();
                 // Each file is handled on a worker task while the modal progress dialog runs on
-                // the UI thread. Dispatcher.Invoke waits until the UI thread has applied the
-                // update, so i and names[i] are read before the loop moves on.
+                // the UI thread. Updates are posted with BeginInvoke so the worker never waits on
+                // the UI thread; the index and name are copied before each update is posted.
                 task = new Task(() =>
                 {
                     for (int i = 0; i < names.Count; i++)
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        int currentNumber = i + 1;
+                        string currentName = names[i];
+                        Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            dialog.CurrentNumber = i + 1;
-                            dialog.Name = names[i];
+                            dialog.CurrentNumber = currentNumber;
+                            dialog.Name = currentName;
                         }));
                         operateAction?.Invoke(names[i]);
                         // Cancel is checked only after an item finishes. The item in progress
@@ -410,7 +412,7 @@ namespace IXVOTRA.UI.ViewModels
 
                     if (_CancellationTokenSource.IsCancellationRequested) return;
 
-                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
                         dialog.SetCompleted();
                     }));
