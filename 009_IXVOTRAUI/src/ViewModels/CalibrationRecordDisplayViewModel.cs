@@ -6,6 +6,7 @@ using IXVOTRA.NngComm.BusinessModel.Module;
 using IXVOTRA.UI.MasterStyle;
 using IXVOTRA.UI.Views;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
 using Xmas12.Core;
@@ -123,10 +124,10 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     foreach (var data in record.CalibrationValues)
                     {
-                        // A point is skipped if either text fails to parse in the current culture,
+                        // A point is skipped if either text fails to parse in the invariant culture,
                         // so a record can show fewer points than it stores. Null CalibrationValues
                         // leaves the list empty.
-                        if (double.TryParse(data.StandardValues, out double standardpoint) && double.TryParse(data.IndicatingValues, out double iniictingpoint))
+                        if (double.TryParse(data.StandardValues, NumberStyles.Float, CultureInfo.InvariantCulture, out double standardpoint) && double.TryParse(data.IndicatingValues, NumberStyles.Float, CultureInfo.InvariantCulture, out double iniictingpoint))
                         {
                             info.CalibrationPoints.Add(new CalibrationRecordData(standardpoint, iniictingpoint));
                         }
