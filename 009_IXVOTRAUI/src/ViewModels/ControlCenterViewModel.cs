@@ -707,6 +707,9 @@ namespace IXVOTRA.UI.ViewModels
         {
             var netData = CommunicationAPI.NngEthernets;
 
+            if (netData?.Enthernets == null || netData.Enthernets.Count == 0)
+                return;
+
             EthernetWindow window = new EthernetWindow(netData.Enthernets[0].AdapterName);
             window.ShowDialog();
         }
@@ -883,7 +886,7 @@ namespace IXVOTRA.UI.ViewModels
             Configuration.ThemeType temp = (Configuration.ThemeType)Enum.Parse(typeof(Configuration.ThemeType), strTheme);
             CurrentTheme = temp;
             RefreshThemeSource();
-            ApplyLightDarkTheme(string.Equals(strTheme, "Dark"));
+            ApplyLightDarkTheme(temp == Configuration.ThemeType.DarkTheme);
         }
 
         private void RefreshThemeSource()
@@ -941,7 +944,16 @@ namespace IXVOTRA.UI.ViewModels
             {
                 _cancellationTokenSource.Cancel();
             }
+            DetachApiEvents();
             RaiseCloseRequest(true);
+        }
+
+        private void DetachApiEvents()
+        {
+            CommunicationAPI.NngEthernetsReceived -= RefreshEthernetStatus;
+            SystemAPI.LiveDiagnosisCollectionsChange -= SystemAPI_LiveDiagnosisCollectionsChange;
+            CommunicationAPI.WifiReceivedChanged -= CommunicationAPI_WifiReceivedChanged;
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
         }
 
         private void WindowQuit()
@@ -1069,6 +1081,11 @@ namespace IXVOTRA.UI.ViewModels
 
             SystemAPI.SetLockScreenState(true, false);
 
+            if (_cancellationTokenSource != null && !_cancellationTokenSource.Token.IsCancellationRequested)
+            {
+                _cancellationTokenSource.Cancel();
+            }
+            DetachApiEvents();
             RaiseCloseRequest(true);
         }
 
