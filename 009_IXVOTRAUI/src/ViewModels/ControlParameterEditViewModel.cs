@@ -131,7 +131,7 @@ namespace IXVOTRA.UI.ViewModels
                     CurrentMedium = MediumList[2];
                     break;
             }
-            ControlParameters.VolumeTypeIsAdaption = _infoControl.VolumeTypeIsFixed;
+            ControlParameters.VolumeTypeIsAdaption = !_infoControl.VolumeTypeIsFixed;
             ControlParameters.VolumeML = _infoControl.VolumeML;
             ControlParameters.ControlPressureRange.Lower = _infoControl.SystemControlPressureRange.ControlPressureLower;
             ControlParameters.ControlPressureRange.Upper = _infoControl.SystemControlPressureRange.ControlPressureUpper;
@@ -168,7 +168,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             // SetVolumeOption takes both the type and the volume, so the toggled type is sent
             // together with the unchanged volume.
-            bool isOk = ControllerAPI.SetVolumeOption(!ControlParameters.VolumeTypeIsAdaption, ControlParameters.VolumeML);
+            bool isOk = ControllerAPI.SetVolumeOption(ControlParameters.VolumeTypeIsAdaption, ControlParameters.VolumeML);
             if (isOk)
             {
                 ControlParameters.VolumeTypeIsAdaption = !ControlParameters.VolumeTypeIsAdaption;
@@ -198,7 +198,7 @@ namespace IXVOTRA.UI.ViewModels
                 // ReturnValue must be an integer string here; int.Parse throws FormatException on
                 // anything else. The current volume type is re-sent with the new volume.
                 int intInput = int.Parse(input.ReturnValue);
-                bool isOk = ControllerAPI.SetVolumeOption(ControlParameters.VolumeTypeIsAdaption, intInput);
+                bool isOk = ControllerAPI.SetVolumeOption(!ControlParameters.VolumeTypeIsAdaption, intInput);
                 if (isOk)
                 {
                     ControlParameters.VolumeML = intInput;
