@@ -218,9 +218,9 @@ namespace IXVOTRA.UI.ViewModels
             {
                 foreach (var item in boardLiveData.BaseData)
                 {
-                    // Finds the group by name and the item by key, then overwrites Value. This
-                    // relies on both having been created from the first frame.
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Base Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    // Finds the group by name and the item by key, then overwrites Value. Readings
+                    // whose group or key was not created from the first frame are skipped.
+                    UpdateItemValue("Base Data", item.Key, item.Value);
                 }
             }
 
@@ -228,7 +228,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 foreach (var item in boardLiveData.CalibrationData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Calibration Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    UpdateItemValue("Calibration Data", item.Key, item.Value);
                 }
             }
 
@@ -236,7 +236,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 foreach (var item in boardLiveData.VoltageData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Voltage Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    UpdateItemValue("Voltage Data", item.Key, item.Value);
                 }
             }
 
@@ -244,7 +244,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 foreach (var item in boardLiveData.TemperatureData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Temperature Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    UpdateItemValue("Temperature Data", item.Key, item.Value);
                 }
             }
 
@@ -252,7 +252,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 foreach (var item in boardLiveData.CurrentData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Current Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    UpdateItemValue("Current Data", item.Key, item.Value);
                 }
             }
 
@@ -260,7 +260,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 foreach (var item in boardLiveData.CtrlInformationData)
                 {
-                    DataList.FirstOrDefault(x => string.Equals(x.Name, "Control Information Data")).ItemList.FirstOrDefault(y => string.Equals(y.Key, item.Key)).Value = item.Value;
+                    UpdateItemValue("Control Information Data", item.Key, item.Value);
                 }
             }
 
@@ -277,6 +277,12 @@ namespace IXVOTRA.UI.ViewModels
                     }
                 }
             }
+        }
+
+        private void UpdateItemValue(string groupName, string key, string value)
+        {
+            var keyValue = DataList.FirstOrDefault(x => string.Equals(x.Name, groupName))?.ItemList.FirstOrDefault(y => string.Equals(y.Key, key));
+            if (keyValue != null) keyValue.Value = value;
         }
 
         /// <summary>
@@ -305,12 +311,14 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Stops the board stream before leaving the page.
             ControllerAPI.StopBoardLiveData();
+            ControllerAPI.LiveDataReceived -= ControllerAPI_LiveDataReceived;
             base.GoBack();
         }
 
         public override void GoHomepage()
         {
             ControllerAPI.StopBoardLiveData();
+            ControllerAPI.LiveDataReceived -= ControllerAPI_LiveDataReceived;
             base.GoHomepage();
         }
         #endregion
