@@ -228,6 +228,11 @@ namespace IXVOTRA.UI.ViewModels
             }
             //重新获取集中数据中的压力类型，由于在处理命令应答数据的时候已经解析了应答实体，直接重新读取即可
             ControlSetupInfo = CommonData.GetControlSetupInfo();
+            if (ControlSetupInfo.ControllerMode == ControlWorkingPattern.Fast || ControlSetupInfo.ControllerMode == ControlWorkingPattern.Standard)
+            {
+                ControlSetupInfo.SlewRate.Enabled = false;
+            }
+            RefreshSlewRateText();
         }
 
         /// <summary>
@@ -307,6 +312,7 @@ namespace IXVOTRA.UI.ViewModels
                 }
                 //控制速率没有更变的事件，直接读取一次信息
                 ControlSetupInfo = CommonData.GetControlSetupInfo();
+                RefreshSlewRateText();
             }
         }
 
@@ -375,6 +381,7 @@ namespace IXVOTRA.UI.ViewModels
             bool bResult = ControllerAPI.SetSlewRate(BitConverter.GetBytes(ControlSetupInfo.SlewRate.Enabled)[0], ControlSetupInfo.SlewRate.SlewRatePerSeconds, ControlSetupInfo.SlewRate.UnitId, ControlSetupInfo.SlewRate.RateUnitId);
             if (!bResult)
             {
+                ControlSetupInfo.SlewRate.Enabled = !ControlSetupInfo.SlewRate.Enabled;
                 InformationDialog dlg = new InformationDialog(l["Tip"], CombineMultiLanguage(new List<string>
                 {
                     l["Setting"],
