@@ -244,7 +244,6 @@ namespace IXVOTRA.UI.ViewModels
                 var result = digitalWindow.ShowDialog();
                 if (result != null && result.Value)
                 {
-                    selectItem.InfoList.FirstOrDefault(y => y.TypeId == 3).Content = digitalWindow.ReturnValue;
                     var nngResult = NngClient.API.Module.ModuleAPI.SetCustomPressurUnit(selectItem.UnitId, selectItem.RefId, selectItem.InfoList.FirstOrDefault(y => y.TypeId == 2).Content,
                        double.Parse(selectItem.InfoList.FirstOrDefault(y => y.TypeId == 1).Content),
                        double.Parse(digitalWindow.ReturnValue));
@@ -252,6 +251,10 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         ErrorInfoDialog errorInfoDialog = new ErrorInfoDialog(LanguageHelper.LanguageResource["Tip"], Framework.NngMutualInfoHelper.GetSystemErrorMessage(nngResult.Code));
                         errorInfoDialog.ShowDialog();
+                    }
+                    else
+                    {
+                        selectItem.InfoList.FirstOrDefault(y => y.TypeId == 3).Content = digitalWindow.ReturnValue;
                     }
                 }
             }
@@ -266,20 +269,23 @@ namespace IXVOTRA.UI.ViewModels
                 if (dialogResult.Value)
                 {
                     SelectUnitViewModel selectUnitModel = selectUnitDialog.DataContext as SelectUnitViewModel;
-                    // RefId and RefName are taken from the picker before saving, so the
-                    // SetCustomPressurUnit call below sends the new base unit id.
-                    selectItem.RefId = selectUnitModel.SelectUnitID;
-                    selectItem.RefName = selectUnitModel.SelectUnit;
+                    // The SetCustomPressurUnit call below sends the base unit id from the picker;
+                    // RefId and RefName change only after a successful save.
                     string unitName = selectItem.InfoList.FirstOrDefault(y => y.TypeId == 1).Content;
-                    selectItem.InfoList.FirstOrDefault(y => y.TypeId == 4).Content = selectItem.RefName;
 
-                    var nngResult = NngClient.API.Module.ModuleAPI.SetCustomPressurUnit(selectItem.UnitId, selectItem.RefId, selectItem.InfoList.FirstOrDefault(y => y.TypeId == 2).Content,
+                    var nngResult = NngClient.API.Module.ModuleAPI.SetCustomPressurUnit(selectItem.UnitId, selectUnitModel.SelectUnitID, selectItem.InfoList.FirstOrDefault(y => y.TypeId == 2).Content,
                                      double.Parse(selectItem.InfoList.FirstOrDefault(y => y.TypeId == 1).Content),
                                      double.Parse(selectItem.InfoList.FirstOrDefault(y => y.TypeId == 3).Content));
                     if (!nngResult.IsSuccess)
                     {
                         ErrorInfoDialog errorInfoDialog = new ErrorInfoDialog(LanguageHelper.LanguageResource["Tip"], Framework.NngMutualInfoHelper.GetSystemErrorMessage(nngResult.Code));
                         errorInfoDialog.ShowDialog();
+                    }
+                    else
+                    {
+                        selectItem.RefId = selectUnitModel.SelectUnitID;
+                        selectItem.RefName = selectUnitModel.SelectUnit;
+                        selectItem.InfoList.FirstOrDefault(y => y.TypeId == 4).Content = selectItem.RefName;
                     }
                 }
             }            
