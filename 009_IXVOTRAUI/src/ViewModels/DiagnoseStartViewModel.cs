@@ -204,7 +204,7 @@ namespace IXVOTRA.UI.ViewModels
 
         private void ReceiveLiquidCircuitInfo(IXVOTRA.NngComm.BusinessModel.Controller.LiquidCircuitInfo info)
         {
-            this.LiquidCircuitInfo.PistonOut = info.PumpOutText;
+            this.LiquidCircuitInfo.PistonOut = info.PistonOutText;
             this.LiquidCircuitInfo.PistonPos = info.PistonPosText;
             this.LiquidCircuitInfo.PistonRpm = info.PistonRpm;
             this.LiquidCircuitInfo.PumpOut = info.PumpOutText;             
