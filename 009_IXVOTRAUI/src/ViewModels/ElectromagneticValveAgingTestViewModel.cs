@@ -417,10 +417,10 @@ namespace IXVOTRA.UI.ViewModels
             this.GasCircuitInfo.V4 = info.V4;
             this.GasCircuitInfo.V5 = info.V5;
             this.GasCircuitInfo.VVent = info.VVent;
-            this.GasCircuitInfo.VInText = info.VInText;
-            this.GasCircuitInfo.VOutText = info.VOutText;
+            this.GasCircuitInfo.VInText = info.VInText ?? "0";
+            this.GasCircuitInfo.VOutText = info.VOutText ?? "0";
             this.GasCircuitInfo.IV = info.IV;
-            this.GasCircuitInfo.PumpText = info.PumpText;
+            this.GasCircuitInfo.PumpText = info.PumpText ?? "0";
 
             S1S2Text = "S1: " + info.S1Text + "、S2: " + info.S2Text + $" ({unit})";
 
@@ -808,6 +808,13 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                if (_IsLiquidControl)
+                {
+                    if (!ControllerAPI.ExitLiquidCircuitInfo())
+                    {
+                        LogHelper.Warn("ControllerAPI.ExitLiquidCircuitInfo Error");
+                    }
+                }
                 base.GoBack();
             }
         }
@@ -833,6 +840,13 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                if (_IsLiquidControl)
+                {
+                    if (!ControllerAPI.ExitLiquidCircuitInfo())
+                    {
+                        LogHelper.Warn("ControllerAPI.ExitLiquidCircuitInfo Error");
+                    }
+                }
                 base.GoHomepage();
             }
         }
