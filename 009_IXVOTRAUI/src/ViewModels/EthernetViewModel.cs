@@ -248,7 +248,7 @@ namespace IXVOTRA.UI.ViewModels
             // Reads IsSelectedDHCP as already set and swaps the three fields to the matching
             // stored values. Unsaved edits to those fields are replaced.
             var ethernets = CommunicationAPI.NngEthernets;
-            NngEthernet ethernet = ethernets.Enthernets.FirstOrDefault(o => o.AdapterName == _AdapterName);
+            NngEthernet ethernet = ethernets?.Enthernets.FirstOrDefault(o => o.AdapterName == _AdapterName);
             if (ethernet != null)
             {
                 if (IsSelectedDHCP)
