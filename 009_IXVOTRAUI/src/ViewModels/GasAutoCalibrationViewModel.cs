@@ -251,6 +251,7 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                ControllerAPI.ExitSelfCalibration();
                 ControllerAPI.LiveDataReceived -= this.ReceiveLiveData;
                 base.GoBack();
             }
@@ -273,6 +274,7 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                ControllerAPI.ExitSelfCalibration();
                 ControllerAPI.LiveDataReceived -= this.ReceiveLiveData;
                 base.GoHomepage();
             }
