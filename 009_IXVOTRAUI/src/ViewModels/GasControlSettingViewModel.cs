@@ -404,6 +404,7 @@ public class GasControlSettingViewModel : WindowViewModelBase
         var result = ControllerAPI.SetSlewRate((byte)(ControlSetupInfo.SlewRate.Enabled ? 1 : 0), ControlSetupInfo.SlewRate.SlewRatePerSeconds, ControlSetupInfo.SlewRate.UnitId, ControlSetupInfo.SlewRate.RateUnitId);
         if (!result)
         {
+            ControlSetupInfo.SlewRate.Enabled = !ControlSetupInfo.SlewRate.Enabled;
             var warningDialog = new InformationDialog(languageResource["Tip"],
                 CombineMultiLanguage(new List<string> { languageResource["Setting"], languageResource["Failed"] }));
             warningDialog.ShowDialog();
@@ -468,6 +469,7 @@ public class GasControlSettingViewModel : WindowViewModelBase
         var result = ControllerAPI.SetVentSlewRate((byte)(ControlSetupInfo.VentRate.Enabled ? 1 : 0), ControlSetupInfo.VentRate.SlewRatePerSeconds, ControlSetupInfo.VentRate.UnitId, ControlSetupInfo.VentRate.RateUnitId);
         if (!result)
         {
+            ControlSetupInfo.VentRate.Enabled = !ControlSetupInfo.VentRate.Enabled;
             var warningDialog = new InformationDialog(languageResource["Tip"],
                 CombineMultiLanguage(new List<string> { languageResource["Setting"], languageResource["Failed"] }));
             warningDialog.ShowDialog();
