@@ -150,7 +150,7 @@ namespace IXVOTRA.UI.ViewModels
                             var Rdec = ControllerAPI.SetGasControlOutput_All(1, 1, controlInfo.Pump, true, controlInfo.V1,
                                 controlInfo.V2, true, controlInfo.V4, controlInfo.V5, controlInfo.V6, controlInfo.IV);
                             if (Rdec)
-                                isSucc = ControllerAPI.SetGasSourcePMZero(false);
+                                isSucc = ControllerAPI.SetGasSourcePMZero(true);
                         }
                     }
                 }
