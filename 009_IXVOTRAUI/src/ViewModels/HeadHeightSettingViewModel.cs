@@ -393,12 +393,14 @@ namespace IXVOTRA.UI.ViewModels
         public override void GoBack()
         {
             SaveData();
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             RaiseCloseRequest(true);
         }
 
         public override void GoHomepage()
         {
             SaveData();
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoHomepage();
         }
 
@@ -440,6 +442,7 @@ namespace IXVOTRA.UI.ViewModels
             }
             else
             {
+                ControllerAPI.LiveDataReceived -= ReceiveLiveData;
                 RaiseCloseRequest(true);
             }
         }
