@@ -139,7 +139,7 @@ namespace IXVOTRA.UI.ViewModels
                         count++;
 
                         #region get time log says
-                        string[] information = line.Split(':');
+                        string[] information = line.Split(new[] { ':' }, 2);
                         if (count == 1)
                         {
                             // The first line of the file or after a separator is the time, unless
