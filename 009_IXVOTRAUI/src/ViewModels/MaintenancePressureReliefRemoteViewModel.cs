@@ -65,6 +65,7 @@ namespace IXVOTRA.UI.ViewModels
         {
             // Closes this role's process item on the system side before leaving the screen.
             SystemAPI.CloseProcessItem(_ProcessItem, _Role);
+            ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoBack();
         }
     }
