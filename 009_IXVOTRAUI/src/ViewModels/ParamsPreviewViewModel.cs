@@ -177,6 +177,12 @@ namespace IXVOTRA.UI.ViewModels
             var result = ControllerAPI.SetControllerMode(mode);
             if (!result)
             {
+                var actualMode = ControllerAPI.GetParametersPreview()?.ControllerMode;
+                var actualControlMode = ControlModeList.Find(m => m.ControlWorkingPattern == actualMode);
+                if (actualControlMode != null)
+                {
+                    SetProperty(ref _CurrentControlMode, actualControlMode, nameof(CurrentControlMode));
+                }
                 var language = LanguageHelper.LanguageResource;
                 InformationDialog informationDialog = new InformationDialog(language["Tip"], CombineMultiLanguage(new List<string>()
                     {
