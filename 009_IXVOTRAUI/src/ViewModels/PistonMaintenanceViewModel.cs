@@ -491,6 +491,10 @@ namespace IXVOTRA.UI.ViewModels
                     {
                         // Success needs pml below 30 kPa within SetVentTime. This is the only path
                         // that shows the dialog with res true.
+                        if (liveData.PType == Xmas12.Core.PressureType.AbsolutPa)
+                        {
+                            pml -= 100;
+                        }
                         if (pml < 30)
                         {
                             _TestState = PistonMaintenanceTestState.None;
