@@ -347,6 +347,9 @@ namespace IXVOTRA.UI.ViewModels
             if (!ret.HasValue) return;
 
             if (!ret.Value) cancellationTokenSource.Cancel();
+            var frame = new DispatcherFrame();
+            task.ContinueWith(_ => frame.Continue = false);
+            Dispatcher.PushFrame(frame);
             task.Wait();
             finshAction?.Invoke();
         }
