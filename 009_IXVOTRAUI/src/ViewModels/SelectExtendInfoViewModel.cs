@@ -176,7 +176,7 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                else
+                else if (liveData.StatisticsInfo != null)
                 {
                     UpdateStatisticsInfo(liveData.StatisticsInfo);
                 }
@@ -220,7 +220,7 @@ namespace IXVOTRA.UI.ViewModels
                         }
                     }
                 }
-                else
+                else if (liveData.RealTimeInfo != null)
                 {
                     UpdateRealTimeInfo(liveData.RealTimeInfo, liveData.PressureSwitchCategory);
 
