@@ -136,6 +136,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 if (!string.IsNullOrEmpty(uPathList[i]))
                 {
+                    try
+                    {
                     string[] files = Directory.GetFiles(uPathList[i], "*.mpcupdate", SearchOption.TopDirectoryOnly);
                     Regex rePackageName = new Regex(_UpgradePackageNameFormat);
                     foreach (string file in files)
@@ -168,6 +170,11 @@ namespace IXVOTRA.UI.ViewModels
                             _UpgradePackageList.Add(item);
                         }
 
+                    }
+                    }
+                    catch (IOException)
+                    {
+                        // A drive that is not ready or was removed is skipped.
                     }
                 }
             }
