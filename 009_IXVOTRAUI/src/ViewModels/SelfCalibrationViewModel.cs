@@ -285,6 +285,7 @@ namespace IXVOTRA.UI.ViewModels
         private void Stop()
         {
             StopCalibration(false);
+            realStart = false;
         }
 
         /// <summary>
