@@ -132,7 +132,8 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
         {
 
             // Passing true shows a result dialog on success and on failure.
-            CheckCalibrationRes(ModuleAPI.CalStart(CalibrationModule.ModuleIndex, Role, false), true);
+            if (!CheckCalibrationRes(ModuleAPI.CalStart(CalibrationModule.ModuleIndex, Role, false), true))
+                return;
 
             // GridSelIndex moves on only when the target stabilised and the point was written.
             // Otherwise the same point is tried again on the next pass, e.g. with five points a
@@ -331,7 +332,8 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
             // The 10 s limit counts from here, so it includes the set call and the 1 s sleep. That
             // leaves about 9 s for IsStabled to turn true.
             DateTime start = DateTime.Now;
-            SetTareget(target);
+            if (!SetTareget(target))
+                return false;
             // Gives the controller a second after the new target before IsStabled is read.
             Thread.Sleep(1000);
             bool target_IsStable = false;
@@ -388,8 +390,11 @@ namespace IXVOTRA.UI.ViewModels.Settings.SystemService.SystemCalibration
                 return res;
             var language = Configuration.LanguageHelper.LanguageResource;
             var str = res ? language["Successful"].ToString() : language["Failed"].ToString();
-            InformationDialog dialog = new(language["Calibration"].ToString(), language["Calibration"].ToString() + str.ToString(), true);
-            dialog.ShowDialog();
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                InformationDialog dialog = new(language["Calibration"].ToString(), language["Calibration"].ToString() + str.ToString(), true);
+                dialog.ShowDialog();
+            });
             return res;
         }
     }
