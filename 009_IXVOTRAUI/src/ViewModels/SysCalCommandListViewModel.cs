@@ -113,11 +113,15 @@ namespace IXVOTRA.UI.ViewModels
             {
                 if (SysCalibrationInfo != null)
                 {
-                    // Only a true result shows the done dialog. The failure warning is shown only
-                    // when no module is set.
+                    // Only a true result shows the done dialog. The failure warning is shown
+                    // when the restore returns false or no module is set.
                     if (ModuleAPI.Restore(SysCalibrationInfo.ModuleIndex, Role))
                     {
                         new InformationDialog(multiLG["RestoreFactory"].ToString(), multiLG["RestoreIsDone"].ToString()).ShowDialog();
+                    }
+                    else
+                    {
+                        new WarningInfoDialog(multiLG["Failed"].ToString(), CombineMultiLanguage(new List<string>() { multiLG["RestoreFactory"].ToString(), multiLG["Failed"].ToString() })).ShowDialog();
                     }
                 }
                 else
@@ -153,6 +157,10 @@ namespace IXVOTRA.UI.ViewModels
                     if (ModuleAPI.ResetZero(SysCalibrationInfo.ModuleIndex))
                     {
                         new InformationDialog(multiLG["CancelZero"].ToString(), multiLG["CancelZeroDone"].ToString()).ShowDialog();
+                    }
+                    else
+                    {
+                        new WarningInfoDialog(multiLG["Failed"].ToString(), CombineMultiLanguage(new List<string>() { multiLG["ZeroClearing"].ToString(), multiLG["Failed"].ToString() })).ShowDialog();
                     }
                 }
                 else
