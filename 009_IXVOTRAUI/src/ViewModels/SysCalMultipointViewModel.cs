@@ -296,6 +296,10 @@ namespace IXVOTRA.UI.ViewModels
                 };
 
                 bool result = ModuleAPI.WriteCalPoint(cPoint, false);
+                if (!CheckCalibrationRes(result, false))
+                {
+                    return;
+                }
 
                 MultipointCalInfos[GridSelIndex].IsActive = false;
                 MultipointCalInfos[GridSelIndex].CanEdit = false;
@@ -307,8 +311,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 string date = DateTime.Today.ToString("yyyy-MM-dd");
 
-                // This is set before the submit, so ExitCalibration will not send CalAbort
-                // whatever the submit returns.
+                // This is set before the submit and cleared again if the multipoint submit fails,
+                // so ExitCalibration can still send CalAbort.
                 IsCalibratSaved = true;
 
                 // Single-point calibration sends the standard, converted to kPa, to AbsZero_kp.
@@ -322,7 +326,11 @@ namespace IXVOTRA.UI.ViewModels
                 }
                 else
                 {
-                    CheckCalibrationRes(ModuleAPI.CalSubmitWithDate(CalibrationModule.ModuleIndex, Role, date, CalibrationModule.IsMultiRange));
+                    if (!CheckCalibrationRes(ModuleAPI.CalSubmitWithDate(CalibrationModule.ModuleIndex, Role, date, CalibrationModule.IsMultiRange)))
+                    {
+                        IsCalibratSaved = false;
+                        return;
+                    }
                 }
 
                 SaveCalibrationRecord(date);
