@@ -282,16 +282,18 @@ namespace IXVOTRA.UI.ViewModels
         {
             List<ExTimeZoneInfo> timeZones = SystemConfig.Instance.TimeZoneList;
             LanguageResource res = LanguageHelper.LanguageResource;
-            TimeZoneDic = new Dictionary<string, string>();
-            TimeZoneKeyList = new List<string>();
+            var timeZoneDic = new Dictionary<string, string>();
+            var timeZoneKeyList = new List<string>();
             foreach (var item in timeZones)
             {
                 // The display text "UTC name" is the key and the zone code the value, so two
                 // entries with the same text make Add throw. The list is rebuilt on each call, so
                 // names follow the current language.
-                TimeZoneDic.Add(item.UTC + " " + res[item.Key], item.Code);
-                TimeZoneKeyList.Add(item.UTC + " " + res[item.Key]);
+                timeZoneDic.Add(item.UTC + " " + res[item.Key], item.Code);
+                timeZoneKeyList.Add(item.UTC + " " + res[item.Key]);
             }
+            TimeZoneDic = timeZoneDic;
+            TimeZoneKeyList = timeZoneKeyList;
         }
 
         /// <summary>
@@ -329,11 +331,13 @@ namespace IXVOTRA.UI.ViewModels
                 Time = currentTime.ToString(TimeFormat, CultureInfo.GetCultureInfo("en-US"));
                 Date = currentTime.ToString(DateFormat);
                 // Null until ListTimeZone has run once.
-                if (TimeZoneKeyList != null)
+                var keyList = TimeZoneKeyList;
+                var zoneDic = TimeZoneDic;
+                if (keyList != null && zoneDic != null)
                 {
-                    foreach (var item in TimeZoneKeyList)
+                    foreach (var item in keyList)
                     {
-                        if (TimeZoneDic[item] == timeInfo.TimeZoneName)
+                        if (zoneDic.TryGetValue(item, out var zoneName) && zoneName == timeInfo.TimeZoneName)
                         {
                             CurrentTimeZone = item;
                         }
@@ -595,7 +599,7 @@ namespace IXVOTRA.UI.ViewModels
                     await Task.Run(() =>
                     {
                         string selectServer = null;
-                        foreach (string server in NTPServerList)
+                        foreach (string server in NTPServerList ?? new string[0])
                         {
                             var ret = PingHelper.PingDevice(server);
                             if (ret)
@@ -696,7 +700,7 @@ namespace IXVOTRA.UI.ViewModels
         private void GetItemsAndSelect(out List<string> items, out string currentItem)
         {
             var normalItems = SystemConfig.Instance.DateFormats;
-            var currentSeparator = Separators.FirstOrDefault(p => p.IsCurrent).Separator;
+            var currentSeparator = Separators.FirstOrDefault(p => p.IsCurrent)?.Separator ?? DateSeparator;
             // Removing the separator yields the bare code matched against each DateFormats entry.
             // Example: "yyyy/MM/dd" becomes "yyyyMMdd".
             var currentFormat = DateFormat
