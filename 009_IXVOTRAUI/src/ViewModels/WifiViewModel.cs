@@ -361,6 +361,9 @@ public class WifiViewModel : WindowViewModelBase
 
     public override void GoBack()
     {
+        CommunicationAPI.OnIPAddressChanged -= CommunicationAPI_OnIPAddressChanged;
+        CommunicationAPI.WifiPowerStateChange -= CommunicationAPI_WifiPowerStateChange;
+        CommunicationAPI.WifiConnectionStatusChanged -= CommunicationAPI_WifiConnectionStatusChanged;
         RaiseCloseRequest(true);
     }
 
