@@ -50,7 +50,7 @@ namespace IXVOTRA.UI.Views
         /// 范围选择模式
         /// </summary>
         public static readonly DependencyProperty CurrentRangeSelectionModeProperty =
-            DependencyProperty.Register("CurrentRangeSelectionMode", typeof(RangeSelectionMode), typeof(AutoStepSelectRangeWindow), new PropertyMetadata(null));
+            DependencyProperty.Register("CurrentRangeSelectionMode", typeof(RangeSelectionMode), typeof(AutoStepSelectRangeWindow), new PropertyMetadata(default(RangeSelectionMode)));
 
         /// <summary>
         /// 选择选择项命令
