@@ -889,6 +889,8 @@ namespace IXVOTRA.ConfigCenter
             var fileType = fileName;
 
             SetSetting(fileType, $"Feature_VentPressure_kPa", config.VentPressure_kPa.ToString());
+            SetSetting(fileType, $"Feature_VentPressureLower_KPa", config.VentPressureLower_KPa.ToString());
+            SetSetting(fileType, $"Feature_VentPressureUpper_KPa", config.VentPressureUpper_KPa.ToString());
             SetSetting(fileType, $"Feature_ControlRateLower_kPaPreSecond", config.ControlRateLower_kPaPreSecond.ToString());
             SetSetting(fileType, $"Feature_ControlRateUpper_kPaPreSecond", config.ControlRateUpper_kPaPreSecond.ToString());
             SetSetting(fileType, $"Feature_FastModeStabilityInPercent", config.FastModeStabilityInPercent.ToString());
