@@ -197,6 +197,8 @@ public class ZipHelper
                 string directoryName = "";
                 string pathToZip = "";
                 pathToZip = theEntry.Name;
+                if (!Path.GetFullPath(strDirectory + pathToZip).StartsWith(Path.GetFullPath(strDirectory), StringComparison.OrdinalIgnoreCase))
+                    continue;
 
                 if (pathToZip != "")
                     directoryName = Path.GetDirectoryName(pathToZip) + "\\";
@@ -280,6 +282,8 @@ public class ZipHelper
                 string directoryName = "";
                 string pathToZip = "";
                 pathToZip = theEntry.Name;
+                if (!Path.GetFullPath(strDirectory + pathToZip).StartsWith(Path.GetFullPath(strDirectory), StringComparison.OrdinalIgnoreCase))
+                    continue;
 
                 if (pathToZip != "")
                     directoryName = Path.GetDirectoryName(pathToZip) + "\\";
