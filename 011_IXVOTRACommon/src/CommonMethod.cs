@@ -307,9 +307,9 @@ namespace IXVOTRA.Common
                     // target is gone.
                     File.Delete(desPath);
                 }
-                // The source is opened with write access and OpenOrCreate, so a missing source is
-                // created empty and copied as an empty file, and a read-only source fails.
-                using (FileStream sourceStream = File.Open(sourcePath, new FileStreamOptions() { Access = FileAccess.ReadWrite, Mode = FileMode.OpenOrCreate, Share = FileShare.ReadWrite, Options = FileOptions.WriteThrough }))
+                // The source is opened for reading only and must already exist, so a missing
+                // source fails and a read-only source can be copied.
+                using (FileStream sourceStream = File.Open(sourcePath, new FileStreamOptions() { Access = FileAccess.Read, Mode = FileMode.Open, Share = FileShare.ReadWrite, Options = FileOptions.WriteThrough }))
                 {
                     using (FileStream desStream = File.Open(desPath, new FileStreamOptions() { Access = FileAccess.ReadWrite, Mode = FileMode.Create, Share = FileShare.ReadWrite, Options = FileOptions.WriteThrough }))
                     {
