@@ -44,7 +44,7 @@ namespace IXVOTRA.Common
         public static string ReqIpcURI = "ipc://./pipe/RepIpcURI";
         public static string ReqTcpURI = "tcp://" + ServiceAddress + ":6061";
 
-        public static string ScSubIpcURI = "ipc://./pipe/ScSubIpcURI";
+        public static string ScSubIpcURI = "ipc://./pipe/ScPubIpcURI";
         public static string ScSubTcpURI = "tcp://" + ServiceAddress + ":6063";
 
         public static string PressurePath = @"Config\PressurePath.json";
