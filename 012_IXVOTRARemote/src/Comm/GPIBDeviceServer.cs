@@ -63,6 +63,8 @@ namespace IXVOTRA.Remote.Comm
             else
             {
                 var sp = SerialServer.SerialClient.Client;
+                if (SerialServer.SerialClient.IsOpen)
+                    SerialServer.Stop();
                 sp.PortName = comPort;
             }
 
@@ -112,6 +114,7 @@ namespace IXVOTRA.Remote.Comm
             {
                 var cfg = SerialServer.SerialClient.Client;
                 sp.PortName = cfg.PortName;
+                sp.BaudRate = cfg.BaudRate;
                 sp.DataBits = cfg.DataBits;
                 sp.StopBits = cfg.StopBits;
                 sp.Parity = cfg.Parity;
