@@ -93,6 +93,7 @@ namespace IXVOTRA.Remote.Comm
         {
             LogHelper.Info("Local: Initialize NetSocket");
             // 初始化 UDP 與 TCP，協議等 Instruction 設進來再設定
+            UninitializeNetSocket();
             s_UdpServer = new XUdpServer(null, 8000);
             s_UdpServer.Start();
 
@@ -140,6 +141,7 @@ namespace IXVOTRA.Remote.Comm
         public static void UninitializeSerialport()
         {
             s_SerialServer?.Stop();
+            s_SerialServer = null;
         }
 
         public static void InitializeGPIBServer(string comPort, int address)
