@@ -120,7 +120,7 @@ namespace IXVOTRA.Remote
         /// <param name="isSave">是否要將本次設定的指令儲存起來。</param>
         private static bool SetInstruction(InstructionInfo insInfo, bool isSave)
         {
-            if (CurrentInstruction == insInfo && CurrentInstruction != null)
+            if (CurrentInstruction != insInfo && CurrentInstruction != null)
                 CurrentInstruction.Instruction.Uninitialize();
 
             CurrentInstruction = insInfo;
