@@ -151,7 +151,7 @@ namespace IXVOTRA
         /// </summary>
         protected override void OnMouseUp(MouseButtonEventArgs e)
         {
-            Point ptTouch = PointFromScreen(e.GetPosition(this));
+            Point ptTouch = e.GetPosition(this);
             AddTouchPoint(ptTouch);
             if (IsExitToDesktop())
                 StartupManager.Exit(true, true);
