@@ -219,7 +219,7 @@ namespace IXVOTRA
         {
             string EShellName = string.Empty;
             const string RegKey = @"SOFTWARE\Microsoft\Windows Embedded\EEF\Shell Launcher";
-            using var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegKey, true);
+            using var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegKey, false);
             if (key != null)
             {
                 string? str1 = key.GetValue(@"Shell") as string;
