@@ -60,7 +60,7 @@ namespace IXVOTRA.BLL.NngService.ConfigHelper
             {
                 Lrv = setpointRangeInfo.Lrv;
             }
-            if (XMath.IsGreater(Urv, setpointRangeInfo.UrvWithouSetpointLimit))
+            if (XMath.IsLessEqual(setpointRangeInfo.UrvWithouSetpointLimit, Urv))
             {
                 Urv = setpointRangeInfo.Urv;
             }
