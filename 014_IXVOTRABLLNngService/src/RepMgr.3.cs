@@ -111,7 +111,7 @@ namespace IXVOTRA.BLL.NngService
             if (para != null)
             {
                 var pm = ServiceManager.GetPressureModuleByModuleIndex(para.ModuleIndex);
-                resule = pm.PMCommands.SetCalPointsCount_MultiRange(para.Role, para.CalPointCount);
+                resule = pm != null && pm.PMCommands.SetCalPointsCount_MultiRange(para.Role, para.CalPointCount);
             }
 
 
@@ -130,7 +130,7 @@ namespace IXVOTRA.BLL.NngService
             if (para != null)
             {
                 var pm = ServiceManager.GetPressureModuleByModuleIndex(para.ModuleIndex);
-                pm.PMCommands.GetCalPointsCount_MultiRange(para.Role, out restore);
+                pm?.PMCommands.GetCalPointsCount_MultiRange(para.Role, out restore);
             }
             return new NngIntgerModel(restore);
         }
