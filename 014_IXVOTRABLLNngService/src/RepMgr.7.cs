@@ -297,15 +297,15 @@ namespace IXVOTRA.BLL.NngService
         private static NngBooleanModel SetVentPressure(NngCommMsg msg)
         {
             var param = msg.GetNngModel<NngVentPressure>();
-            var ventPressure = param.VentPressureValue;
+            var ventPressure = PressureUnit.ConverttoKPa(param.VentPressureValue, Units.GetUnitById(param.UnitId) as PressureUnit);
             if (param.PType == PressureType.Gauge)
             {
-                // For a gauge request the offset of 100 is subtracted from the raw value in the
-                // request's own unit, before the conversion to kPa on the next lines.
+                // For a gauge request the offset of 100 is subtracted from the value after it
+                // has been converted to kPa.
                 ventPressure -= 100;
             }
             var cloned = ServiceManager.Controller.ControlOption.Clone();
-            cloned.AutoVentPressurekPa = PressureUnit.ConverttoKPa(ventPressure, Units.GetUnitById(param.UnitId) as PressureUnit);
+            cloned.AutoVentPressurekPa = ventPressure;
             var ret = ServiceManager.Controller.SetControlOption(cloned);
             if (ret)
             {
