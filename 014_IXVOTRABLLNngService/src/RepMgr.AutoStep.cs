@@ -124,8 +124,8 @@ internal partial class RepMgr
         result.AutoStepOption = autoStepOption;
         result.AutoStepPoints.Points = new List<NngAutoStepPoint>();
 
-        result.AutoStepPoints = GetNngAutoStepPointCollections(option.StepMode, option.RangeUnit.Id,
-            autoStepOption.RangeLower, autoStepOption.RangeUpper, option.StepValue);
+        result.AutoStepPoints = GetNngAutoStepPointCollections(option.StepMode, pUnit.Id,
+            autoStepOption.RangeLower, autoStepOption.RangeUpper, option.StepMode == StepMode.Value ? autoStepOption.StepValue : option.StepValue);
 
         return result;
     }
