@@ -465,7 +465,7 @@ namespace IXVOTRA.BLL.NngService
                         {
                             // Matching is by exact name, and the first access point with that name
                             // is used.
-                            var ap = wifi.GetAccessPoints().Where(m => m.Name == config.LastConnectWifiName).FirstOrDefault();
+                            var ap = wifi.GetAccessPoints()?.Where(m => m.Name == config.LastConnectWifiName).FirstOrDefault();
                             if (ap != null)
                             {
                                 AuthRequest request = new AuthRequest(ap);
