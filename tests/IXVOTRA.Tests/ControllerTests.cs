@@ -46,6 +46,8 @@ namespace IXVOTRA.Tests
 
             liquid.GetPressureSupplyAbility(PressureSupplyAbilityCalcType.Extend, PressureUnit.kPa, PressureType.Absolute, 100, out lo, out _);
             Assert.Equal(100, lo);
+            liquid.GetPressureSupplyAbility(PressureSupplyAbilityCalcType.Extend, PressureUnit.bar, PressureType.Absolute, 100, out lo, out _);
+            Assert.Equal(1, lo, 9); // 100 kPa in the target unit
             liquid.GetPressureSupplyAbility(PressureSupplyAbilityCalcType.Norminal, PressureUnit.kPa, PressureType.Gauge, 100, out lo, out _);
             Assert.Equal(0, lo);
 
