@@ -76,6 +76,11 @@ namespace IXVOTRA.Tests
             calc.AddPressureKpa(6f, ControllerRunningStatus.Vent);
             Assert.True(float.IsNaN(calc.CalculatePeaktoPeakPressurekPa(1, ControllerRunningStatus.Control)));
             Assert.Equal(3f, calc.CalculatePeaktoPeakPressurekPa(2));
+
+            // After a reset the ring starts empty: one new sample is too few for a window.
+            calc.Reset();
+            calc.AddPressureKpa(7f, ControllerRunningStatus.Control);
+            Assert.True(float.IsNaN(calc.CalculatePeaktoPeakPressurekPa(1)));
         }
 
         [Fact]
