@@ -286,7 +286,7 @@ namespace IXVOTRA.BLL.NngService
                         {
                             if (!string.IsNullOrEmpty(config.LastConnectWifiName))
                             {
-                                var wifipoint = wifi.GetAccessPoints().Where(m => m.Name == config.LastConnectWifiName).FirstOrDefault();
+                                var wifipoint = wifi.GetAccessPoints()?.Where(m => m.Name == config.LastConnectWifiName).FirstOrDefault();
                                 if (wifipoint != null)
                                 {
                                     var wifirequest = new AuthRequest(wifipoint);
