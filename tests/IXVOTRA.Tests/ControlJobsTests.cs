@@ -135,11 +135,16 @@ namespace IXVOTRA.Tests
                 Assert.True(ControllerAPI.SetTargetLimit(false, 0, 0, kPa, PressureType.Gauge));
                 Assert.Equal(1050, ControllerAPI.GetControlSetupInfo().TargetLimit.UpperLimit, 3); // 5 % above the nominal range
                 Assert.Equal(1050, ControllerAPI.GetTargetInfo().Urv, 3);
+
+                // A vent pressure set in bar reads back in the controller's kPa.
+                Assert.True(ControllerAPI.SetVentPressure(0.5, PressureUnit.bar.Id, PressureType.Gauge));
+                Assert.Equal(50, ControllerAPI.GetControlSetupInfo().VentPressure.VentPressureValue, 3);
             }
             finally
             {
                 ControllerAPI.SetMeasure();
                 ControllerAPI.SetPressureType(setup.PType);
+                ControllerAPI.SetVentPressure(setup.VentPressure.VentPressureValue, setup.VentPressure.UnitId, setup.PType);
                 ControllerAPI.SetTargetLimit(false, 0, 0, kPa, PressureType.Gauge);
                 ControllerAPI.SetSystemControlPressureRange(double.NaN, double.NaN, kPa);
                 ControllerAPI.SetVolumeOption(setup.VolumeOption.VolumeTypeIsFixed, setup.VolumeOption.VolumeML);
