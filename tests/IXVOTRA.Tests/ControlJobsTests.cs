@@ -359,9 +359,17 @@ namespace IXVOTRA.Tests
                 Assert.True(APPAPI.AutoStepStop());
                 Assert.True(Settled(d => d.AutoStepInfo?.RunningState == AutoStepRunningState.Stopped));
                 Assert.False(APPAPI.AutoStepNext()); // nothing running
+
+                // A range up to the full span is held to the setpoint limit.
+                Assert.True(ControllerAPI.SetTargetLimit(true, 0, 500, kPa, PressureType.Gauge));
+                o.StepMode = StepMode.Point;
+                o.RangeUpper = back.ControlRangeUpper;
+                Assert.True(APPAPI.SetAutoStepOption(o));
+                Assert.Equal(500, APPAPI.GetAutoStepOption().AutoStepOption.RangeUpper, 3);
             }
             finally
             {
+                ControllerAPI.SetTargetLimit(false, 0, 0, kPa, PressureType.Gauge);
                 APPAPI.AutoStepStop();
                 APPAPI.SetAutoStepOption(auto);
                 APPAPI.ExitAutoStep();
