@@ -230,11 +230,8 @@ public class InterfaceTestViewModel : WindowViewModelBase
 
     public override void GoBack()
     {
-        // The handler is detached only while base.GoBack runs and is attached again afterwards, so
-        // this instance keeps receiving live data after GoBack returns.
         ControllerAPI.LiveDataReceived -= ReceiveLiveData;
         base.GoBack();
-        ControllerAPI.LiveDataReceived += ReceiveLiveData;
     }
 
     /// <summary>
