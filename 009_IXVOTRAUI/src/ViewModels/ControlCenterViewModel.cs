@@ -720,12 +720,12 @@ namespace IXVOTRA.UI.ViewModels
 
             // This button opens the second adapter when there is one and the first otherwise. With
             // no adapters, nothing opens.
-            if (netData.Enthernets.Count == 1)
+            if (netData?.Enthernets.Count == 1)
             {
                 EthernetWindow window = new EthernetWindow(netData.Enthernets[0].AdapterName);
                 window.ShowDialog();
             }
-            else if (netData.Enthernets.Count > 1)
+            else if (netData?.Enthernets.Count > 1)
             {
                 EthernetWindow window = new EthernetWindow(netData.Enthernets[1].AdapterName);
                 window.ShowDialog();
