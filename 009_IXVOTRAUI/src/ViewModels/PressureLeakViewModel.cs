@@ -12,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace IXVOTRA.UI.ViewModels
 {
@@ -168,6 +169,9 @@ namespace IXVOTRA.UI.ViewModels
             });
             var ret = dialog.ShowDialog();
             if (ret == false) cancellation.Cancel();
+            var frame = new DispatcherFrame();
+            task.ContinueWith(_ => frame.Continue = false);
+            Dispatcher.PushFrame(frame);
             task.Wait();
             if (OperateMode == PressureSwitchOperateMode.Delete)
             {
