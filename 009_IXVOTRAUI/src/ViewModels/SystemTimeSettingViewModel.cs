@@ -586,7 +586,7 @@ namespace IXVOTRA.UI.ViewModels
                 });
                 if (isPingSuccess)
                 {
-                    using (FileStream file = new FileStream(SystemConfig.Instance.NTPServerJson, FileMode.Open))
+                    using (FileStream file = new FileStream(SystemConfig.Instance.NTPServerJson, FileMode.Open, FileAccess.Read))
                     {
                         DataContractJsonSerializer Serializer = new DataContractJsonSerializer(typeof(string[]));
                         // An empty file leaves NTPServerList as it was.
