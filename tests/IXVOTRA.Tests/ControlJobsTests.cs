@@ -7,7 +7,7 @@ using Xmas12.Core;
 
 namespace IXVOTRA.Tests
 {
-    /// <summary>Jobs 1 to 7 through the NngClient calls their screens make, against the back end and the board stand-in (liquid board).</summary>
+    /// <summary>Start-up, live readings, control, units, zero, measurement setup and step programs through the NngClient calls their screens make, against the back end and the board stand-in (liquid board).</summary>
     [Collection("BackEnd")]
     public class ControlJobsTests(BackEndFixture backEnd)
     {

@@ -9,7 +9,7 @@ using Xmas12.Core.Switch;
 namespace IXVOTRA.Tests
 {
     /// <summary>
-    /// Jobs 16 to 20 (maintenance, product authorization, extension interface, service, screen check)
+    /// Maintenance, product authorization, extension interface, service and screen check
     /// through the NngClient calls their screens make, against the started back end and the liquid board stand-in.
     /// </summary>
     [Collection("BackEnd")]
@@ -290,7 +290,7 @@ namespace IXVOTRA.Tests
         }
     }
 
-    /// <summary>Job 17 moves the back end's clock: it runs on a back end of its own.</summary>
+    /// <summary>Product authorization moves the back end's clock: it runs on a back end of its own.</summary>
     public class ProductAuthorizationTests : IClassFixture<ClockBackEndFixture>
     {
         [Fact]

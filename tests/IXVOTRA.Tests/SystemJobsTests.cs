@@ -12,8 +12,8 @@ using Xmas12.Core.Switch;
 namespace IXVOTRA.Tests
 {
     /// <summary>
-    /// Jobs 11, 13, 14 and 15 through NngClient against the started back end: communication, system
-    /// settings, configuration management, diagnosis. Host settings land in the HostOS stand-ins.
+    /// Communication, system settings, configuration management and diagnosis through NngClient
+    /// against the started back end. Host settings land in the HostOS stand-ins.
     /// </summary>
     [Collection("BackEnd")]
     public class SystemJobsTests(BackEndFixture backEnd)
@@ -396,7 +396,7 @@ namespace IXVOTRA.Tests
         }
     }
 
-    /// <summary>Job 15 on the gas board: the stand-in's pressure drives the low module (-100..700 kPa) past its range.</summary>
+    /// <summary>Diagnosis on the gas board: the stand-in's pressure drives the low module (-100..700 kPa) past its range.</summary>
     [Collection("GasBackEnd")]
     public class GasSystemJobsTests(GasBackEndFixture backEnd)
     {
@@ -423,7 +423,7 @@ namespace IXVOTRA.Tests
         }
     }
 
-    /// <summary>Job 13's clock moves the back end's clock: it runs on a back end of its own.</summary>
+    /// <summary>The system settings' clock moves the back end's clock: it runs on a back end of its own.</summary>
     public class SystemClockTests : IClassFixture<ClockBackEndFixture>
     {
         static void Wait(Func<bool> done, string what) => Assert.True(BackEndFixture.WaitFor(done, 10), what);

@@ -12,7 +12,7 @@ using Xmas12.Core.Switch;
 namespace IXVOTRA.Tests
 {
     /// <summary>
-    /// Jobs 8 to 10 (leak test, pressure switch test, calibration) through NngClient against the started
+    /// Leak test, pressure switch test and calibration through NngClient against the started
     /// back end, as their screens drive them. The front end stores leak and switch tests itself
     /// (009 view models over 007); the back end stores calibration records.
     /// </summary>
