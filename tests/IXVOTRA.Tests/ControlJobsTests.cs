@@ -27,7 +27,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void Job1_StartUp_SelfTestProductAndModuleInfo()
+        public void StartUp_SelfTestProductAndModuleInfo()
         {
             Assert.Equal(100, SystemAPI.GetPowerOnSeflTestProgress());
             var info = SystemAPI.GetProductInfo();
@@ -50,7 +50,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void Job2_LiveReadings_StatusValuesAndSystemTopics()
+        public void LiveReadings_StatusValuesAndSystemTopics()
         {
             var d = backEnd.Last;
             Assert.Equal(ControllerBoardType.Liquid, d.BoardType);
@@ -86,7 +86,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void Job3_PressureControl_ModeSlewRateLimitsTypeAndParameters()
+        public void PressureControl_ModeSlewRateLimitsTypeAndParameters()
         {
             var setup = ControllerAPI.GetControlSetupInfo();
             int perS = RateUnit._1_s.Id, perMin = RateUnit._1_min.Id;
@@ -154,7 +154,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void Job4_Units_PressureRateTemperatureCustomAndConverter()
+        public void Units_PressureRateTemperatureCustomAndConverter()
         {
             var rate = ModuleAPI.GetRateUnits();
             var temp = ModuleAPI.GetTUnits();
@@ -203,7 +203,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void Job5_ZeroTareHeadHeightAndAutoZero()
+        public void ZeroTareHeadHeightAndAutoZero()
         {
             try
             {
@@ -250,7 +250,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void Job6_MeasurementSetup_ResolutionFilterStabilityAndRange()
+        public void MeasurementSetup_ResolutionFilterStabilityAndRange()
         {
             string rangeId = backEnd.Last.RangeId;
             var before = ModuleAPI.GetMeasureSetupInfo(rangeId);
@@ -309,7 +309,7 @@ namespace IXVOTRA.Tests
         }
 
         [Fact]
-        public void Job7_StepPrograms_ManualAndAutomatic()
+        public void StepPrograms_ManualAndAutomatic()
         {
             var auto = APPAPI.GetAutoStepOption().AutoStepOption;
             try
