@@ -44,7 +44,7 @@ namespace IXVOTRA.UI.ViewModels
         /// Delay in milliseconds between the end of one refresh and the start of the next: 0.3 *
         /// 1000 = 300.
         /// </summary>
-        private int _OneSecondInterval = (int)(0.3 * 1000);
+        private int _SystemTimeInterval = (int)(0.3 * 1000);
 
         /// <summary>
         /// 音量调节的间距
@@ -597,7 +597,7 @@ namespace IXVOTRA.UI.ViewModels
             {
                 // One-shot reschedule with period -1. Once GoBack or WindowQuit cancels the token,
                 // the chain ends and the clock, date and RS232 text stop updating.
-                _SystemTimeTimer.Change(_OneSecondInterval, -1);
+                _SystemTimeTimer.Change(_SystemTimeInterval, -1);
             }
         }
 
