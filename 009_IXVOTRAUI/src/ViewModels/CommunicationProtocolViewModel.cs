@@ -179,8 +179,7 @@ namespace IXVOTRA.UI.ViewModels
         public string GetItemContent(string name)
         {
             // The shown content is the name unchanged.
-            var content = name;
-            return content;
+            return name;
         }
 
         /// <summary>
