@@ -143,7 +143,7 @@ namespace IXVOTRA.UI.ViewModels
             // At most twenty backups are kept, so Import is refused once the local list is full,
             // before the drive is read. Confirm checks the total again against the number
             // selected.
-            if (BackupConfigList.Count >= 20)
+            if (BackupConfigList.Count >= ConfigDefine.ConfigBackupMaxNumber)
             {
                 InformationDialog dialog = new(resource[nameof(ResourceKeyDefine.Import)].ToString(), resource[nameof(ResourceKeyDefine.FileNumberIsFull)].ToString());
                 dialog.ShowDialog();
@@ -326,7 +326,7 @@ namespace IXVOTRA.UI.ViewModels
                 {
                     // The total after import may not exceed twenty. With 18 local backups, 2
                     // selected are accepted and 3 are refused.
-                    if (GetSelectedCount() + BackupConfigList.Count > 20)
+                    if (GetSelectedCount() + BackupConfigList.Count > ConfigDefine.ConfigBackupMaxNumber)
                     {
                         InformationDialog informationDialog = new(resource[nameof(ResourceKeyDefine.Import)].ToString(), resource[nameof(ResourceKeyDefine.TooManyItemsSelected)].ToString());
                         informationDialog.ShowDialog();
