@@ -214,14 +214,14 @@ namespace IXVOTRA.BLL.Controller.Gas
                 //Get pressure type change data
                 bool isPressureTypeChanged = false;
                 // The target is re-expressed with a fixed 100 kPa offset, converted into the
-                // current unit. In kPa, switching to gauge turns a target of 20 into 120;
-                // switching away turns 120 into 20.
+                // current unit. In kPa, switching to absolute turns a gauge target of 20 into 120;
+                // switching to gauge turns 120 into 20.
                 double pressure_InPercentControlling = TargetPressure;
                 if (option.PressureType != this.ControlOption.PressureType)
                 {
                     isPressureTypeChanged = true;
 
-                    if (option.PressureType == PressureType.Gauge)
+                    if (option.PressureType == PressureType.Absolute)
                         pressure_InPercentControlling = TargetPressure + PressureUnit.ConvertFromKPa(100f, PressureUnit);
                     else
                         pressure_InPercentControlling = TargetPressure - PressureUnit.ConvertFromKPa(100f, PressureUnit);

@@ -18,6 +18,13 @@ namespace IXVOTRA.Tests
             Assert.True(ControllerAPI.SetControl().IsSuccess);
             Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.TargetValue == target && Math.Abs(backEnd.Last.Value - target) < 1, 15),
                 $"pressure {backEnd.Last.Value} target {backEnd.Last.TargetValue}");
+
+            // Switching the type while controlling keeps the same pressure: the gauge setpoint reads 100 kPa higher as absolute.
+            Assert.True(ControllerAPI.SetPressureType(PressureType.Absolute));
+            Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.PType == PressureType.Absolute && backEnd.Last.TargetValue == target + 100, 15),
+                $"{backEnd.Last.PType} target {backEnd.Last.TargetValue}");
+            Assert.True(ControllerAPI.SetPressureType(PressureType.Gauge));
+            Assert.True(BackEndFixture.WaitFor(() => backEnd.Last.PType == PressureType.Gauge && backEnd.Last.TargetValue == target, 15));
         }
     }
 }
