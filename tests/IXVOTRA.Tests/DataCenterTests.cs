@@ -38,6 +38,10 @@ public class DataCenterTests : IDisposable
         var page = DBPressureSwitchTestSimpleInfo.Get(0, 10);
         Assert.Equal(new[] { "t2", "t1" }, page.Select(x => x.Name));
         Assert.Equal("S", page[1].SN);
+        var having = DataBase.TablePressureSwitchTestSimpleInfo.Count().OrderByDesc(x => x.ExecuteDateTimeTicks);
+        having.HasHaving = true; // the HAVING clause goes before the ORDER BY
+        having.sqlBuilder.Having("count(*) = 2");
+        Assert.Equal(2, (int)having.GetEntity().Count);
 
         Assert.Equal(1, DBPressureSwitchTestSimpleInfo.Delete(info.ID));
         Assert.Equal(1, DBPressureSwitchTestInfo.Delete(info.ID));

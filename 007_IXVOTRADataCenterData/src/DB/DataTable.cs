@@ -71,7 +71,12 @@ namespace IXVOTRA.DataCenter.Data.DB
 
             if (HasHaving)
             {
-                if (Template.Contains(LimitStr))
+                // HAVING goes before ORDER BY, which goes before LIMIT.
+                if (Template.Contains(OrderByFormat))
+                {
+                    Template = Template.Insert(Template.IndexOf(OrderByFormat), HavingFormat);
+                }
+                else if (Template.Contains(LimitStr))
                 {
                     Template = Template.Insert(Template.IndexOf(LimitStr), HavingFormat);
                 }
