@@ -314,7 +314,7 @@ namespace IXVOTRA.NngClient.API
                 }
                 else//GPIB地址或端口变动
                 {
-                    // When only the address differs, this block raises PortChanged. It also
+                    // When only the address differs, this block raises Address. It also
                     // replaces the cache first, so the next check compares the report with itself
                     // and raises nothing more.
                     if (NngSystemData.GPIBInfo.DeviceID == para.DeviceID &&
@@ -327,7 +327,7 @@ namespace IXVOTRA.NngClient.API
                     }
 
                     // If DeviceID, Product or PortName differ (the address may differ too), the
-                    // cache is replaced and AddressChanged is raised with the new info.
+                    // cache is replaced and NewGPIB is raised with the new info.
                     if (NngSystemData.GPIBInfo.DeviceID != para.DeviceID ||
                         NngSystemData.GPIBInfo.Product != para.Product ||
                         NngSystemData.GPIBInfo.PortName != para.PortName ||
