@@ -76,11 +76,10 @@ namespace IXVOTRA.UI.ViewModels
 
             if (moduleCalibrationVM != null)
             {
-                // Declared outside the loop, so once a module sets it to true, every module added
-                // after it also gets true.
-                bool IsSupportSinglePointCalibration = false;
                 foreach (var item in moduleCalibrationVM.Modules)
                 {
+                    // Decided for each module on its own.
+                    bool IsSupportSinglePointCalibration = false;
                     if (((item.InnerPType == Xmas12.Core.PressureType.Gauge) || item.PMType == BoardPMType.ATM) || item.PMType == BoardPMType.BPM)
                     {
                         IsSupportSinglePointCalibration = true;
