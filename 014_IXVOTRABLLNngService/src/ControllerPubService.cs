@@ -916,6 +916,8 @@ namespace IXVOTRA.BLL.NngService
                 // the inner and outer BPM apart.
                 if (item.Channel.Module == LiquidControlBoard.Instance.IPMH)
                     return BoardPMType.PMH;
+                else if (item.Channel.Module == LiquidControlBoard.Instance.IPML)
+                    return BoardPMType.PML;
                 else if (item.Channel.Module == LiquidControlBoard.Instance.ATMRefModule)
                     return BoardPMType.ATM;
                 else if (LiquidControlBoard.Instance.IsExternalModuleOnline && item.Channel.Module == LiquidControlBoard.Instance.ExternalModules[0])
