@@ -142,14 +142,12 @@ namespace IXVOTRA.UI.ViewModels
         {
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoHomepage();
-            ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
         public override void GoBack()
         {
             ControllerAPI.LiveDataReceived -= ReceiveLiveData;
             base.GoBack();
-            ControllerAPI.LiveDataReceived += ReceiveLiveData;
         }
 
         /// <summary>
