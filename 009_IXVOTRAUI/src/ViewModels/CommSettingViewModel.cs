@@ -28,6 +28,11 @@ namespace IXVOTRA.UI.ViewModels
         /// pending, so refreshes never overlap even if one takes longer than the interval.
         /// </summary>
         private System.Threading.Timer _DataTimer;
+
+        /// <summary>
+        /// Set when the window closes, so the timer is not re-armed and goes with the view model.
+        /// </summary>
+        private bool _IsClosed;
         
         /// <summary>
         /// Delay in milliseconds from the end of one refresh to the start of the next.
@@ -116,8 +121,8 @@ namespace IXVOTRA.UI.ViewModels
             {
                 RefreshShowContent();
             });
-            // Schedules a single further run one interval from now.
-            _DataTimer.Change(_OneSecondInterval, System.Threading.Timeout.Infinite);
+            // Schedules a single further run one interval from now, while the screen is open.
+            if (!_IsClosed) _DataTimer.Change(_OneSecondInterval, System.Threading.Timeout.Infinite);
         }
 
         private void Click(ShowSetting obj)
@@ -318,6 +323,12 @@ namespace IXVOTRA.UI.ViewModels
             // Rebuilds the tiles after the control-center action, since that may change which
             // interfaces are present.
             RefreshShowContent();
+        }
+
+        public override void OnClosed(EventArgs e)
+        {
+            _IsClosed = true;
+            base.OnClosed(e);
         }
     }
 }
