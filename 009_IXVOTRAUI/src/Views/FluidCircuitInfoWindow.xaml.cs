@@ -40,8 +40,8 @@ namespace IXVOTRA.UI.Views
 
         /// <summary>
         /// Switches the controller into the liquid-circuit view and subscribes to live data;
-        /// btnGoBack_Click undoes both steps. A failed entry is only logged, so the window still
-        /// opens.
+        /// btnGoBack_Click undoes both steps, and so does any other close. A failed entry is only
+        /// logged, so the window still opens.
         /// </summary>
         public FluidCircuitInfoWindow()
         {
@@ -52,7 +52,9 @@ namespace IXVOTRA.UI.Views
                 Xmas12.Log.LogHelper.Warn("ControllerAPI.EntryLiquidCircuitInfo Error");
             }
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
-
+            // A window closed other than by go back (a home-screen change closes them all) leaves
+            // the view and the live data too.
+            Closed += (s, e) => { ControllerAPI.ExitLiquidCircuitInfo(); ControllerAPI.LiveDataReceived -= ReceiveLiveData; };
 
             // Firmware build time and CRC are read once at open and never refreshed.
             var info = SystemAPI.GetFirmwareBuildInfo();

@@ -54,9 +54,10 @@ namespace IXVOTRA.UI.Views
         public GasCircuitInfoWindow()
         {
             this.InitializeComponent();
-            // The handler is removed only in btnGoBack_Click, so updates keep arriving for as long
-            // as the window stays open.
+            // The handler is removed in btnGoBack_Click or when the window closes otherwise, so
+            // updates keep arriving for as long as the window stays open.
             ControllerAPI.LiveDataReceived += ReceiveLiveData;
+            Closed += (s, e) => ControllerAPI.LiveDataReceived -= ReceiveLiveData;
 
             // Firmware build info is read once here and never refreshed while the window is open.
             NngFirmwareBuildInfo fwInfo = SystemAPI.GetFirmwareBuildInfo();
